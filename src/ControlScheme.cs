@@ -1,0 +1,5 @@
+public class ControlScheme
+{
+	public const string KEYBOARD = "Keyboard";
+	public const string GAMEPAD = "Gamepad";
+}

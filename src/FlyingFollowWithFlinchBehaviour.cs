@@ -1,0 +1,58 @@
+using UnityEngine;
+
+/// <summary>
+/// Follows the target and plays a flinch animation on damage before returning to the normal
+/// animation.
+/// </summary>
+public class FlyingFollowWithFlinchBehaviour : FlyingFollowBehaviour {
+
+	/* Unity Editor Members */   
+
+	public string _flinchAnimation;
+
+	/* Members */
+
+	private Pawn _pawn;
+
+	private string _initialAnimationName; 
+	
+	/* Unity Methods */
+
+	protected override void Awake() {
+		base.Awake();
+		_pawn = _objectRoot.GetComponentInChildren<Pawn>();
+
+		_initialAnimationName = _animationName;
+	}
+	
+	protected override void OnEnable() {
+		_pawn.ValueChanged += PawnDamaged;
+		base.OnEnable();
+	}
+	
+	protected override void OnDisable() {
+		_pawn.ValueChanged -= PawnDamaged;
+		base.OnDisable();
+	}
+	
+	public override bool CanTurn() {
+		return false;
+	}
+	
+	private void PawnDamaged(float healthChange, float newHealth) {
+		if(healthChange < 0) {
+			_animationName = _flinchAnimation;
+			_restartAnim = true;
+		}
+	}
+	
+	protected override void AnimationComplete() {
+		// The end of a flinch only restores the animation and does not run the base completion.
+		if(_animationName == _flinchAnimation) {
+			_animationName = _initialAnimationName;
+		}
+		else {
+			base.AnimationComplete();
+		}
+	}
+}

@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Moves a spline follower to the progress nearest the closest target by a local search on each
+/// frame.
+/// </summary>
+public class FollowSplineObjectOnTarget : MonoBehaviour
+{
+	public ObjectTarget _target;
+
+	public FollowSplineProgress _splineFollower;
+
+	public float _initialProgress = -1f;
+
+	public float _iterationStep = 0.001f;
+
+	public bool _considerX = true;
+
+	public bool _considerY = true;
+
+	private void OnEnable()
+	{
+	    if (_initialProgress >= 0f)
+	    {
+	        this._splineFollower.progress = _initialProgress;
+	    }
+	}
+
+	private void Update()
+	{
+		// Tries one step each way, then keeps stepping further in any direction that brought the
+		// follower closer, one growing step at a time. It stops at the first step that does not
+		// improve, so it finds a local minimum only.
+		Queue<float> queue = new Queue<float>();
+		queue.Enqueue(this._iterationStep);
+		queue.Enqueue(-this._iterationStep);
+		Vector2 position = this._target.GetClosestTarget(base.transform, float.MaxValue).transform.position;
+		float num = Mathf.Abs(Vector2.SqrMagnitude((Vector2)base.transform.position - position));
+		float progress = this._splineFollower.progress;
+		float num2 = progress;
+		while (queue.Count > 0)
+		{
+			float num3 = queue.Dequeue();
+			float num4 = progress + num3;
+			// Setting progress moves the transform, so the distance below is measured after each
+			// trial.
+			this._splineFollower.progress = num4;
+			float num5 = Mathf.Abs(Vector2.SqrMagnitude((Vector2)base.transform.position - position));
+			if (num5 < num)
+			{
+				num2 = num4;
+				num = num5;
+				queue.Enqueue(num3 + Mathf.Sign(num3) * this._iterationStep);
+			}
+		}
+		this._splineFollower.progress = num2;
+	}
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// Keeps moving only while within _distance of the target and stops once it is farther away.
+/// </summary>
+public class FollowStraightLineUntilCloseToTarget : FollowStraightLine {
+
+    public float _distance = 10;
+
+    protected override bool StopFollowingLineCondition() {
+        // Returning false means keep moving.
+        if (Vector2.Distance(transform.position, GetTargetPosition()) <= _distance) {
+
+            return false;
+        }
+        return true;
+    }
+
+    protected virtual Vector2 GetTargetPosition() {
+        return _target.GetClosestTarget(transform).transform.position;
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Controls when a marker is shown.
+/// </summary>
+public enum MarkerState
+{
+	OFF,
+	BOSS_ONLY,
+	ALWAYS_ON
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class QuitMenuAction : BaseMenuAction 
+{
+    public override void Activate()
+    {
+        Debug.Log("Attempted to quit game");
+        Application.Quit();
+    }
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// One volume channel per member; MASTER is zero.
+/// </summary>
+public enum SoundSlider
+{
+	MASTER,
+	MUSIC,
+	SFX,
+	AMBIENCE,
+	VOICEOVERS
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no behaviour.
+/// </summary>
+public class SpeedBuff : MonoBehaviour
+{
+
+	void Start()
+	{
+		
+	}
+	
+	void Update()
+	{
+		
+	}
+
+}
