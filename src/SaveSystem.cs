@@ -58,7 +58,7 @@ public class SaveSystem<T> where T :  new()
 
 		if (index >= _savedData.Count)
 		{
-			_savedData.AddRange(Enumerable.Repeat(new T(), index + 1 - _savedData.Count));
+			_savedData.AddRange(Enumerable.Range(0, index + 1 - _savedData.Count).Select(i => new T()));
 		}
 
 		return _savedData[index];

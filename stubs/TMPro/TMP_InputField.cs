@@ -1,0 +1,143 @@
+// Stand-in for the TextMesh Pro package (input field); not the package's code.
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    /// <summary>
+    /// A text field. A click, a select or a submit focuses it (on the next LateUpdate, selecting
+    /// it in the EventSystem); a submit while focused ends the edit (as Enter would), as do a
+    /// deselect and a disable: onEndEdit (after onSubmit, for a submit) gets the text.
+    /// There is no keyboard here: text changes only through `text`. A focused field does not
+    /// swallow navigation events (nothing could release it).
+    /// </summary>
+    public class TMP_InputField : Selectable, IPointerClickHandler, ISubmitHandler
+    {
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+
+        [SerializeField] protected TMP_Text m_TextComponent;
+        [SerializeField] protected int m_CharacterLimit = 0;
+        [SerializeField] protected string m_Text = string.Empty;
+        [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
+        [SerializeField] private SubmitEvent m_OnSubmit = new SubmitEvent();
+        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+
+        private bool m_AllowInput;
+        private bool m_ShouldActivateNextUpdate;
+
+        protected TMP_InputField() { }
+
+        public TMP_Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
+        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
+        public SubmitEvent onSubmit { get { return m_OnSubmit; } set { m_OnSubmit = value; } }
+        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public bool isFocused { get { return m_AllowInput; } }
+
+        /// <summary>0 means no limit; a longer text is cut.</summary>
+        public int characterLimit
+        {
+            get { return m_CharacterLimit; }
+            set { m_CharacterLimit = Math.Max(0, value); text = m_Text; }
+        }
+
+        public string text
+        {
+            get { return m_Text; }
+            set
+            {
+                string v = value ?? string.Empty;
+                if (m_CharacterLimit > 0 && v.Length > m_CharacterLimit) v = v.Substring(0, m_CharacterLimit);
+                if (m_Text == v) return;
+                m_Text = v;
+                UpdateLabel();
+                m_OnValueChanged.Invoke(m_Text);
+            }
+        }
+
+        private void UpdateLabel()
+        {
+            if (m_TextComponent != null) m_TextComponent.text = m_Text;
+        }
+
+        /// <summary>Focuses the field on the next LateUpdate.</summary>
+        public void ActivateInputField()
+        {
+            if (m_TextComponent == null || !IsActive() || !IsInteractable()) return;
+            if (isFocused) return;
+            m_ShouldActivateNextUpdate = true;
+        }
+
+        private void ActivateInputFieldInternal()
+        {
+            if (EventSystem.current == null) return;
+            if (EventSystem.current.currentSelectedGameObject != gameObject)
+                EventSystem.current.SetSelectedGameObject(gameObject);
+            m_AllowInput = true;
+        }
+
+        public void DeactivateInputField()
+        {
+            m_ShouldActivateNextUpdate = false;
+            if (!m_AllowInput) return;
+            m_AllowInput = false;
+            m_OnEndEdit.Invoke(m_Text);
+        }
+
+        private void LateUpdate()
+        {
+            if (m_ShouldActivateNextUpdate)
+            {
+                m_ShouldActivateNextUpdate = false;
+                if (IsActive() && IsInteractable()) ActivateInputFieldInternal();
+            }
+        }
+
+        protected override void OnEnable()
+        {
+            base.OnEnable();
+            UpdateLabel();
+        }
+
+        protected override void OnDisable()
+        {
+            DeactivateInputField();
+            base.OnDisable();
+        }
+
+        public override void OnSelect(BaseEventData eventData)
+        {
+            base.OnSelect(eventData);
+            ActivateInputField();
+        }
+
+        public override void OnDeselect(BaseEventData eventData)
+        {
+            DeactivateInputField();
+            base.OnDeselect(eventData);
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            ActivateInputField();
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData)
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            if (isFocused)
+            {
+                m_OnSubmit.Invoke(m_Text);
+                DeactivateInputField();
+            }
+            else
+            {
+                m_ShouldActivateNextUpdate = true;
+            }
+        }
+    }
+}

@@ -1,0 +1,72 @@
+// Stand-in for the UnityEngine engine (application); not the engine's code.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event LogCallback logMessageReceived;
+        public static event LogCallback logMessageReceivedThreaded;
+
+        // Folders on disk, set by the start program or a test with SetPaths.
+        public static string dataPath { get; private set; }
+        public static string persistentDataPath { get; private set; }
+        public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
+
+        static Application()
+        {
+            string root = Path.Combine(AppContext.BaseDirectory, "GameData");
+            SetPaths(Path.Combine(root, "Data"), Path.Combine(root, "Persistent"));
+        }
+
+        // The game's data folder (StreamingAssets/ and Resources/ inside) and the folder saves and
+        // prefs go to. Both are created if missing.
+        public static void SetPaths(string dataPath, string persistentDataPath)
+        {
+            Application.dataPath = Path.GetFullPath(dataPath);
+            Application.persistentDataPath = Path.GetFullPath(persistentDataPath);
+            Directory.CreateDirectory(Application.dataPath);
+            Directory.CreateDirectory(Application.persistentDataPath);
+            PlayerPrefs.Reload();
+        }
+
+        public static bool isPlaying { get { return true; } }
+        public static int targetFrameRate { get; set; } = -1;
+        // The player's system language; settable by the start program or a test.
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+
+        // The last address OpenURL was asked to open (nothing is opened here).
+        public static string LastOpenedUrl { get; private set; }
+
+        // Ends the loop at the end of the current frame (EngineLoop.QuitRequested).
+        public static void Quit() { EngineLoop.QuitRequested = true; }
+        public static void OpenURL(string url) { LastOpenedUrl = url; }
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            try
+            {
+                logMessageReceived?.Invoke(condition, stackTrace, type);
+                logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
+            }
+            catch (Exception e)
+            {
+                // A failing log handler must not log again through itself.
+                Console.Error.WriteLine("Log handler failed: " + e.Message);
+            }
+        }
+
+        internal static void ResetState()
+        {
+            logMessageReceived = null;
+            logMessageReceivedThreaded = null;
+            LastOpenedUrl = null;
+            targetFrameRate = -1;
+        }
+    }
+}

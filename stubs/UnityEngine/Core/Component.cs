@@ -1,0 +1,109 @@
+// Stand-in for the UnityEngine engine (objects and messages); not the engine's code.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject go;
+        internal bool awoken, started, onEnableCalled, dying;
+        public GameObject gameObject { get { return go; } }
+        public Transform transform { get { return go == null ? null : go.transform; } }
+        public string tag { get { return go.tag; } set { go.tag = value; } }
+        public override string name { get { return go == null ? base.name : go.name; } set { if (go != null) go.name = value; else base.name = value; } }
+        public bool CompareTag(string t) { return go.CompareTag(t); }
+
+        public Component GetComponent(Type type) { return go.GetComponent(type); }
+        public T GetComponent<T>() { return go.GetComponent<T>(); }
+        public Component GetComponent(string type) { return go.GetComponent(type); }
+        public Component[] GetComponents(Type type) { return go.GetComponents(type); }
+        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
+        public void GetComponents<T>(List<T> results) { go.GetComponents(results); }
+        public Component GetComponentInChildren(Type type) { return go.GetComponentInChildren(type); }
+        public Component GetComponentInChildren(Type type, bool includeInactive) { return go.GetComponentInChildren(type, includeInactive); }
+        public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
+        public Component[] GetComponentsInChildren(Type type) { return go.GetComponentsInChildren(type); }
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return go.GetComponentsInChildren(type, includeInactive); }
+        public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
+        public void GetComponentsInChildren<T>(List<T> results) { go.GetComponentsInChildren(results); }
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { go.GetComponentsInChildren(includeInactive, results); }
+        public Component GetComponentInParent(Type type) { return go.GetComponentInParent(type); }
+        public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
+        public Component[] GetComponentsInParent(Type type) { return go.GetComponentsInParent(type); }
+        public Component[] GetComponentsInParent(Type type, bool includeInactive) { return go.GetComponentsInParent(type, includeInactive); }
+        public T[] GetComponentsInParent<T>() { return go.GetComponentsInParent<T>(); }
+        public T[] GetComponentsInParent<T>(bool includeInactive) { return go.GetComponentsInParent<T>(includeInactive); }
+
+        public void SendMessage(string methodName) { go.SendMessage(methodName); }
+        public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
+        public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
+        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessageUpwards(methodName, value, options); }
+        public void BroadcastMessage(string methodName) { go.BroadcastMessage(methodName); }
+        public void BroadcastMessage(string methodName, object parameter) { go.BroadcastMessage(methodName, parameter); }
+        public void BroadcastMessage(string methodName, SendMessageOptions options) { go.BroadcastMessage(methodName, options); }
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { go.BroadcastMessage(methodName, parameter, options); }
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool enabledFlag = true;
+
+        // Switching it on or off calls OnEnable/OnDisable when the object is active.
+        public bool enabled
+        {
+            get { return enabledFlag; }
+            set
+            {
+                if (enabledFlag == value) return;
+                enabledFlag = value;
+                Messages.Refresh(this);
+            }
+        }
+        public bool isActiveAndEnabled { get { return enabledFlag && go != null && go.IsLive; } }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        public bool useGUILayout { get; set; } = true;
+
+        // Runs the routine at once up to its first yield; it stops when the object is deactivated
+        // or the behaviour destroyed.
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (routine == null) throw new ArgumentNullException(nameof(routine));
+            return Coroutines.Start(this, routine, null);
+        }
+        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null, false); }
+        public Coroutine StartCoroutine(string methodName, object value) { return StartCoroutine(methodName, value, true); }
+
+        Coroutine StartCoroutine(string methodName, object value, bool hasValue)
+        {
+            IEnumerator routine = Messages.CallForResult(this, methodName, value, hasValue) as IEnumerator;
+            if (routine == null)
+            {
+                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+                return null;
+            }
+            return Coroutines.Start(this, routine, methodName);
+        }
+        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
+        public void StopCoroutine(Coroutine routine) { Coroutines.Stop(routine); }
+        public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }
+        public void StopAllCoroutines() { Coroutines.StopAll(this); }
+
+        // Calls the method after time seconds of scaled time (then every repeatRate seconds).
+        public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }
+        public void CancelInvoke() { Invokes.CancelAll(this); }
+        public void CancelInvoke(string methodName) { Invokes.Cancel(this, methodName); }
+        public bool IsInvoking() { return Invokes.IsInvoking(this, null); }
+        public bool IsInvoking(string methodName) { return Invokes.IsInvoking(this, methodName); }
+
+        public static void print(object message) { Debug.Log(message); }
+    }
+}

@@ -1,0 +1,395 @@
+// Stand-in for the UnityEngine engine (objects and messages); not the engine's code.
+using System;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal Transform transformComponent;
+        internal bool active = true;
+        internal bool dying;
+        // The scene of a root object (children take their root's); null for assets.
+        internal SceneData sceneData;
+        // A root object kept out of every scene as a template (the engine's prefab asset).
+        internal bool isAsset;
+
+        public GameObject() : this("New Game Object") { }
+        public GameObject(string name) : this(name, null) { }
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            EngineLoop.gameObjects.Add(this);
+            transformComponent = new Transform();
+            Attach(transformComponent);
+            SceneManager.MoveToScene(this, SceneManager.TargetScene);
+            if (components != null)
+            {
+                foreach (Type t in components) AddComponent(t);
+            }
+        }
+
+        // Built by Instantiate: the transform type of the original, no scene yet, no messages.
+        internal GameObject(Type transformType, string name)
+        {
+            this.name = name;
+            EngineLoop.gameObjects.Add(this);
+            transformComponent = (Transform)Activator.CreateInstance(transformType, true);
+            Attach(transformComponent);
+        }
+
+        internal void Attach(Component c)
+        {
+            c.go = this;
+            components.Add(c);
+            EngineLoop.components.Add(c);
+        }
+
+        public Transform transform { get { return transformComponent; } }
+        public GameObject gameObject { get { return this; } }
+        public bool activeSelf { get { return active; } }
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (Transform t = transformComponent; t != null; t = t.parentTransform)
+                {
+                    if (!t.go.active) return false;
+                }
+                return true;
+            }
+        }
+        public string tag { get; set; } = "Untagged";
+        public int layer { get; set; }
+        public Scene scene
+        {
+            get
+            {
+                SceneData s = RootObject.sceneData;
+                return s == null ? default(Scene) : s.Handle;
+            }
+        }
+
+        internal GameObject RootObject { get { return transformComponent.root.go; } }
+        internal bool IsInScene { get { return !destroyed && !RootObject.isAsset; } }
+        // Whether the object gets messages: active, in a scene, not being destroyed.
+        internal bool IsLive
+        {
+            get
+            {
+                if (destroyed || dying || !activeInHierarchy) return false;
+                return !RootObject.isAsset;
+            }
+        }
+
+        public void SetActive(bool value)
+        {
+            if (active == value || destroyed) return;
+            active = value;
+            Messages.RefreshTree(this);
+        }
+
+        public bool CompareTag(string t) { return tag == t; }
+
+        // ---- components ----
+
+        // Awake and OnEnable run at once when the object is active, as in the engine.
+        public Component AddComponent(Type type)
+        {
+            if (typeof(Transform).IsAssignableFrom(type))
+            {
+                return ReplaceTransform(type);
+            }
+            Component c = (Component)Activator.CreateInstance(type, true);
+            Attach(c);
+            Messages.Refresh(c);
+            return c;
+        }
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        // Adding a Transform subtype (RectTransform) replaces the plain Transform and keeps its place.
+        Component ReplaceTransform(Type type)
+        {
+            if (type.IsInstanceOfType(transformComponent)) return transformComponent;
+            Transform old = transformComponent;
+            Transform t = (Transform)Activator.CreateInstance(type, true);
+            t.CopyPlaceFrom(old);
+            components[components.IndexOf(old)] = t;
+            t.go = this;
+            EngineLoop.components.Add(t);
+            old.destroyed = true;
+            transformComponent = t;
+            return t;
+        }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in components)
+            {
+                if (type.IsInstanceOfType(c)) return c;
+            }
+            return null;
+        }
+        public T GetComponent<T>()
+        {
+            foreach (Component c in components)
+            {
+                if (c is T found) return found;
+            }
+            return default(T);
+        }
+        public Component GetComponent(string type)
+        {
+            foreach (Component c in components)
+            {
+                if (c.GetType().Name == type || c.GetType().FullName == type) return c;
+            }
+            return null;
+        }
+        public Component[] GetComponents(Type type)
+        {
+            var list = new List<Component>();
+            foreach (Component c in components)
+            {
+                if (type.IsInstanceOfType(c)) list.Add(c);
+            }
+            return list.ToArray();
+        }
+        public T[] GetComponents<T>()
+        {
+            var list = new List<T>();
+            GetComponents(list);
+            return list.ToArray();
+        }
+        public void GetComponents<T>(List<T> results)
+        {
+            results.Clear();
+            foreach (Component c in components)
+            {
+                if (c is T found) results.Add(found);
+            }
+        }
+
+        // Depth first, this object first; without includeInactive only active objects count.
+        void CollectInChildren<T>(bool includeInactive, List<T> into, bool firstOnly)
+        {
+            if (!includeInactive && !activeInHierarchy) return;
+            foreach (Component c in components)
+            {
+                if (c is T found)
+                {
+                    into.Add(found);
+                    if (firstOnly) return;
+                }
+            }
+            foreach (Transform child in transformComponent.children)
+            {
+                if (!includeInactive && !child.go.active) continue;
+                child.go.CollectInChildren(includeInactive, into, firstOnly);
+                if (firstOnly && into.Count > 0) return;
+            }
+        }
+
+        void CollectInParent<T>(bool includeInactive, List<T> into, bool firstOnly)
+        {
+            for (Transform t = transformComponent; t != null; t = t.parentTransform)
+            {
+                GameObject g = t.go;
+                if (!includeInactive && !g.activeInHierarchy) continue;
+                foreach (Component c in g.components)
+                {
+                    if (c is T found)
+                    {
+                        into.Add(found);
+                        if (firstOnly) return;
+                    }
+                }
+            }
+        }
+
+        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
+        public Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            Component[] all = GetComponentsInChildren(type, includeInactive);
+            return all.Length > 0 ? all[0] : null;
+        }
+        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            var list = new List<T>();
+            CollectInChildren(includeInactive, list, true);
+            return list.Count > 0 ? list[0] : default(T);
+        }
+        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
+        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+        {
+            var list = new List<Component>();
+            CollectInChildren(includeInactive, list, false);
+            list.RemoveAll(c => !type.IsInstanceOfType(c));
+            return list.ToArray();
+        }
+        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        {
+            var list = new List<T>();
+            CollectInChildren(includeInactive, list, false);
+            return list.ToArray();
+        }
+        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
+        {
+            results.Clear();
+            CollectInChildren(includeInactive, results, false);
+        }
+
+        public Component GetComponentInParent(Type type)
+        {
+            Component[] all = GetComponentsInParent(type, false);
+            return all.Length > 0 ? all[0] : null;
+        }
+        public T GetComponentInParent<T>()
+        {
+            var list = new List<T>();
+            CollectInParent(false, list, true);
+            return list.Count > 0 ? list[0] : default(T);
+        }
+        public Component[] GetComponentsInParent(Type type) { return GetComponentsInParent(type, false); }
+        public Component[] GetComponentsInParent(Type type, bool includeInactive)
+        {
+            var list = new List<Component>();
+            CollectInParent(includeInactive, list, false);
+            list.RemoveAll(c => !type.IsInstanceOfType(c));
+            return list.ToArray();
+        }
+        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
+        public T[] GetComponentsInParent<T>(bool includeInactive)
+        {
+            var list = new List<T>();
+            CollectInParent(includeInactive, list, false);
+            return list.ToArray();
+        }
+
+        // ---- messages ----
+
+        // Calls the method on every component of this object (disabled behaviours too); inactive
+        // objects get nothing.
+        public void SendMessage(string methodName) { SendMessage(methodName, null, false, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, true, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, false, options); }
+        public void SendMessage(string methodName, object value, SendMessageOptions options) { SendMessage(methodName, value, true, options); }
+
+        bool Deliver(string methodName, object value, bool hasValue)
+        {
+            if (!IsLive) return false;
+            bool received = false;
+            foreach (Component c in components.ToArray())
+            {
+                if (c.destroyed || c is Transform) continue;
+                if (Messages.Send(c, methodName, value, hasValue)) received = true;
+            }
+            return received;
+        }
+
+        void SendMessage(string methodName, object value, bool hasValue, SendMessageOptions options)
+        {
+            bool received = Deliver(methodName, value, hasValue);
+            if (!received && options == SendMessageOptions.RequireReceiver && IsLive)
+            {
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+            }
+        }
+
+        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            bool received = false;
+            for (Transform t = transformComponent; t != null; t = t.parentTransform)
+            {
+                if (t.go.Deliver(methodName, value, value != null)) received = true;
+            }
+            if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
+        public void BroadcastMessage(string methodName) { Broadcast(methodName, null, false, SendMessageOptions.RequireReceiver); }
+        public void BroadcastMessage(string methodName, object parameter) { Broadcast(methodName, parameter, true, SendMessageOptions.RequireReceiver); }
+        public void BroadcastMessage(string methodName, SendMessageOptions options) { Broadcast(methodName, null, false, options); }
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Broadcast(methodName, parameter, true, options); }
+
+        void Broadcast(string methodName, object value, bool hasValue, SendMessageOptions options)
+        {
+            bool received = BroadcastTree(methodName, value, hasValue);
+            if (!received && options == SendMessageOptions.RequireReceiver && IsLive)
+            {
+                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
+            }
+        }
+
+        bool BroadcastTree(string methodName, object value, bool hasValue)
+        {
+            bool received = Deliver(methodName, value, hasValue);
+            foreach (Transform child in transformComponent.children.ToArray())
+            {
+                if (child.go.BroadcastTree(methodName, value, hasValue)) received = true;
+            }
+            return received;
+        }
+
+        // ---- finding objects (active ones in loaded scenes) ----
+
+        static IEnumerable<GameObject> ActiveObjects()
+        {
+            foreach (GameObject g in EngineLoop.gameObjects.ToArray())
+            {
+                if (!g.destroyed && g.IsInScene && g.activeInHierarchy) yield return g;
+            }
+        }
+
+        // A name, or a path with '/' from a root object ("/Root/Child" or "Root/Child").
+        public static GameObject Find(string name)
+        {
+            if (name == null) return null;
+            if (name.IndexOf('/') < 0)
+            {
+                foreach (GameObject g in ActiveObjects())
+                {
+                    if (g.name == name) return g;
+                }
+                return null;
+            }
+            bool fromRoot = name.StartsWith("/");
+            string path = name.TrimStart('/');
+            int cut = path.IndexOf('/');
+            string first = cut < 0 ? path : path.Substring(0, cut);
+            string rest = cut < 0 ? null : path.Substring(cut + 1);
+            foreach (GameObject g in ActiveObjects())
+            {
+                if (g.name != first) continue;
+                if (fromRoot && g.transform.parent != null) continue;
+                if (rest == null) return g;
+                Transform found = g.transform.Find(rest);
+                if (found != null && found.go.activeInHierarchy) return found.go;
+            }
+            return null;
+        }
+
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            foreach (GameObject g in ActiveObjects())
+            {
+                if (g.tag == tag) return g;
+            }
+            return null;
+        }
+        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            var list = new List<GameObject>();
+            foreach (GameObject g in ActiveObjects())
+            {
+                if (g.tag == tag) list.Add(g);
+            }
+            return list.ToArray();
+        }
+    }
+}
