@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using XmlData;
 
 /// <summary>
 /// Runs at most one executing behaviour per physics step, choosing by ascending _priority, so a

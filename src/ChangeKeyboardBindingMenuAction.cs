@@ -104,7 +104,7 @@ public class ChangeKeyboardBindingMenuAction : BaseMenuAction
                 }
 
                 // The localized back button also ends polling, whatever the controller type.
-                bool isDone = GameUtil.Input.GetButtonDown(GameUtil.GetLocalizedBackButton(), withDelay: true);
+                bool isDone = GameUtil.Input.GetButtonDown(GameUtil.GetLocalizedBackButton(), true, true);
 
                 if (actionMap == null)
                 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Version;
 
 /// <summary>
 /// Follows a target towards a random offset point, with per-run variations in speed and

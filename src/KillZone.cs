@@ -30,7 +30,7 @@ public class KillZone : MonoBehaviour
         Pawn pawn = rigidbody.GetComponentInChildren<Pawn>();
         if (pawn != null)
         {
-            if (pawn._pawnType != PawnType.PAWN_NULL
+            if (pawn._pawnType != PawnType.PAWN_MISC
                 && pawn._pawnType != PawnType.PAWN_PLAYER
                 && pawn._pawnType != PawnType.PAWN_BOSS
                 && pawn._pawnType != PawnType.PAWN_MINIBOSS)

@@ -80,7 +80,7 @@ public class PlayVoiceover : MonoBehaviour
 
 		// Anything but play-every-time disables itself after playing, so re-enabling does not
 		// trigger it again.
-		if(_playRule != VoiceoverPlayRule.PLAY_EVERY_TIME)
+		if(_playRule != VoiceoverPlayRule.PLAY_EVERYTIME)
 		{
 			this.enabled = false;
 		}

@@ -13,6 +13,6 @@ public class PlayerKnockbackBehaviour : KnockbackBehaviour
     {
         base.TerminateInternal();
         // The player collider is returned to the player layer after knockback.
-        _playerCollider.gameObject.layer = (int) CollisionLayer.PLAYER;
+        _playerCollider.gameObject.layer = (int) LayerType.PLAYER;
     }
 }

@@ -46,7 +46,7 @@ public class PlayerPeriodicDamageOnCollision : PeriodicDamageOnCollision
 			damage = _pawn.ModifyOutgoingDamage(ref damageType, damage);
 			// Crit effect only shows on vulnerable, living pawns that are neither the player nor a
 			// monster wall.
-			_isCrit = !pawn.isInvulnerable && (damageType & DamageType.CRITICAL) != DamageType.NONE && pawn._pawnType != PawnType.PAWN_PLAYER && pawn._pawnType != PawnType.PAWN_MONSTER_WALL && !pawn._hasNoLife;
+			_isCrit = !pawn.isInvulnerable && (damageType & DamageType.CRITICAL) != DamageType.STANDARD && pawn._pawnType != PawnType.PAWN_PLAYER && pawn._pawnType != PawnType.PAWN_MONSTER_WALL && !pawn._hasNoLife;
 		}
 		pawn.ApplyDamage(new DamageDefine(damageType, damage, transform.position, _knockbackInfo, _pawn, PawnType.PAWN_MISC));
 	}

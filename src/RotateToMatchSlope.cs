@@ -35,7 +35,7 @@ public class RotateToMatchSlope : MonoBehaviour {
             }
             Vector2 startPosition = transform.position;
             // Results are written into a fixed buffer of 10, so any hits beyond that are dropped.
-            int resultCount =  Physics2D.RaycastNonAlloc(startPosition, rayDrawDirection, _hits, _rayLength, GameUtil.GetLayerMaskFromLayer(GameUtil.PhysicsLayer.PLAYER_SHOT));
+            int resultCount =  Physics2D.RaycastNonAlloc(startPosition, rayDrawDirection, _hits, _rayLength, GameUtil.GetLayerMaskFromLayer((int)LayerType.PLAYER_ATTACK));
             // the first collider that is not the object itself will determine its rotation
             if (resultCount > 0)
             {

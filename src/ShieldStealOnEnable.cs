@@ -17,7 +17,7 @@ public class ShieldStealOnEnable : IUIperkDescription {
 	/// no life, and pawns that were already dead are ignored.
 	/// </summary>
 	private void ApplyShieldSteal(float realDamage, DamageDefine damageDefine, Pawn pawnDamaged, bool wasAlreadyDead) {
-		if (pawnDamaged != null && pawnDamaged._pawnType != Pawn.PawnType.PAWN_NEUTRAL && !wasAlreadyDead
+		if (pawnDamaged != null && pawnDamaged._pawnType != PawnType.PAWN_MISC && !wasAlreadyDead
 			&& damageDefine.pawn != null && !pawnDamaged._hasNoLife) {
 			RegeneratingShield shieldToGiveShardBack = damageDefine.pawn._shield.GetComponent<RegeneratingShield> ();
 

@@ -39,7 +39,7 @@ public class SpawnDamageFXOnCollide : SpecialDamageOnCollide
 		base.DamagePawn(pawn, damageType, damage, modifier);
 		// The crit flag is cleared precisely when all crit-display conditions hold; only failing
 		// hits keep it set.
-		if (_isCrit && !pawn.isInvulnerable && (damageType & DamageType.CRITICAL) != DamageType.NONE && pawn._pawnType != PawnType.PAWN_PLAYER && pawn._pawnType != PawnType.PAWN_MONSTER_WALL && !pawn._hasNoLife)
+		if (_isCrit && !pawn.isInvulnerable && (damageType & DamageType.CRITICAL) != DamageType.STANDARD && pawn._pawnType != PawnType.PAWN_PLAYER && pawn._pawnType != PawnType.PAWN_MONSTER_WALL && !pawn._hasNoLife)
 		{
 			_isCrit = false;
 		}
@@ -91,7 +91,7 @@ public class SpawnDamageFXOnCollide : SpecialDamageOnCollide
 				Vector2 vector = Vector2.right;
 				vector.y += Mathf.Lerp(num, num2, UnityEngine.Random.value);
 				vector.Normalize();
-				damageCollisionFX.ModifyPart(Quaternion.FromToRotation(Vector3.right, vector), _isCrit, setStartRotation: true);
+				damageCollisionFX.ModifyPart(Quaternion.FromToRotation(Vector3.right, vector), _isCrit, displayRotation: true);
 			}
 		}
 		else
@@ -112,7 +112,7 @@ public class SpawnDamageFXOnCollide : SpecialDamageOnCollide
 				vector2.y += Mathf.Lerp(num, num2, UnityEngine.Random.value);
 				vector2.Normalize();
 				// Direction is flipped back so the effect faces out of the surface.
-				damageCollisionFX.ModifyPart(Quaternion.FromToRotation(Vector3.right, -vector2), _isCrit, setStartRotation: true);
+				damageCollisionFX.ModifyPart(Quaternion.FromToRotation(Vector3.right, -vector2), _isCrit, displayRotation: true);
 			}
 		}
 		if (!_useRotationPart)

@@ -19,7 +19,7 @@ public class SpawnOnGroundBehaviour : BaseBehaviour
 		this._hasSpawned = true;
 
 		// Casts straight down with no length limit onto platforms only.
-		var hit = Physics2D.Raycast(this._rbProxy.position, Vector2.down, float.MaxValue, GameUtil.GetLayerMaskFromLayer((int)GameLayer.Platform));
+		var hit = Physics2D.Raycast(this._rbProxy.position, Vector2.down, float.MaxValue, GameUtil.GetLayerMaskFromLayer((int)LayerType.COLLIDE_PASSTHROUGH_ONLY));
 
 		// Offset is negative when the collider bottom is below the body position, so subtracting
 		// it puts the collider's feet on the hit point.

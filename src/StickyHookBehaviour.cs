@@ -84,7 +84,7 @@ public class StickyHookBehaviour : CooldownBehaviour
 			var directionToTarget = ((Vector2)this._targetPosition - this._rbProxy.position).normalized;
 
 			// The ray starts one unit along the aim direction.
-			var hit = Physics2D.Raycast(this._rbProxy.position + directionToTarget, directionToTarget, _maxHookLength, GameUtil.GetLayerMaskFromLayer((int)GameLayer.GrabbableWalls));
+			var hit = Physics2D.Raycast(this._rbProxy.position + directionToTarget, directionToTarget, _maxHookLength, GameUtil.GetLayerMaskFromLayer((int)LayerType.HOOK_SHOT));
 
 			if (hit.collider != null)
 			{

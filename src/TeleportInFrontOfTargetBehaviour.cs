@@ -73,7 +73,7 @@ public class TeleportInFrontOfTargetBehaviour : CooldownBehaviour
 		// Pushes a further one to three front buffers along the lead side.
 		potentialTargetPos += Vector2.right * Mathf.Sign(targetLead.x) * this._frontBuffer * (1 + UnityEngine.Random.value * 2f);
 
-		var leadHit = Physics2D.Linecast(trackerBody.position, potentialTargetPos, GameUtil.GetLayerMaskFromLayer((int)GameLayer.GrabbableWalls));
+		var leadHit = Physics2D.Linecast(trackerBody.position, potentialTargetPos, GameUtil.GetLayerMaskFromLayer((int)LayerType.HOOK_SHOT));
 
 		Vector2 adjustedPos = leadHit.collider != null ? (Vector2)leadHit.point : potentialTargetPos;
 
@@ -104,7 +104,7 @@ public class TeleportInFrontOfTargetBehaviour : CooldownBehaviour
 	{
 		if (this._animationName == this._inAnimation)
 		{
-			Vector2 adjustedPos = this.GetTeleportPoint(5, GameUtil.GetLayerMaskFromLayer((int)GameLayer.Platform));
+			Vector2 adjustedPos = this.GetTeleportPoint(5, GameUtil.GetLayerMaskFromLayer((int)LayerType.COLLIDE_PASSTHROUGH_ONLY));
 
 			this._rbProxy.position = adjustedPos;
 

@@ -47,7 +47,7 @@ public class TeleportLungeAttackBehaviour : LungeAttackBehaviour
 		randomDir.y = (this._verticalAttackDistance + Mathf.Lerp(-this._verticalAttackDistance * this._attackRandomness, this._verticalAttackDistance * this._attackRandomness, UnityEngine.Random.value)) * Mathf.Sign(0.5f - UnityEngine.Random.value);
 
 		// A wall between the target and that point clamps the position to the hit.
-		var rayResult = Physics2D.Linecast(tracker.position, leadPos + randomDir, GameUtil.GetLayerMaskFromLayer((int)GameLayer.GrabbableWalls));
+		var rayResult = Physics2D.Linecast(tracker.position, leadPos + randomDir, GameUtil.GetLayerMaskFromLayer((int)LayerType.HOOK_SHOT));
 
 		if (rayResult.collider == null)
 		{

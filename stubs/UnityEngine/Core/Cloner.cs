@@ -24,7 +24,7 @@ namespace UnityEngine
             if (sourceGo == null && original is Component comp) sourceGo = comp.gameObject;
             if (sourceGo == null) return CloneAsset(original);
 
-            var map = new Dictionary<Object, Object>();
+            var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             var pairs = new List<KeyValuePair<Component, Component>>();
             GameObject copy = CloneTree(sourceGo, map, pairs);
             copy.name = sourceGo.name + "(Clone)";
@@ -106,7 +106,7 @@ namespace UnityEngine
         static Object CloneAsset(Object original)
         {
             Object copy = (Object)Create(original.GetType());
-            var map = new Dictionary<Object, Object> { { original, copy } };
+            var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance) { { original, copy } };
             CopyFields(original, copy, map);
             copy.name = original.name + "(Clone)";
             return copy;
@@ -128,6 +128,25 @@ namespace UnityEngine
             foreach (FieldInfo f in SerializedFields(src.GetType()))
             {
                 f.SetValue(dst, CopyValue(f.GetValue(src), f.FieldType, map, depth));
+            }
+        }
+
+        // A new component's serialized fields that hold nothing get what the engine's serializer
+        // gives them: an empty string, array or list, or a new serializable object (UnityEvent...).
+        internal static void FillNulls(object target, int depth = 0)
+        {
+            foreach (FieldInfo f in SerializedFields(target.GetType()))
+            {
+                Type t = f.FieldType;
+                if (f.GetValue(target) != null || typeof(Object).IsAssignableFrom(t) || t.IsValueType) continue;
+                if (t == typeof(string)) f.SetValue(target, "");
+                else if (t.IsArray) f.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+                else if (depth < MaxDepth && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    object value = Activator.CreateInstance(t);
+                    if (!(value is IList)) FillNulls(value, depth + 1);
+                    f.SetValue(target, value);
+                }
             }
         }
 

@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component GetComponent(string type) { return go.GetComponent(type); }
         public Component[] GetComponents(Type type) { return go.GetComponents(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public void GetComponents<T>(List<T> results) { go.GetComponents(results); }
@@ -42,11 +41,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
         public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessageUpwards(methodName, value, options); }
-        public void BroadcastMessage(string methodName) { go.BroadcastMessage(methodName); }
-        public void BroadcastMessage(string methodName, object parameter) { go.BroadcastMessage(methodName, parameter); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { go.BroadcastMessage(methodName, options); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { go.BroadcastMessage(methodName, parameter, options); }
     }
 
     public class Behaviour : Component

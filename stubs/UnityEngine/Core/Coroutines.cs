@@ -88,6 +88,8 @@ namespace UnityEngine
         internal enum Phase { Fixed, Update, EndOfFrame }
 
         static List<Coroutine> running = new List<Coroutine>();
+        // Behaviours that may have coroutines running (rebuilt each frame), so stopping is cheap.
+        static HashSet<MonoBehaviour> owners = new HashSet<MonoBehaviour>(ReferenceEqualityComparer.Instance);
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
@@ -98,6 +100,7 @@ namespace UnityEngine
             }
             var c = new Coroutine { owner = owner, routine = routine, methodName = methodName };
             running.Add(c);
+            owners.Add(owner);
             Advance(c);
             return c;
         }
@@ -226,6 +229,7 @@ namespace UnityEngine
 
         internal static void StopAll(MonoBehaviour owner)
         {
+            if (!owners.Contains(owner)) return;
             foreach (Coroutine c in running.ToArray())
             {
                 if (c.owner == (object)owner) Kill(c);
@@ -246,6 +250,11 @@ namespace UnityEngine
                 if (Ready(c, phase)) Advance(c);
             }
             running.RemoveAll(c => c.done);
+            if (phase == Phase.EndOfFrame)
+            {
+                owners.Clear();
+                foreach (Coroutine c in running) owners.Add(c.owner);
+            }
         }
 
         static bool Ready(Coroutine c, Phase phase)
@@ -264,6 +273,7 @@ namespace UnityEngine
         internal static void Clear()
         {
             running = new List<Coroutine>();
+            owners.Clear();
         }
     }
 }

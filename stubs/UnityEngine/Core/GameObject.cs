@@ -103,6 +103,7 @@ namespace UnityEngine
                 return ReplaceTransform(type);
             }
             Component c = (Component)Activator.CreateInstance(type, true);
+            Cloner.FillNulls(c);
             Attach(c);
             Messages.Refresh(c);
             return c;
@@ -139,14 +140,6 @@ namespace UnityEngine
                 if (c is T found) return found;
             }
             return default(T);
-        }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                if (c.GetType().Name == type || c.GetType().FullName == type) return c;
-            }
-            return null;
         }
         public Component[] GetComponents(Type type)
         {
@@ -301,40 +294,6 @@ namespace UnityEngine
             }
         }
 
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = false;
-            for (Transform t = transformComponent; t != null; t = t.parentTransform)
-            {
-                if (t.go.Deliver(methodName, value, value != null)) received = true;
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName) { Broadcast(methodName, null, false, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { Broadcast(methodName, parameter, true, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { Broadcast(methodName, null, false, options); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Broadcast(methodName, parameter, true, options); }
-
-        void Broadcast(string methodName, object value, bool hasValue, SendMessageOptions options)
-        {
-            bool received = BroadcastTree(methodName, value, hasValue);
-            if (!received && options == SendMessageOptions.RequireReceiver && IsLive)
-            {
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        bool BroadcastTree(string methodName, object value, bool hasValue)
-        {
-            bool received = Deliver(methodName, value, hasValue);
-            foreach (Transform child in transformComponent.children.ToArray())
-            {
-                if (child.go.BroadcastTree(methodName, value, hasValue)) received = true;
-            }
-            return received;
-        }
-
         // ---- finding objects (active ones in loaded scenes) ----
 
         static IEnumerable<GameObject> ActiveObjects()
@@ -345,34 +304,6 @@ namespace UnityEngine
             }
         }
 
-        // A name, or a path with '/' from a root object ("/Root/Child" or "Root/Child").
-        public static GameObject Find(string name)
-        {
-            if (name == null) return null;
-            if (name.IndexOf('/') < 0)
-            {
-                foreach (GameObject g in ActiveObjects())
-                {
-                    if (g.name == name) return g;
-                }
-                return null;
-            }
-            bool fromRoot = name.StartsWith("/");
-            string path = name.TrimStart('/');
-            int cut = path.IndexOf('/');
-            string first = cut < 0 ? path : path.Substring(0, cut);
-            string rest = cut < 0 ? null : path.Substring(cut + 1);
-            foreach (GameObject g in ActiveObjects())
-            {
-                if (g.name != first) continue;
-                if (fromRoot && g.transform.parent != null) continue;
-                if (rest == null) return g;
-                Transform found = g.transform.Find(rest);
-                if (found != null && found.go.activeInHierarchy) return found.go;
-            }
-            return null;
-        }
-
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject g in ActiveObjects())
@@ -381,7 +312,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             var list = new List<GameObject>();

@@ -36,7 +36,8 @@ namespace UnityEngine
             Object asset;
             if (cache.TryGetValue(key, out asset) && asset != null) return asset;
             if (type.IsAbstract || typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject)) return null;
-            asset = (Object)Activator.CreateInstance(type, true);
+            try { asset = (Object)Activator.CreateInstance(type, true); }
+            catch (MissingMethodException) { return null; }
             asset.name = Path.GetFileNameWithoutExtension(file);
             cache[key] = asset;
             return asset;

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform parentTransform;
@@ -32,19 +30,11 @@ namespace UnityEngine
             }
         }
 
-        public bool hasChanged { get; set; } = true;
-
         // ---- local values ----
 
-        public Vector3 localPosition { get { return localPos; } set { localPos = value; hasChanged = true; } }
-        public Quaternion localRotation { get { return localRot; } set { localRot = value; hasChanged = true; } }
-        public Vector3 localScale { get { return localScl; } set { localScl = value; hasChanged = true; } }
-        public Vector3 localEulerAngles
-        {
-            get { return localRot.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
-        }
-
+        public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
+        public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
+        public Vector3 localScale { get { return localScl; } set { localScl = value; } }
         // ---- world values (through the parent chain) ----
 
         public Vector3 position
@@ -68,72 +58,34 @@ namespace UnityEngine
             get { return parentTransform == null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); }
         }
 
-        public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
-        public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+        public Vector3 right { get { return rotation * Vector3.right; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 inParent = localPos + localRot * Vector3.Scale(localScl, p);
             return parentTransform == null ? inParent : parentTransform.TransformPoint(inParent);
         }
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 inParent = parentTransform == null ? p : parentTransform.InverseTransformPoint(p);
             return Divide(Quaternion.Inverse(localRot) * (inParent - localPos), localScl);
         }
-        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v)
-        {
-            Vector3 inParent = localRot * Vector3.Scale(localScl, v);
-            return parentTransform == null ? inParent : parentTransform.TransformVector(inParent);
-        }
-        public Vector3 InverseTransformVector(Vector3 v)
-        {
-            Vector3 inParent = parentTransform == null ? v : parentTransform.InverseTransformVector(v);
-            return Divide(Quaternion.Inverse(localRot) * inParent, localScl);
-        }
-
         static Vector3 Divide(Vector3 v, Vector3 s)
         {
             return new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
         }
 
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-        public void Translate(Vector3 translation, Space relativeTo)
+        public void Rotate(Vector3 axis, float angle)
         {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-        public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-
-        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
-        public void Rotate(Vector3 eulers, Space relativeTo)
-        {
-            Quaternion r = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = localRot * r;
-            else rotation = r * rotation;
-        }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-        public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
-        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            if (relativeTo == Space.Self) localRotation = localRot * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+            localRotation = localRot * Quaternion.AngleAxis(angle, axis);
         }
 
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        public void LookAt(Vector3 worldPosition)
         {
             Vector3 dir = worldPosition - position;
-            if (dir != Vector3.zero) rotation = Quaternion.LookRotation(dir, worldUp);
+            if (dir != Vector3.zero) rotation = Quaternion.LookRotation(dir, Vector3.up);
         }
 
         // ---- hierarchy ----
@@ -181,7 +133,6 @@ namespace UnityEngine
                 Vector3 parentScale = p == null ? Vector3.one : p.lossyScale;
                 localScale = Divide(worldScale, parentScale);
             }
-            hasChanged = true;
             if (wasLive != go.IsLive) Messages.RefreshTree(go);
         }
 
@@ -197,26 +148,7 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
 
-        // A child name, or a path of names separated by '/'.
-        public Transform Find(string n)
-        {
-            Transform t = this;
-            foreach (string part in n.Split('/'))
-            {
-                if (part.Length == 0) continue;
-                Transform next = null;
-                foreach (Transform c in t.children)
-                {
-                    if (c.go.name == part) { next = c; break; }
-                }
-                if (next == null) return null;
-                t = next;
-            }
-            return t;
-        }
-
-        public int GetSiblingIndex() { return parentTransform == null ? Siblings().IndexOf(go) : parentTransform.children.IndexOf(this); }
-        public void SetSiblingIndex(int index)
+        void SetSiblingIndex(int index)
         {
             if (parentTransform == null)
             {
@@ -235,11 +167,6 @@ namespace UnityEngine
         List<GameObject> Siblings()
         {
             return go.sceneData != null ? go.sceneData.roots : new List<GameObject> { go };
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in children.ToArray()) c.SetParent(null, true);
         }
 
         // True for this transform itself and for anything below p.

@@ -12,19 +12,13 @@ namespace UnityEngine
     {
         [SerializeField] private bool m_IsTrigger;
         [SerializeField] private bool m_UsedByEffector;
-        [SerializeField] private bool m_UsedByComposite;
         [SerializeField] private Vector2 m_Offset;
         [SerializeField] private PhysicsMaterial2D m_Material;
-        [SerializeField] private float m_Density = 1f;
 
         public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
         public bool usedByEffector { get { return m_UsedByEffector; } set { m_UsedByEffector = value; } }
-        public bool usedByComposite { get { return m_UsedByComposite; } set { m_UsedByComposite = value; } }
-        public Vector2 offset { get { return m_Offset; } set { m_Offset = value; } }
+        public Vector2 offset { get { return m_Offset; } set { m_Offset = value; ShapeChanged(); } }
         public PhysicsMaterial2D sharedMaterial { get { return m_Material; } set { m_Material = value; } }
-        public float density { get { return m_Density; } set { m_Density = value; } }
-        public float friction { get { return m_Material != null ? m_Material.friction : 0.4f; } }
-        public float bounciness { get { return m_Material != null ? m_Material.bounciness : 0f; } }
 
         /// <summary>The Rigidbody2D on this object or the nearest parent.</summary>
         public Rigidbody2D attachedRigidbody
@@ -43,10 +37,36 @@ namespace UnityEngine
         /// <summary>Adds this collider's convex world-space pieces.</summary>
         internal abstract void BuildParts(List<ShapePart> parts);
 
+        // World pieces are kept until the transform's world placement or a shape setting changes.
+        // Callers only read them.
+        private List<ShapePart> _parts;
+        private Vector3 _partsPosition, _partsScale;
+        private Quaternion _partsRotation;
+        private int _partsVersion = -1;
+        private int _shapeVersion;
+
+        internal void ShapeChanged() { _shapeVersion++; }
+
         internal List<ShapePart> GetParts()
         {
+            if (gameObject == null) return new List<ShapePart>();
+            Transform t = transform;
+            Vector3 p = t.position, sc = t.lossyScale;
+            Quaternion r = t.rotation;
+            if (_parts != null && _partsVersion == _shapeVersion &&
+                p.x == _partsPosition.x && p.y == _partsPosition.y && p.z == _partsPosition.z &&
+                sc.x == _partsScale.x && sc.y == _partsScale.y && sc.z == _partsScale.z &&
+                r.x == _partsRotation.x && r.y == _partsRotation.y && r.z == _partsRotation.z && r.w == _partsRotation.w)
+            {
+                return _parts;
+            }
             List<ShapePart> parts = new List<ShapePart>(1);
-            if (gameObject != null) BuildParts(parts);
+            BuildParts(parts);
+            _parts = parts;
+            _partsPosition = p;
+            _partsScale = sc;
+            _partsRotation = r;
+            _partsVersion = _shapeVersion;
             return parts;
         }
 
@@ -99,49 +119,10 @@ namespace UnityEngine
             return false;
         }
 
-        public Vector2 ClosestPoint(Vector2 position)
-        {
-            Vector2 best = position;
-            float bestD = float.MaxValue;
-            foreach (ShapePart part in GetParts())
-            {
-                Vector2 c = Shapes2D.ClosestPoint(part, position);
-                float d = (c - position).sqrMagnitude;
-                if (d < bestD) { bestD = d; best = c; }
-            }
-            return best;
-        }
-
-        public ColliderDistance2D Distance(Collider2D collider)
-        {
-            ColliderDistance2D result = new ColliderDistance2D();
-            if (collider == null || collider == this) return result;
-            float sep; Vector2 n; Vector2 pa, pb;
-            if (!Physics2D.Separation(GetParts(), collider.GetParts(), out sep, out n, out pa, out pb)) return result;
-            result.isValid = true;
-            result.distance = sep;
-            result.normal = n;
-            result.pointA = pa;
-            result.pointB = pb;
-            return result;
-        }
-
         /// <summary>True when the last physics step found this collider in contact with the other (trigger or not).</summary>
         public bool IsTouching(Collider2D collider)
         {
             return Physics2D.IsTouching(this, collider);
-        }
-
-        public bool IsTouching(Collider2D collider, ContactFilter2D contactFilter)
-        {
-            return Physics2D.IsTouching(this, collider) && !Physics2D.FilteredOut(collider, contactFilter);
-        }
-
-        public bool IsTouching(ContactFilter2D contactFilter)
-        {
-            foreach (Collider2D other in Physics2D.TouchingList(this))
-                if (!Physics2D.FilteredOut(other, contactFilter)) return true;
-            return false;
         }
 
         public bool IsTouchingLayers()
@@ -156,39 +137,13 @@ namespace UnityEngine
             return false;
         }
 
-        public int OverlapCollider(ContactFilter2D contactFilter, Collider2D[] results)
-        {
-            List<Collider2D> found = Physics2D.OverlapParts(GetParts(), contactFilter, this);
-            return Physics2D.CopyResults(found, results);
-        }
-
-        public int Cast(Vector2 direction, RaycastHit2D[] results)
-        {
-            return Cast(direction, results, float.PositiveInfinity, true);
-        }
-
-        public int Cast(Vector2 direction, RaycastHit2D[] results, float distance)
-        {
-            return Cast(direction, results, distance, true);
-        }
-
-        public int Cast(Vector2 direction, RaycastHit2D[] results, float distance, bool ignoreSiblingColliders)
+        public int Cast(Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity, bool ignoreSiblingColliders = true)
         {
             ContactFilter2D filter = ContactFilter2D.FromMask(Physics2D.GetLayerCollisionMask(gameObject.layer), Physics2D.queriesHitTriggers);
             return Cast(direction, filter, results, distance, ignoreSiblingColliders);
         }
 
-        public int Cast(Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results)
-        {
-            return Cast(direction, contactFilter, results, float.PositiveInfinity, true);
-        }
-
-        public int Cast(Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance)
-        {
-            return Cast(direction, contactFilter, results, distance, true);
-        }
-
-        public int Cast(Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance, bool ignoreSiblingColliders)
+        public int Cast(Vector2 direction, ContactFilter2D contactFilter, RaycastHit2D[] results, float distance = float.PositiveInfinity, bool ignoreSiblingColliders = true)
         {
             if (!IsLive) return 0;
             List<RaycastHit2D> hits = Physics2D.CastParts(GetParts(), direction, distance, contactFilter, this, ignoreSiblingColliders);
@@ -200,11 +155,9 @@ namespace UnityEngine
     {
         [SerializeField] private Vector2 m_Size = new Vector2(1f, 1f);
         [SerializeField] private float m_EdgeRadius;
-        [SerializeField] private bool m_AutoTiling;
 
-        public Vector2 size { get { return m_Size; } set { m_Size = value; } }
-        public float edgeRadius { get { return m_EdgeRadius; } set { m_EdgeRadius = value; } }
-        public bool autoTiling { get { return m_AutoTiling; } set { m_AutoTiling = value; } }
+        public Vector2 size { get { return m_Size; } set { m_Size = value; ShapeChanged(); } }
+        public float edgeRadius { get { return m_EdgeRadius; } set { m_EdgeRadius = value; ShapeChanged(); } }
 
         internal override void BuildParts(List<ShapePart> parts)
         {
@@ -224,7 +177,7 @@ namespace UnityEngine
     {
         [SerializeField] private float m_Radius = 0.5f;
 
-        public float radius { get { return m_Radius; } set { m_Radius = value; } }
+        public float radius { get { return m_Radius; } set { m_Radius = value; ShapeChanged(); } }
 
         internal override void BuildParts(List<ShapePart> parts)
         {
@@ -238,8 +191,8 @@ namespace UnityEngine
         [SerializeField] private Vector2 m_Size = new Vector2(0.5f, 1f);
         [SerializeField] private CapsuleDirection2D m_Direction = CapsuleDirection2D.Vertical;
 
-        public Vector2 size { get { return m_Size; } set { m_Size = value; } }
-        public CapsuleDirection2D direction { get { return m_Direction; } set { m_Direction = value; } }
+        public Vector2 size { get { return m_Size; } set { m_Size = value; ShapeChanged(); } }
+        public CapsuleDirection2D direction { get { return m_Direction; } set { m_Direction = value; ShapeChanged(); } }
 
         internal override void BuildParts(List<ShapePart> parts)
         {
@@ -255,52 +208,20 @@ namespace UnityEngine
 
     public class PolygonCollider2D : Collider2D
     {
-        [SerializeField] private Vector2[][] m_Paths = new Vector2[][] { new Vector2[0] };
+        [SerializeField] private Vector2[] m_Points = new Vector2[0];
 
         public Vector2[] points
         {
-            get { return (Vector2[])m_Paths[0].Clone(); }
-            set { SetPath(0, value); }
-        }
-
-        public int pathCount
-        {
-            get { return m_Paths.Length; }
-            set
-            {
-                int count = Math.Max(1, value);
-                Vector2[][] paths = new Vector2[count][];
-                for (int i = 0; i < count; i++) paths[i] = i < m_Paths.Length ? m_Paths[i] : new Vector2[0];
-                m_Paths = paths;
-            }
-        }
-
-        public Vector2[] GetPath(int index) { return (Vector2[])m_Paths[index].Clone(); }
-
-        public void SetPath(int index, Vector2[] points)
-        {
-            // A new outer array each time, so copies made by Instantiate never share a change.
-            Vector2[][] paths = (Vector2[][])m_Paths.Clone();
-            paths[index] = points != null ? (Vector2[])points.Clone() : new Vector2[0];
-            m_Paths = paths;
-        }
-
-        public int GetTotalPointCount()
-        {
-            int n = 0;
-            foreach (Vector2[] path in m_Paths) n += path.Length;
-            return n;
+            get { return (Vector2[])m_Points.Clone(); }
+            set { m_Points = value != null ? (Vector2[])value.Clone() : new Vector2[0]; ShapeChanged(); }
         }
 
         internal override void BuildParts(List<ShapePart> parts)
         {
-            foreach (Vector2[] path in m_Paths)
-            {
-                if (path == null || path.Length == 0) continue;
-                Vector2[] world = new Vector2[path.Length];
-                for (int i = 0; i < path.Length; i++) world[i] = WorldPoint(path[i] + offset);
-                Shapes2D.AddPolygon(parts, world, 0f);
-            }
+            if (m_Points.Length == 0) return;
+            Vector2[] world = new Vector2[m_Points.Length];
+            for (int i = 0; i < m_Points.Length; i++) world[i] = WorldPoint(m_Points[i] + offset);
+            Shapes2D.AddPolygon(parts, world, 0f);
         }
     }
 
@@ -312,12 +233,10 @@ namespace UnityEngine
         public Vector2[] points
         {
             get { return (Vector2[])m_Points.Clone(); }
-            set { m_Points = value != null ? (Vector2[])value.Clone() : new Vector2[0]; }
+            set { m_Points = value != null ? (Vector2[])value.Clone() : new Vector2[0]; ShapeChanged(); }
         }
 
-        public int pointCount { get { return m_Points.Length; } }
-        public int edgeCount { get { return Math.Max(0, m_Points.Length - 1); } }
-        public float edgeRadius { get { return m_EdgeRadius; } set { m_EdgeRadius = value; } }
+        public float edgeRadius { get { return m_EdgeRadius; } set { m_EdgeRadius = value; ShapeChanged(); } }
 
         internal override void BuildParts(List<ShapePart> parts)
         {

@@ -10,9 +10,7 @@ namespace UnityEngine
     /// </summary>
     public static partial class Physics2D
     {
-        public const int AllLayers = -1;
-        public const int IgnoreRaycastLayer = 1 << 2;
-        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+        internal const int AllLayers = -1;
 
         const float OverlapTolerance = 1e-5f;
 
@@ -75,11 +73,6 @@ namespace UnityEngine
             if (ReferenceEquals(collider1, null) || ReferenceEquals(collider2, null)) return false;
             HashSet<Collider2D> set;
             return s_IgnoredPairs.TryGetValue(collider1, out set) && set.Contains(collider2);
-        }
-
-        public static void IgnoreLayerCollision(int layer1, int layer2)
-        {
-            IgnoreLayerCollision(layer1, layer2, true);
         }
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
@@ -169,14 +162,10 @@ namespace UnityEngine
             return list;
         }
 
-        /// <summary>True when the contact filter leaves this collider out (triggers, layers, depth).</summary>
+        /// <summary>True when the contact filter leaves this collider out (triggers, layers).</summary>
         internal static bool FilteredOut(Collider2D c, ContactFilter2D filter)
         {
-            if (c == null) return true;
-            if (!filter.useTriggers && c.isTrigger) return true;
-            if (filter.IsFilteringLayerMask(c.gameObject)) return true;
-            if (filter.IsFilteringDepth(c.gameObject)) return true;
-            return false;
+            return c == null || filter.FiltersOut(c);
         }
 
         internal static ContactFilter2D MaskFilter(int layerMask)
@@ -269,7 +258,7 @@ namespace UnityEngine
                 }
                 if (!found) continue;
                 if (bestT <= 0f && !queriesStartInColliders) continue;
-                if (filter.IsFilteringNormalAngle(bestN)) continue;
+                if (filter.FiltersOutNormal(bestN)) continue;
                 RaycastHit2D hit = new RaycastHit2D();
                 hit.m_Collider = c;
                 hit.m_Point = origin + d * bestT;
@@ -283,16 +272,6 @@ namespace UnityEngine
             return hits;
         }
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
-        {
-            return Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance)
-        {
-            return Raycast(origin, direction, distance, DefaultRaycastLayers);
-        }
-
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             List<RaycastHit2D> hits = RayHits(origin, direction, distance, MaskFilter(layerMask));
@@ -304,36 +283,16 @@ namespace UnityEngine
             return CopyResults(RayHits(origin, direction, distance, MaskFilter(layerMask)), results);
         }
 
-        public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results, float distance)
-        {
-            return RaycastNonAlloc(origin, direction, results, distance, DefaultRaycastLayers);
-        }
-
-        public static int RaycastNonAlloc(Vector2 origin, Vector2 direction, RaycastHit2D[] results)
-        {
-            return RaycastNonAlloc(origin, direction, results, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
         static List<RaycastHit2D> LineHits(Vector2 start, Vector2 end, int layerMask)
         {
             Vector2 delta = end - start;
             return RayHits(start, delta, delta.magnitude, MaskFilter(layerMask));
         }
 
-        public static RaycastHit2D Linecast(Vector2 start, Vector2 end)
-        {
-            return Linecast(start, end, DefaultRaycastLayers);
-        }
-
         public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask)
         {
             List<RaycastHit2D> hits = LineHits(start, end, layerMask);
             return hits.Count > 0 ? hits[0] : new RaycastHit2D();
-        }
-
-        public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end)
-        {
-            return LinecastAll(start, end, DefaultRaycastLayers);
         }
 
         public static RaycastHit2D[] LinecastAll(Vector2 start, Vector2 end, int layerMask)
@@ -411,7 +370,7 @@ namespace UnityEngine
                 }
                 if (!found) continue;
                 if (bestT <= 0f && !queriesStartInColliders) continue;
-                if (filter.IsFilteringNormalAngle(bestN)) continue;
+                if (filter.FiltersOutNormal(bestN)) continue;
                 RaycastHit2D hit = new RaycastHit2D();
                 hit.m_Collider = c;
                 hit.m_Point = bestPoint;
@@ -438,20 +397,10 @@ namespace UnityEngine
             return CastParts(One(circle), direction, distance, MaskFilter(layerMask), null, false).ToArray();
         }
 
-        public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance)
-        {
-            return CircleCastAll(origin, radius, direction, distance, DefaultRaycastLayers);
-        }
-
         public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance, int layerMask)
         {
             List<RaycastHit2D> hits = CastParts(One(Shapes2D.Box(origin, size, angle)), direction, distance, MaskFilter(layerMask), null, false);
             return hits.Count > 0 ? hits[0] : new RaycastHit2D();
-        }
-
-        public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance)
-        {
-            return BoxCast(origin, size, angle, direction, distance, DefaultRaycastLayers);
         }
 
         // ---------------------------------------------------------------- overlaps
@@ -492,11 +441,6 @@ namespace UnityEngine
             return found;
         }
 
-        public static Collider2D OverlapPoint(Vector2 point)
-        {
-            return OverlapPoint(point, DefaultRaycastLayers);
-        }
-
         public static Collider2D OverlapPoint(Vector2 point, int layerMask)
         {
             return First(PointHits(point, layerMask));
@@ -505,16 +449,6 @@ namespace UnityEngine
         public static int OverlapPointNonAlloc(Vector2 point, Collider2D[] results, int layerMask)
         {
             return CopyResults(PointHits(point, layerMask), results);
-        }
-
-        public static int OverlapPointNonAlloc(Vector2 point, Collider2D[] results)
-        {
-            return OverlapPointNonAlloc(point, results, DefaultRaycastLayers);
-        }
-
-        public static Collider2D OverlapCircle(Vector2 point, float radius)
-        {
-            return OverlapCircle(point, radius, DefaultRaycastLayers);
         }
 
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask)
@@ -527,19 +461,9 @@ namespace UnityEngine
             return CopyResults(OverlapParts(One(new ShapePart(new[] { point }, radius)), MaskFilter(layerMask), null), results);
         }
 
-        public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results)
-        {
-            return OverlapCircleNonAlloc(point, radius, results, DefaultRaycastLayers);
-        }
-
         public static int OverlapBoxNonAlloc(Vector2 point, Vector2 size, float angle, Collider2D[] results, int layerMask)
         {
             return CopyResults(OverlapParts(One(Shapes2D.Box(point, size, angle)), MaskFilter(layerMask), null), results);
-        }
-
-        public static int OverlapBoxNonAlloc(Vector2 point, Vector2 size, float angle, Collider2D[] results)
-        {
-            return OverlapBoxNonAlloc(point, size, angle, results, DefaultRaycastLayers);
         }
 
         public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask)
@@ -548,19 +472,9 @@ namespace UnityEngine
             return First(OverlapParts(One(Shapes2D.Box((min + max) * 0.5f, max - min, 0f)), MaskFilter(layerMask), null));
         }
 
-        public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB)
-        {
-            return OverlapArea(pointA, pointB, DefaultRaycastLayers);
-        }
-
         public static Collider2D[] OverlapCapsuleAll(Vector2 point, Vector2 size, CapsuleDirection2D direction, float angle, int layerMask)
         {
             return OverlapParts(One(Shapes2D.Capsule(point, size, direction, angle)), MaskFilter(layerMask), null).ToArray();
-        }
-
-        public static Collider2D[] OverlapCapsuleAll(Vector2 point, Vector2 size, CapsuleDirection2D direction, float angle)
-        {
-            return OverlapCapsuleAll(point, size, direction, angle, DefaultRaycastLayers);
         }
 
         // ---------------------------------------------------------------- contacts of the last step

@@ -80,6 +80,8 @@ namespace UnityEngine
                 sc.body = c.attachedRigidbody;
                 sc.parts = c.GetParts();
                 if (sc.parts.Count == 0) continue;
+                // Pieces of bodies are moved by the solver: work on copies, not the collider's own.
+                if (sc.body != null) sc.parts = CopyParts(sc.parts);
                 PartsBounds(sc.parts, out sc.min, out sc.max);
                 sc.trigger = c.isTrigger;
                 colliders.Add(sc);
@@ -88,6 +90,19 @@ namespace UnityEngine
             Resolve(colliders);
             UpdateContacts(colliders, velocities);
             return true;
+        }
+
+        /// <summary>Sorted by left edge, pairs that overlap in x sit next to each other (sweep and prune).</summary>
+        static void SortByMinX(List<StepCollider> list)
+        {
+            list.Sort((p, q) => p.min.x.CompareTo(q.min.x));
+        }
+
+        static List<ShapePart> CopyParts(List<ShapePart> parts)
+        {
+            List<ShapePart> copy = new List<ShapePart>(parts.Count);
+            foreach (ShapePart p in parts) copy.Add(new ShapePart((Vector2[])p.v.Clone(), p.r));
+            return copy;
         }
 
         static bool IsDynamic(Rigidbody2D body)
@@ -115,9 +130,10 @@ namespace UnityEngine
             for (int iteration = 0; iteration < SolverIterations; iteration++)
             {
                 bool moved = false;
+                SortByMinX(solids);
                 for (int i = 0; i < solids.Count; i++)
                 {
-                    for (int j = i + 1; j < solids.Count; j++)
+                    for (int j = i + 1; j < solids.Count && solids[j].min.x <= solids[i].max.x; j++)
                     {
                         StepCollider a = solids[i], b = solids[j];
                         bool dynA = IsDynamic(a.body), dynB = IsDynamic(b.body);
@@ -184,9 +200,10 @@ namespace UnityEngine
         {
             Dictionary<PairKey, Contact> current = new Dictionary<PairKey, Contact>();
             float solidReach = defaultContactOffset * 2f;
+            SortByMinX(colliders);
             for (int i = 0; i < colliders.Count; i++)
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                for (int j = i + 1; j < colliders.Count && colliders[j].min.x <= colliders[i].max.x + solidReach; j++)
                 {
                     StepCollider a = colliders[i], b = colliders[j];
                     if (!MakesContact(a, b)) continue;
@@ -331,7 +348,6 @@ namespace UnityEngine
                 point.m_Separation = c.separation;
                 point.m_Collider = other;
                 point.m_OtherCollider = self;
-                point.m_RelativeVelocity = collision.m_RelativeVelocity;
                 collision.m_Contacts = new[] { point };
             }
             return collision;

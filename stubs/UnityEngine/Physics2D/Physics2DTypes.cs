@@ -26,16 +26,11 @@ namespace UnityEngine
 
     public enum CapsuleDirection2D { Vertical = 0, Horizontal = 1 }
 
-    public enum SimulationMode2D { FixedUpdate = 0, Update = 1, Script = 2 }
-
     /// <summary>Friction and bounciness held for colliders; the plain solver does not use them.</summary>
     public class PhysicsMaterial2D : Object
     {
         public float friction = 0.4f;
         public float bounciness;
-
-        public PhysicsMaterial2D() { }
-        public PhysicsMaterial2D(string name) { this.name = name; }
     }
 
     /// <summary>One hit of a ray, line or shape cast.</summary>
@@ -48,11 +43,11 @@ namespace UnityEngine
         internal float m_Fraction;
         internal Collider2D m_Collider;
 
-        public Vector2 point { get { return m_Point; } set { m_Point = value; } }
-        public Vector2 normal { get { return m_Normal; } set { m_Normal = value; } }
-        public Vector2 centroid { get { return m_Centroid; } set { m_Centroid = value; } }
-        public float distance { get { return m_Distance; } set { m_Distance = value; } }
-        public float fraction { get { return m_Fraction; } set { m_Fraction = value; } }
+        public Vector2 point { get { return m_Point; } }
+        public Vector2 normal { get { return m_Normal; } }
+        public Vector2 centroid { get { return m_Centroid; } }
+        public float distance { get { return m_Distance; } }
+        public float fraction { get { return m_Fraction; } }
         public Collider2D collider { get { return m_Collider; } }
         public Rigidbody2D rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 
@@ -74,7 +69,6 @@ namespace UnityEngine
     {
         internal Vector2 m_Point;
         internal Vector2 m_Normal;
-        internal Vector2 m_RelativeVelocity;
         internal float m_Separation;
         internal Collider2D m_Collider;
         internal Collider2D m_OtherCollider;
@@ -83,12 +77,9 @@ namespace UnityEngine
         /// <summary>Points from the incoming collider towards the receiving one.</summary>
         public Vector2 normal { get { return m_Normal; } }
         public float separation { get { return m_Separation; } }
-        public Vector2 relativeVelocity { get { return m_RelativeVelocity; } }
         public Collider2D collider { get { return m_Collider; } }
         public Collider2D otherCollider { get { return m_OtherCollider; } }
         public Rigidbody2D rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
-        public Rigidbody2D otherRigidbody { get { return m_OtherCollider != null ? m_OtherCollider.attachedRigidbody : null; } }
-        public bool enabled { get { return true; } }
     }
 
     /// <summary>What OnCollisionEnter2D/Stay2D/Exit2D receive: "collider" is the incoming one.</summary>
@@ -150,32 +141,17 @@ namespace UnityEngine
     {
         public bool useTriggers;
         public bool useLayerMask;
-        public bool useDepth;
-        public bool useOutsideDepth;
         public bool useNormalAngle;
-        public bool useOutsideNormalAngle;
         public LayerMask layerMask;
-        public float minDepth;
-        public float maxDepth;
         public float minNormalAngle;
         public float maxNormalAngle;
-
-        public bool isFiltering
-        {
-            get { return !useTriggers || useLayerMask || useDepth || useNormalAngle; }
-        }
 
         public ContactFilter2D NoFilter()
         {
             useTriggers = true;
             useLayerMask = false;
             layerMask = -1;
-            useDepth = false;
-            useOutsideDepth = false;
-            minDepth = float.NegativeInfinity;
-            maxDepth = float.PositiveInfinity;
             useNormalAngle = false;
-            useOutsideNormalAngle = false;
             minNormalAngle = 0f;
             maxNormalAngle = 359.9999f;
             return this;
@@ -187,46 +163,20 @@ namespace UnityEngine
             useLayerMask = true;
         }
 
-        public void ClearLayerMask() { useLayerMask = false; }
-
-        public void SetDepth(float minDepth, float maxDepth)
+        internal bool FiltersOut(Collider2D collider)
         {
-            this.minDepth = minDepth;
-            this.maxDepth = maxDepth;
-            useDepth = true;
+            if (!useTriggers && collider.isTrigger) return true;
+            return useLayerMask && (((int)layerMask) & (1 << collider.gameObject.layer)) == 0;
         }
 
-        public void ClearDepth() { useDepth = false; }
-
-        public void SetNormalAngle(float minNormalAngle, float maxNormalAngle)
-        {
-            this.minNormalAngle = minNormalAngle;
-            this.maxNormalAngle = maxNormalAngle;
-            useNormalAngle = true;
-        }
-
-        public void ClearNormalAngle() { useNormalAngle = false; }
-
-        public bool IsFilteringTrigger(Collider2D collider) { return !useTriggers && collider.isTrigger; }
-
-        public bool IsFilteringLayerMask(GameObject obj) { return useLayerMask && (((int)layerMask) & (1 << obj.layer)) == 0; }
-
-        public bool IsFilteringDepth(GameObject obj)
-        {
-            if (!useDepth) return false;
-            float z = obj.transform.position.z;
-            bool inside = z >= Mathf.Min(minDepth, maxDepth) && z <= Mathf.Max(minDepth, maxDepth);
-            return useOutsideDepth ? inside : !inside;
-        }
-
-        public bool IsFilteringNormalAngle(Vector2 normal)
+        internal bool FiltersOutNormal(Vector2 normal)
         {
             if (!useNormalAngle) return false;
             float angle = Mathf.Atan2(normal.y, normal.x) * Mathf.Rad2Deg;
             if (angle < 0f) angle += 360f;
-            float lo = minNormalAngle, hi = maxNormalAngle;
-            bool inside = lo <= hi ? (angle >= lo && angle <= hi) : (angle >= lo || angle <= hi);
-            return useOutsideNormalAngle ? inside : !inside;
+            return minNormalAngle <= maxNormalAngle
+                ? angle < minNormalAngle || angle > maxNormalAngle
+                : angle < minNormalAngle && angle > maxNormalAngle;
         }
 
         internal static ContactFilter2D FromMask(int mask, bool hitTriggers)
@@ -236,16 +186,5 @@ namespace UnityEngine
             filter.SetLayerMask(mask);
             return filter;
         }
-    }
-
-    /// <summary>Result of Collider2D.Distance: separation between two colliders (negative when overlapping).</summary>
-    public struct ColliderDistance2D
-    {
-        public Vector2 pointA;
-        public Vector2 pointB;
-        public Vector2 normal;
-        public float distance;
-        public bool isValid;
-        public bool isOverlapped { get { return distance < 0f; } }
     }
 }

@@ -22,15 +22,11 @@ namespace UnityEngine
         [SerializeField] private CollisionDetectionMode2D m_CollisionDetection;
         [SerializeField] private RigidbodySleepMode2D m_SleepingMode = RigidbodySleepMode2D.StartAwake;
         [SerializeField] private bool m_UseFullKinematicContacts;
-        [SerializeField] private bool m_UseAutoMass;
-        [SerializeField] private PhysicsMaterial2D m_Material;
 
         private Vector2 _velocity;
         private float _angularVelocity;
         private Vector2 _force;
-        private float _torque;
         private Vector2 _centerOfMass;
-        private float _inertia = 1f;
         private bool _sleeping;
         private bool _hasMovePosition;
         private Vector2 _movePosition;
@@ -53,22 +49,10 @@ namespace UnityEngine
         public float gravityScale { get { return m_GravityScale; } set { m_GravityScale = value; } }
         public RigidbodyConstraints2D constraints { get { return m_Constraints; } set { m_Constraints = value; } }
 
-        public bool freezeRotation
-        {
-            get { return (m_Constraints & RigidbodyConstraints2D.FreezeRotation) != 0; }
-            set
-            {
-                if (value) m_Constraints |= RigidbodyConstraints2D.FreezeRotation;
-                else m_Constraints &= ~RigidbodyConstraints2D.FreezeRotation;
-            }
-        }
-
         public RigidbodyInterpolation2D interpolation { get { return m_Interpolate; } set { m_Interpolate = value; } }
         public CollisionDetectionMode2D collisionDetectionMode { get { return m_CollisionDetection; } set { m_CollisionDetection = value; } }
         public RigidbodySleepMode2D sleepMode { get { return m_SleepingMode; } set { m_SleepingMode = value; } }
         public bool useFullKinematicContacts { get { return m_UseFullKinematicContacts; } set { m_UseFullKinematicContacts = value; } }
-        public bool useAutoMass { get { return m_UseAutoMass; } set { m_UseAutoMass = value; } }
-        public PhysicsMaterial2D sharedMaterial { get { return m_Material; } set { m_Material = value; } }
 
         public Vector2 velocity
         {
@@ -81,8 +65,6 @@ namespace UnityEngine
             get { return _angularVelocity; }
             set { _angularVelocity = value; _sleeping = false; }
         }
-
-        public float inertia { get { return _inertia; } set { _inertia = Math.Max(0.0001f, value); } }
 
         public Vector2 centerOfMass { get { return _centerOfMass; } set { _centerOfMass = value; } }
 
@@ -144,57 +126,11 @@ namespace UnityEngine
             _sleeping = false;
         }
 
-        public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force)
-        {
-            Vector3 world = transform.TransformDirection(new Vector3(relativeForce.x, relativeForce.y, 0f));
-            AddForce(new Vector2(world.x, world.y), mode);
-        }
-
-        public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force)
-        {
-            AddForce(force, mode);
-            Vector2 arm = position - worldCenterOfMass;
-            AddTorque(arm.x * force.y - arm.y * force.x, mode);
-        }
-
-        public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force)
-        {
-            if (m_BodyType != RigidbodyType2D.Dynamic) return;
-            if (mode == ForceMode2D.Impulse) angularVelocity = _angularVelocity + torque / _inertia * Mathf.Rad2Deg;
-            else _torque += torque;
-            _sleeping = false;
-        }
-
-        public Vector2 GetPoint(Vector2 point)
-        {
-            Vector3 p = transform.InverseTransformPoint(new Vector3(point.x, point.y, 0f));
-            return new Vector2(p.x, p.y);
-        }
-
-        public Vector2 GetRelativePoint(Vector2 relativePoint)
-        {
-            Vector3 p = transform.TransformPoint(new Vector3(relativePoint.x, relativePoint.y, 0f));
-            return new Vector2(p.x, p.y);
-        }
-
-        public Vector2 GetPointVelocity(Vector2 point)
-        {
-            Vector2 arm = point - worldCenterOfMass;
-            float w = _angularVelocity * Mathf.Deg2Rad;
-            return _velocity + new Vector2(-w * arm.y, w * arm.x);
-        }
-
         public bool IsSleeping() { return _sleeping; }
-        public bool IsAwake() { return !_sleeping; }
         public void Sleep() { _sleeping = true; }
         public void WakeUp() { _sleeping = false; }
 
         /// <summary>The colliders attached to this body (on it or its children, not under another body).</summary>
-        public int GetAttachedColliders(Collider2D[] results)
-        {
-            return Physics2D.CopyResults(AttachedColliders(), results);
-        }
-
         internal List<Collider2D> AttachedColliders()
         {
             List<Collider2D> list = new List<Collider2D>();
@@ -222,22 +158,6 @@ namespace UnityEngine
             return false;
         }
 
-        public bool OverlapPoint(Vector2 point)
-        {
-            foreach (Collider2D c in AttachedColliders())
-                if (c.OverlapPoint(point)) return true;
-            return false;
-        }
-
-        public int Cast(Vector2 direction, RaycastHit2D[] results, float distance = float.PositiveInfinity)
-        {
-            List<ShapePart> parts = new List<ShapePart>();
-            ContactFilter2D filter = ContactFilter2D.FromMask(Physics2D.GetLayerCollisionMask(gameObject.layer), Physics2D.queriesHitTriggers);
-            foreach (Collider2D c in AttachedColliders())
-                if (c.IsLive) parts.AddRange(c.GetParts());
-            return Physics2D.CopyResults(Physics2D.CastParts(parts, direction, distance, filter, null, true, this), results);
-        }
-
         // Called by Physics2D.Simulate: forces, gravity, drag, then motion for the step.
         internal void Integrate(float dt)
         {
@@ -246,7 +166,6 @@ namespace UnityEngine
                 _velocity = Vector2.zero;
                 _angularVelocity = 0f;
                 _force = Vector2.zero;
-                _torque = 0f;
                 _hasMovePosition = _hasMoveRotation = false;
                 return;
             }
@@ -255,11 +174,9 @@ namespace UnityEngine
             {
                 _velocity += (Physics2D.gravity * m_GravityScale + _force / m_Mass) * dt;
                 _velocity *= 1f / (1f + dt * m_LinearDrag);
-                _angularVelocity += _torque / _inertia * Mathf.Rad2Deg * dt;
                 _angularVelocity *= 1f / (1f + dt * m_AngularDrag);
             }
             _force = Vector2.zero;
-            _torque = 0f;
 
             if ((m_Constraints & RigidbodyConstraints2D.FreezePositionX) != 0) _velocity.x = 0f;
             if ((m_Constraints & RigidbodyConstraints2D.FreezePositionY) != 0) _velocity.y = 0f;

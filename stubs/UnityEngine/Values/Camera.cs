@@ -12,7 +12,7 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
+        public bool orthographic;
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
@@ -209,13 +209,14 @@ namespace UnityEngine
             s_LastFrame = Time.frameCount;
             Camera[] cameras = Camera.allCameras;
             Cull(cameras);
-            foreach (Camera c in cameras)
-            {
-                if (c != null && c.enabled && c.targetTexture == null) RenderCamera(c);
-            }
+            // Cameras drawing into textures go first, then those drawing to the screen.
             foreach (Camera c in cameras)
             {
                 if (c != null && c.enabled && c.targetTexture != null) RenderCamera(c);
+            }
+            foreach (Camera c in cameras)
+            {
+                if (c != null && c.enabled && c.targetTexture == null) RenderCamera(c);
             }
         }
 
@@ -242,7 +243,7 @@ namespace UnityEngine
             {
                 if (now.Contains(r)) continue;
                 r.visibleFlag = false;
-                if (r != null) r.gameObject.SendMessage("OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
+                if (r != null && r.gameObject != null) r.gameObject.SendMessage("OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
             }
             foreach (Renderer r in now)
             {

@@ -1,0 +1,36 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// Each test starts from an empty engine with the game's shipped data folder and a fresh save folder.
+public abstract class EngineTest : IDisposable
+{
+	protected static readonly string DataPath = FindData();
+	protected readonly string PersistentPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+	protected EngineTest()
+	{
+		EngineLoop.Reset();
+		Application.SetPaths(DataPath, PersistentPath);
+	}
+
+	public virtual void Dispose()
+	{
+		EngineLoop.Reset();
+		try { Directory.Delete(PersistentPath, true); } catch (IOException) { }
+	}
+
+	protected static void Run(int frames) { EngineLoop.RunFrames(frames); }
+
+	static string FindData()
+	{
+		for (string dir = AppContext.BaseDirectory; dir != null; dir = Path.GetDirectoryName(dir))
+		{
+			if (Directory.Exists(Path.Combine(dir, "data", "StreamingAssets"))) return Path.Combine(dir, "data");
+		}
+		throw new DirectoryNotFoundException("data/");
+	}
+}
