@@ -30,8 +30,8 @@ public abstract class BaseEvent : MonoBehaviour
     public float _minDifficulty;
     public float _maxDifficulty = 1000.0f;
     /// <summary>
-    /// Number of picks of this system that must pass after this event before it can be picked
-    /// again.
+    /// Rolls of its system (one each time the system's timer runs out) after being picked during
+    /// which the event cannot be picked again: with 2, picked at roll 5, it can be picked at roll 8.
     /// </summary>
     public int _eventCooldown;
     public bool _startInCooldown;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.EventSystems;
 
 /// <summary>
@@ -7,9 +8,9 @@ using UnityEngine.EventSystems;
 /// their object whenever they are selected. Subclasses restyle the new entry and then call the
 /// base, which records it as the selected entry.
 ///
-/// While its entry is still shown, the selector keeps the event system from losing the menu's
-/// selection: when nothing is selected any more (for example after a click beside the entries),
-/// the recorded entry is selected again.
+/// While its entry is still shown and usable, the selector keeps the event system from losing the
+/// menu's selection: when nothing is selected any more (for example after a click beside the
+/// entries), the recorded entry is selected again.
 /// </summary>
 public class BaseMenuSelector : MonoBehaviour
 {
@@ -33,7 +34,14 @@ public class BaseMenuSelector : MonoBehaviour
 			return;
 		}
 
-		if (_selectedMenuObject != null && _selectedMenuObject.activeInHierarchy)
+		if (_selectedMenuObject == null || !_selectedMenuObject.activeInHierarchy)
+		{
+			return;
+		}
+
+		// An entry that was disabled or made non-interactable is not taken back.
+		Selectable selectable = _selectedMenuObject.GetComponent<Selectable>();
+		if (selectable != null && selectable.IsActive() && selectable.IsInteractable())
 		{
 			eventSystem.SetSelectedGameObject(_selectedMenuObject);
 		}

@@ -66,7 +66,7 @@ public class PerkAchievement : MonoBehaviour
 				while (enumerator.MoveNext())
 				{
 					PerkType perkType = enumerator.Current;
-					if (perkType != PerkType.NONE)
+					if (perkType != PerkType.PERK_NONE)
 					{
 						num2++;
 					}

@@ -25,7 +25,7 @@ public class RandomToggle : MonoBehaviour, IRoomRandomness
     protected bool FlagAllowToggle()
     {
         // && binds tighter than ||, so the generator check only matters when a flag is required.
-        return _requiredFlag == GenerationFlag.None || _generator != null && _generator._generationFlags.Find(p => p.flag == _requiredFlag) != null;
+        return _requiredFlag == GenerationFlag.NONE || _generator != null && _generator._generationFlags.Find(p => p.flag == _requiredFlag) != null;
     }
 
     private bool _hasBeenToggled;
@@ -64,7 +64,7 @@ public class RandomToggle : MonoBehaviour, IRoomRandomness
             return;
 
         _hasBeenToggled = true;
-        if (_generator == null && _requiredFlag != GenerationFlag.None)
+        if (_generator == null && _requiredFlag != GenerationFlag.NONE)
         {
             // Generator lookup is cached; the first search covers this object, then inactive
             // parents.
@@ -76,7 +76,7 @@ public class RandomToggle : MonoBehaviour, IRoomRandomness
         }
         
         float effectiveProbability = _probability;
-        if (_requiredFlag != GenerationFlag.None && _generator != null)
+        if (_requiredFlag != GenerationFlag.NONE && _generator != null)
         {
             GenerationFlagAndOdd generationFlagOdd = _generator._generationFlags.Find(p => p.flag == _requiredFlag);
             if (generationFlagOdd != null)

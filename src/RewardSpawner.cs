@@ -59,7 +59,7 @@ public class RewardSpawner : MonoBehaviour {
             // For money, the amount is scaled; for other rewards the drop chance is scaled
             // instead.
             float amount = Random.Range(reward.minAmount, reward.maxAmount);
-            if(reward.type == RewardType.MONEY) {
+            if(reward.type == RewardType.REWARD_CURRENCY) {
                 amount *= GameUtil.CurrencyManager.globalValueModifier;
 
                 if(_divideRewardByNumberOfPlayers) {
@@ -104,7 +104,7 @@ public class RewardSpawner : MonoBehaviour {
 			
 			// With the health charm active, a monster's money drop can be replaced by a single
 			// heal reward.
-			if(GameUtil.CurrencyManager.healthCharmActive && Random.value > (1 - GameUtil.CurrencyManager.healthCharmOdd) && reward.type == RewardType.MONEY && _rewardBundle.bundleType == RewardBundle.BundleType.MONSTER)
+			if(GameUtil.CurrencyManager.healthCharmActive && Random.value > (1 - GameUtil.CurrencyManager.healthCharmOdd) && reward.type == RewardType.REWARD_CURRENCY && _rewardBundle.bundleType == RewardBundle.BundleType.MONSTER)
             {
 				_spawnedRewards.AddRange(GameUtil.CurrencyManager.CreateRewards(RewardType.REWARD_HEAL, _explosionFactor, 1, null, spawnPosition));
             }

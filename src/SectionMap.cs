@@ -274,7 +274,7 @@ public class SectionMap : MonoBehaviour
                 newConnection.transform.parent = _roomHolder.transform;
                 // Connection positions are measured from the room's bottom-left corner; the 0.02
                 // pulls them toward the camera.
-                newConnection.transform.localPosition = connection.connection.position + newRoom.transform.localPosition - new Vector3(room._roomWidth * 0.5f, room._roomHeight * 0.5f, 0.02f);
+                newConnection.transform.localPosition = (Vector3)connection.connection.position + newRoom.transform.localPosition - new Vector3(room._roomWidth * 0.5f, room._roomHeight * 0.5f, 0.02f);
                 newConnection.transform.localPosition += new Vector3(connection.connection.size.x * 0.5f, connection.connection.size.y * 0.5f, 0f);
                 newConnection.transform.parent = newRoom.transform;
                 Vector3 localPos = newConnection.transform.localPosition;

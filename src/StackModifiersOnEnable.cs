@@ -30,7 +30,7 @@ public class StackModifiersOnEnable : IUIperkDescription
         // health <= health * t / 100. With t = 0 it passes only when health <= 0; with t = 100 it
         // passes for any health >= 0.
         float healthMultiplier = (pawnDamaged.health * (_healthTreshold)) / 100;
-        if(pawnDamaged.health <= healthMultiplier && pawnDamaged._pawnType != Pawn.Type.Player && !wasAlreadyDead)
+        if(pawnDamaged.health <= healthMultiplier && pawnDamaged._pawnType != PawnType.PAWN_PLAYER && !wasAlreadyDead)
         {
             // Each qualifying kill cancels the pending DisableStacksEffect so the stack window
             // restarts from the full duration.

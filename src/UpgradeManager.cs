@@ -174,7 +174,7 @@ public class UpgradeManager : MonoBehaviour {
 	/// Safe to call repeatedly: modifiers and resistances added earlier are removed first, so they
 	/// never stack. With preservePlayerState false, ammo and heal items are also refilled.
 	/// </summary>
-	public void ApplyUpgradeStateToGame(bool preservePlayerState) {
+	public void ApplyUpgradeStateToGame(bool preservePlayerState = true) {
 		float difficultyMultiplier = 1.0f;
 		// Each extra player cuts melee damage bonus by 30%: two extra players give 0.7 squared,
 		// 0.49.

@@ -11,14 +11,10 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         [SerializeField] private bool m_IsTrigger;
-        [SerializeField] private bool m_UsedByEffector;
         [SerializeField] private Vector2 m_Offset;
-        [SerializeField] private PhysicsMaterial2D m_Material;
 
         public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
-        public bool usedByEffector { get { return m_UsedByEffector; } set { m_UsedByEffector = value; } }
         public Vector2 offset { get { return m_Offset; } set { m_Offset = value; ShapeChanged(); } }
-        public PhysicsMaterial2D sharedMaterial { get { return m_Material; } set { m_Material = value; } }
 
         /// <summary>The Rigidbody2D on this object or the nearest parent.</summary>
         public Rigidbody2D attachedRigidbody
@@ -119,17 +115,12 @@ namespace UnityEngine
             return false;
         }
 
-        /// <summary>True when the last physics step found this collider in contact with the other (trigger or not).</summary>
-        public bool IsTouching(Collider2D collider)
-        {
-            return Physics2D.IsTouching(this, collider);
-        }
-
         public bool IsTouchingLayers()
         {
             return IsTouchingLayers(Physics2D.AllLayers);
         }
 
+        /// <summary>True when the last physics step found this collider in contact (trigger or not) with one on those layers.</summary>
         public bool IsTouchingLayers(int layerMask)
         {
             foreach (Collider2D other in Physics2D.TouchingList(this))
@@ -154,10 +145,8 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         [SerializeField] private Vector2 m_Size = new Vector2(1f, 1f);
-        [SerializeField] private float m_EdgeRadius;
 
         public Vector2 size { get { return m_Size; } set { m_Size = value; ShapeChanged(); } }
-        public float edgeRadius { get { return m_EdgeRadius; } set { m_EdgeRadius = value; ShapeChanged(); } }
 
         internal override void BuildParts(List<ShapePart> parts)
         {
@@ -168,8 +157,7 @@ namespace UnityEngine
                 WorldPoint(o + new Vector2(-h.x, -h.y)), WorldPoint(o + new Vector2(h.x, -h.y)),
                 WorldPoint(o + new Vector2(h.x, h.y)), WorldPoint(o + new Vector2(-h.x, h.y))
             };
-            Vector2 s = AbsScale;
-            parts.Add(new ShapePart(corners, m_EdgeRadius * Math.Max(s.x, s.y)));
+            parts.Add(new ShapePart(corners, 0f));
         }
     }
 
@@ -228,7 +216,6 @@ namespace UnityEngine
     public class EdgeCollider2D : Collider2D
     {
         [SerializeField] private Vector2[] m_Points = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
-        [SerializeField] private float m_EdgeRadius;
 
         public Vector2[] points
         {
@@ -236,15 +223,12 @@ namespace UnityEngine
             set { m_Points = value != null ? (Vector2[])value.Clone() : new Vector2[0]; ShapeChanged(); }
         }
 
-        public float edgeRadius { get { return m_EdgeRadius; } set { m_EdgeRadius = value; ShapeChanged(); } }
 
         internal override void BuildParts(List<ShapePart> parts)
         {
-            Vector2 s = AbsScale;
-            float r = m_EdgeRadius * Math.Max(s.x, s.y);
-            if (m_Points.Length == 1) parts.Add(new ShapePart(new[] { WorldPoint(m_Points[0] + offset) }, r));
+            // Each segment is a thin piece; a single point makes none.
             for (int i = 0; i + 1 < m_Points.Length; i++)
-                parts.Add(new ShapePart(new[] { WorldPoint(m_Points[i] + offset), WorldPoint(m_Points[i + 1] + offset) }, r));
+                parts.Add(new ShapePart(new[] { WorldPoint(m_Points[i] + offset), WorldPoint(m_Points[i + 1] + offset) }, 0f));
         }
     }
 }

@@ -14,16 +14,12 @@ namespace UnityEngine
 
         const float OverlapTolerance = 1e-5f;
 
+        // Project settings of the engine; a start may set them to the game's own values.
         public static Vector2 gravity = new Vector2(0f, -9.81f);
         public static bool queriesHitTriggers = true;
         public static bool queriesStartInColliders = true;
-        public static float defaultContactOffset = 0.01f;
-
-        public static bool raycastsStartInColliders
-        {
-            get { return queriesStartInColliders; }
-            set { queriesStartInColliders = value; }
-        }
+        /// <summary>Solid colliders this close count as touching (contacts, IsTouchingLayers).</summary>
+        internal const float ContactOffset = 0.01f;
 
         // ---------------------------------------------------------------- ignore tables
 
@@ -46,7 +42,7 @@ namespace UnityEngine
 
         public static void IgnoreCollision(Collider2D collider1, Collider2D collider2, bool ignore)
         {
-            if (collider1 == null || collider2 == null) throw new ArgumentNullException(collider1 == null ? "collider1" : "collider2");
+            if (collider1 == null || collider2 == null) return;
             SetIgnored(collider1, collider2, ignore);
             SetIgnored(collider2, collider1, ignore);
         }
@@ -116,7 +112,7 @@ namespace UnityEngine
             return GetIgnoreCollision(a, b) || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer);
         }
 
-        /// <summary>Forgets ignore entries and contacts of destroyed colliders.</summary>
+        /// <summary>Forgets the ignore entries of destroyed colliders.</summary>
         static void PruneDestroyed()
         {
             List<Collider2D> dead = null;
@@ -141,7 +137,7 @@ namespace UnityEngine
 
         internal static void Unregister(Collider2D c)
         {
-            if (s_RegisteredSet.Remove(c)) s_Registered.Remove(c);
+            if (s_RegisteredSet.Remove(c)) s_Registered.RemoveAll(x => ReferenceEquals(x, c));
         }
 
         /// <summary>The registered colliders that take part now (destroyed ones are dropped).</summary>
@@ -189,12 +185,15 @@ namespace UnityEngine
             return minA.x <= maxB.x + margin && minB.x <= maxA.x + margin && minA.y <= maxB.y + margin && minB.y <= maxA.y + margin;
         }
 
-        /// <summary>Smallest separation between two part lists (negative = overlap), with the normal from a to b.</summary>
-        internal static bool Separation(List<ShapePart> a, List<ShapePart> b, out float separation, out Vector2 normal, out Vector2 pointA, out Vector2 pointB)
+        /// <summary>
+        /// Smallest separation between two part lists (negative = overlap), the normal from a to b
+        /// and a plain contact point between the two closest pieces.
+        /// </summary>
+        internal static bool Separation(List<ShapePart> a, List<ShapePart> b, out float separation, out Vector2 normal, out Vector2 point)
         {
             separation = float.MaxValue;
             normal = Vector2.up;
-            pointA = pointB = Vector2.zero;
+            point = Vector2.zero;
             bool any = false;
             foreach (ShapePart pa in a)
             {
@@ -207,9 +206,7 @@ namespace UnityEngine
                         any = true;
                         separation = s;
                         normal = n;
-                        Vector2 p = Shapes2D.ContactPoint(pa.min, pa.max, pb.min, pb.max);
-                        pointA = p - n * (s * 0.5f);
-                        pointB = p + n * (s * 0.5f);
+                        point = Shapes2D.ContactPoint(pa.min, pa.max, pb.min, pb.max);
                     }
                 }
             }
@@ -258,11 +255,9 @@ namespace UnityEngine
                 }
                 if (!found) continue;
                 if (bestT <= 0f && !queriesStartInColliders) continue;
-                if (filter.FiltersOutNormal(bestN)) continue;
                 RaycastHit2D hit = new RaycastHit2D();
                 hit.m_Collider = c;
                 hit.m_Point = origin + d * bestT;
-                hit.m_Centroid = hit.m_Point;
                 hit.m_Normal = bestN;
                 hit.m_Distance = bestT;
                 hit.m_Fraction = maxT > 0f ? bestT / maxT : 0f;
@@ -308,20 +303,17 @@ namespace UnityEngine
         /// left out. Colliders already overlapped at the start are hit at distance 0.
         /// </summary>
         internal static List<RaycastHit2D> CastParts(List<ShapePart> moving, Vector2 direction, float distance, ContactFilter2D filter,
-            Collider2D self, bool ignoreSiblings, Rigidbody2D selfBody = null)
+            Collider2D self, bool ignoreSiblings)
         {
             List<RaycastHit2D> hits = new List<RaycastHit2D>();
             if (moving.Count == 0) return hits;
-            if (selfBody == null && self != null) selfBody = self.attachedRigidbody;
+            Rigidbody2D selfBody = self != null ? self.attachedRigidbody : null;
             Vector2 d = direction.sqrMagnitude > 1e-12f ? direction.normalized : Vector2.zero;
             float maxT = d == Vector2.zero ? 0f : Math.Max(0f, Math.Min(distance, Shapes2D.MaxRayLength));
             if (float.IsNaN(maxT)) maxT = 0f;
             Vector2 startMin, startMax;
             PartsBounds(moving, out startMin, out startMax);
             Vector2 sweepMin = Vector2.Min(startMin, startMin + d * maxT), sweepMax = Vector2.Max(startMax, startMax + d * maxT);
-            Vector2 centroid = Vector2.zero;
-            foreach (ShapePart p in moving) centroid += p.Center;
-            centroid /= moving.Count;
 
             foreach (Collider2D c in LiveColliders())
             {
@@ -370,14 +362,12 @@ namespace UnityEngine
                 }
                 if (!found) continue;
                 if (bestT <= 0f && !queriesStartInColliders) continue;
-                if (filter.FiltersOutNormal(bestN)) continue;
                 RaycastHit2D hit = new RaycastHit2D();
                 hit.m_Collider = c;
                 hit.m_Point = bestPoint;
                 hit.m_Normal = bestN;
                 hit.m_Distance = bestT;
                 hit.m_Fraction = maxT > 0f ? bestT / maxT : 0f;
-                hit.m_Centroid = centroid + d * bestT;
                 hits.Add(hit);
             }
             hits.Sort((x, y) => x.distance.CompareTo(y.distance));
@@ -405,8 +395,8 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- overlaps
 
-        /// <summary>Live colliders (other than self) overlapping or touching the parts.</summary>
-        internal static List<Collider2D> OverlapParts(List<ShapePart> shape, ContactFilter2D filter, Collider2D self)
+        /// <summary>Live colliders overlapping or touching the parts.</summary>
+        static List<Collider2D> OverlapParts(List<ShapePart> shape, ContactFilter2D filter)
         {
             List<Collider2D> found = new List<Collider2D>();
             if (shape.Count == 0) return found;
@@ -414,14 +404,14 @@ namespace UnityEngine
             PartsBounds(shape, out qMin, out qMax);
             foreach (Collider2D c in LiveColliders())
             {
-                if (ReferenceEquals(c, self) || FilteredOut(c, filter)) continue;
+                if (FilteredOut(c, filter)) continue;
                 List<ShapePart> parts = c.GetParts();
                 if (parts.Count == 0) continue;
                 Vector2 min, max;
                 PartsBounds(parts, out min, out max);
                 if (!BoxesOverlap(min, max, qMin, qMax, OverlapTolerance)) continue;
-                float sep; Vector2 n, pa, pb;
-                if (Separation(shape, parts, out sep, out n, out pa, out pb) && sep <= OverlapTolerance) found.Add(c);
+                float sep; Vector2 n, point;
+                if (Separation(shape, parts, out sep, out n, out point) && sep <= OverlapTolerance) found.Add(c);
             }
             return found;
         }
@@ -453,28 +443,28 @@ namespace UnityEngine
 
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask)
         {
-            return First(OverlapParts(One(new ShapePart(new[] { point }, radius)), MaskFilter(layerMask), null));
+            return First(OverlapParts(One(new ShapePart(new[] { point }, radius)), MaskFilter(layerMask)));
         }
 
         public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask)
         {
-            return CopyResults(OverlapParts(One(new ShapePart(new[] { point }, radius)), MaskFilter(layerMask), null), results);
+            return CopyResults(OverlapParts(One(new ShapePart(new[] { point }, radius)), MaskFilter(layerMask)), results);
         }
 
         public static int OverlapBoxNonAlloc(Vector2 point, Vector2 size, float angle, Collider2D[] results, int layerMask)
         {
-            return CopyResults(OverlapParts(One(Shapes2D.Box(point, size, angle)), MaskFilter(layerMask), null), results);
+            return CopyResults(OverlapParts(One(Shapes2D.Box(point, size, angle)), MaskFilter(layerMask)), results);
         }
 
         public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask)
         {
             Vector2 min = Vector2.Min(pointA, pointB), max = Vector2.Max(pointA, pointB);
-            return First(OverlapParts(One(Shapes2D.Box((min + max) * 0.5f, max - min, 0f)), MaskFilter(layerMask), null));
+            return First(OverlapParts(One(Shapes2D.Box((min + max) * 0.5f, max - min, 0f)), MaskFilter(layerMask)));
         }
 
         public static Collider2D[] OverlapCapsuleAll(Vector2 point, Vector2 size, CapsuleDirection2D direction, float angle, int layerMask)
         {
-            return OverlapParts(One(Shapes2D.Capsule(point, size, direction, angle)), MaskFilter(layerMask), null).ToArray();
+            return OverlapParts(One(Shapes2D.Capsule(point, size, direction, angle)), MaskFilter(layerMask)).ToArray();
         }
 
         // ---------------------------------------------------------------- contacts of the last step
@@ -493,14 +483,6 @@ namespace UnityEngine
             foreach (Collider2D other in list)
                 if (other != null && other.IsLive && !GetIgnoreCollision(c, other)) live.Add(other);
             return live;
-        }
-
-        internal static bool IsTouching(Collider2D a, Collider2D b)
-        {
-            if (b == null) return false;
-            foreach (Collider2D other in TouchingList(a))
-                if (ReferenceEquals(other, b)) return true;
-            return false;
         }
     }
 }

@@ -33,10 +33,10 @@ namespace UnityEngine
             public Rigidbody2D bodyA, bodyB;
             public GameObject objA, objB, bodyObjA, bodyObjB;
             public bool trigger;
-            public float separation;
             public Vector2 normal;
             public Vector2 point;
-            public Vector2 velocityA, velocityB;
+            public bool ended;
+            public bool entered;
         }
 
         /// <summary>Unordered pair of colliders compared by reference.</summary>
@@ -64,12 +64,10 @@ namespace UnityEngine
             if (step <= 0f) return false;
             PruneDestroyed();
 
-            Dictionary<Rigidbody2D, Vector2> velocities = new Dictionary<Rigidbody2D, Vector2>(ReferenceEqualityComparer.Instance);
             foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>())
             {
                 if (body == null || !body.simulated || body.gameObject == null || !body.gameObject.activeInHierarchy) continue;
                 body.Integrate(step);
-                velocities[body] = body.velocity;
             }
 
             List<StepCollider> colliders = new List<StepCollider>();
@@ -88,7 +86,7 @@ namespace UnityEngine
             }
 
             Resolve(colliders);
-            UpdateContacts(colliders, velocities);
+            UpdateContacts(colliders);
             return true;
         }
 
@@ -142,8 +140,8 @@ namespace UnityEngine
                         if (!BoxesOverlap(a.min, a.max, b.min, b.max, 0f)) continue;
                         if (PairIgnored(a.collider, b.collider)) continue;
 
-                        float sep; Vector2 n, pa, pb;
-                        if (!Separation(a.parts, b.parts, out sep, out n, out pa, out pb) || sep >= 0f) continue;
+                        float sep; Vector2 n, point;
+                        if (!Separation(a.parts, b.parts, out sep, out n, out point) || sep >= 0f) continue;
 
                         // n points from a to b; a moves against n, b along it.
                         float shareA = dynA && dynB ? 0.5f : (dynA ? 1f : 0f);
@@ -190,16 +188,14 @@ namespace UnityEngine
                 bool movingB = b.body != null && b.body.bodyType != RigidbodyType2D.Static;
                 return movingA || movingB;
             }
-            if (IsDynamic(a.body) || IsDynamic(b.body)) return true;
-            bool fullA = a.body != null && a.body.bodyType == RigidbodyType2D.Kinematic && a.body.useFullKinematicContacts;
-            bool fullB = b.body != null && b.body.bodyType == RigidbodyType2D.Kinematic && b.body.useFullKinematicContacts;
-            return fullA || fullB;
+            // Solid contacts need a dynamic body (kinematic against static or kinematic makes none).
+            return IsDynamic(a.body) || IsDynamic(b.body);
         }
 
-        static void UpdateContacts(List<StepCollider> colliders, Dictionary<Rigidbody2D, Vector2> velocities)
+        static void UpdateContacts(List<StepCollider> colliders)
         {
             Dictionary<PairKey, Contact> current = new Dictionary<PairKey, Contact>();
-            float solidReach = defaultContactOffset * 2f;
+            float solidReach = ContactOffset * 2f;
             SortByMinX(colliders);
             for (int i = 0; i < colliders.Count; i++)
             {
@@ -211,8 +207,8 @@ namespace UnityEngine
                     float reach = trigger ? OverlapTolerance : solidReach;
                     if (!BoxesOverlap(a.min, a.max, b.min, b.max, reach)) continue;
                     if (PairIgnored(a.collider, b.collider)) continue;
-                    float sep; Vector2 n, pa, pb;
-                    if (!Separation(a.parts, b.parts, out sep, out n, out pa, out pb) || sep > reach) continue;
+                    float sep; Vector2 n, point;
+                    if (!Separation(a.parts, b.parts, out sep, out n, out point) || sep > reach) continue;
 
                     Contact contact = new Contact();
                     contact.a = a.collider; contact.b = b.collider;
@@ -221,11 +217,8 @@ namespace UnityEngine
                     contact.bodyObjA = a.body != null ? a.body.gameObject : null;
                     contact.bodyObjB = b.body != null ? b.body.gameObject : null;
                     contact.trigger = trigger;
-                    contact.separation = sep;
                     contact.normal = n;
-                    contact.point = (pa + pb) * 0.5f;
-                    contact.velocityA = VelocityOf(a.body, velocities);
-                    contact.velocityB = VelocityOf(b.body, velocities);
+                    contact.point = point;
                     current[new PairKey(a.collider, b.collider)] = contact;
                 }
             }
@@ -246,7 +239,11 @@ namespace UnityEngine
             foreach (KeyValuePair<PairKey, Contact> pair in current)
             {
                 Contact before;
-                if (s_Contacts.TryGetValue(pair.Key, out before) && before.trigger == pair.Value.trigger) stays.Add(pair.Value);
+                if (s_Contacts.TryGetValue(pair.Key, out before) && before.trigger == pair.Value.trigger)
+                {
+                    pair.Value.entered = true;
+                    stays.Add(pair.Value);
+                }
                 else enters.Add(pair.Value);
             }
 
@@ -254,8 +251,15 @@ namespace UnityEngine
             s_Touching = touching;
 
             foreach (Contact c in exits) Send(c, c.trigger ? "OnTriggerExit2D" : "OnCollisionExit2D", true);
-            foreach (Contact c in enters) Send(c, c.trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D", false);
-            foreach (Contact c in stays) Send(c, c.trigger ? "OnTriggerStay2D" : "OnCollisionStay2D", false);
+            // A handler may switch a collider off meanwhile: its contacts then get their exit
+            // (EndContacts) and no further enter or stay.
+            foreach (Contact c in enters)
+            {
+                if (c.ended) continue;
+                c.entered = true;
+                Send(c, c.trigger ? "OnTriggerEnter2D" : "OnCollisionEnter2D", false);
+            }
+            foreach (Contact c in stays) if (!c.ended) Send(c, c.trigger ? "OnTriggerStay2D" : "OnCollisionStay2D", false);
         }
 
         /// <summary>
@@ -273,24 +277,19 @@ namespace UnityEngine
             if (ended == null) return;
             foreach (KeyValuePair<PairKey, Contact> pair in ended)
             {
+                pair.Value.ended = true;
                 s_Contacts.Remove(pair.Key);
                 RemoveTouching(pair.Value.a, pair.Value.b);
                 RemoveTouching(pair.Value.b, pair.Value.a);
             }
             foreach (KeyValuePair<PairKey, Contact> pair in ended)
-                Send(pair.Value, pair.Value.trigger ? "OnTriggerExit2D" : "OnCollisionExit2D", true);
+                if (pair.Value.entered) Send(pair.Value, pair.Value.trigger ? "OnTriggerExit2D" : "OnCollisionExit2D", true);
         }
 
         static void RemoveTouching(Collider2D c, Collider2D other)
         {
             List<Collider2D> list;
             if (s_Touching.TryGetValue(c, out list)) list.RemoveAll(x => ReferenceEquals(x, other));
-        }
-
-        static Vector2 VelocityOf(Rigidbody2D body, Dictionary<Rigidbody2D, Vector2> velocities)
-        {
-            Vector2 v;
-            return body != null && velocities.TryGetValue(body, out v) ? v : Vector2.zero;
         }
 
         static void AddTouching(Dictionary<Collider2D, List<Collider2D>> touching, Collider2D c, Collider2D other)
@@ -329,25 +328,15 @@ namespace UnityEngine
         static Collision2D MakeCollision(Contact c, bool forB, bool exit)
         {
             Collision2D collision = new Collision2D();
-            Collider2D self = forB ? c.b : c.a;
-            Collider2D other = forB ? c.a : c.b;
-            collision.m_Collider = other;
-            collision.m_OtherCollider = self;
+            collision.m_Collider = forB ? c.a : c.b;
             collision.m_Rigidbody = forB ? c.bodyA : c.bodyB;
-            collision.m_OtherRigidbody = forB ? c.bodyB : c.bodyA;
-            Vector2 selfVelocity = forB ? c.velocityB : c.velocityA;
-            Vector2 otherVelocity = forB ? c.velocityA : c.velocityB;
-            collision.m_RelativeVelocity = otherVelocity - selfVelocity;
-            collision.m_Enabled = !exit;
             if (!exit)
             {
                 ContactPoint2D point = new ContactPoint2D();
                 point.m_Point = c.point;
                 // The normal points from the incoming collider towards the receiving one.
                 point.m_Normal = forB ? c.normal : -c.normal;
-                point.m_Separation = c.separation;
-                point.m_Collider = other;
-                point.m_OtherCollider = self;
+                point.m_Collider = collision.m_Collider;
                 collision.m_Contacts = new[] { point };
             }
             return collision;

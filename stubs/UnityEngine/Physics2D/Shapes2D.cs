@@ -175,17 +175,8 @@ namespace UnityEngine
         {
             if (p.x < part.min.x || p.y < part.min.y || p.x > part.max.x || p.y > part.max.y) return false;
             Vector2 c = ClosestCorePoint(part, p);
-            return (c - p).sqrMagnitude <= part.r * part.r + Epsilon;
-        }
-
-        /// <summary>Closest point on the part's outline (inside points are returned unchanged).</summary>
-        public static Vector2 ClosestPoint(ShapePart part, Vector2 p)
-        {
-            Vector2 c = ClosestCorePoint(part, p);
-            Vector2 d = p - c;
-            float len = d.magnitude;
-            if (len <= part.r) return p;
-            return c + d / len * part.r;
+            float reach = part.r + 1e-5f;
+            return (c - p).sqrMagnitude <= reach * reach;
         }
 
         static void Project(ShapePart part, Vector2 axis, out float lo, out float hi)

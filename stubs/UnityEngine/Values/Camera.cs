@@ -201,12 +201,14 @@ namespace UnityEngine
     internal static class RenderPass
     {
         private static int s_LastFrame = -1;
+        private static float s_LastTime = -1f;
         private static HashSet<Renderer> s_Visible = new HashSet<Renderer>();
 
         internal static void Run()
         {
-            if (Time.frameCount == s_LastFrame) return;
+            if (Time.frameCount == s_LastFrame && Time.unscaledTime == s_LastTime) return;
             s_LastFrame = Time.frameCount;
+            s_LastTime = Time.unscaledTime;
             Camera[] cameras = Camera.allCameras;
             Cull(cameras);
             // Cameras drawing into textures go first, then those drawing to the screen.
