@@ -40,13 +40,13 @@ static class Program
 		startup._audioAmbience = mixer.AddGroup("Ambience");
 
 		New("PlatformManager").AddComponent<PlatformManager>();
+		New("LoadSaves").AddComponent<ComplexLoadOnStart>();
 		New("ControllersManager").AddComponent<ControllersManager>();
 		New("MusicManager", "MusicManager").AddComponent<MusicManager>();
 
 		GameObject camera = New("Main Camera", "MainCamera");
 		camera.AddComponent<Camera>();
 		camera.AddComponent<tk2dCamera>();
-		camera.AddComponent<AudioListener>();
 
 		GameObject player = New("Player", "Player");
 		player.AddComponent<Rigidbody2D>();

@@ -84,7 +84,7 @@ public class PlaySequence : MonoBehaviour
 	{
 		// Resets on disable under the same restart conditions, so the next enable begins from the
 		// first phase.
-		if (_stopSequenceOnDisable || (_restartOnEnable && (_activeSequence.Count == 0 || _resetProgressOnEnable) && _isInitialized))
+		if (_stopSequenceOnDisable || (_restartOnEnable && _resetProgressOnEnable && _isInitialized))
 		{
 			Awake();
 			if (base.gameObject.activeSelf)

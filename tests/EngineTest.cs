@@ -19,6 +19,7 @@ public abstract class EngineTest : IDisposable
 
 	public virtual void Dispose()
 	{
+		EngineLoop.SceneBuilder = null;
 		EngineLoop.Reset();
 		try { Directory.Delete(PersistentPath, true); } catch (IOException) { }
 	}
