@@ -82,8 +82,8 @@ public class PlaySequence : MonoBehaviour
 
 	private void OnDisable()
 	{
-		// Resets on disable under the same restart conditions, so the next enable begins from the
-		// first phase.
+		// Resets on disable when progress resets on enable, so the next enable begins from the
+		// first phase; a finished sequence keeps its empty queue for OnEnable to see.
 		if (_stopSequenceOnDisable || (_restartOnEnable && _resetProgressOnEnable && _isInitialized))
 		{
 			Awake();

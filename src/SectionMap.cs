@@ -360,7 +360,7 @@ public class SectionMap : MonoBehaviour
                 GameUtil.AddTempFlag(GameFlag.TEMP_ENABLE_BIG_MAP);
                 _lastResizeTime = Time.time;
             }
-            else if (_isBigMap && !GameUtil.Input.GetButton("ShowMap"))
+            else if (_isBigMap && !GameUtil.Input.GetButton("ShowMap", true))
             {
                 GameUtil.Input.enabled = true;
                 _isBigMap = false;

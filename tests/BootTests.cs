@@ -24,9 +24,6 @@ public class LoaderWorld
 		new GameObject("PlayerAudio").AddComponent<AudioManager>().transform.parent = Player.transform;
 		Object.DontDestroyOnLoad(Player);
 
-		GameObject input = new GameObject("RewiredInputManager") { tag = "RewiredInputManager" };
-		input.AddComponent<Rewired.InputManager>();
-
 		GameObject currency = new GameObject("Currency");
 		currency.AddComponent<CurrencyManager>();
 		Object.DontDestroyOnLoad(currency);
@@ -102,9 +99,10 @@ public class LoaderWorld
 		};
 	}
 
-	/// The managers a restart refills: healing items, gun ammo, buffs.
+	/// The managers a restart refills: healing items, gun ammo, buffs (they read the player's input).
 	public void AddRestoreManagers()
 	{
+		new GameObject("RewiredInputManager").AddComponent<Rewired.InputManager>();
 		GameObject managers = new GameObject("PlayerManagers");
 		managers.AddComponent<HealingManager>();
 		managers.AddComponent<GunManager>();
@@ -171,6 +169,7 @@ public class BootTests : FreshGameTest
 		Assert.True(GameUtil.Input.enabled);
 		Assert.False(GameUtil.HasTempFlag(GameFlag.TEMP_DISABLE_UI));
 		Assert.True(File.Exists(Path.Combine(PersistentPath, "SAVE_GAME.sav")));
+		AssertNoException();
 	}
 
 	[Fact]
@@ -194,6 +193,7 @@ public class BootTests : FreshGameTest
 		Assert.False(SceneManager.GetSceneByName("StartMenu").isLoaded);
 		Assert.Equal(new Vector3(30f, 4f, 0f), world.Player.transform.position);
 		Assert.Equal(Vector2.left, world.Player.GetComponent<BehaviourManager>().lastActiveDirection);
+		AssertNoException();
 	}
 
 	[Fact]
@@ -221,6 +221,7 @@ public class BootTests : FreshGameTest
 		Assert.Equal(pawn.maxHealth, pawn.health);
 		Assert.Equal(GameUtil.GunManager.maxAmmo, GameUtil.GunManager.ammo);
 		Assert.False(go.activeSelf);
+		AssertNoException();
 	}
 
 	[Fact]
@@ -257,6 +258,7 @@ public class BootTests : FreshGameTest
 		Assert.True(SceneManager.GetSceneByName("StartMenu").isLoaded);
 		Assert.True(SceneManager.GetSceneByName("Overlay").isLoaded);
 		Assert.True(GameUtil.Input.enabled);
+		AssertNoException();
 	}
 
 	[Fact]
@@ -278,5 +280,6 @@ public class BootTests : FreshGameTest
 		Assert.False(menu.activeSelf);
 		Run(20);
 		Assert.True(menu.activeSelf);
+		AssertNoException();
 	}
 }

@@ -1,42 +1,41 @@
+using System;
 using System.Linq;
 using Rewired;
 using UnityEngine;
 using UnityEngine.Events;
+using UnityEngine.EventSystems;
 using Xunit;
 
-public class InputTests : EngineTest
+public class InputTests : MenuInputTest
 {
 	static Keyboard Keys { get { return ReInput.controllers.Keyboard; } }
 	static PlayerInput Input { get { return GameUtil.Input; } }
 
-	public InputTests()
-	{
-		MenuScene.ResetGameStatics();
-	}
-
-	public override void Dispose()
-	{
-		string[] thrown = MenuScene.Exceptions.ToArray();
-		base.Dispose();
-		MenuScene.ResetGameStatics();
-		Assert.True(thrown.Length == 0, string.Join("\n", thrown));
-	}
-
 	static int[] CountPlayerInput()
 	{
-		GameObject go = MenuScene.New("Prompt");
-		EventOnPlayerInput prompt = go.AddComponent<EventOnPlayerInput>();
-		prompt._onPlayerInput = new UnityEvent();
 		int[] fired = { 0 };
-		prompt._onPlayerInput.AddListener(() => fired[0]++);
-		MenuScene.Active(go);
+		Add<EventOnPlayerInput>("Prompt", null, p =>
+		{
+			p._onPlayerInput = new UnityEvent();
+			p._onPlayerInput.AddListener(() => fired[0]++);
+		});
 		return fired;
+	}
+
+	static bool Pressing(KeyCode key, string action)
+	{
+		Keys.SetKey(key, true);
+		EngineLoop.RunFrames(1);
+		bool down = Input.GetButton(action);
+		Keys.SetKey(key, false);
+		EngineLoop.RunFrames(1);
+		return down;
 	}
 
 	[Fact]
 	public void KeyBoundInThePlayersMapReachesTheGamesInputReaders()
 	{
-		MenuScene.StartInput();
+		StartInput();
 		int[] fired = CountPlayerInput();
 		Run(1);
 
@@ -58,7 +57,7 @@ public class InputTests : EngineTest
 	[Fact]
 	public void BlockedInputHidesKeysButNotBypassesFakePressesOrTheFakeDirection()
 	{
-		MenuScene.StartInput();
+		StartInput();
 		Keys.SetKey(KeyCode.J, true);
 		Run(1);
 		Input.enabled = false;
@@ -109,17 +108,17 @@ public class InputTests : EngineTest
 	[Fact]
 	public void FakeInputSequencePressesHoldsReleasesAndGivesControlBack()
 	{
-		MenuScene.StartInput();
+		StartInput();
 		int[] fired = CountPlayerInput();
-		GameObject go = MenuScene.New("Walk In");
-		FakePlayerInputSequence sequence = go.AddComponent<FakePlayerInputSequence>();
-		sequence._buttonInput = "Jump";
-		sequence._directionInput = Vector2.right;
-		sequence._time = 0.1f;
 		Assert.True(Input.enabled);
 		bool completed = false;
-		sequence.SequenceCompleted += s => completed = true;
-		MenuScene.Active(go);
+		FakePlayerInputSequence sequence = Add<FakePlayerInputSequence>("Walk In", null, s =>
+		{
+			s._buttonInput = "Jump";
+			s._directionInput = Vector2.right;
+			s._time = 0.1f;
+			s.SequenceCompleted += done => completed = true;
+		});
 		Run(4);
 		Assert.False(Input.enabled);
 		Assert.Equal(1, fired[0]);
@@ -131,67 +130,55 @@ public class InputTests : EngineTest
 		Assert.True(completed);
 		Assert.False(Input.GetButton("Jump"));
 		Assert.Equal(Vector2.zero, Input.GetInputDirection());
-		go.SetActive(false);
+		sequence.gameObject.SetActive(false);
 		Assert.True(Input.enabled);
 		Assert.False(Input.GetButtonUp("Jump"));
 	}
 
-	static ChangeKeyboardBindingMenuAction Binding(MenuRig rig, string action)
+	ChangeKeyboardBindingMenuAction Binding(string action)
 	{
-		GameObject entry = MenuRig.Entry(action, rig.Canvas.transform);
-		entry.tag = "RebindingButton";
-		entry.SetActive(false);
-		ChangeKeyboardBindingMenuAction binding = entry.AddComponent<ChangeKeyboardBindingMenuAction>();
-		binding._controllerType = ControllerType.Keyboard;
-		binding._inputType = action;
-		entry.SetActive(true);
+		var binding = Entry<ChangeKeyboardBindingMenuAction>(action, Canvas.transform, b =>
+		{
+			b._controllerType = ControllerType.Keyboard;
+			b._inputType = action;
+		});
+		binding.tag = "RebindingButton";
 		return binding;
 	}
 
-	static MenuRig RebindingMenu()
+	void BuildRebindingMenu()
 	{
-		MenuRig rig = new MenuRig();
-		MenuScene.Active(MenuScene.New("Glyphs")).AddComponent<ControllerGlyphs>();
-		return rig;
+		BuildMenus();
+		Add<ControllerGlyphs>("Glyphs");
 	}
 
-	/// Selects the binding entry, submits it with Enter, waits for polling, presses key.
-	static void Rebind(MenuRig rig, ChangeKeyboardBindingMenuAction binding, KeyCode key)
+	/// Submits the binding entry with Enter, waits for its polling, then gives the new input.
+	void Rebind(ChangeKeyboardBindingMenuAction binding, Action press)
 	{
-		rig.Events.SetSelectedGameObject(binding.gameObject);
-		MenuScene.Press(KeyCode.Return);
-		EngineLoop.RunFrames(12);
-		Assert.False(rig.Events.enabled);
-		MenuScene.Press(key);
-		EngineLoop.RunFrames(12);
-		Assert.True(rig.Events.enabled);
-		Assert.Same(binding.gameObject, rig.Events.currentSelectedGameObject);
-	}
-
-	static bool Pressing(KeyCode key, string action)
-	{
-		Keys.SetKey(key, true);
-		EngineLoop.RunFrames(1);
-		bool down = Input.GetButton(action);
-		Keys.SetKey(key, false);
-		EngineLoop.RunFrames(1);
-		return down;
+		Select(binding);
+		Press(KeyCode.Return);
+		Run(12);
+		Assert.False(Events.enabled);
+		press();
+		Run(12);
+		Assert.True(Events.enabled);
+		Assert.Same(binding.gameObject, Events.currentSelectedGameObject);
 	}
 
 	[Fact]
 	public void RebindingAKeyToAnotherActionsKeySwapsTheirKeys()
 	{
-		MenuRig rig = RebindingMenu();
-		ChangeKeyboardBindingMenuAction jump = Binding(rig, "Jump");
-		ChangeKeyboardBindingMenuAction attack = Binding(rig, "Attack");
-		rig.Pause.PauseGame();
+		BuildRebindingMenu();
+		var jump = Binding("Jump");
+		var attack = Binding("Attack");
+		Pause.PauseGame();
 		Run(30);
-		Assert.Equal("Space", MenuRig.Label(jump.gameObject));
+		Assert.Equal("Space", Label(jump).text);
 
-		Rebind(rig, jump, KeyCode.J);
-		Assert.Equal("J", MenuRig.Label(jump.gameObject));
-		Assert.Equal("Space", MenuRig.Label(attack.gameObject));
-		rig.Pause.ResumeGame();
+		Rebind(jump, () => Press(KeyCode.J));
+		Assert.Equal("J", Label(jump).text);
+		Assert.Equal("Space", Label(attack).text);
+		Pause.ResumeGame();
 		Run(10);
 		Assert.True(Pressing(KeyCode.J, "Jump"));
 		Assert.False(Pressing(KeyCode.J, "Attack"));
@@ -199,59 +186,60 @@ public class InputTests : EngineTest
 	}
 
 	[Fact]
-	public void RebindingLeavesMenuKeysAndDropsTheMouseAndRestoreBringsTheDefaultsBack()
+	public void RebindingKeepsMenuKeysAndMovesKeysToTheMouseAndRestoreBringsDefaultsBack()
 	{
-		MenuRig rig = RebindingMenu();
-		ChangeKeyboardBindingMenuAction jump = Binding(rig, "Jump");
-		ChangeKeyboardBindingMenuAction attack = Binding(rig, "Attack");
-		GameObject restore = MenuRig.Entry("Restore", rig.Canvas.transform);
-		restore.SetActive(false);
-		RestoreKeybindingMenuAction restoreAction = restore.AddComponent<RestoreKeybindingMenuAction>();
-		restoreAction._controllerType = ControllerType.Keyboard;
-		restoreAction._bindingButtonHolder = rig.Canvas;
-		restore.SetActive(true);
-		rig.Pause.PauseGame();
+		BuildRebindingMenu();
+		var jump = Binding("Jump");
+		var attack = Binding("Attack");
+		var restore = Entry<RestoreKeybindingMenuAction>("Restore", Canvas.transform, r =>
+		{
+			r._controllerType = ControllerType.Keyboard;
+			r._bindingButtonHolder = Canvas;
+		});
+		Pause.PauseGame();
 		Run(30);
 
 		// Escape ends the polling and keeps the binding.
-		Rebind(rig, jump, KeyCode.Escape);
-		Assert.Equal("Space", MenuRig.Label(jump.gameObject));
+		Rebind(jump, () => Press(KeyCode.Escape));
+		Assert.Equal("Space", Label(jump).text);
 		// A gameplay action put on a menu key takes it without taking the menu's.
-		Rebind(rig, jump, KeyCode.Return);
-		// A free key replaces the mouse binding of the action too.
-		Rebind(rig, attack, KeyCode.Z);
-		rig.Pause.ResumeGame();
+		Rebind(jump, () => Press(KeyCode.Return));
+		// A mouse button replaces the action's key.
+		Rebind(attack, () =>
+		{
+			ReInput.controllers.Mouse.SetButton(5, true);
+			Run(2);
+			ReInput.controllers.Mouse.SetButton(5, false);
+		});
+		Pause.ResumeGame();
 		Run(10);
 		Assert.True(Pressing(KeyCode.Return, "Jump"));
 		Assert.True(Pressing(KeyCode.Return, "ActionMenu"));
 		Assert.False(Pressing(KeyCode.Space, "Jump"));
-		Assert.True(Pressing(KeyCode.Z, "Attack"));
-		ReInput.controllers.Mouse.SetButton(3, true);
-		Run(1);
-		Assert.False(Input.GetButton("Attack"));
-		ReInput.controllers.Mouse.SetButton(3, false);
-
-		SaveManager.GetInstance().saveOptions.keyboardXML = "<saved/>";
-		SaveManager.GetInstance().saveOptions.mouseXML = "<saved/>";
-		rig.Pause.PauseGame();
-		rig.Events.SetSelectedGameObject(restore);
-		MenuScene.Press(KeyCode.Return);
-		Assert.Equal("Space", MenuRig.Label(jump.gameObject));
-		Assert.Equal("J", MenuRig.Label(attack.gameObject));
-		Assert.Equal(string.Empty, SaveManager.GetInstance().saveOptions.keyboardXML);
-		Assert.Equal(string.Empty, SaveManager.GetInstance().saveOptions.mouseXML);
-		rig.Pause.ResumeGame();
-		Run(10);
-		Assert.True(Pressing(KeyCode.Space, "Jump"));
-		ReInput.controllers.Mouse.SetButton(3, true);
+		Assert.False(Pressing(KeyCode.J, "Attack"));
+		ReInput.controllers.Mouse.SetButton(5, true);
 		Run(1);
 		Assert.True(Input.GetButton("Attack"));
+		ReInput.controllers.Mouse.SetButton(5, false);
+
+		Options.keyboardXML = Options.mouseXML = "<saved/>";
+		Pause.PauseGame();
+		Select(restore);
+		Press(KeyCode.Return);
+		Assert.Equal("Space", Label(jump).text);
+		Assert.Equal("J", Label(attack).text);
+		Assert.Equal(string.Empty, Options.keyboardXML);
+		Assert.Equal(string.Empty, Options.mouseXML);
+		Pause.ResumeGame();
+		Run(10);
+		Assert.True(Pressing(KeyCode.Space, "Jump"));
+		Assert.True(Pressing(KeyCode.J, "Attack"));
 	}
 
 	static void StartControllersManager()
 	{
-		MenuScene.StartInput();
-		MenuScene.Active(MenuScene.New("Controllers")).AddComponent<ControllersManager>();
+		StartInput();
+		Add<ControllersManager>("Controllers");
 		EngineLoop.RunFrames(1);
 	}
 
@@ -268,7 +256,7 @@ public class InputTests : EngineTest
 	static Player Holder(Joystick pad) { return ReInput.players.Players.FirstOrDefault(p => p.controllers.Joysticks.Contains(pad)); }
 
 	[Fact]
-	public void PadsGoToFreePlayersOnFirstUseAndReturnToTheirSavedPlayer()
+	public void PadsAreGivenOutOnFirstUseSavedAndReturnToTheirPlayerWhenPluggedBack()
 	{
 		StartControllersManager();
 		Player main = ReInput.players.GetPlayer(0);
@@ -283,95 +271,109 @@ public class InputTests : EngineTest
 		Assert.Equal(0, Holder(first).id);
 		Assert.Equal(1, Holder(second).id);
 		Assert.Null(Holder(idle));
-		var saved = SaveManager.GetInstance().saveOptions._playersControllersBinding;
+		var saved = Options._playersControllersBinding;
 		Assert.Equal(ReInput.players.playerCount, saved.Count);
 		Assert.Equal(second.hardwareTypeGuid, saved.Single(b => b._playerId == 1)._joystick);
 		Assert.True(saved.Single(b => b._playerId == 0)._hasKeyboard);
 
-		// Unplugged, the pad leaves its player; back in a new session it returns to that player.
+		// Unplugged, pads leave their players; plugged back they return to the saved one even
+		// where a new pad would go elsewhere.
+		ReInput.controllers.RemoveJoystick(first);
 		ReInput.controllers.RemoveJoystick(second);
 		Assert.Equal(0, ReInput.players.GetPlayer(1).controllers.joystickCount);
-		EngineLoop.Reset();
-		StartControllersManager();
-		Assert.True(ReInput.players.GetPlayer(0).controllers.hasKeyboard);
 		Joystick again = ConnectAndUse("Other Pad");
 		Assert.Equal(1, Holder(again).id);
-		Joystick other = ConnectAndUse("Gamepad");
-		Assert.Equal(0, Holder(other).id);
+		Assert.Equal(0, main.controllers.joystickCount);
 	}
 
 	[Fact]
-	public void PendingAssignationNeedsPlayerOneAtMostOneKeyboardAndEnoughPads()
+	public void AssignationMenuCyclesEachPlayersControllersAndChecksTheChoice()
 	{
-		StartControllersManager();
-		ControllersManager manager = GameUtil.ControllersManager;
-		int changes = 0;
-		manager.AssignationChanged += () => changes++;
+		BuildMenus();
+		Add<ControllersManager>("Controllers");
 		ReInput.controllers.AddJoystick("Gamepad");
-		manager.TemporaryAssignToPlayer(0, ControllersManager.ControllerType.KEYBOARD);
-		manager.TemporaryAssignToPlayer(1, ControllersManager.ControllerType.JOYSTICK);
+		var players = Enumerable.Range(0, 2).Select(id => Entry<ChangeControllerAssignationMenuAction>("Player " + id, Canvas.transform, a =>
+		{
+			a._playerId = id;
+			a._buttonImage = Show(Obj("Icon", a.transform)).AddComponent<UnityEngine.UI.Image>();
+		})).ToArray();
+		Pause.PauseGame();
+		Run(2);
+		ControllersManager manager = GameUtil.ControllersManager;
+		var pending = manager.GetCurrentAssignation();
+		Assert.Equal(ControllersManager.ControllerType.KEYBOARD, pending[0]);
+		Assert.Equal(ControllersManager.ControllerType.NONE, pending[1]);
 		Assert.True(manager.IsTemporaryAssignationValid());
-		Assert.Equal(2, changes);
-		manager.TemporaryAssignToPlayer(2, ControllersManager.ControllerType.KEYBOARD_JOYSTICK);
+
+		// Player 2 goes round keyboard, pad, none (never both); two keyboards are refused.
+		Select(players[1]);
+		Events.SendSubmit();
+		Assert.Equal(ControllersManager.ControllerType.KEYBOARD, pending[1]);
 		Assert.False(manager.IsTemporaryAssignationValid());
-		manager.TemporaryAssignToPlayer(2, ControllersManager.ControllerType.NONE);
-		manager.TemporaryAssignToPlayer(0, ControllersManager.ControllerType.NONE);
+		Events.SendMove(MoveDirection.Right);
+		Assert.True(manager.IsTemporaryAssignationValid());
+		Events.SendMove(MoveDirection.Right);
+		Assert.Equal(ControllersManager.ControllerType.NONE, pending[1]);
+		Events.SendMove(MoveDirection.Left);
+		Assert.Equal(ControllersManager.ControllerType.JOYSTICK, pending[1]);
+
+		// Player 1 with nothing, or with more pads wanted than are plugged in, is refused.
+		Select(players[0]);
+		Events.SendMove(MoveDirection.Left);
+		Assert.Equal(ControllersManager.ControllerType.NONE, pending[0]);
 		Assert.False(manager.IsTemporaryAssignationValid());
-		manager.TemporaryAssignToPlayer(0, ControllersManager.ControllerType.JOYSTICK);
+		Events.SendMove(MoveDirection.Left);
+		Assert.Equal(ControllersManager.ControllerType.KEYBOARD_JOYSTICK, pending[0]);
 		Assert.False(manager.IsTemporaryAssignationValid());
 	}
 
 	[Fact]
 	public void AnimationEventRumblesThePlayersPadByItsPlaceOnScreen()
 	{
-		MenuRig rig = new MenuRig();
-		GameObject flash = MenuScene.Active(MenuScene.New("Camera Flash"));
-		GameObject cameraObject = MenuScene.New("Main Camera", flash.transform);
-		cameraObject.tag = "MainCamera";
-		cameraObject.AddComponent<Camera>();
-		tk2dCamera camera = cameraObject.AddComponent<tk2dCamera>();
-		MenuScene.Active(cameraObject);
-		float halfWidth = camera.ScreenExtents.width / 2f;
-
-		GameObject player = MenuScene.New("Player");
+		BuildMenus();
+		tk2dCamera camera = Add<tk2dCamera>("Main Camera", Show(Obj("Camera Flash")).transform, c =>
+		{
+			c.tag = "MainCamera";
+			c.gameObject.AddComponent<Camera>();
+		});
+		GameObject player = Obj("Player");
 		player.tag = "Player";
-		player.transform.position = new Vector3(halfWidth / 2f, 0f, 0f);
+		player.transform.position = new Vector3(camera.ScreenExtents.width / 4f, 0f, 0f);
 		player.AddComponent<Rigidbody2D>();
 		tk2dSpriteAnimator animator = player.AddComponent<tk2dSpriteAnimator>();
-		tk2dSpriteAnimation library = player.AddComponent<tk2dSpriteAnimation>();
-		library.clips = new[] { new tk2dSpriteAnimationClip { name = "Land", wrapMode = tk2dSpriteAnimationClip.WrapMode.Once,
+		animator.Library = player.AddComponent<tk2dSpriteAnimation>();
+		animator.Library.clips = new[] { new tk2dSpriteAnimationClip { name = "Land", wrapMode = tk2dSpriteAnimationClip.WrapMode.Once,
 			frames = new[] { new tk2dSpriteAnimationFrame { triggerEvent = true, eventInfo = "Landed" } } } };
-		animator.Library = library;
-		GameObject shakes = MenuScene.New("Shakes", player.transform);
+		GameObject shakes = Obj("Shakes", player.transform);
 		AnimationScreenShake shake = shakes.AddComponent<AnimationScreenShake>();
 		shake._eventName = "Landed";
 		shake._intensity = 0.6f;
-		GameObject rumble = MenuScene.New("Rumble", player.transform);
-		rumble.AddComponent<VibrationManager>()._screenShakeHolder = shakes;
-		MenuScene.Active(rumble);
-		MenuScene.Active(player);
+		Show(Obj("Rumble", player.transform)).AddComponent<VibrationManager>()._screenShakeHolder = shakes;
+		Show(player);
 		Joystick pad = ReInput.controllers.AddJoystick("Gamepad");
 		ReInput.players.GetPlayer(0).controllers.AddController(pad, true);
 		int events = 0;
 		animator.AnimationEventTriggered += (a, c, f, e) => events++;
 		Run(1);
 
+		// Right of the centre by a quarter screen: the right motor full, the left one a third.
 		animator.Play("Land");
 		Run(5);
 		Assert.Equal(0.2f, pad.GetVibration(0), 3);
 		Assert.Equal(0.6f, pad.GetVibration(1), 3);
 
+		// Not with the option off, nor while a level is being left.
 		pad.StopVibration();
-		SaveManager.GetInstance().saveOptions.vibrationEnabled = false;
+		Options.vibrationEnabled = false;
 		animator.Play("Land");
 		Run(5);
 		Assert.Equal(0f, pad.GetVibration(1));
-		SaveManager.GetInstance().saveOptions.vibrationEnabled = true;
-		ActionDelegateOverride.Invoke(rig.Loader.LeavingLevel);
+		Options.vibrationEnabled = true;
+		ActionDelegateOverride.Invoke(Loader.LeavingLevel);
 		animator.Play("Land");
 		Run(5);
 		Assert.Equal(0f, pad.GetVibration(1));
-		ActionDelegateOverride.Invoke(rig.Loader.LevelReady);
+		ActionDelegateOverride.Invoke(Loader.LevelReady);
 		animator.Play("Land");
 		Run(1);
 		Assert.Equal(0.6f, pad.GetVibration(1), 3);

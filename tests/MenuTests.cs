@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Rewired;
@@ -10,19 +11,29 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// Builds what the menus need as the game's scenes hold it: Rewired, the UI camera, the level loader,
-/// an event system with the Rewired UI module and the pause screen with its audio manager.
-internal static class MenuScene
+/// Menu and input tests: the game's singletons outlive EngineLoop.Reset(), so each test starts
+/// from a fresh PlayerInput, SaveManager (options and slots) and time scale; and a test fails when
+/// the engine caught and logged an exception from the game's messages.
+public abstract class MenuInputTest : EngineTest
 {
-	/// Exceptions the engine caught and logged from the game's messages during the test.
-	public static readonly System.Collections.Generic.List<string> Exceptions = new System.Collections.Generic.List<string>();
+	readonly List<string> _thrown = new List<string>();
 
-	/// The game's singletons outlive EngineLoop.Reset(): start each test from a fresh input, save
-	/// manager (options and slots) and time scale.
-	public static void ResetGameStatics()
+	protected MenuInputTest()
 	{
-		Exceptions.Clear();
-		Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) Exceptions.Add(text + "\n" + stack); };
+		ResetStatics();
+		Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) _thrown.Add(text + "\n" + stack); };
+	}
+
+	public override void Dispose()
+	{
+		string[] thrown = _thrown.ToArray();
+		base.Dispose();
+		ResetStatics();
+		Assert.True(thrown.Length == 0, string.Join("\n", thrown));
+	}
+
+	static void ResetStatics()
+	{
 		GameUtil._playerInput = null;
 		GameUtil.RemoveTimeModifiers(0f);
 		GameUtil.audioMusic = null;
@@ -30,8 +41,10 @@ internal static class MenuScene
 		typeof(SaveManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
-	/// An inactive object (so fields can be set before Awake), under parent when given.
-	public static GameObject New(string name, Transform parent = null)
+	protected static SaveOptions Options { get { return SaveManager.GetInstance().saveOptions; } }
+
+	/// An inactive object (fields are set before Awake), under parent when given.
+	protected static GameObject Obj(string name, Transform parent = null)
 	{
 		GameObject go = new GameObject(name);
 		go.SetActive(false);
@@ -39,236 +52,198 @@ internal static class MenuScene
 		return go;
 	}
 
-	public static GameObject Active(GameObject go) { go.SetActive(true); return go; }
+	protected static GameObject Show(GameObject go) { go.SetActive(true); return go; }
 
-	public static void StartInput()
+	protected static T Add<T>(string name, Transform parent = null, Action<T> setup = null) where T : Component
 	{
-		GameObject rewired = New("Rewired Input Manager");
-		rewired.tag = "RewiredInputManager";
-		rewired.AddComponent<InputManager>();
-		rewired.SetActive(true);
+		GameObject go = Obj(name, parent);
+		T component = go.AddComponent<T>();
+		if (setup != null) setup(component);
+		Show(go);
+		return component;
 	}
 
-	/// Holds the key for two frames (fed input is read from the next frame), then releases it.
-	public static void Press(KeyCode key)
+	protected static void StartInput()
+	{
+		Add<InputManager>("Rewired Input Manager").tag = "RewiredInputManager";
+	}
+
+	/// Holds the key two frames (fed input is read from the next frame), then lets go.
+	protected static void Press(KeyCode key)
 	{
 		ReInput.controllers.Keyboard.SetKey(key, true);
 		EngineLoop.RunFrames(2);
 		ReInput.controllers.Keyboard.SetKey(key, false);
 		EngineLoop.RunFrames(1);
 	}
-}
 
-/// The pause screen and a menu canvas under it, with the scene objects the menus rely on.
-internal class MenuRig
-{
-	public readonly PauseScreen Pause;
-	public readonly AudioManager Audio;
-	public readonly EventSystem Events;
-	public readonly LevelLoader Loader;
-	public readonly ChangeTextStyleMenuSelector Selector;
-	public readonly GameObject Canvas;
+	// ---- the pause screen and a menu canvas under it, as the game's scenes hold them ----
 
-	public MenuRig()
+	protected PauseScreen Pause;
+	protected AudioManager Audio;
+	protected EventSystem Events;
+	protected LevelLoader Loader;
+	protected ChangeTextStyleMenuSelector Selector;
+	protected GameObject Canvas;
+
+	protected void BuildMenus()
 	{
-		MenuScene.StartInput();
-		GameObject cam = MenuScene.New("UI Camera");
-		cam.tag = "UICamera";
-		cam.AddComponent<Camera>();
-		cam.AddComponent<tk2dCamera>();
-		cam.SetActive(true);
-
-		GameObject loader = MenuScene.New("Level Loader");
-		Loader = loader.AddComponent<LevelLoader>();
-		Loader._whiteScreen = MenuScene.New("White", loader.transform);
-		Loader._whiteTransitionIn = MenuScene.New("In", loader.transform).AddComponent<SequentiableBehaviour>();
-		Loader._whiteTransitionOut = MenuScene.New("Out", loader.transform).AddComponent<SequentiableBehaviour>();
-		loader.SetActive(true);
-
-		GameObject events = MenuScene.New("EventSystem");
-		Events = events.AddComponent<EventSystem>();
-		events.AddComponent<RewiredStandaloneInputModule>();
-		events.SetActive(true);
-
-		GameObject pause = MenuScene.New("Pause Screen");
-		Pause = pause.AddComponent<PauseScreen>();
-		GameObject audio = MenuScene.New("Audio", pause.transform);
-		Audio = audio.AddComponent<AudioManager>();
-		Audio._canPlayWhilePaused = true;
-		Audio._sounds = new[] { "SelectSound", "ActionSound", "BackSound" }
-			.Select(n => new AudioManager.Sound { _name = n, _clips = new[] { new AudioClip { name = n } } }).ToArray();
-		audio.SetActive(true);
-		Pause._screen = MenuScene.New("Screen", pause.transform);
-		Pause._pauseMenu = MenuScene.New("Pause Menu", Pause._screen.transform);
-		Pause._mainMenu = MenuScene.New("Main Menu", pause.transform);
-		Pause._credits = MenuScene.New("Credits", pause.transform);
-		Pause._firstScreen = MenuScene.New("First Screen", pause.transform);
-		Pause._consoleSetup = MenuScene.New("Console Setup", pause.transform);
-		pause.SetActive(true);
-
-		// The menus shown over the game: a canvas with its highlight under the pause overlay.
-		Canvas = MenuScene.New("Menu Canvas", Pause._screen.transform);
+		StartInput();
+		Add<tk2dCamera>("UI Camera", null, c => c.gameObject.AddComponent<Camera>()).tag = "UICamera";
+		Loader = Add<LevelLoader>("Level Loader", null, l =>
+		{
+			l._whiteScreen = Obj("White", l.transform);
+			l._whiteTransitionIn = Obj("In", l.transform).AddComponent<SequentiableBehaviour>();
+			l._whiteTransitionOut = Obj("Out", l.transform).AddComponent<SequentiableBehaviour>();
+		});
+		Events = Add<EventSystem>("EventSystem", null, e => e.gameObject.AddComponent<RewiredStandaloneInputModule>());
+		Pause = Add<PauseScreen>("Pause Screen", null, p =>
+		{
+			Audio = Add<AudioManager>("Audio", p.transform, a =>
+			{
+				a._canPlayWhilePaused = true;
+				a._sounds = new[] { "SelectSound", "ActionSound", "BackSound" }
+					.Select(n => new AudioManager.Sound { _name = n, _clips = new[] { new AudioClip { name = n } } }).ToArray();
+			});
+			p._screen = Obj("Screen", p.transform);
+			p._pauseMenu = Obj("Pause Menu", p._screen.transform);
+			p._mainMenu = Obj("Main Menu", p.transform);
+			p._credits = Obj("Credits", p.transform);
+			p._firstScreen = Obj("First Screen", p.transform);
+			p._consoleSetup = Obj("Console Setup", p.transform);
+		});
+		Canvas = Obj("Menu Canvas", Pause._screen.transform);
 		Canvas.AddComponent<Canvas>();
-		GameObject selector = MenuScene.New("Selector", Canvas.transform);
-		Selector = selector.AddComponent<ChangeTextStyleMenuSelector>();
-		Selector._fontColor = Color.red;
-		Selector._prefix = Selector._suffix = string.Empty;
-		Selector._selectorImage = MenuScene.New("Selector Image", Canvas.transform).AddComponent<Image>();
-		selector.SetActive(true);
-		Canvas.SetActive(true);
+		Selector = Add<ChangeTextStyleMenuSelector>("Selector", Canvas.transform, s =>
+		{
+			s._fontColor = Color.red;
+			s._prefix = s._suffix = string.Empty;
+			s._selectorImage = Obj("Selector Image", s.transform.parent).AddComponent<Image>();
+		});
+		Show(Canvas);
 		EngineLoop.RunFrames(1);
 	}
 
-	/// A menu entry as the menus hold them: a MenuButton with its actions and a TMP label.
-	public static GameObject Entry(string name, Transform parent, params Type[] actions)
+	/// A menu entry: a widget (MenuButton unless given) with its action T and a TMP label.
+	protected static T Entry<T>(string name, Transform parent, Action<T> setup = null, Type widget = null) where T : Component
 	{
-		GameObject entry = MenuScene.New(name, parent);
-		entry.AddComponent<MenuButton>();
-		foreach (Type action in actions) entry.AddComponent(action);
-		MenuScene.Active(MenuScene.New("Label", entry.transform)).AddComponent<TextMeshProUGUI>().text = name;
-		return MenuScene.Active(entry);
+		GameObject entry = Obj(name, parent);
+		entry.AddComponent(widget ?? typeof(MenuButton));
+		Show(Obj("Label", entry.transform)).AddComponent<TextMeshProUGUI>().text = name;
+		T action = entry.AddComponent<T>();
+		if (setup != null) setup(action);
+		Show(entry);
+		return action;
 	}
 
-	public static string Label(GameObject entry) { return entry.GetComponentInChildren<TextMeshProUGUI>().text; }
+	protected static TextMeshProUGUI Label(Component entry) { return entry.GetComponentInChildren<TextMeshProUGUI>(); }
+
+	protected int Played(string sound) { return Audio.GetComponents<AudioSource>().Count(s => s.clip != null && s.clip.name == sound); }
+
+	protected void Select(Component entry) { Events.SetSelectedGameObject(entry.gameObject); }
 }
 
-public class MenuTests : EngineTest
+public class MenuTests : MenuInputTest
 {
-	readonly PauseScreen _pause;
-	readonly AudioManager _audio;
-	readonly EventSystem _events;
-	readonly LevelLoader _loader;
-	readonly ChangeTextStyleMenuSelector _selector;
-	readonly GameObject _canvas;
+	public MenuTests() { BuildMenus(); }
 
-	public MenuTests()
-	{
-		MenuScene.ResetGameStatics();
-		MenuRig rig = new MenuRig();
-		_pause = rig.Pause;
-		_audio = rig.Audio;
-		_events = rig.Events;
-		_loader = rig.Loader;
-		_selector = rig.Selector;
-		_canvas = rig.Canvas;
-	}
+	static GameObject Menu(string name, Transform parent) { return Show(Obj(name, parent)); }
 
-	public override void Dispose()
-	{
-		string[] thrown = MenuScene.Exceptions.ToArray();
-		base.Dispose();
-		MenuScene.ResetGameStatics();
-		Assert.True(thrown.Length == 0, string.Join("\n", thrown));
-	}
-
-	static GameObject Menu(string name, Transform parent) { return MenuScene.Active(MenuScene.New(name, parent)); }
-
-	static GameObject Entry(string name, Transform parent, params Type[] actions) { return MenuRig.Entry(name, parent, actions); }
-
-	static void LinkVertically(GameObject up, GameObject down)
+	static void LinkVertically(Component up, Component down)
 	{
 		Selectable a = up.GetComponent<Selectable>(), b = down.GetComponent<Selectable>();
 		Navigation n = a.navigation; n.mode = Navigation.Mode.Explicit; n.selectOnDown = b; a.navigation = n;
 		n = b.navigation; n.mode = Navigation.Mode.Explicit; n.selectOnUp = a; b.navigation = n;
 	}
 
-	static Color LabelColor(GameObject entry) { return entry.GetComponentInChildren<TextMeshProUGUI>().color; }
-
-	int Played(string sound) { return _audio.GetComponents<AudioSource>().Count(s => s.clip != null && s.clip.name == sound); }
-
-	SaveOptions Options { get { return SaveManager.GetInstance().saveOptions; } }
-
 	[Fact]
 	public void ArrowEnterAndEscapeMoveSubmitAndBackOutThroughTheMenus()
 	{
-		GameObject top = Menu("Top", _canvas.transform);
-		GameObject play = Entry("Play", top.transform);
-		GameObject open = Entry("Options", top.transform, typeof(EnableObjectMenuAction), typeof(DisableObjectMenuAction));
-		LinkVertically(play, open);
-		GameObject options = MenuScene.New("Options Menu", _canvas.transform);
+		GameObject top = Menu("Top", Canvas.transform);
+		GameObject options = Obj("Options Menu", Canvas.transform);
 		options.AddComponent<BackEventHandler>();
 		options.AddComponent<DisableObjectMenuAction>()._gameObject = options;
 		options.AddComponent<EnableObjectMenuAction>()._gameObject = top;
-		GameObject vibration = Entry("Vibration", options.transform, typeof(ChangeVibrationStateMenuAction));
-		open.GetComponent<EnableObjectMenuAction>()._gameObject = options;
-		open.GetComponent<DisableObjectMenuAction>()._gameObject = top;
-		_pause.PauseGame();
-		_events.SetSelectedGameObject(play);
+		var vibration = Entry<ChangeVibrationStateMenuAction>("Vibration", options.transform);
+		var play = Entry<MenuButton>("Play", top.transform);
+		var open = Entry<EnableObjectMenuAction>("Options", top.transform, a => a._gameObject = options);
+		open.gameObject.AddComponent<DisableObjectMenuAction>()._gameObject = top;
+		LinkVertically(play, open);
+		Pause.PauseGame();
+		Select(play);
 		Run(30);
 
-		MenuScene.Press(KeyCode.DownArrow);
-		Assert.Same(open, _events.currentSelectedGameObject);
-		Assert.Same(open, _selector.selectedMenuObject);
-		Assert.Same(open, _pause._lastSelectedGameObject);
-		Assert.Equal(Color.red, LabelColor(open));
-		Assert.Equal(Color.white, LabelColor(play));
+		Press(KeyCode.DownArrow);
+		Assert.Same(open.gameObject, Events.currentSelectedGameObject);
+		Assert.Same(open.gameObject, Selector.selectedMenuObject);
+		Assert.Same(open.gameObject, Pause._lastSelectedGameObject);
+		Assert.Equal(Color.red, Label(open).color);
+		Assert.Equal(Color.white, Label(play).color);
 		Assert.Equal(1, Played("SelectSound"));
 
-		MenuScene.Press(KeyCode.Return);
+		Press(KeyCode.Return);
 		Assert.True(options.activeSelf);
 		Assert.False(top.activeSelf);
 		Assert.Equal(1, Played("ActionSound"));
 
-		_events.SetSelectedGameObject(vibration);
+		Select(vibration);
 		Run(5);
-		MenuScene.Press(KeyCode.Escape);
+		Press(KeyCode.Escape);
 		Assert.False(options.activeSelf);
 		Assert.True(top.activeSelf);
 		Assert.Equal(1, Played("BackSound"));
-		Assert.True(_pause.isGamePaused);
+		Assert.True(Pause.isGamePaused);
 	}
 
 	[Fact]
 	public void OptionEntriesCycleTheirSavedOptionBothWaysAndWrap()
 	{
-		GameObject menu = Menu("Gameplay", _canvas.transform);
-		GameObject vibration = Entry("Vibration", menu.transform, typeof(ChangeVibrationStateMenuAction));
-		GameObject marker = Entry("Marker", menu.transform, typeof(ChangePlayerMarkerMenuAction));
-		GameObject language = Entry("Language", menu.transform, typeof(ChangeSubtitleLanguageMenuAction));
-		GameObject hookLine = MenuScene.New("Hook Line", menu.transform);
-		hookLine.AddComponent<MenuButton>();
-		hookLine.AddComponent<ChangeHookLineTutorialMenuAction>()._hookLineTutorialFlag = GameFlag.INTRO_DONE;
-		MenuScene.Active(hookLine);
+		GameObject menu = Menu("Gameplay", Canvas.transform);
+		var vibration = Entry<ChangeVibrationStateMenuAction>("Vibration", menu.transform, null, typeof(MenuToggle));
+		var marker = Entry<ChangePlayerMarkerMenuAction>("Marker", menu.transform);
+		var language = Entry<ChangeSubtitleLanguageMenuAction>("Language", menu.transform);
+		var hookLine = Entry<ChangeHookLineTutorialMenuAction>("Hook Line", menu.transform, a => a._hookLineTutorialFlag = GameFlag.INTRO_DONE);
 		LinkVertically(vibration, marker);
 		Options.subtitleLanguage = SubtitleLanguage.ENGLISH;
-		_pause.PauseGame();
+		Pause.PauseGame();
 		Run(2);
 
-		_events.SetSelectedGameObject(vibration);
-		_events.SendSubmit();
+		Select(vibration);
+		bool wasOn = vibration.GetComponent<MenuToggle>().isOn;
+		Events.SendSubmit();
+		Assert.NotEqual(wasOn, vibration.GetComponent<MenuToggle>().isOn);
 		Assert.False(Options.vibrationEnabled);
-		Assert.Equal("Disabled", vibration.GetComponentInChildren<TextMeshProUGUI>().text);
-		_events.SendMove(MoveDirection.Right);
+		Assert.Equal("Disabled", Label(vibration).text);
+		Events.SendMove(MoveDirection.Right);
 		Assert.True(Options.vibrationEnabled);
 		// A move that leads to a neighbour is navigation, not a change of the value.
-		_events.SendMove(MoveDirection.Down);
-		Assert.Same(marker, _events.currentSelectedGameObject);
+		Events.SendMove(MoveDirection.Down);
+		Assert.Same(marker.gameObject, Events.currentSelectedGameObject);
 		Assert.True(Options.vibrationEnabled);
 
 		Options.markerState = MarkerState.OFF;
-		_events.SendMove(MoveDirection.Left);
+		Events.SendMove(MoveDirection.Left);
 		Assert.Equal(MarkerState.ALWAYS_ON, Options.markerState);
-		_events.SendMove(MoveDirection.Right);
+		Events.SendMove(MoveDirection.Right);
 		Assert.Equal(MarkerState.OFF, Options.markerState);
-		_events.SendSubmit();
+		Events.SendSubmit();
 		Assert.Equal(MarkerState.BOSS_ONLY, Options.markerState);
 
-		_events.SetSelectedGameObject(language);
-		_events.SendSubmit();
+		Select(language);
+		Events.SendSubmit();
 		Assert.Equal(SubtitleLanguage.FRENCH, Options.subtitleLanguage);
 		Assert.Equal("fr", SmartLocalization.LanguageManager.Instance.LoadedLanguage);
-		Assert.Equal("Français", language.GetComponentInChildren<TextMeshProUGUI>().text);
-		_events.SendMove(MoveDirection.Left);
-		_events.SendMove(MoveDirection.Left);
+		Assert.Equal("Français", Label(language).text);
+		Events.SendMove(MoveDirection.Left);
+		Events.SendMove(MoveDirection.Left);
 		Assert.Equal(SubtitleLanguage.KOREAN, Options.subtitleLanguage);
 		Assert.Equal("en", SmartLocalization.LanguageManager.Instance.LoadedLanguage);
 
 		SaveGame save = SaveManager.GetInstance().currentSaveGame;
-		Assert.False(save.HasFlag(GameFlag.INTRO_DONE, false));
-		_events.SetSelectedGameObject(hookLine);
-		_events.SendSubmit();
+		Select(hookLine);
+		Events.SendSubmit();
 		Assert.True(save.HasFlag(GameFlag.INTRO_DONE, false));
-		_events.SendMove(MoveDirection.Left);
+		Events.SendMove(MoveDirection.Left);
 		Assert.False(save.HasFlag(GameFlag.INTRO_DONE, false));
 	}
 
@@ -279,28 +254,32 @@ public class MenuTests : EngineTest
 		QualitySettings.vSyncCount = 1;
 		QualitySettings.masterTextureLimit = 0;
 		Options.enableParticleEffects = true;
-		GameObject video = MenuScene.New("Video", _canvas.transform);
+		GameObject video = Obj("Video", Canvas.transform);
 		video.AddComponent<BackEventHandler>();
 		video.AddComponent<DisableObjectMenuAction>()._gameObject = video;
-		Type[] actions = { typeof(ChangeVSyncMenuAction), typeof(ChangeScreenModeMenuAction), typeof(ChangeTextureQualityMenuAction), typeof(ChangeParticleEffectsMenuAction), typeof(ChangeResolutionMenuAction) };
-		GameObject[] entries = actions.Select(a => Entry(a.Name, video.transform, a)).ToArray();
-		MenuScene.Active(video);
-		_pause.PauseGame();
+		Component[] entries =
+		{
+			Entry<ChangeVSyncMenuAction>("VSync", video.transform), Entry<ChangeScreenModeMenuAction>("Mode", video.transform),
+			Entry<ChangeTextureQualityMenuAction>("Textures", video.transform), Entry<ChangeParticleEffectsMenuAction>("Particles", video.transform),
+			Entry<ChangeResolutionMenuAction>("Resolution", video.transform)
+		};
+		Show(video);
+		Pause.PauseGame();
 		Run(2);
 
-		foreach (GameObject entry in entries)
+		foreach (Component entry in entries)
 		{
-			_events.SetSelectedGameObject(entry);
-			_events.SendSubmit();
+			Select(entry);
+			Events.SendSubmit();
 		}
 		// The last resolution does not wrap to the first; a left move steps back.
-		Assert.Equal(1920, entries[4].GetComponent<ChangeResolutionMenuAction>().resolution.width);
-		_events.SendMove(MoveDirection.Left);
+		Assert.Equal("1920x1080", Label(entries[4]).text);
+		Events.SendMove(MoveDirection.Left);
 		Assert.True(Screen.fullScreen);
 		Assert.Equal(1, QualitySettings.vSyncCount);
 		Assert.True(Options.enableParticleEffects);
 
-		_events.SendCancel();
+		Events.SendCancel();
 		Assert.False(video.activeSelf);
 		Assert.False(Options.vsyncEnabled);
 		Assert.Equal(0, QualitySettings.vSyncCount);
@@ -319,66 +298,66 @@ public class MenuTests : EngineTest
 		GameUtil.audioMusic = mixer.AddGroup("Music");
 		mixer.SetFloat("MusicVolume", SaveOptions.ConvertAudioFloatToVolume(0.5f));
 		mixer.SetFloat("SFXVolume", SaveOptions.ConvertAudioFloatToVolume(0.3f));
-		GameObject entry = MenuScene.New("Music", _canvas.transform);
+		GameObject entry = Obj("Music", Canvas.transform);
 		MenuSlider slider = entry.AddComponent<MenuSlider>();
 		entry.AddComponent<SoundSliderController>()._soundType = SoundSlider.MUSIC;
-		MenuScene.Active(entry);
-		_pause.PauseGame();
+		Show(entry);
+		Pause.PauseGame();
 		Run(2);
 		Assert.Equal(0.5f, slider.value, 3);
 
-		_events.SetSelectedGameObject(entry);
-		_events.SendMove(MoveDirection.Right);
+		Select(slider);
+		Events.SendMove(MoveDirection.Right);
 		float music, sfx;
 		mixer.GetFloat("MusicVolume", out music);
 		mixer.GetFloat("SFXVolume", out sfx);
 		Assert.Equal(0.6f, SaveOptions.ConvertAudioVolumeToFloat(music), 3);
 		Assert.Equal(0.3f, SaveOptions.ConvertAudioVolumeToFloat(sfx), 3);
-		Assert.Same(entry, _selector.selectedMenuObject);
+		Assert.Same(entry, Selector.selectedMenuObject);
 	}
 
 	[Fact]
 	public void PauseKeyFreezesTimeAndOnlyThePauseMenuItselfResumes()
 	{
-		_pause._pauseMenu.AddComponent<Canvas>();
-		MenuScene.Active(MenuScene.New("Selector", _pause._pauseMenu.transform)).AddComponent<BaseMenuSelector>();
-		GameObject resume = Entry("Resume", _pause._pauseMenu.transform, typeof(UnpauseMenuAction));
+		Pause._pauseMenu.AddComponent<Canvas>();
+		Add<BaseMenuSelector>("Selector", Pause._pauseMenu.transform);
+		var resume = Entry<UnpauseMenuAction>("Resume", Pause._pauseMenu.transform);
 		Run(2);
-		MenuScene.Press(KeyCode.Escape);
-		Assert.True(_pause.isGamePaused);
+		Press(KeyCode.Escape);
+		Assert.True(Pause.isGamePaused);
 		Assert.Equal(0f, Time.timeScale);
 		Assert.False(GameUtil.Input.enabled);
 		Assert.Equal(1, Played("ActionSound"));
 
 		// In a submenu (pause menu hidden) the key does not resume.
-		MenuScene.Press(KeyCode.Escape);
-		Assert.True(_pause.isGamePaused);
+		Press(KeyCode.Escape);
+		Assert.True(Pause.isGamePaused);
 
-		_pause._pauseMenu.SetActive(true);
-		_events.SetSelectedGameObject(resume);
-		MenuScene.Press(KeyCode.Return);
-		Assert.False(_pause.isGamePaused);
+		Pause._pauseMenu.SetActive(true);
+		Select(resume);
+		Press(KeyCode.Return);
+		Assert.False(Pause.isGamePaused);
 		Assert.Equal(1f, Time.timeScale);
 		Run(10);
 		Assert.True(GameUtil.Input.enabled);
 
-		MenuScene.Press(KeyCode.Escape);
-		Assert.True(_pause.isGamePaused);
-		MenuScene.Press(KeyCode.Escape);
-		Assert.False(_pause.isGamePaused);
+		Press(KeyCode.Escape);
+		Assert.True(Pause.isGamePaused);
+		Press(KeyCode.Escape);
+		Assert.False(Pause.isGamePaused);
 		Assert.Equal(1, Played("BackSound"));
 		Run(10);
 
 		// Credits showing block the pause key.
-		_pause._credits.SetActive(true);
-		MenuScene.Press(KeyCode.Escape);
-		Assert.False(_pause.isGamePaused);
-		_pause._credits.SetActive(false);
+		Pause._credits.SetActive(true);
+		Press(KeyCode.Escape);
+		Assert.False(Pause.isGamePaused);
+		Pause._credits.SetActive(false);
 
 		// Input locked by someone else before the pause stays locked after it.
 		GameUtil.Input.enabled = false;
-		_pause.PauseGame();
-		_pause.ResumeGame();
+		Pause.PauseGame();
+		Pause.ResumeGame();
 		Run(10);
 		Assert.False(GameUtil.Input.enabled);
 		Assert.Equal(1f, Time.timeScale);
@@ -387,34 +366,30 @@ public class MenuTests : EngineTest
 	[Fact]
 	public void HoldingDeleteOnAFilledSlotOpensTheEraseConfirmationForThatSlot()
 	{
-		GameObject confirm = MenuScene.New("Erase Confirmation", _canvas.transform);
-		GameObject erase = Entry("Erase", confirm.transform, typeof(EraseSaveGameMenuAction));
-		GameObject slots = Menu("Slots", _canvas.transform);
-		GameMenuButton[] buttons = new GameMenuButton[2];
-		for (int i = 0; i < 2; i++)
+		GameObject confirm = Obj("Erase Confirmation", Canvas.transform);
+		var erase = Entry<EraseSaveGameMenuAction>("Erase", confirm.transform);
+		GameObject slots = Menu("Slots", Canvas.transform);
+		GameMenuButton[] buttons = Enumerable.Range(1, 2).Select(i => Add<GameMenuButton>("Slot " + i, slots.transform, b =>
 		{
-			GameObject slot = MenuScene.New("Slot " + i, slots.transform);
-			buttons[i] = slot.AddComponent<GameMenuButton>();
-			buttons[i]._saveIndex = (SaveManager.SaveGameIndex)(i + 1);
-			buttons[i]._newGameConfirmCanvas = confirm;
-			MenuScene.Active(MenuScene.New("Label", slot.transform)).AddComponent<TextMeshProUGUI>();
-			MenuScene.Active(slot);
-		}
+			b._saveIndex = (SaveManager.SaveGameIndex)i;
+			b._newGameConfirmCanvas = confirm;
+			Show(Obj("Label", b.transform)).AddComponent<TextMeshProUGUI>();
+		})).ToArray();
 		SaveGame filled = SaveManager.GetInstance().GetSaveGame(SaveManager.SaveGameIndex.SAVE_3);
 		filled.AddFlag(GameFlag.INTRO_DONE, false);
-		_pause.PauseGame(false);
+		Pause.PauseGame(false);
 		Run(2);
 
 		// The empty slot never asks.
-		_events.SetSelectedGameObject(buttons[0].gameObject);
+		Select(buttons[0]);
 		ReInput.controllers.Keyboard.SetKey(KeyCode.Delete, true);
 		Run(180);
 		Assert.False(confirm.activeSelf);
 
 		// Letting go before the hold time starts the count again.
-		_events.SetSelectedGameObject(buttons[1].gameObject);
-		Assert.Equal(1f, LabelColor(buttons[1].gameObject).a);
-		Assert.Equal(0.25f, LabelColor(buttons[0].gameObject).a);
+		Select(buttons[1]);
+		Assert.Equal(1f, Label(buttons[1]).color.a);
+		Assert.Equal(0.25f, Label(buttons[0]).color.a);
 		Run(90);
 		ReInput.controllers.Keyboard.SetKey(KeyCode.Delete, false);
 		Run(2);
@@ -424,10 +399,10 @@ public class MenuTests : EngineTest
 		Run(40);
 		ReInput.controllers.Keyboard.SetKey(KeyCode.Delete, false);
 		Assert.True(confirm.activeSelf);
-		Assert.Equal(SaveManager.SaveGameIndex.SAVE_3, erase.GetComponent<EraseSaveGameMenuAction>()._saveIndex);
+		Assert.Equal(SaveManager.SaveGameIndex.SAVE_3, erase._saveIndex);
 
-		_events.SetSelectedGameObject(erase);
-		_events.SendSubmit();
+		Select(erase);
+		Events.SendSubmit();
 		Assert.True(filled.IsEmpty());
 		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(PersistentPath, "SAVE_GAME.sav")));
 	}
@@ -435,72 +410,68 @@ public class MenuTests : EngineTest
 	[Fact]
 	public void SlotAndMainMenuActionsStartGamesAndReachTheirServices()
 	{
-		GameObject difficulty = MenuScene.New("Choose Difficulty", _canvas.transform);
-		GameObject hard = Entry("Hard", difficulty.transform, typeof(ChangeDifficultyMenuAction));
-		hard.GetComponent<ChangeDifficultyMenuAction>()._difficulty = Difficulty.HARD;
-		GameObject main = Menu("Main", _canvas.transform);
-		GameObject load = Entry("Slot 2", main.transform, typeof(LoadGameMenuAction));
-		load.GetComponent<LoadGameMenuAction>()._saveIndex = SaveManager.SaveGameIndex.SAVE_2;
-		load.GetComponent<LoadGameMenuAction>()._chooseDifficultyCanvas = difficulty;
-		GameObject video = Entry("Video", main.transform, typeof(PlayVideoMenuAction));
-		video.GetComponent<PlayVideoMenuAction>()._videoName = "Intro";
-		GameObject url = Entry("Site", main.transform, typeof(OpenUrlMenuAction));
-		GameObject newGame = Entry("New Game", main.transform, typeof(NewGameMenuAction));
-		GameObject quit = Entry("Quit", main.transform, typeof(QuitMenuAction));
+		GameObject difficulty = Obj("Choose Difficulty", Canvas.transform);
+		var hard = Entry<ChangeDifficultyMenuAction>("Hard", difficulty.transform, a => a._difficulty = Difficulty.HARD);
+		GameObject main = Menu("Main", Canvas.transform);
+		var load = Entry<LoadGameMenuAction>("Slot 2", main.transform, a =>
+		{
+			a._saveIndex = SaveManager.SaveGameIndex.SAVE_2;
+			a._chooseDifficultyCanvas = difficulty;
+		});
+		var video = Entry<PlayVideoMenuAction>("Video", main.transform, a => a._videoName = "Intro");
+		var url = Entry<OpenUrlMenuAction>("Site", main.transform);
+		var quit = Entry<QuitMenuAction>("Quit", main.transform);
+		var newGame = Entry<NewGameMenuAction>("New Game", main.transform);
 		string requested = null;
-		_pause.VideoRequest += name => requested = name;
+		Pause.VideoRequest += name => requested = name;
 		SaveManager.GetInstance().GetSaveGame(SaveManager.SaveGameIndex.SAVE_2).AddFlag(GameFlag.TEMP_NEW_GAME_INTRO, false);
-		_pause.PauseGame(false);
+		Pause.PauseGame(false);
 		Run(2);
 
 		// A slot whose intro was never played starts a new game through the difficulty choice.
-		_events.SetSelectedGameObject(load);
-		_events.SendSubmit();
+		Select(load);
+		Events.SendSubmit();
 		Assert.Equal(SaveManager.SaveGameIndex.SAVE_2, SaveManager.GetInstance().currentSaveGameIndex);
 		Assert.True(SaveManager.GetInstance().currentSaveGame.IsEmpty());
 		Assert.True(difficulty.activeSelf);
-		_events.SetSelectedGameObject(hard);
-		_events.SendSubmit();
+		Select(hard);
+		Events.SendSubmit();
 		Assert.Equal(Difficulty.HARD, SaveManager.GetInstance().currentSaveGame.difficulty);
 
-		_events.SetSelectedGameObject(video);
-		_events.SendSubmit();
+		Select(video);
+		Events.SendSubmit();
 		Assert.Equal("Intro", requested);
-		_events.SetSelectedGameObject(url);
-		_events.SendSubmit();
-		Assert.Equal(url.GetComponent<OpenUrlMenuAction>()._url, Application.LastOpenedUrl);
+		Select(url);
+		Events.SendSubmit();
+		Assert.Equal(url._url, Application.LastOpenedUrl);
+		Select(quit);
+		Events.SendSubmit();
+		Assert.True(EngineLoop.QuitRequested);
 
 		SaveManager.GetInstance().currentSaveGame.AddFlag(GameFlag.INTRO_DONE, false);
-		_events.SetSelectedGameObject(newGame);
-		_events.SendSubmit();
+		Select(newGame);
+		Events.SendSubmit();
 		Assert.True(SaveManager.GetInstance().currentSaveGame.IsEmpty());
-		Assert.True(_loader._whiteTransitionIn.gameObject.activeSelf);
-
-		_events.SetSelectedGameObject(quit);
-		_events.SendSubmit();
-		Run(1);
-		Assert.True(EngineLoop.QuitRequested);
+		Assert.True(Loader._whiteTransitionIn.gameObject.activeSelf);
 	}
 
 	[Fact]
 	public void PlayerButtonAsksForAControllerUntilItsPlayerHasOne()
 	{
-		GameObject players = Menu("Players", _canvas.transform);
-		GameObject entry = MenuScene.New("Player 2", players.transform);
-		PlayerMenuButton button = entry.AddComponent<PlayerMenuButton>();
-		button._playerId = 1;
-		button._uiName = MenuScene.Active(MenuScene.New("Name", entry.transform)).AddComponent<TextMeshProUGUI>();
-		button._icon = MenuScene.Active(MenuScene.New("Icon", entry.transform)).AddComponent<Image>();
-		MenuScene.Active(entry);
-		_pause.PauseGame(false);
+		PlayerMenuButton button = Add<PlayerMenuButton>("Player 2", Menu("Players", Canvas.transform).transform, b =>
+		{
+			b._playerId = 1;
+			b._uiName = Show(Obj("Name", b.transform)).AddComponent<TextMeshProUGUI>();
+			b._icon = Show(Obj("Icon", b.transform)).AddComponent<Image>();
+		});
+		Pause.PauseGame(false);
 		Run(2);
 		Assert.False(button.isPlayerConnected);
 		Assert.Equal("Connect a controller", button._uiName.text);
 
-		Joystick pad = ReInput.controllers.AddJoystick("Gamepad");
-		ReInput.players.GetPlayer(1).controllers.AddController(pad, true);
-		_pause.ResumeGame();
-		_pause.PauseGame(false);
+		ReInput.players.GetPlayer(1).controllers.AddController(ReInput.controllers.AddJoystick("Gamepad"), true);
+		Pause.ResumeGame();
+		Pause.PauseGame(false);
 		Assert.True(button.isPlayerConnected);
 		Assert.Equal(PlatformManager.Instance.GetGamerTag() + " (1)", button._uiName.text);
 	}

@@ -56,9 +56,11 @@ public class MonsterTests : EngineTest
 	}
 
 	[Fact]
-	public void LungeAttackIsUnavailableUntilItsCooldownHasRunAfterEachLunge()
+	public void LungeAttackWaitsForAClearLineAndThenForItsCooldownAfterEachLunge()
 	{
 		Ground(new Vector2(0f, -0.5f), new Vector2(60f, 1f));
+		GameObject bound = Ground(new Vector2(4f, 6f), new Vector2(0.5f, 10f));
+		bound.layer = (int)LayerType.LEVEL_BOUND;
 		ObjectTarget target = Target(new Vector2(8f, 1f));
 		Character m = Monster(new Vector2(0f, 1f), Clip("Lunge_E", 8, 12, false, (1, "StartMoving"), (3, "CanStop")));
 		var lunge = m.Add<LungeAttackBehaviour>(10, "Lunge");
@@ -67,7 +69,10 @@ public class MonsterTests : EngineTest
 		System.Action<BaseBehaviour> changed = b => { if (b == lunge) starts.Add(Time.time); };
 		m.manager.BehaviourChanged += changed;
 		m.root.SetActive(true);
+		Run(20);
+		Assert.Empty(starts); // a level bound between them
 
+		bound.transform.position = new Vector3(4f, 20f, 0f);
 		Run(20);
 		Assert.Single(starts);
 		Assert.True(m.body.position.x > 1.5f);
@@ -78,5 +83,96 @@ public class MonsterTests : EngineTest
 		Run(150);
 		Assert.Equal(2, starts.Count);
 		Assert.InRange(starts[1] - starts[0], 2.2f, 3.2f); // lunge time + 2 s of cooldown
+	}
+
+	[Fact]
+	public void PatrolHeadsForTheFarthestPointAheadBeyondItsMinimumAndTurnsBackThere()
+	{
+		Ground(new Vector2(0f, -0.5f), new Vector2(80f, 1f));
+		Character m = Monster(new Vector2(0f, 1f));
+		var patrol = m.Add<PatrolBehaviour>(50, "Walk");
+		patrol._speed = 6f;
+		foreach (float x in new[] { -12f, 4f, 12f })
+		{
+			var point = new GameObject("Point");
+			point.transform.position = new Vector3(x, 1f, 0f);
+			patrol._patrolPoints.Add(point.transform);
+		}
+		m.root.SetActive(true);
+
+		float min = 0f, max = 0f;
+		for (int i = 0; i < 720; i++) { Run(1); min = Mathf.Min(min, m.body.position.x); max = Mathf.Max(max, m.body.position.x); }
+		Assert.InRange(max, 11.5f, 12.5f);
+		Assert.InRange(min, -12.5f, -11.5f);
+	}
+
+	[Fact]
+	public void TargetAttacksStartOnlyWithinTheirRangesAndFacingTheTarget()
+	{
+		Ground(new Vector2(0f, -0.5f), new Vector2(60f, 1f));
+		ObjectTarget target = Target(new Vector2(12f, 1f));
+		Character m = Monster(new Vector2(0f, 1f), Clip("Bite_E", 4, 12, true), Clip("Shoot_E", 4, 12, true));
+		var bite = m.Add<AttackTargetBehaviour>(10, "Bite");
+		bite._target = target; bite._attackDistance = 5f; bite._minAttackDistance = 1f;
+		var shoot = m.Add<DistanceAttackCooldownBehaviour>(20, "Shoot");
+		shoot._targetToShoot = target; shoot._distanceToShoot = 8f;
+		m.root.SetActive(true);
+
+		Run(5);
+		Assert.Same(shoot, m.Running);
+		shoot.Terminate();
+		target.transform.position = new Vector3(-3f, 1f, 0f);
+		Run(3);
+		Assert.Same(bite, m.Running);
+		Assert.True(m.sprite.FlipX);
+		bite.Terminate();
+		target.transform.position = new Vector3(0.5f, 1f, 0f);
+		Run(3);
+		Assert.IsType<IdleBehaviour>(m.Running);
+	}
+
+	[Fact]
+	public void FlyingFollowerFliesToItsTargetStopsThereAndIgnoresOneOutOfRange()
+	{
+		ObjectTarget target = Target(new Vector2(6f, 8f));
+		Character m = Monster(new Vector2(0f, 5f), Clip("Fly_E", 4, 12, true));
+		m.physics._isFlying = true;
+		var follow = m.Add<FlyingFollowBehaviour>(50, "Fly");
+		follow._target = target; follow._distance = 10f; follow._speed = 6f;
+		follow._maxOffsetValue = 0f; follow._followRandomness = 0f; follow._endDistanceTreshold = 0.3f;
+		m.root.SetActive(true);
+
+		Run(5);
+		Assert.Same(follow, m.Running);
+		Run(90);
+		Assert.True(Vector2.Distance(m.body.position, new Vector2(6f, 8f)) < 0.6f);
+		target.transform.position = new Vector3(30f, 8f, 0f);
+		Run(60);
+		Assert.IsType<IdleBehaviour>(m.Running);
+		Assert.True(Vector2.Distance(m.body.position, new Vector2(6f, 8f)) < 0.6f);
+	}
+
+	[Fact]
+	public void GongMonsterControllerRunsAndJumpsThePlayerBehavioursUpToATargetAbove()
+	{
+		StartInput();
+		Ground(new Vector2(0f, -0.5f), new Vector2(60f, 1f));
+		Ground(new Vector2(9f, 1.5f), new Vector2(8f, 3f));
+		ObjectTarget target = Target(new Vector2(9f, 4.5f));
+		Character m = Make("Gong", new Vector2(0f, 1f), false, Clip("Idle_E", 4, 8, true), Clip("Run_E", 4, 8, true),
+			Clip("Jump_E", 6, 12, false, (2, "CanEnd")), Clip("Jump_End_E", 3, 12, false), Clip("Fall_E", 2, 12, true));
+		var ai = m.behaviours.AddComponent<GongMonsterAIController>();
+		ai._target = target; ai._rigidbody = m.body; ai._physicsManager = m.physics; ai._rangeJumpOdd = 0f;
+		m.manager._controller = ai;
+		m.Add<PlayerIdleBehaviour>(100, "Idle");
+		var move = m.Add<PlayerMoveBehaviour>(50, "Run");
+		move._inAnimation = move._loopAnimation = move._changeDirectionAnimation = "Run";
+		m.Add<PlayerFallBehaviour>(40, "Fall");
+		m.Add<PlayerJumpBehaviour>(10, "Jump")._jumpSpeed = 20f;
+		m.root.SetActive(true);
+
+		Run(180);
+		Assert.Equal(4f, m.body.position.y, 1);
+		Assert.InRange(m.body.position.x, 5f, 13f);
 	}
 }

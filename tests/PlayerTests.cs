@@ -169,6 +169,88 @@ public class PlayerTests : EngineTest
 	}
 
 	[Fact]
+	public void DashCostsEnergyCoversItsDistanceAndDodgesOnlyBetweenItsEventFrames()
+	{
+		Ground(new Vector2(0f, -0.5f), new Vector2(60f, 1f));
+		var energy = new GameObject("Energy") { tag = "EnergyManager" }.AddComponent<EnergyManager>();
+		Character p = Player(new Vector2(0f, 1f), Clip("Dash_E", 6, 12, true, (1, "StartDodge"), (4, "StopDodge")));
+		Pawn pawn = AddPawn(p.root, 100f, PawnType.PAWN_PLAYER);
+		var dash = p.Add<PlayerDashBehaviour>(20, "Dash");
+		dash._dashTime = 0.5f; dash._dashDistance = 5f; dash._energyCost = 30f;
+		p.root.SetActive(true);
+		Run(10);
+
+		Press(KeyCode.LeftShift);
+		Key(KeyCode.LeftShift, false);
+		Assert.Same(dash, p.Running);
+		Assert.Equal(70f, energy.energy);
+		Run(12); // 0.2 s: inside the dodge frames
+		Assert.False(pawn.ApplyDamage(new DamageDefine(DamageType.PHYSICAL_DODGEABLE, 10f, Vector2.zero, null)));
+		Run(20); // past StopDodge
+		Assert.True(pawn.ApplyDamage(new DamageDefine(DamageType.PHYSICAL_DODGEABLE, 10f, Vector2.zero, null)));
+		Run(20);
+		Assert.IsType<PlayerIdleBehaviour>(p.Running);
+		Assert.InRange(p.body.position.x, 4.5f, 5.6f);
+		Assert.False(p.physics._isFlying);
+	}
+
+	[Fact]
+	public void DoubleJumpNeedsAirTimeAndGlideHoldsTheFallWhileJumpIsHeld()
+	{
+		Ground(new Vector2(0f, -0.5f), new Vector2(60f, 1f));
+		new GameObject("Energy") { tag = "EnergyManager" }.AddComponent<EnergyManager>();
+		Character p = Player(new Vector2(0f, 1f), Clip("Glide_E", 2, 12, true));
+		AddPawn(p.root, 100f, PawnType.PAWN_PLAYER);
+		PlayerJumpBehaviour jump = AddJumpAndFall(p);
+		var doubleJump = p.Add<PlayerDoubleJumpBehaviour>(9, "Jump");
+		doubleJump._jumpSpeed = 15f; doubleJump._airTimeRequired = 0.3f;
+		var glide = p.Add<PlayerGlideBehaviour>(35, "Glide");
+		glide._glideLoopAnimation = glide._glideTurnAnimation = "Glide";
+		p.root.SetActive(true);
+		Run(10);
+
+		Press(KeyCode.Space); Key(KeyCode.Space, false);
+		Run(6);
+		Press(KeyCode.Space); Key(KeyCode.Space, false); // 0.12 s in the air: too soon
+		Assert.Same(jump, p.Running);
+		Run(14);
+		Press(KeyCode.Space);
+		Assert.Same(doubleJump, p.Running);
+		Run(50); // keeps Jump held: glides once falling fast enough
+		Assert.Same(glide, p.Running);
+		Assert.InRange(p.body.velocity.y, -2.5f, -1.5f);
+		Key(KeyCode.Space, false);
+		Run(5);
+		Assert.IsType<PlayerFallBehaviour>(p.Running);
+	}
+
+	[Fact]
+	public void PlayerSlidesDownAWallItHoldsTowardAndWallJumpsAwayFromIt()
+	{
+		Ground(new Vector2(0f, -0.5f), new Vector2(60f, 1f));
+		Ground(new Vector2(1.05f, 10f), new Vector2(1f, 20f)); // face at x = 0.55
+		Character p = Player(new Vector2(0f, 12f));
+		var slide = p.Add<PlayerWallSlideBehaviour>(30, "Fall");
+		slide._slideAdjustSpeed = 60f; // above gravity (34 + the engine's 9.81)
+		p.Add<PlayerFallBehaviour>(40, "Fall");
+		var wallJump = p.Add<PlayerWallJumpBehaviour>(5, "Jump");
+		wallJump._jumpSpeed = 12f; wallJump._sidewaySpeed = 6f;
+		p.root.SetActive(true);
+
+		Key(KeyCode.D, true);
+		Run(40);
+		Assert.Same(slide, p.Running);
+		Assert.InRange(p.body.velocity.y, -2.5f, -1.5f);
+		Press(KeyCode.Space);
+		Key(KeyCode.Space, false);
+		Key(KeyCode.D, false);
+		Assert.Same(wallJump, p.Running);
+		Run(10);
+		Assert.True(p.body.velocity.x < -3f);
+		Assert.True(p.body.position.x < -0.5f);
+	}
+
+	[Fact]
 	public void ClonedEsheRunsThePlayerBehavioursToItsTargetAndAttacksInRange()
 	{
 		Ground(new Vector2(0f, -0.5f), new Vector2(60f, 1f));
@@ -200,27 +282,36 @@ public class PlayerTests : EngineTest
 	}
 
 	[Fact]
-	public void CoopPlayerCountsWhileEnabledAndIsBroughtBackWhenLeftFarBehind()
+	public void CoopPlayerJoinsIsBroughtBackWhenLeftFarBehindAndHasItsDamageRelayedWhileIn()
 	{
-		var hero = new GameObject("Hero") { tag = "Player" };
+		new GameObject("Hero") { tag = "Player" }; // the main player, at the origin
 		var second = new GameObject("Second");
 		second.SetActive(false);
 		second.transform.position = new Vector3(100f, 0f, 0f);
 		second.AddComponent<Rigidbody2D>().gravityScale = 0f;
 		second.AddComponent<AdditionalPlayer>()._id = 0;
+		Pawn pawn = AddPawn(second, 100f, PawnType.PAWN_PLAYER);
+		second.AddComponent<GlobalPlayerPawn>()._pawn = pawn;
 		var counts = new System.Collections.Generic.List<int>();
+		int relayed = 0;
 		System.Action<int> onChange = n => counts.Add(n);
+		System.Action<DamageDefine> onDamaged = d => relayed++;
 		GameUtil.NumberPlayerChanged += onChange;
+		GlobalPlayerPawn.Damaged += onDamaged;
 		try
 		{
 			second.SetActive(true);
 			Run(2);
 			Assert.Same(second, GameUtil.GetAdditionalPlayerByPlayerId(0));
+			Assert.Contains(pawn, GlobalPlayerPawn.activePlayerPawns);
 			Assert.Equal(Vector3.zero, second.transform.position);
+			pawn.ApplyDamage(new DamageDefine(DamageType.PHYSICAL, 5f, Vector2.zero, null));
+			Assert.Equal(1, relayed);
 			second.SetActive(false);
 			Assert.Equal(new[] { 1, 0 }, counts);
+			Assert.DoesNotContain(pawn, GlobalPlayerPawn.activePlayerPawns);
 		}
-		finally { GameUtil.NumberPlayerChanged -= onChange; }
+		finally { GameUtil.NumberPlayerChanged -= onChange; GlobalPlayerPawn.Damaged -= onDamaged; }
 	}
 
 	[Fact]

@@ -185,7 +185,13 @@ static class JobScene
 		texts._dynamicText = new GameObject("Shown");
 		texts._dynamicText.SetActive(false);
 		texts._tmp = Text<TextMeshProUGUI>(texts._dynamicText, "Text");
-		texts._fadeOut = texts._dynamicText.AddComponent<FadeEverything>();
+		GameObject fade = new GameObject("Fade");
+		fade.transform.parent = texts._dynamicText.transform;
+		texts._fadeOut = fade.AddComponent<FadeEverything>();
+		texts._fadeOut._fadeTime = 0.2f;
+		PlaySequence sequence = texts._dynamicText.AddComponent<PlaySequence>(); // shows, fades, then hides the text
+		sequence._sequencePhases.Add(new PlaySequence.SequencePhaseDefine { _sequenceObjects = new List<SequentiableBehaviour> { texts._fadeOut } });
+		sequence._restartOnEnable = sequence._resetProgressOnEnable = sequence._disableSelfWhenSequenceDone = true;
 		go.SetActive(true);
 		return texts;
 	}
@@ -463,7 +469,7 @@ public class ProgressionTests : FreshSaveTest
 		Assert.Equal(70, currency.normalShards);
 		Assert.Equal(1, upgrades.GetUpgradeRank(UpgradeData.UpgradeType.UPGRADE_S_HEALTH, "HealthNode1"));
 		Assert.Equal(110f, GameUtil.PlayerPawn.maxHealth);
-		Assert.Equal(new[] { "1/3", "110", "60" }, new[] { tree._rankProgressText.text, tree._currentValueText.text, tree._costText.text });
+		Assert.Equal(new[] { "1/3", "110 HP", "60" }, new[] { tree._rankProgressText.text, tree._currentValueText.text, tree._costText.text });
 
 		JobScene.Press(KeyCode.Return);
 		JobScene.Press(KeyCode.Return); // 10 shards left for a cost of 70

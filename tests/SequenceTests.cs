@@ -369,22 +369,7 @@ public class SequenceTests : EngineTest
 	}
 
 	[Fact]
-	public void DelayedDisableTimesFromEachEnableAndDisablingCancelsIt()
-	{
-		DelayedDisable disable = Part<DelayedDisable>("Temporary");
-		disable._timeBeforeDisable = 0.5f;
-		disable.gameObject.SetActive(true);
-		Run(20);
-		disable.gameObject.SetActive(false);
-		disable.gameObject.SetActive(true);
-		Run(20);
-		Assert.True(disable.gameObject.activeSelf);
-		Run(12);
-		Assert.False(disable.gameObject.activeSelf);
-	}
-
-	[Fact]
-	public void DelayedPartsActOnTheirTargetsAfterTheirTime()
+	public void DelayedPartsActAfterTheirTimeCountedFromTheLastEnable()
 	{
 		GameObject hidden = Inactive("Hidden");
 		GameObject doomed = new GameObject("Doomed");
@@ -402,9 +387,13 @@ public class SequenceTests : EngineTest
 		each._additionalRandomDelay = 0.25f;
 		DelayedDestroy self = Part<DelayedDestroy>("Self");
 		self._timeBeforeDestroy = 0.25f;
-		foreach (Component c in new Component[] { enable, destroy, each, self }) c.gameObject.SetActive(true);
+		DelayedDisable disable = Part<DelayedDisable>("Temporary");
+		disable._timeBeforeDisable = 0.5f;
+		foreach (Component c in new Component[] { enable, destroy, each, self, disable }) c.gameObject.SetActive(true);
 
 		Run(10);
+		disable.gameObject.SetActive(false);
+		disable.gameObject.SetActive(true);
 		Assert.False(hidden.activeSelf);
 		Assert.True(doomed != null && self != null);
 		Assert.DoesNotContain(randoms, r => r.activeSelf);
@@ -413,5 +402,8 @@ public class SequenceTests : EngineTest
 		Assert.True(doomed == null && self == null);
 		Assert.All(randoms, r => Assert.True(r.activeSelf));
 		Assert.True(destroy != null);
+		Assert.True(disable.gameObject.activeSelf, "re-enabling restarted its timer");
+		Run(6);
+		Assert.False(disable.gameObject.activeSelf);
 	}
 }

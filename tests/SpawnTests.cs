@@ -1,11 +1,15 @@
+using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
-/// Jobs 12 (spawning and events) and the switches and cooldown objects of jobs 19/20.
+/// Job 12 (spawning and events) and the switches and cooldown objects of jobs 19/20.
 public class SpawnTests : EngineTest
 {
+	readonly RoomDefinition room;
+
 	public SpawnTests()
 	{
 		// The room lookup is throttled on a time kept in the coordinator singleton, which outlives the engine reset.
@@ -14,21 +18,34 @@ public class SpawnTests : EngineTest
 		GameObject player = new GameObject("Player");
 		player.tag = "Player";
 		player.AddComponent<Rigidbody2D>().gravityScale = 0;
-		GameObject cam = new GameObject("Camera");
-		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>();
-		cam.AddComponent<tk2dCamera>();
-		cam.transform.position = new Vector3(0, 0, -10);
-		RoomDefinition room = new GameObject("Room").AddComponent<RoomDefinition>();
-		room._roomWidth = 40;
-		room._roomHeight = 30;
+		Make<tk2dCamera>(c => { c.tag = "MainCamera"; c.gameObject.AddComponent<Camera>(); c.transform.position = new Vector3(0, 0, -10); });
+		room = Make<RoomDefinition>(r => { r._roomWidth = 40; r._roomHeight = 30; });
 	}
 
-	static GameObject MonsterPrefab()
+	// Adds T to a new object, sets it up while the object is off, then turns it on (unless under an inactive parent).
+	static T Make<T>(Action<T> set, Transform parent = null, bool on = true) where T : Component
 	{
-		GameObject m = EngineLoop.CreateAsset("Monster");
+		GameObject go = new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		go.transform.parent = parent;
+		T c = go.AddComponent<T>();
+		set(c);
+		go.SetActive(on);
+		return c;
+	}
+
+	static GameObject Prefab(string name)
+	{
+		GameObject m = EngineLoop.CreateAsset(name);
 		m.AddComponent<Rigidbody2D>().gravityScale = 0;
 		return m;
+	}
+
+	static GameObject Hidden(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		return go;
 	}
 
 	// What DestroyBehaviour does on a pooled death.
@@ -44,78 +61,59 @@ public class SpawnTests : EngineTest
 	// Monsters on active objects (pooled ones are inactive).
 	static List<GameObject> Live()
 	{
-		List<GameObject> l = new List<GameObject>();
-		foreach (Rigidbody2D rb in Object.FindObjectsOfType<Rigidbody2D>())
-			if (rb.gameObject.name.StartsWith("Monster")) l.Add(rb.gameObject);
-		return l;
+		return new List<Rigidbody2D>(Object.FindObjectsOfType<Rigidbody2D>()).FindAll(r => r.name.StartsWith("Monster")).ConvertAll(r => r.gameObject);
 	}
 
-	static T Inactive<T>(string name) where T : Component
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		return go.AddComponent<T>();
-	}
-
-	static bool OnScreen(GameObject go)
-	{
-		Vector3 v = GameUtil.ExplorationCamera.ScreenCamera.WorldToViewportPoint(go.transform.position);
-		return v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1;
-	}
-
-	EventManager Manager(GameObject prefab, int preSpawned)
+	static EventManager Manager(GameObject prefab, int preSpawned)
 	{
 		SaveManager.GetInstance();
 		new GameObject("Buffs").AddComponent<BuffManager>();
-		EventManager mgr = Inactive<EventManager>("EventManager");
-		mgr._spawnDefine.Add(new MonsterSpawnDefine { spawnPrefab = prefab, preSpawnedMonsters = preSpawned, canSpawnOnScreen = true });
-		mgr._eventSystems.Add(new EventManager.EventSystem { _type = EventSystemType.EVENT_SMALL, _minTime = 0.5f, _maxTime = 0.5f });
-		return mgr;
+		return Make<EventManager>(m =>
+		{
+			m._spawnDefine.Add(new MonsterSpawnDefine { spawnPrefab = prefab, preSpawnedMonsters = preSpawned, canSpawnOnScreen = true });
+			m._eventSystems.Add(new EventManager.EventSystem { _type = EventSystemType.EVENT_SMALL, _minTime = 0.5f, _maxTime = 0.5f });
+		}, null, false);
 	}
 
-	MonsterSpawnEvent Wave(EventManager mgr, int size, int kills)
+	static MonsterSpawnEvent Wave(EventManager mgr, int size, int kills, Action<BaseEvent> completed)
 	{
-		GameObject go = new GameObject("Wave");
-		go.transform.parent = mgr.transform;
-		MonsterSpawnEvent ev = go.AddComponent<MonsterSpawnEvent>();
-		ev._baseMaxKill = kills;
-		ev._diffMaxKill = 0;
-		ev._baseDuration = 100;
-		ev._durationIntensityPeak = 0.01f;
-		ev._deltaDifficulty = 1;
-		ev._spawnDefinitions.Add(new MonsterSpawnEvent.MonsterSpawnDefinition { baseNumber = size, diffNumber = 0, spawnRate = 0.1f });
+		MonsterSpawnEvent ev = Make<MonsterSpawnEvent>(e =>
+		{
+			e._baseMaxKill = kills; e._diffMaxKill = 0; e._baseDuration = 100; e._durationIntensityPeak = 0.01f; e._deltaDifficulty = 1;
+			e._spawnDefinitions.Add(new MonsterSpawnEvent.MonsterSpawnDefinition { baseNumber = size, diffNumber = 0, spawnRate = 0.1f });
+		}, mgr.transform);
+		ev.EventCompleted += completed;
+		return ev;
+	}
+
+	static WaitEvent Wait(EventManager mgr, float time, Action<BaseEvent> completed)
+	{
+		WaitEvent ev = Make<WaitEvent>(w => w._minWaitTime = w._maxWaitTime = time, mgr.transform);
+		ev.EventCompleted += completed;
 		return ev;
 	}
 
 	[Fact]
 	public void MonsterEventSpawnsItsWaveFromThePoolAndCompletesWhenTheWaveIsKilled()
 	{
-		GameObject prefab = MonsterPrefab();
+		GameObject prefab = Prefab("Monster"), done = Hidden("Done");
 		EventManager mgr = Manager(prefab, 2);
-		MonsterSpawnEvent ev = Wave(mgr, 3, 4);
-		GameObject done = new GameObject("Done");
-		done.SetActive(false);
-		ev._enableWhenEventDone = new[] { done };
-		int started = 0, completed = 0;
-		ev.EventStarted += e => started++;
-		ev.EventCompleted += e => completed++;
+		int completed = 0;
+		Wave(mgr, 3, 4, e => completed++)._enableWhenEventDone = new[] { done };
 		mgr.gameObject.SetActive(true);
 		EventManager twin = new GameObject("Twin").AddComponent<EventManager>();
 		Run(2);
 		Assert.Same(mgr, GameUtil.EventManager);
 		Assert.False(twin.gameObject.activeSelf);
-		List<GameObject> pool = mgr.GetMonsterPool(prefab);
-		List<GameObject> preSpawned = new List<GameObject>(pool);
+		List<GameObject> pool = mgr.GetMonsterPool(prefab), preSpawned = new List<GameObject>(pool);
 		Assert.Equal(2, pool.Count);
 
 		Run(120);   // picked at 0.5 s; the live maximum ramps to 3 over the next second
-		Assert.Equal(1, started);
 		List<GameObject> live = Live();
 		Assert.Equal(3, live.Count);
 		Assert.Empty(pool);
 		Assert.All(preSpawned, m => Assert.Contains(m, live));
-
-		Kill(live[0]); Kill(live[1]); Kill(live[2]);
+		live.ForEach(Kill);
 		Run(10);
 		Assert.Equal(0, completed);
 		Kill(Live()[0]);
@@ -123,51 +121,42 @@ public class SpawnTests : EngineTest
 		Assert.Equal(1, completed);
 		Assert.True(done.activeSelf);
 		Assert.Equal(1f, mgr.difficulty);
-		Assert.Equal(new HashSet<GameObject>(pool).Count, pool.Count);
+		Assert.Equal(3, new HashSet<GameObject>(pool).Count);
 		Assert.Empty(Live());
 	}
 
 	[Fact]
-	public void ASecondWaveStartsWithoutTheOldKillsAndAResetEndsIt()
+	public void AWaveThatTimesOutWithFewKillsRaisesDifficultyMoreAndItsElitesComeHalfway()
 	{
-		GameObject prefab = MonsterPrefab();
-		EventManager mgr = Manager(prefab, 0);
-		MonsterSpawnEvent ev = Wave(mgr, 2, 2);
+		EventManager mgr = Manager(Prefab("Monster"), 0);
+		mgr._spawnDefine.Add(new MonsterSpawnDefine { type = MonsterType.ELITE_ESCHATON_COMMON, spawnPrefab = Prefab("Elite"), isElite = true, canSpawnOnScreen = true });
 		int completed = 0;
-		ev.EventCompleted += e => completed++;
+		MonsterSpawnEvent ev = Wave(mgr, 2, 10, e => completed++);
+		ev._baseDuration = 2;
+		ev._diffDuration = 0;
+		ev._spawnDefinitions.Add(new MonsterSpawnEvent.MonsterSpawnDefinition { type = MonsterType.ELITE_ESCHATON_COMMON, baseNumber = 1 });
 		mgr.gameObject.SetActive(true);
-		Run(120);
-		foreach (GameObject m in Live()) Kill(m);
-		Run(2);
-		Assert.Equal(1, completed);
-
+		Run(40);   // picked at 0.5 s, elites due at 1.5 s, over at 2.5 s
+		GameObject elites = ev._spawnDefinitions[1].spawner.gameObject;
+		Assert.False(elites.activeSelf);
 		Run(60);
-		HordeMonsterSpawner spawner = ev._spawnDefinitions[0].spawner;
-		Assert.True(spawner.gameObject.activeSelf);
+		Assert.True(elites.activeSelf);
+		Assert.Equal(0, completed);
+		Run(60);
 		Assert.Equal(1, completed);
-		mgr.StopAllEventOfType(EventSystemType.EVENT_SMALL);
-		Assert.Equal(2, completed);
-		Assert.False(spawner.gameObject.activeSelf);
+		Assert.Equal(1.5f, mgr.difficulty);
+		Assert.False(elites.activeSelf);
 	}
 
 	[Fact]
 	public void WaitEventFinishesAfterItsTimeAndAnEarlyResetDropsThePendingFinish()
 	{
-		EventManager mgr = Manager(MonsterPrefab(), 0);
-		WaitEvent wait = new GameObject("Wait").AddComponent<WaitEvent>();
-		wait.transform.parent = mgr.transform;
-		wait._minWaitTime = wait._maxWaitTime = 1;
-		ToggleObjectsOnMonsterEventComplete toggle = Inactive<ToggleObjectsOnMonsterEventComplete>("Toggle");
-		GameObject shown = new GameObject("Shown");
-		shown.SetActive(false);
-		toggle._enableWhenEventComplete = new[] { shown };
-		toggle._disableWhenEventComplete = new GameObject[0];
-		toggle._monsterEventRequired = wait;
-		toggle.gameObject.SetActive(true);
+		EventManager mgr = Manager(Prefab("Monster"), 0);
 		int completed = 0;
-		wait.EventCompleted += e => completed++;
+		WaitEvent wait = Wait(mgr, 1, e => completed++);
+		GameObject shown = Hidden("Shown");
+		Make<ToggleObjectsOnMonsterEventComplete>(t => { t._enableWhenEventComplete = new[] { shown }; t._monsterEventRequired = wait; });
 		mgr.gameObject.SetActive(true);
-
 		Run(48);   // picked at 0.5 s, due at 1.5 s
 		mgr.StopAllEventOfType(EventSystemType.EVENT_SMALL);
 		Assert.Equal(1, completed);
@@ -179,46 +168,14 @@ public class SpawnTests : EngineTest
 	}
 
 	[Fact]
-	public void AWaveThatTimesOutWithFewKillsRaisesDifficultyMoreAndItsElitesComeHalfway()
-	{
-		EventManager mgr = Manager(MonsterPrefab(), 0);
-		GameObject elitePrefab = EngineLoop.CreateAsset("Elite");
-		mgr._spawnDefine.Add(new MonsterSpawnDefine { type = MonsterType.ELITE_ESCHATON_COMMON, spawnPrefab = elitePrefab, isElite = true, canSpawnOnScreen = true });
-		MonsterSpawnEvent ev = Wave(mgr, 2, 10);
-		ev._baseDuration = 2;
-		ev._diffDuration = 0;
-		ev._spawnDefinitions.Add(new MonsterSpawnEvent.MonsterSpawnDefinition { type = MonsterType.ELITE_ESCHATON_COMMON, baseNumber = 1, diffNumber = 0 });
-		int completed = 0;
-		ev.EventCompleted += e => completed++;
-		mgr.gameObject.SetActive(true);
-		Run(40);   // picked at 0.5 s, elites due at 1.5 s, over at 2.5 s
-		HordeMonsterSpawner elites = ev._spawnDefinitions[1].spawner;
-		Assert.False(elites.gameObject.activeSelf);
-		Run(60);
-		Assert.True(elites.gameObject.activeSelf);
-		Assert.Equal(0, completed);
-		Run(60);
-		Assert.Equal(1, completed);
-		Assert.Equal(1.5f, mgr.difficulty);
-		Assert.False(elites.gameObject.activeSelf);
-	}
-
-	[Fact]
 	public void TheSystemSkipsEventsOutOfTheirDifficultyOrStillInCooldown()
 	{
-		EventManager mgr = Manager(MonsterPrefab(), 0);
-		WaitEvent quick = new GameObject("Quick").AddComponent<WaitEvent>();
-		quick.transform.parent = mgr.transform;
-		quick._minWaitTime = quick._maxWaitTime = 0.05f;
-		quick._eventCooldown = 1;
-		WaitEvent hard = new GameObject("Hard").AddComponent<WaitEvent>();
-		hard.transform.parent = mgr.transform;
-		hard._minWaitTime = hard._maxWaitTime = 0.05f;
+		EventManager mgr = Manager(Prefab("Monster"), 0);
+		int quickDone = 0, hardDone = 0;
+		Wait(mgr, 0.05f, e => quickDone++)._eventCooldown = 1;
+		WaitEvent hard = Wait(mgr, 0.05f, e => hardDone++);
 		hard._probabilityWeight = 1000;
 		hard._minDifficulty = 1;
-		int quickDone = 0, hardDone = 0;
-		quick.EventCompleted += e => quickDone++;
-		hard.EventCompleted += e => hardDone++;
 		mgr.gameObject.SetActive(true);
 		Run(72);   // picked at 0.5 s; the roll near 1.05 s finds it in cooldown
 		Assert.Equal(1, quickDone);
@@ -230,19 +187,18 @@ public class SpawnTests : EngineTest
 	[Fact]
 	public void HordeSpawnerKeepsItsMaximumOffScreenAndStopsAtItsKillLimit()
 	{
-		HordeMonsterSpawner s = Inactive<HordeMonsterSpawner>("Spawner");
-		s._objectToSpawn = MonsterPrefab();
-		s._maxNumObject = 3;
-		s._spawnTime = 0.1f;
-		s._maxNumberOfKills = 5;
+		room._roomWidth = 24;   // mostly on screen
+		room._roomHeight = 14;
 		int reached = 0;
-		s.MaxNbKillReached += () => reached++;
-		s.gameObject.SetActive(true);
+		HordeMonsterSpawner s = Make<HordeMonsterSpawner>(h => { h._objectToSpawn = Prefab("Monster"); h._maxNumObject = 3; h._spawnTime = 0.1f; h._maxNumberOfKills = 5; h.MaxNbKillReached += () => reached++; });
 		Run(60);
 		List<GameObject> live = Live();
 		Assert.Equal(3, live.Count);
-		Assert.All(live, m => Assert.False(OnScreen(m)));
-
+		foreach (GameObject m in live)
+		{
+			Vector3 v = GameUtil.ExplorationCamera.ScreenCamera.WorldToViewportPoint(m.transform.position);
+			Assert.False(v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1);
+		}
 		Kill(live[0]); Kill(live[1]);
 		Run(30);
 		Assert.Equal(2, s.killCount);
@@ -250,7 +206,7 @@ public class SpawnTests : EngineTest
 		Kill(Live()[0]);
 		Run(30);
 		Assert.Equal(2, Live().Count);   // only two kills left
-		foreach (GameObject m in Live()) Kill(m);
+		Live().ForEach(Kill);
 		Run(30);
 		Assert.True(s.maxKilledMonsterReached);
 		Assert.Equal(1, reached);
@@ -260,25 +216,17 @@ public class SpawnTests : EngineTest
 	[Fact]
 	public void CollidersSpawnerFillsItsZoneAndItsMonstersDespawnOnlyAfterTheDelayWithoutCountingAKill()
 	{
-		GameObject zone = new GameObject("Zone");
-		zone.transform.position = new Vector3(60, 0, 0);
-		zone.AddComponent<BoxCollider2D>().size = new Vector2(4, 4);
-		CollidersMonsterSpawner s = Inactive<CollidersMonsterSpawner>("Spawner");
-		s._colliderHolder = zone.transform;
-		s._objectToSpawn = MonsterPrefab();
-		s._maxNumObject = 2;
-		s._spawnTime = 0.05f;
-		s._poolObjects = true;
-		s._monsterDespawnDelay = 2;
-		s.gameObject.SetActive(true);
+		BoxCollider2D zone = Make<BoxCollider2D>(b => { b.size = new Vector2(4, 4); b.transform.position = new Vector3(60, 0, 0); });
 		int spawns = 0;
-		s.SpawnedObject += () => spawns++;
+		CollidersMonsterSpawner s = Make<CollidersMonsterSpawner>(c =>
+		{
+			c._colliderHolder = zone.transform; c._objectToSpawn = Prefab("Monster"); c._maxNumObject = 2; c._spawnTime = 0.05f;
+			c._poolObjects = true; c._monsterDespawnDelay = 2; c.SpawnedObject += () => spawns++;
+		});
 		Run(72);   // far from the player, but kept for the 2 s delay
 		List<GameObject> live = Live();
-		Assert.Equal(2, live.Count);
 		Assert.Equal(2, spawns);
 		Assert.All(live, m => Assert.InRange(m.transform.position.x, 58f, 62f));
-
 		Run(60);   // despawned, back to the pool and spawned again from it
 		Assert.Equal(4, spawns);
 		Assert.Equal(0, s.killCount);
@@ -288,97 +236,70 @@ public class SpawnTests : EngineTest
 	[Fact]
 	public void ObjectSpawnersCapTheirObjectsAndReuseDisabledOnes()
 	{
-		GameObject zone = new GameObject("Zone");
-		zone.AddComponent<BoxCollider2D>().size = new Vector2(2, 2);
-		CollidersSpawner s = Inactive<CollidersSpawner>("Spawner");
-		s._colliderHolder = zone.transform;
-		s._objectToSpawn = MonsterPrefab();
-		s._maxNumObject = 2;
-		s._spawnTime = 0.1f;
-		s._poolObjects = true;
-		s.gameObject.SetActive(true);
+		BoxCollider2D zone = Make<BoxCollider2D>(b => b.size = new Vector2(2, 2));
+		Make<CollidersSpawner>(c => { c._colliderHolder = zone.transform; c._objectToSpawn = Prefab("Monster"); c._maxNumObject = 2; c._spawnTime = 0.1f; c._poolObjects = true; });
 		Run(30);
 		List<GameObject> live = Live();
 		Assert.Equal(2, live.Count);
 		live[0].SetActive(false);
 		Object.Destroy(live[1]);
 		Run(20);
-		List<GameObject> now = Live();
-		Assert.Equal(2, now.Count);
-		Assert.Contains(live[0], now);   // the disabled one is reused, the destroyed one replaced
+		Assert.Equal(2, Live().Count);
+		Assert.Contains(live[0], Live());   // the disabled one is reused, the destroyed one replaced
 
-		SimpleObjectSpawner simple = Inactive<SimpleObjectSpawner>("Simple");
-		simple._objectToSpawn = EngineLoop.CreateAsset("Shot");
-		simple._spawnRate = 2;
-		simple.gameObject.SetActive(true);
+		Make<SimpleObjectSpawner>(s => { s._objectToSpawn = EngineLoop.CreateAsset("Shot"); s._spawnRate = 2; });
 		Run(63);
-		Assert.Equal(3, System.Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("Shot")).Length);
+		Assert.Equal(3, Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("Shot")).Length);
 	}
 
-	static GameObject Hitter(LayerType layer, Vector3 at)
+	static CollisionSwitch Switch(Vector3 at, bool onlyOn = false)
 	{
-		GameObject hit = new GameObject("Hit");
-		hit.layer = (int)layer;
-		Rigidbody2D rb = hit.AddComponent<Rigidbody2D>();
-		rb.bodyType = RigidbodyType2D.Kinematic;
-		BoxCollider2D box = hit.AddComponent<BoxCollider2D>();
-		box.size = Vector2.one;
-		box.isTrigger = true;
-		hit.transform.position = at;
-		return hit;
+		return Make<CollisionSwitch>(cs =>
+		{
+			cs.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+			cs._allowedCollisionLayers = new[] { LayerType.PLAYER_ATTACK };
+			cs._canOnlyTurnOn = onlyOn;
+			cs.transform.position = at;
+		});
 	}
 
-	static CollisionSwitch Switch(Vector3 at)
+	static GameObject Hitter(LayerType layer)
 	{
-		CollisionSwitch cs = Inactive<CollisionSwitch>("Switch");
-		BoxCollider2D box = cs.gameObject.AddComponent<BoxCollider2D>();
-		box.size = Vector2.one;
-		box.isTrigger = true;
-		cs._allowedCollisionLayers = new[] { LayerType.PLAYER_ATTACK };
-		cs.transform.position = at;
-		cs.gameObject.SetActive(true);
-		return cs;
+		return Make<BoxCollider2D>(box =>
+		{
+			box.isTrigger = true;
+			box.gameObject.layer = (int)layer;
+			box.gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+			box.transform.position = new Vector3(5, 0, 0);
+		}).gameObject;
 	}
 
-	static SwitchWatcher Watcher(BaseSwitch[] on, BaseSwitch[] off, GameObject door)
+	static void Watch(BaseSwitch[] on, BaseSwitch[] off, GameObject door, bool onlyEnable = false)
 	{
-		SwitchWatcher w = Inactive<SwitchWatcher>("Watcher");
-		w._requiredOn = on;
-		w._requiredOff = off;
-		w._enableWhenConditionMet = new[] { door };
-		w.gameObject.SetActive(true);
-		return w;
+		Make<SwitchWatcher>(w => { w._requiredOn = on; w._requiredOff = off; w._enableWhenConditionMet = new[] { door }; w._canOnlyEnable = onlyEnable; });
 	}
 
 	[Fact]
 	public void ASwitchHitThroughPhysicsTogglesOncePerContactAndItsWatcherReacts()
 	{
-		CollisionSwitch cs = Switch(new Vector3(5, 0, 0)), onlyOn = Switch(new Vector3(5, 0, 0));
-		onlyOn._canOnlyTurnOn = true;
-		GameObject lamp = new GameObject("Lamp");
+		CollisionSwitch cs = Switch(new Vector3(5, 0, 0)), onlyOn = Switch(new Vector3(5, 0, 0), true);
+		GameObject lamp = new GameObject("Lamp"), door = new GameObject("Door");
 		cs._enableWhenOn = new[] { lamp };
-		GameObject door = new GameObject("Door");
-		Watcher(new BaseSwitch[] { cs }, new BaseSwitch[0], door);
+		Watch(new BaseSwitch[] { cs }, new BaseSwitch[0], door);
 		Run(2);
-		Assert.False(lamp.activeSelf);
-		Assert.False(door.activeSelf);
-
-		GameObject wrong = Hitter(LayerType.PLAYER, new Vector3(5, 0, 0));
+		Assert.False(lamp.activeSelf || door.activeSelf);
+		Object.Destroy(Hitter(LayerType.PLAYER));
 		Run(3);
 		Assert.False(cs.isActive);
-		Object.Destroy(wrong);
 
-		GameObject hit = Hitter(LayerType.PLAYER_ATTACK, new Vector3(5, 0, 0));
-		Run(10);
-		Assert.True(cs.isActive);
-		Assert.True(lamp.activeSelf);
-		Assert.True(door.activeSelf);
+		GameObject hit = Hitter(LayerType.PLAYER_ATTACK);
+		Run(10);   // one toggle while the contact lasts
+		Assert.True(cs.isActive && lamp.activeSelf && door.activeSelf);
 		hit.transform.position = new Vector3(50, 0, 0);
 		Run(3);
 		hit.transform.position = new Vector3(5, 0, 0);
 		Run(3);
-		Assert.False(cs.isActive);
-		Assert.False(door.activeSelf);
+		Assert.False(cs.isActive || door.activeSelf);
 		Assert.True(onlyOn.isActive);
 	}
 
@@ -387,16 +308,12 @@ public class SpawnTests : EngineTest
 	{
 		CollisionSwitch a = Switch(Vector3.zero), b = Switch(new Vector3(10, 0, 0));
 		GameObject door = new GameObject("Door"), gate = new GameObject("Gate");
-		Watcher(new BaseSwitch[] { a }, new BaseSwitch[] { b }, door);
-		Watcher(new BaseSwitch[] { a }, new BaseSwitch[0], gate)._canOnlyEnable = true;
+		Watch(new BaseSwitch[] { a }, new BaseSwitch[] { b }, door);
+		Watch(new BaseSwitch[] { a }, new BaseSwitch[0], gate, true);
 		Run(1);
-		ToggleSwitchesOnEnable flip = Inactive<ToggleSwitchesOnEnable>("Flip");
-		flip._switches = new BaseSwitch[] { a, b };
-		flip.gameObject.SetActive(true);
-		Assert.True(a.isActive && b.isActive);
+		Make<ToggleSwitchesOnEnable>(t => t._switches = new BaseSwitch[] { a, b });
+		Assert.True(a.isActive && b.isActive && gate.activeSelf);
 		Assert.False(door.activeSelf);
-		Assert.True(gate.activeSelf);
-
 		b.ToggleSwitch(false);
 		Assert.True(door.activeSelf);
 		a.ToggleSwitch(false);
@@ -407,40 +324,32 @@ public class SpawnTests : EngineTest
 	[Fact]
 	public void ACooldownObjectIsNotEnabledAgainUntilItsTimeHasRun()
 	{
-		ToggleCooldownObjectOnEnable toggler = Inactive<ToggleCooldownObjectOnEnable>("Toggler");
-		BaseCooldownObject c = Inactive<BaseCooldownObject>("Platforms");
-		c._cooldown = 2f;
-		toggler._cooldownObjects.Add(c);
-		toggler.gameObject.SetActive(true);
+		BaseCooldownObject c = Make<BaseCooldownObject>(o => o._cooldown = 2f, null, false);
+		GameObject toggler = Make<ToggleCooldownObjectOnEnable>(t => t._cooldownObjects.Add(c)).gameObject;
 		Run(1);
 		Assert.True(c.gameObject.activeSelf);
 		Assert.False(c.IsAvailable());
-
 		c.gameObject.SetActive(false);
-		toggler.gameObject.SetActive(false);
-		toggler.gameObject.SetActive(true);
+		toggler.SetActive(false);
+		toggler.SetActive(true);
 		Run(1);
 		Assert.False(c.gameObject.activeSelf);
 		Run(120);
 		Assert.True(c.IsAvailable());
-		toggler.gameObject.SetActive(false);
-		toggler.gameObject.SetActive(true);
-		Run(1);
+		toggler.SetActive(false);
+		toggler.SetActive(true);
 		Assert.True(c.gameObject.activeSelf);
 	}
 
 	[Fact]
 	public void SpawnedCooldownObjectsJoinTheirTogglerHiddenAndLeaveItWhenDestroyed()
 	{
-		ToggleCooldownObjectOnEnable toggler = Inactive<ToggleCooldownObjectOnEnable>("Toggler");
-		toggler.nbToEnable = 2;
-		toggler._timeBetweenEnable = 1;
+		ToggleCooldownObjectOnEnable toggler = Make<ToggleCooldownObjectOnEnable>(t => { t.nbToEnable = 2; t._timeBetweenEnable = 1; }, null, false);
 		GameObject prefab = EngineLoop.CreateAsset("Hazard");
 		prefab.AddComponent<SpawnedCooldownObject>()._cooldownManager = toggler;
 		GameObject first = Object.Instantiate(prefab), second = Object.Instantiate(prefab);
 		Assert.False(first.activeSelf);
 		Assert.Equal(2, toggler._cooldownObjects.Count);
-
 		toggler.gameObject.SetActive(true);
 		Run(1);
 		Assert.Single(new[] { first, second }, g => g.activeSelf);

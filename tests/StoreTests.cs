@@ -1,1 +1,178 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
+
+public class StoreTests : FreshGameTest
+{
+	/// Stands for a store that keeps what the game sends it (the DRM-free backend drops it all).
+	class RecordingStore : IPlatformSpecifics
+	{
+		public readonly List<string> Sent = new List<string>();
+		public bool Initialize() { return true; }
+		public void OnFrameLateInitialize() { }
+		public void Enable() { }
+		public void ShutDown() { }
+		public void Update() { }
+		public void UpdateRichPresence(string stringID) { Sent.Add("presence " + stringID); }
+		public void UpdatePlatformStat(GameStatType stat, float optionalData) { Sent.Add(stat + " " + optionalData.ToString("0.##")); }
+		public void AddAchievement(string achivementName) { Sent.Add("achievement " + achivementName); }
+		public void ClearAllAchievements() { }
+		public void ClearAchievement(string achievementName) { }
+		public string GetGamerTag() { return ""; }
+		public string GetCurrentUserIdString() { return ""; }
+		public void GetGamerPicture(Image image) { }
+		public bool HasActiveUser() { return true; }
+		public int GetCurrentUserId() { return 0; }
+		public void OpenHelp() { }
+		public string GetBuildId() { return ""; }
+		public void TryConnectUser() { }
+		public void ShowUserProfile() { }
+		public void ForceSignOutUser() { }
+	}
+
+	static PlatformManager StartPlatform(GameObject enableWhenReady = null)
+	{
+		GameObject go = Inactive("PlatformManager");
+		PlatformManager manager = go.AddComponent<PlatformManager>();
+		manager._enableWhenReady = enableWhenReady;
+		go.SetActive(true);
+		return manager;
+	}
+
+	static RecordingStore StartRecordingStore()
+	{
+		PlatformManager manager = StartPlatform();
+		RecordingStore store = new RecordingStore();
+		typeof(PlatformManager).GetField("m_platformSpecifics", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, store);
+		return store;
+	}
+
+	static T Part<T>(System.Action<T> setup) where T : Component
+	{
+		GameObject go = Inactive(typeof(T).Name);
+		setup(go.AddComponent<T>());
+		go.SetActive(true);
+		return go.GetComponent<T>();
+	}
+
+	[Fact]
+	public void TheDrmFreeEditionStartsFromTheShippedPlatformInfoAndServesAchievementsPresenceAndUser()
+	{
+		GameObject title = Inactive("Title");
+		PlatformManager manager = StartPlatform(title);
+		Assert.Equal("DRM_FREE", manager.pcPlatform);
+		Assert.True(PlatformManager.Initialized);
+		Assert.True(title.activeSelf);
+
+		Part<RichPresenceManager>(p => { });
+		Part<FlagAchievement>(a => { a._achivementId = "ACH_START"; a._requiredComplete = new List<GameFlag> { GameFlag.INTRO_DONE, GameFlag.ABILITY_GUN }; });
+		Saves.currentSaveGame.AddFlag(GameFlag.INTRO_DONE);
+		Assert.DoesNotContain("Achievement complete: ACH_START", Log);
+		Saves.currentSaveGame.AddFlag(GameFlag.ABILITY_GUN);
+		Assert.Contains("Achievement complete: ACH_START", Log);
+		Assert.Contains("Changing the presence text to InMenus", Log);
+
+		int userChanges = 0;
+		manager.UserStateChanged += () => userChanges++;
+		manager.TryConnectUser();
+		Assert.Equal(1, userChanges);
+		Assert.True(manager.HasActiveUser());
+		Assert.Equal("ThoraTheViking", manager.GetGamerTag());
+		Run(5);
+		Assert.False(EngineLoop.QuitRequested);
+		AssertNoException();
+	}
+
+	[Fact]
+	public void WithoutPlatformInfoTheSteamEditionIsRefusedAndTheStoreServesNothing()
+	{
+		string data = Path.Combine(PersistentPath, "data");
+		Directory.CreateDirectory(Path.Combine(data, "StreamingAssets"));
+		Application.SetPaths(data, PersistentPath);
+		GameObject title = Inactive("Title");
+		PlatformManager manager = StartPlatform(title);
+
+		Assert.Equal("STEAM", manager.pcPlatform);
+		Assert.False(PlatformManager.Initialized);
+		Assert.True(EngineLoop.QuitRequested);
+		Assert.False(title.activeSelf);
+		Text build = new GameObject("Build").AddComponent<Text>();
+		build.text = "v?";
+		Part<BuildIdText>(b => b._text = build);
+		Part<RichPresenceManager>(p => { });
+		EngineLoop.Step(0.02f);
+		Assert.Equal("", build.text);
+		Assert.DoesNotContain(Log, line => line.StartsWith("Changing the presence"));
+		Assert.False(manager.HasActiveUser());
+		Assert.Equal("Eshe", manager.GetGamerTag());
+	}
+
+	[Fact]
+	public void TheUplayAndOddishEditionsQuitWhenTheirStoreRefuses()
+	{
+		foreach (string edition in new[] { "UPLAY", "ODDISH" })
+		{
+			EngineLoop.Reset();
+			SetStatic(typeof(PlatformManager), "s_EverInialized", false);
+			string data = Path.Combine(PersistentPath, edition);
+			Directory.CreateDirectory(Path.Combine(data, "StreamingAssets"));
+			File.WriteAllText(Path.Combine(data, "StreamingAssets", "Platform.info"), edition);
+			Application.SetPaths(data, PersistentPath);
+			GameObject title = Inactive("Title");
+			Assert.Equal(edition, StartPlatform(title).pcPlatform);
+			Run(10);
+			Assert.True(EngineLoop.QuitRequested, edition);
+			Assert.False(title.activeSelf, edition);
+		}
+	}
+
+	[Fact]
+	public void FlagAchievementsReportProgressAndUnlockOnceTheirFlagsAreSet()
+	{
+		RecordingStore store = StartRecordingStore();
+		Saves.currentSaveGame.AddFlag(GameFlag.R1_SHORTCUT_1);
+		Part<FlagAchievement>(a => { a._achivementId = "DONE_BEFORE"; a._statType = GameStatType.MINI_BOSSES; a._requiredComplete.Add(GameFlag.R1_SHORTCUT_1); });
+		Part<FlagAchievement>(a => { a._achivementId = "ALL"; a._statType = GameStatType.ABILITIES; a._requiredComplete = new List<GameFlag> { GameFlag.INTRO_DONE, GameFlag.ABILITY_GUN }; });
+		Part<FlagAchievement>(a => { a._achivementId = "ANY"; a._statType = GameStatType.RESIST; a._anyFlagIsComplete = true; a._requiredComplete = new List<GameFlag> { GameFlag.ABILITY_SHIELD, GameFlag.ABILITY_GUN }; });
+		Assert.Equal(new[] { "achievement DONE_BEFORE", "MINI_BOSSES 1" }, store.Sent);
+
+		store.Sent.Clear();
+		Saves.currentSaveGame.AddFlag(GameFlag.INTRO_DONE);
+		Saves.currentSaveGame.AddFlag(GameFlag.R1_SHORTCUT_2);
+		Assert.Equal(new[] { "ABILITIES 0.5" }, store.Sent);
+		Saves.currentSaveGame.AddFlag(GameFlag.ABILITY_GUN);
+		Assert.Equal(new[] { "ABILITIES 0.5", "ABILITIES 1", "achievement ALL", "achievement ANY" }, store.Sent);
+	}
+
+	[Fact]
+	public void CurrencyAchievementCountsEveryShardGatheredAndStopsOnceUnlocked()
+	{
+		RecordingStore store = StartRecordingStore();
+		new GameObject("Currency").AddComponent<CurrencyManager>();
+		Part<CurrencyAchievement>(a => { a._achievementId = "RICH"; a._statType = GameStatType.CURRENCY_1; a._nbRequired = 50; });
+		CurrencyManager currency = GameUtil.CurrencyManager;
+		currency.normalShards = 10;
+		currency.normalShards = 5;
+		currency.normalShards = 30;
+		currency.normalShards = 45;
+		currency.normalShards = 100;
+		Assert.Equal(new[] { "CURRENCY_1 0.2", "CURRENCY_1 0.7", "CURRENCY_1 1", "achievement RICH" }, store.Sent);
+	}
+
+	[Fact]
+	public void PerkAchievementAndStatRecordersReportTheirProgress()
+	{
+		RecordingStore store = StartRecordingStore();
+		Part<RecordPlayerStatOnEnable>(r => r._statType = GameStatType.CORRUPTION);
+		Part<RecordPlayerStatOnEnable>(r => r._statType = GameStatType.NONE);
+		Part<PerkAchievement>(a => { a._achievementId = "PERKS"; a._statType = GameStatType.PERKS; a._nbPerkActive = 2; });
+		PerkData perks = Saves.currentSaveGame.perkData;
+		perks.SetActivePerk(PerkType.PERK_MAGNET, 0);
+		perks.SetActivePerk(PerkType.PERK_AMMO_PACK, 1);
+		perks.SetActivePerk(PerkType.PERK_NONE, 1);
+		Assert.Equal(new[] { "CORRUPTION 0", "PERKS 0", "PERKS 0.5", "PERKS 1", "achievement PERKS" }, store.Sent);
+	}
+}
