@@ -84,6 +84,8 @@ public class AudioTests : EngineTest
 		wall.transform.position = new Vector3(50f, 0f, 0f); Run(20);
 		wall.transform.position = Vector3.zero; Run(2);
 		Assert.Equal("spawn", Playing(audio)); // one collide sound per enable
+		hitbox.SetActive(false); hitbox.SetActive(true); Run(2);
+		Assert.Equal("hit,spawn", Playing(audio));
 	}
 
 	[Fact]

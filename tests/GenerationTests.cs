@@ -120,6 +120,7 @@ public class GenerationTests : EngineTest
 		Assert.True(GenerationCoordinator.GetInstance().IsGenerationFinished());
 		Assert.True(loader.isLevelReady);
 		RoomDefinition[] rooms = Find(gen.transform, "GeneratedSection").GetComponentsInChildren<RoomDefinition>(true);
+		foreach (var r in rooms) System.Console.WriteLine("ROOM " + r.name + " " + r.transform.localPosition + " active=" + r.gameObject.activeSelf);
 		Assert.Equal(3, rooms.Length);
 		Assert.Single(rooms, r => r.name.Contains("Shrine|U|R"));
 		Assert.Single(rooms, r => r.name.Contains("Shaft"));

@@ -41,13 +41,6 @@ public class SpawnTests : EngineTest
 		return m;
 	}
 
-	static GameObject Hidden(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		return go;
-	}
-
 	// What DestroyBehaviour does on a pooled death.
 	static void Kill(GameObject monster)
 	{
@@ -77,26 +70,24 @@ public class SpawnTests : EngineTest
 
 	static MonsterSpawnEvent Wave(EventManager mgr, int size, int kills, Action<BaseEvent> completed)
 	{
-		MonsterSpawnEvent ev = Make<MonsterSpawnEvent>(e =>
+		return Make<MonsterSpawnEvent>(e =>
 		{
 			e._baseMaxKill = kills; e._diffMaxKill = 0; e._baseDuration = 100; e._durationIntensityPeak = 0.01f; e._deltaDifficulty = 1;
 			e._spawnDefinitions.Add(new MonsterSpawnEvent.MonsterSpawnDefinition { baseNumber = size, diffNumber = 0, spawnRate = 0.1f });
+			e.EventCompleted += completed;
 		}, mgr.transform);
-		ev.EventCompleted += completed;
-		return ev;
 	}
 
 	static WaitEvent Wait(EventManager mgr, float time, Action<BaseEvent> completed)
 	{
-		WaitEvent ev = Make<WaitEvent>(w => w._minWaitTime = w._maxWaitTime = time, mgr.transform);
-		ev.EventCompleted += completed;
-		return ev;
+		return Make<WaitEvent>(w => { w._minWaitTime = w._maxWaitTime = time; w.EventCompleted += completed; }, mgr.transform);
 	}
 
 	[Fact]
 	public void MonsterEventSpawnsItsWaveFromThePoolAndCompletesWhenTheWaveIsKilled()
 	{
-		GameObject prefab = Prefab("Monster"), done = Hidden("Done");
+		GameObject prefab = Prefab("Monster"), done = new GameObject("Done");
+		done.SetActive(false);
 		EventManager mgr = Manager(prefab, 2);
 		int completed = 0;
 		Wave(mgr, 3, 4, e => completed++)._enableWhenEventDone = new[] { done };
@@ -154,7 +145,8 @@ public class SpawnTests : EngineTest
 		EventManager mgr = Manager(Prefab("Monster"), 0);
 		int completed = 0;
 		WaitEvent wait = Wait(mgr, 1, e => completed++);
-		GameObject shown = Hidden("Shown");
+		GameObject shown = new GameObject("Shown");
+		shown.SetActive(false);
 		Make<ToggleObjectsOnMonsterEventComplete>(t => { t._enableWhenEventComplete = new[] { shown }; t._monsterEventRequired = wait; });
 		mgr.gameObject.SetActive(true);
 		Run(48);   // picked at 0.5 s, due at 1.5 s
