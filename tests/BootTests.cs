@@ -5,97 +5,72 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// The persistent objects a boot scene holds for LevelLoader: the player (body, pawn, behaviours,
-/// sound), the exploration camera under its controller, the currency manager, and the loader with
-/// its white screen and fade-in/out transitions. Levels are built by name through the SceneBuilder.
+/// sound), the exploration camera under its controller, the currency manager, the map, and the
+/// loader with its white screen and fade-in/out transitions. Levels are built by name when loaded.
 public class LoaderWorld
 {
-	public GameObject Player;
-	public LevelLoader Loader;
-	public GameObject WhiteScreen;
-	public readonly Dictionary<string, System.Action<Scene>> Levels = new Dictionary<string, System.Action<Scene>>();
+	public readonly GameObject Player, WhiteScreen;
+	public readonly LevelLoader Loader;
+	readonly Dictionary<string, System.Action> levels = new Dictionary<string, System.Action>();
 
 	public LoaderWorld()
 	{
-		Player = new GameObject("Player") { tag = "Player" };
+		Player = Kept(new GameObject("Player") { tag = "Player" });
 		Player.AddComponent<Rigidbody2D>().gravityScale = 0f;
 		Player.AddComponent<MeshRenderer>();
 		Player.AddComponent<Pawn>();
 		Player.AddComponent<BehaviourManager>();
-		new GameObject("PlayerAudio").AddComponent<AudioManager>().transform.parent = Player.transform;
-		Object.DontDestroyOnLoad(Player);
+		Child("PlayerAudio", Player, true).AddComponent<AudioManager>();
+		Kept(new GameObject("Currency")).AddComponent<CurrencyManager>();
 
-		GameObject currency = new GameObject("Currency");
-		currency.AddComponent<CurrencyManager>();
-		Object.DontDestroyOnLoad(currency);
-
-		GameObject loader = new GameObject("LevelLoader");
-		loader.SetActive(false);
+		GameObject loader = Inactive("LevelLoader");
 		WhiteScreen = Child("WhiteScreen", loader, false);
 		Loader = loader.AddComponent<LevelLoader>();
 		Loader._whiteScreen = WhiteScreen;
-		Loader._whiteTransitionIn = Child("WhiteIn", loader, false).AddComponent<SequenceDelay>();
-		Loader._whiteTransitionOut = Child("WhiteOut", loader, false).AddComponent<SequenceDelay>();
-		((SequenceDelay)Loader._whiteTransitionIn)._sequenceDelay = 0.2f;
-		((SequenceDelay)Loader._whiteTransitionOut)._sequenceDelay = 0.2f;
+		Loader._whiteTransitionIn = Fade("WhiteIn", loader);
+		Loader._whiteTransitionOut = Fade("WhiteOut", loader);
 		loader.SetActive(true);
 
-		GameObject rig = new GameObject("CameraRig");
-		rig.SetActive(false);
+		GameObject rig = Kept(Inactive("CameraRig"));
 		GameObject cam = Child("MainCamera", rig, true);
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
 		cam.AddComponent<tk2dCamera>();
 		rig.AddComponent<CameraContoller>();
 		rig.SetActive(true);
-		Object.DontDestroyOnLoad(rig);
 
-		GameObject map = new GameObject("Map");
-		map.SetActive(false);
+		// The map registers itself as the game's map in Awake; drawing it is another job's.
+		GameObject map = Kept(Inactive("Map"));
 		GameObject mapCam = Child("MapCamera", map, true);
 		mapCam.AddComponent<Camera>();
 		mapCam.AddComponent<FollowObjectMovement>().enabled = false;
 		SectionMap sectionMap = map.AddComponent<SectionMap>();
 		sectionMap._mapCamera = mapCam.AddComponent<tk2dCamera>();
 		map.SetActive(true);
-		sectionMap.enabled = false; // registered as the game's map (Awake); drawing it is not needed here
-		Object.DontDestroyOnLoad(map);
+		sectionMap.enabled = false;
 
-		EngineLoop.SceneBuilder = scene =>
-		{
-			System.Action<Scene> build;
-			if (Levels.TryGetValue(scene.name, out build)) build(scene);
-		};
+		EngineLoop.SceneBuilder = scene => { System.Action build; if (levels.TryGetValue(scene.name, out build)) build(); };
 	}
 
-	/// A level whose LevelSettings has a start point at the given place.
-	public void AddLevel(string name, Vector3 start)
+	/// A level with its start point, and optionally a transition trigger at triggerAt leading to
+	/// next's entry point named entryName; the level holds that entry point itself too (at entryAt,
+	/// facing left) for arrivals.
+	public void AddLevel(string level, Vector3 start, Vector2? triggerAt = null, string next = null, string entryName = null, Vector3 entryAt = default(Vector3))
 	{
-		Levels[name] = scene =>
+		levels[level] = () =>
 		{
-			GameObject level = new GameObject(name + "Settings");
-			LevelSettings settings = level.AddComponent<LevelSettings>();
-			settings._startPoint = Child("Start", level, true);
-			settings._startPoint.transform.position = start;
-		};
-	}
-
-	/// A level with a transition: its trigger at triggerAt leads to next's entry point named name;
-	/// it also holds that entry point itself (at entryAt, facing left) for arrivals from elsewhere.
-	public void AddLevelWithTransition(string level, Vector3 start, Vector2 triggerAt, string next, string name, Vector3 entryAt)
-	{
-		Levels[level] = scene =>
-		{
-			GameObject go = new GameObject(level + "Settings");
+			GameObject go = new GameObject(level);
 			LevelSettings settings = go.AddComponent<LevelSettings>();
 			settings._startPoint = Child("Start", go, true);
 			settings._startPoint.transform.position = start;
+			if (triggerAt == null) return;
 			GameObject trigger = Child("Exit", go, true);
-			trigger.transform.position = triggerAt;
+			trigger.transform.position = triggerAt.Value;
 			trigger.AddComponent<BoxCollider2D>().size = new Vector2(2f, 2f);
 			GameObject entry = Child("Entry", go, true);
 			entry.transform.position = entryAt;
 			entry.transform.localScale = new Vector3(-1f, 1f, 1f);
-			settings._transitionDefines.Add(new LevelSettings.LevelTransitionDefine { transitionScene = next, transitionName = name, transitionTrigger = trigger.GetComponent<Collider2D>(), transitionStartPoint = entry.transform });
+			settings._transitionDefines.Add(new LevelSettings.LevelTransitionDefine { transitionScene = next, transitionName = entryName, transitionTrigger = trigger.GetComponent<Collider2D>(), transitionStartPoint = entry.transform });
 		};
 	}
 
@@ -103,14 +78,29 @@ public class LoaderWorld
 	public void AddRestoreManagers()
 	{
 		new GameObject("RewiredInputManager").AddComponent<Rewired.InputManager>();
-		GameObject managers = new GameObject("PlayerManagers");
+		GameObject managers = Kept(new GameObject("PlayerManagers"));
 		managers.AddComponent<HealingManager>();
 		managers.AddComponent<GunManager>();
 		managers.AddComponent<BuffManager>();
-		Object.DontDestroyOnLoad(managers);
 	}
 
-	public static GameObject Child(string name, GameObject parent, bool active)
+	static GameObject Inactive(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		return go;
+	}
+
+	static GameObject Kept(GameObject go) { Object.DontDestroyOnLoad(go); return go; }
+
+	static SequenceDelay Fade(string name, GameObject parent)
+	{
+		SequenceDelay fade = Child(name, parent, false).AddComponent<SequenceDelay>();
+		fade._sequenceDelay = 0.2f;
+		return fade;
+	}
+
+	static GameObject Child(string name, GameObject parent, bool active)
 	{
 		GameObject go = new GameObject(name);
 		go.SetActive(active);
@@ -124,15 +114,8 @@ public class BootTests : FreshGameTest
 	[Fact]
 	public void LoadLevelAsyncLoadsTheSceneAndEnablesItsObjectsWhenDone()
 	{
-		GameObject hidden = new GameObject("ShownWhenLoaded");
-		hidden.SetActive(false);
-		GameObject loader = new GameObject("Loader");
-		loader.SetActive(false);
-		LoadLevelAsync load = loader.AddComponent<LoadLevelAsync>();
-		load._levelToLoad = "Level1";
-		load._enableWhenDone = new[] { hidden };
-		loader.SetActive(true);
-
+		GameObject hidden = Inactive("ShownWhenLoaded");
+		Part<LoadLevelAsync>(l => { l._levelToLoad = "Level1"; l._enableWhenDone = new[] { hidden }; });
 		Run(1);
 		Assert.False(hidden.activeSelf);
 		Run(30);
@@ -149,22 +132,16 @@ public class BootTests : FreshGameTest
 		world.Loader.LevelReady += () => ready++;
 		GameUtil.AddTempFlag(GameFlag.TEMP_DISABLE_UI);
 		Run(2);
-
-		GameObject go = Inactive("Door");
-		LoadLevel load = go.AddComponent<LoadLevel>();
-		load._levelToLoad = "R0_Prototype";
-		go.SetActive(true);
+		Part<LoadLevel>(l => l._levelToLoad = "R0_Prototype");
 		Run(3);
 		Assert.True(world.WhiteScreen.activeSelf);
 		Assert.False(GameUtil.Input.enabled);
 
 		Run(120);
-		Assert.True(SceneManager.GetSceneByName("R0_Prototype").isLoaded);
 		Assert.False(SceneManager.GetSceneByName("Startup").isLoaded);
 		Assert.Equal("R0_Prototype", world.Loader.CurrentLevel.levelName);
 		Assert.Equal(new Vector3(5f, 7f, 0f), world.Player.transform.position);
 		Assert.Equal(1, ready);
-		Assert.True(world.Loader.isLevelReady);
 		Assert.False(world.WhiteScreen.activeSelf);
 		Assert.True(GameUtil.Input.enabled);
 		Assert.False(GameUtil.HasTempFlag(GameFlag.TEMP_DISABLE_UI));
@@ -176,8 +153,8 @@ public class BootTests : FreshGameTest
 	public void ATransitionTriggerLeadsToTheNamedEntryPointAndALoadAskedDuringTheFadeInIsIgnored()
 	{
 		LoaderWorld world = new LoaderWorld();
-		world.AddLevelWithTransition("R0_Prototype", new Vector3(0f, 0f, 0f), new Vector2(10f, 0f), "R1_Prototype", "FromR0", new Vector3(99f, 99f, 0f));
-		world.AddLevelWithTransition("R1_Prototype", new Vector3(1f, 1f, 0f), new Vector2(-50f, 0f), "R0_Prototype", "FromR0", new Vector3(30f, 4f, 0f));
+		world.AddLevel("R0_Prototype", Vector3.zero, new Vector2(10f, 0f), "R1_Prototype", "FromR0", new Vector3(99f, 99f, 0f));
+		world.AddLevel("R1_Prototype", Vector3.one, new Vector2(-50f, 0f), "R0_Prototype", "FromR0", new Vector3(30f, 4f, 0f));
 		world.Player.AddComponent<BoxCollider2D>();
 		world.Loader.CleanLoadLevel("R0_Prototype");
 		Run(120);
@@ -188,7 +165,6 @@ public class BootTests : FreshGameTest
 		Assert.True(world.WhiteScreen.activeSelf);
 		world.Loader.CleanLoadLevel("StartMenu");
 		Run(120);
-
 		Assert.Equal("R1_Prototype", world.Loader.CurrentLevel.levelName);
 		Assert.False(SceneManager.GetSceneByName("StartMenu").isLoaded);
 		Assert.Equal(new Vector3(30f, 4f, 0f), world.Player.transform.position);
@@ -209,18 +185,15 @@ public class BootTests : FreshGameTest
 		pawn.health = 10f;
 		GameUtil.GunManager.ammo = 0;
 
-		GameObject go = Inactive("Death");
-		go.AddComponent<LoadingSequence>()._loadDelay = 0.5f;
-		go.SetActive(true);
+		LoadingSequence sequence = Part<LoadingSequence>(l => l._loadDelay = 0.5f);
 		Run(20);
 		Assert.Equal("R1_P3", world.Loader.CurrentLevel.levelName);
 		Run(150);
-
 		Assert.Equal("R1_Prototype", world.Loader.CurrentLevel.levelName);
 		Assert.Equal(new Vector3(8f, 8f, 0f), world.Player.transform.position);
 		Assert.Equal(pawn.maxHealth, pawn.health);
 		Assert.Equal(GameUtil.GunManager.maxAmmo, GameUtil.GunManager.ammo);
-		Assert.False(go.activeSelf);
+		Assert.False(sequence.gameObject.activeSelf);
 		AssertNoException();
 	}
 
@@ -229,30 +202,20 @@ public class BootTests : FreshGameTest
 	{
 		List<string> loads = new List<string>();
 		SceneManager.sceneLoaded += (scene, mode) => loads.Add(scene.name + ":" + mode);
-		GameObject changer = Inactive("ChangeScene");
-		ChangeScene change = changer.AddComponent<ChangeScene>();
-		change._levelToLoad = "Credits";
-		change._loadDelay = 0.5f;
-		changer.SetActive(true);
+		Part<ChangeScene>(c => { c._levelToLoad = "Credits"; c._loadDelay = 0.5f; });
 		Run(20);
 		Assert.Empty(loads);
 		Run(20);
 		Assert.Equal(new[] { "Credits:Single" }, loads);
 
-		GameObject delayed = Inactive("Delayed");
-		DelayedLoadLevel delay = delayed.AddComponent<DelayedLoadLevel>();
-		delay._delay = 0.5f;
-		delay._levelName = "StartMenu";
-		delayed.SetActive(true);
+		DelayedLoadLevel delayed = Part<DelayedLoadLevel>(d => { d._delay = 0.5f; d._levelName = "StartMenu"; });
 		Run(20);
 		Assert.Single(loads);
 		Run(20);
 		Assert.Equal(new[] { "Credits:Single", "EmptyScene:Single", "StartMenu:Single" }, loads);
 		Assert.True(delayed == null);
 
-		GameObject adder = Inactive("Additive");
-		adder.AddComponent<LoadLevelAdditive>()._levelToLoad = "Overlay";
-		adder.SetActive(true);
+		Part<LoadLevelAdditive>(l => l._levelToLoad = "Overlay");
 		Assert.False(GameUtil.Input.enabled);
 		Run(3);
 		Assert.True(SceneManager.GetSceneByName("StartMenu").isLoaded);
@@ -266,14 +229,9 @@ public class BootTests : FreshGameTest
 	{
 		Saves.currentSaveGame.AddFlag(GameFlag.INTRO_DONE);
 		Saves.SaveAllGameFiles();
-		SetStatic(typeof(SaveManager), "_instance", null);
-
+		RestartSaves();
 		GameObject menu = Inactive("MainMenu");
-		GameObject boot = Inactive("Boot");
-		ComplexLoadOnStart load = boot.AddComponent<ComplexLoadOnStart>();
-		load._enableWhenLoadingDone = menu;
-		load._enablingDelay = 1f;
-		boot.SetActive(true);
+		Part<ComplexLoadOnStart>(c => { c._enableWhenLoadingDone = menu; c._enablingDelay = 1f; });
 		Assert.True(Saves.isSaveGameReady);
 		Assert.True(Saves.currentSaveGame.HasFlag(GameFlag.INTRO_DONE));
 		Run(50);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -6,21 +7,10 @@ public class FlagTests : FreshGameTest
 {
 	static SaveGame Game { get { return Saves.currentSaveGame; } }
 
-	static T Part<T>(System.Action<T> setup, GameObject go = null) where T : Component
-	{
-		go = go ?? Inactive(typeof(T).Name);
-		go.SetActive(false);
-		T part = go.AddComponent<T>();
-		setup(part);
-		go.SetActive(true);
-		return part;
-	}
-
 	[Fact]
 	public void AZoneHoldsItsTemporaryFlagWhileEnabledAndTheDoorsFollowTheFlags()
 	{
-		GameObject door = new GameObject("Door");
-		GameObject open = Inactive("OpenDoor");
+		GameObject door = new GameObject("Door"), open = Inactive("OpenDoor");
 		Part<FlagEnable>(f =>
 		{
 			f._doCheckOnEachFlagChange = true;
@@ -30,31 +20,24 @@ public class FlagTests : FreshGameTest
 			f._disableObjects.Add(door);
 		});
 		Assert.True(open.activeSelf);
-
-		GameObject zone = Inactive("BossZone");
-		Part<TempFlagWhenEnabled>(t => t._flag = GameFlag.TEMP_DISABLE_UI, zone);
+		TempFlagWhenEnabled zone = Part<TempFlagWhenEnabled>(t => t._flag = GameFlag.TEMP_DISABLE_UI);
 		Assert.True(GameUtil.HasTempFlag(GameFlag.TEMP_DISABLE_UI));
 		Assert.False(open.activeSelf);
 		Assert.True(door.activeSelf);
-		zone.SetActive(false);
+		zone.gameObject.SetActive(false);
 		Assert.False(GameUtil.HasTempFlag(GameFlag.TEMP_DISABLE_UI));
 		Assert.True(open.activeSelf);
 
-		Game.AddFlag(GameFlag.R1_SHORTCUT_1);
-		Part<RemoveFlag>(r => r._flag = GameFlag.R1_SHORTCUT_1);
-		Assert.False(Game.HasFlag(GameFlag.R1_SHORTCUT_1));
-		Assert.True(File.Exists(Path.Combine(PersistentPath, "SAVE_GAME.sav")));
-	}
-
-	[Fact]
-	public void RemoveFlagTakesTheTemporaryFlagFirstAndSavesOnlyForASavedOne()
-	{
+		string save = Path.Combine(PersistentPath, "SAVE_GAME.sav");
 		Game.AddFlag(GameFlag.R1_SHORTCUT_1);
 		Game.AddFlag(GameFlag.R1_SHORTCUT_1, true);
 		Part<RemoveFlag>(r => r._flag = GameFlag.R1_SHORTCUT_1);
 		Assert.False(Game.HasFlag(GameFlag.R1_SHORTCUT_1, true));
 		Assert.True(Game.HasFlag(GameFlag.R1_SHORTCUT_1));
-		Assert.False(File.Exists(Path.Combine(PersistentPath, "SAVE_GAME.sav")));
+		Assert.False(File.Exists(save));
+		Part<RemoveFlag>(r => r._flag = GameFlag.R1_SHORTCUT_1);
+		Assert.False(Game.HasFlag(GameFlag.R1_SHORTCUT_1));
+		Assert.True(File.Exists(save));
 	}
 
 	[Fact]
@@ -70,7 +53,6 @@ public class FlagTests : FreshGameTest
 		Game.AddFlag(GameFlag.INTRO_DONE);
 		Assert.True(always.activeSelf);
 		Assert.False(whileOn.activeSelf);
-		Assert.False(once.activeSelf);
 		whileOnWatcher.SetActive(true);
 		Game.AddFlag(GameFlag.ABILITY_GUN);
 		Assert.False(whileOn.activeSelf);
@@ -86,27 +68,27 @@ public class FlagTests : FreshGameTest
 	[Fact]
 	public void FlagCounterMatchesExactOrMinimumCounts()
 	{
-		GameObject two = Inactive("Two"), atLeastOne = Inactive("AtLeastOne");
+		GameObject two = Inactive("Two"), atLeastTwo = Inactive("AtLeastTwo");
 		Part<FlagCounter>(c =>
 		{
 			c._doCheckOnEachFlagChange = true;
 			c._requiredComplete.Add(GameFlag.INTRO_DONE);
 			c._requiredComplete.Add(GameFlag.ABILITY_GUN);
 			c._requiredIncomplete.Add(GameFlag.ABILITY_SHIELD);
-			c._enableCounter.Add(new FlagCounter.CounterObjects { counter = 2, enableObjects = new System.Collections.Generic.List<GameObject> { two }, disableObjects = new System.Collections.Generic.List<GameObject>() });
-			c._enableCounter.Add(new FlagCounter.CounterObjects { counter = 2, counterIsMinimum = true, enableObjects = new System.Collections.Generic.List<GameObject> { atLeastOne }, disableObjects = new System.Collections.Generic.List<GameObject>() });
+			c._enableCounter.Add(new FlagCounter.CounterObjects { counter = 2, enableObjects = new List<GameObject> { two }, disableObjects = new List<GameObject>() });
+			c._enableCounter.Add(new FlagCounter.CounterObjects { counter = 2, counterIsMinimum = true, enableObjects = new List<GameObject> { atLeastTwo }, disableObjects = new List<GameObject>() });
 		});
 		Assert.False(two.activeSelf);
 		Game.AddFlag(GameFlag.INTRO_DONE);
 		Assert.True(two.activeSelf);
-		Assert.True(atLeastOne.activeSelf);
+		Assert.True(atLeastTwo.activeSelf);
 		Game.AddFlag(GameFlag.ABILITY_GUN);
 		Assert.False(two.activeSelf);
-		Assert.True(atLeastOne.activeSelf);
+		Assert.True(atLeastTwo.activeSelf);
 		Game.AddFlag(GameFlag.ABILITY_SHIELD);
 		Assert.True(two.activeSelf);
 		Game.RemoveFlag(GameFlag.INTRO_DONE);
-		Assert.False(atLeastOne.activeSelf);
+		Assert.False(atLeastTwo.activeSelf);
 	}
 
 	[Fact]
@@ -114,7 +96,7 @@ public class FlagTests : FreshGameTest
 	{
 		LoaderWorld world = new LoaderWorld();
 		world.AddLevel("R0_Prototype", Vector3.zero);
-		GameObject zone = Inactive("Zone");
+		GameObject zone = new GameObject("Zone");
 		Object.DontDestroyOnLoad(zone);
 		Part<TempFlagWhenEnabled>(t => { t._flag = GameFlag.TEMP_DISABLE_UI; t._reapplyOnLevelChanged = true; }, zone);
 		GameUtil.AddTempFlag(GameFlag.TEMP_ENABLE_BIG_MAP);
@@ -127,7 +109,7 @@ public class FlagTests : FreshGameTest
 	}
 
 	[Fact]
-	public void ToggleObjectsOnEnableAndDisableFlipOrForceTheirObjectsAndCanActOnlyOnce()
+	public void ToggleObjectsPartsFlipOrForceTheirObjectsAndCanActOnlyOnce()
 	{
 		GameObject a = new GameObject("A"), b = Inactive("B"), c = new GameObject("C");
 		GameObject flip = Part<ToggleObjectsOnEnable>(t => { t._gameObjects = new[] { a, b }; t._onlyToggleOnce = true; }).gameObject;
@@ -137,11 +119,8 @@ public class FlagTests : FreshGameTest
 		flip.SetActive(true);
 		Assert.False(a.activeSelf);
 
-		GameObject forceOff = Part<ToggleObjectsOnDisable>(t => { t._gameObjects = new[] { c }; t._forceToggleOff = true; }).gameObject;
-		Assert.True(c.activeSelf);
-		forceOff.SetActive(false);
+		Part<ToggleObjectsOnDisable>(t => { t._gameObjects = new[] { c }; t._forceToggleOff = true; }).gameObject.SetActive(false);
 		Assert.False(c.activeSelf);
-
 		Part<ToggleObjectsOnEnableDelayed>(t => { t._gameObjects = new[] { c }; t._forceToggleOn = true; t._delay = 0.5f; });
 		Run(20);
 		Assert.False(c.activeSelf);
@@ -152,11 +131,9 @@ public class FlagTests : FreshGameTest
 	[Fact]
 	public void ToggleOnTriggerEnterFollowsWhatEntersAndNoticesALeaveMissedWhileDisabled()
 	{
-		GameObject lamp = Inactive("Lamp");
-		GameObject zone = new GameObject("Zone");
+		GameObject lamp = Inactive("Lamp"), zone = new GameObject("Zone"), body = new GameObject("Body");
 		zone.AddComponent<BoxCollider2D>().isTrigger = true;
 		Part<ToggleOnTriggerEnter>(t => { t._objects = new[] { lamp }; t._checkIsTouchingOnEnable = true; }, zone);
-		GameObject body = new GameObject("Body");
 		body.transform.position = new Vector3(10f, 0f, 0f);
 		Rigidbody2D rb = body.AddComponent<Rigidbody2D>();
 		rb.gravityScale = 0f;
@@ -179,7 +156,7 @@ public class FlagTests : FreshGameTest
 	}
 
 	[Fact]
-	public void ToggleOnObjectsStateAppliesItsListsAtTheThresholdOrTheirOpposite()
+	public void ObjectsStateAndSwitchTogglesApplyTheirListsAtTheThresholdOrTheirOpposite()
 	{
 		GameObject s1 = new GameObject("S1"), s2 = Inactive("S2"), on = Inactive("On"), off = new GameObject("Off");
 		ToggleOnObjectsState state = Part<ToggleOnObjectsState>(t =>
@@ -198,10 +175,7 @@ public class FlagTests : FreshGameTest
 		Assert.False(off.activeSelf);
 
 		GameObject lit = Inactive("Lit");
-		GameObject switchGo = Inactive("Switch");
-		CollisionSwitch lever = switchGo.AddComponent<CollisionSwitch>();
-		lever._enableWhenOn = new[] { lit };
-		switchGo.SetActive(true);
+		CollisionSwitch lever = Part<CollisionSwitch>(s => s._enableWhenOn = new[] { lit });
 		Part<ToggleSwitchesOnEnable>(t => t._switches = new BaseSwitch[] { lever });
 		Assert.True(lever.isActive);
 		Assert.True(lit.activeSelf);

@@ -1,14 +1,17 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 using Dir = RoomConnectionDirection;
 
-/// Rooms as a room bundle scene holds them (RoomDefinition with its doors, already measured), and a
-/// region with one section generator whose meta room has a west and an east door.
+/// World generation through the game's classes: rooms as a room bundle scene holds them (a
+/// RoomDefinition with its measured doors), a region with one section generator whose meta room has
+/// a west door low and an east door high, and the level loader that finalizes the generation.
 public class GenerationTests : EngineTest
 {
 	const GenerationFlag Statues = GenerationFlag.R1_OBSTACLES_TIER1;
+	static readonly (Dir, float) W3 = (Dir.CONNECTION_LEFT, 3f), E3 = (Dir.CONNECTION_RIGHT, 3f), E13 = (Dir.CONNECTION_RIGHT, 13f);
 
 	public GenerationTests()
 	{
@@ -18,15 +21,8 @@ public class GenerationTests : EngineTest
 		GenerationCoordinator.GetInstance().ClearCaches();
 	}
 
-	// A door as RoomDefinition.Generate measures it: left/right doors are 0 wide at x 0 / width,
-	// up/down doors 0 high at y height / 0; positions from the room's bottom-left corner.
-	static RoomConnection Door(Dir dir, float w, float h, float at, float size = 4f)
-	{
-		Rect r = dir == Dir.CONNECTION_LEFT ? new Rect(0f, at, 0f, size) : dir == Dir.CONNECTION_RIGHT ? new Rect(w, at, 0f, size)
-			: dir == Dir.CONNECTION_UP ? new Rect(at, h, size, 0f) : new Rect(at, 0f, size, 0f);
-		return new RoomConnection(r, dir, 0);
-	}
-
+	// A door as RoomDefinition.Generate measures it, from the room's bottom-left corner: left/right
+	// doors are 0 wide at x 0 / width, up/down doors 0 high at y height / 0.
 	static RoomDefinition Room(Transform parent, string name, float w, float h, params (Dir dir, float at)[] doors)
 	{
 		GameObject go = parent == null ? EngineLoop.CreateAsset(name) : new GameObject(name);
@@ -34,32 +30,20 @@ public class GenerationTests : EngineTest
 		RoomDefinition room = go.AddComponent<RoomDefinition>();
 		room._roomWidth = w;
 		room._roomHeight = h;
-		foreach (var d in doors) room._connections.Add(Door(d.dir, w, h, d.at));
+		foreach (var d in doors)
+		{
+			Rect r = d.dir == Dir.CONNECTION_LEFT ? new Rect(0f, d.at, 0f, 4f) : d.dir == Dir.CONNECTION_RIGHT ? new Rect(w, d.at, 0f, 4f)
+				: d.dir == Dir.CONNECTION_UP ? new Rect(d.at, h, 4f, 0f) : new Rect(d.at, 0f, 4f, 0f);
+			room._connections.Add(new RoomConnection(r, d.dir, 0));
+		}
 		return room;
 	}
 
-	static readonly (Dir, float) W3 = (Dir.CONNECTION_LEFT, 3f), E3 = (Dir.CONNECTION_RIGHT, 3f), E13 = (Dir.CONNECTION_RIGHT, 13f);
-
-	// The bundle scene: a corridor (filler), a two-storey shaft and the required, unique shrine whose
-	// statue needs the Statues generation flag (rubble otherwise).
-	static void BuildBundle()
-	{
-		var root = new GameObject("R1_Rooms").AddComponent<RoomBundle>();
-		Room(root.transform, "Corridor", 10, 10, W3, E3)._isFillerRoom = true;
-		Room(root.transform, "Shaft", 10, 20, W3, E13);
-		RoomDefinition shrine = Room(root.transform, "Shrine", 10, 10, W3, E3);
-		shrine._isRequired = shrine._isUnique = true;
-		RandomToggle toggle = new GameObject("Decor").AddComponent<RandomToggle>();
-		toggle.transform.SetParent(shrine.transform, false);
-		toggle._requiredFlag = Statues;
-		toggle.objectsToToggle = new[] { Child(toggle.transform, "Statue") };
-		toggle._noFlagObjectsToToggle = new[] { Child(toggle.transform, "Rubble") };
-	}
-
-	static GameObject Child(Transform parent, string name)
+	static GameObject Child(Transform parent, string name, bool active = true)
 	{
 		var go = new GameObject(name);
 		go.transform.SetParent(parent, false);
+		go.SetActive(active);
 		return go;
 	}
 
@@ -69,29 +53,40 @@ public class GenerationTests : EngineTest
 		return null;
 	}
 
-	// The persistent level loader (transitions idle) with the current level.
-	static LevelLoader Loader()
+	// Decor that depends on the Statues flag: a statue (rubble without the flag), one of three
+	// crates, and a layout (a plain one without the flag).
+	static void Decorate(Transform room)
 	{
-		GameObject go = new GameObject("LevelLoader");
-		go.SetActive(false);
-		LevelLoader loader = go.AddComponent<LevelLoader>();
-		loader._whiteScreen = Child(go.transform, "White");
-		loader._whiteTransitionIn = Child(go.transform, "In").AddComponent<FadeEverything>();
-		loader._whiteTransitionOut = Child(go.transform, "Out").AddComponent<FadeEverything>();
-		loader._whiteTransitionIn.gameObject.SetActive(false);
-		loader._whiteTransitionOut.gameObject.SetActive(false);
-		go.SetActive(true);
-		GameObject level = new GameObject("Level");
-		level.SetActive(false);
-		loader.SetCurrentLevel(level.AddComponent<LevelSettings>());
-		return loader;
+		RandomToggle toggle = Child(room, "Decor").AddComponent<RandomToggle>();
+		toggle._requiredFlag = Statues;
+		toggle.objectsToToggle = new[] { Child(toggle.transform, "Statue") };
+		toggle._noFlagObjectsToToggle = new[] { Child(toggle.transform, "Rubble") };
+		RandomToggleExclusive crates = Child(room, "Crates").AddComponent<RandomToggleExclusive>();
+		crates._requiredFlag = Statues;
+		crates.objectsToToggle = new[] { Child(crates.transform, "A"), Child(crates.transform, "B"), Child(crates.transform, "C") };
+		crates._noFlagObjectsToToggle = new GameObject[0];
+		GenerationFlagLayouts layouts = room.gameObject.AddComponent<GenerationFlagLayouts>();
+		layouts._generationLayouts.Add(new GenerationFlagLayouts.GenerationLayout { flag = Statues, layout = Child(room, "StatueLayout") });
+		layouts._generationLayouts.Add(new GenerationFlagLayouts.GenerationLayout { flag = GenerationFlag.NONE, layout = Child(room, "PlainLayout"), weigth = 0f });
+	}
+
+	// The bundle scene (authored inactive): a corridor (filler), a two-storey shaft and the required,
+	// unique shrine with the flag-dependent decor.
+	static void BuildBundle()
+	{
+		var root = new GameObject("R1_Rooms");
+		root.SetActive(false);
+		root.AddComponent<RoomBundle>();
+		Room(root.transform, "Corridor", 10, 10, W3, E3)._isFillerRoom = true;
+		Room(root.transform, "Shaft", 10, 20, W3, E13);
+		RoomDefinition shrine = Room(root.transform, "Shrine", 10, 10, W3, E3);
+		shrine._isRequired = shrine._isUnique = true;
+		Decorate(shrine.transform);
 	}
 
 	static SectionGenerator Section(Transform parent, bool withFlag)
 	{
 		RoomDefinition meta = Room(parent, "Section_A", 30, 20, W3, E13);
-		meta._connections[0].label = "West";
-		meta._connections[1].label = "East";
 		meta.transform.position = new Vector3(15f, 10f, 0f);
 		SectionGenerator gen = meta.gameObject.AddComponent<SectionGenerator>();
 		gen._roomBundleConfigs.Add(new SectionGenerator.BundleConfig { bundleName = "R1_Rooms", bundleProbabilityModifier = 1f });
@@ -99,48 +94,85 @@ public class GenerationTests : EngineTest
 		return gen;
 	}
 
-	[Fact]
-	public void RegionGeneratesAClosedSectionFromTheBundleScene()
+	// The persistent level loader (transitions idle) with the current level, and the player, kept
+	// far away while the level loads as the loader does.
+	static LevelLoader Loader()
 	{
-		EngineLoop.SceneBuilder = scene => { if (scene.name == "R1_Rooms") BuildBundle(); };
-		LevelLoader loader = Loader();
+		GameObject go = new GameObject("LevelLoader");
+		go.SetActive(false);
+		LevelLoader loader = go.AddComponent<LevelLoader>();
+		loader._whiteScreen = Child(go.transform, "White");
+		loader._whiteTransitionIn = Child(go.transform, "In", false).AddComponent<FadeEverything>();
+		loader._whiteTransitionOut = Child(go.transform, "Out", false).AddComponent<FadeEverything>();
+		go.SetActive(true);
+		GameObject level = new GameObject("Level");
+		level.SetActive(false);
+		loader.SetCurrentLevel(level.AddComponent<LevelSettings>());
 		GameObject player = new GameObject("Player") { tag = "Player" };
 		player.transform.position = new Vector3(-20000f, 20000f, 0f);
 		Child(player.transform, "Audio").AddComponent<AudioManager>();
+		return loader;
+	}
 
+	// A level with a region of one section, generated and finalized as the loader waits for it.
+	static SectionGenerator Visit(LevelLoader loader, out RegionGenerator region)
+	{
 		GameObject regionGo = new GameObject("Region");
 		regionGo.SetActive(false);
-		RegionGenerator region = regionGo.AddComponent<RegionGenerator>();
+		region = regionGo.AddComponent<RegionGenerator>();
 		SectionGenerator gen = Section(regionGo.transform, true);
 		region._sectionGenerators.Add(gen);
 		regionGo.SetActive(true);
 		loader.StartCoroutine("WaitForGeneration");
 		Run(30);
+		return gen;
+	}
+
+	static RoomDefinition[] Generated(SectionGenerator gen)
+	{
+		return Find(gen.transform, "GeneratedSection").GetComponentsInChildren<RoomDefinition>(true);
+	}
+
+	static Rect Bounds(RoomDefinition r)
+	{
+		return new Rect((Vector2)r.transform.localPosition - new Vector2(r._roomWidth, r._roomHeight) / 2f, new Vector2(r._roomWidth, r._roomHeight));
+	}
+
+	[Fact]
+	public void RegionGeneratesAClosedSectionFromTheBundleScene()
+	{
+		EngineLoop.SceneBuilder = scene => { if (scene.name == "R1_Rooms") BuildBundle(); };
+		LevelLoader loader = Loader();
+		SectionGenerator gen = Visit(loader, out _);
 
 		Assert.True(GenerationCoordinator.GetInstance().IsGenerationFinished());
 		Assert.True(loader.isLevelReady);
-		RoomDefinition[] rooms = Find(gen.transform, "GeneratedSection").GetComponentsInChildren<RoomDefinition>(true);
-		foreach (var r in rooms) System.Console.WriteLine("ROOM " + r.name + " " + r.transform.localPosition + " active=" + r.gameObject.activeSelf);
+		RoomDefinition[] rooms = Generated(gen);
 		Assert.Equal(3, rooms.Length);
-		Assert.Single(rooms, r => r.name.Contains("Shrine|U|R"));
+		Assert.Single(rooms, r => r.name.EndsWith("Shrine|U|R"));
 		Assert.Single(rooms, r => r.name.Contains("Shaft"));
-		Rect[] rects = rooms.Select(r => new Rect((Vector2)r.transform.localPosition - new Vector2(r._roomWidth, r._roomHeight) / 2f, new Vector2(r._roomWidth, r._roomHeight))).ToArray();
+		Rect[] rects = rooms.Select(Bounds).ToArray();
 		for (int i = 0; i < rects.Length; i++)
 		{
 			Assert.True(rects[i].xMin >= 0f && rects[i].yMin >= 0f && rects[i].xMax <= 30f && rects[i].yMax <= 20f, rooms[i].name);
 			for (int j = i + 1; j < rects.Length; j++) Assert.False(rects[i].Overlaps(rects[j]), rooms[i].name + " / " + rooms[j].name);
 		}
-		// Every door meets a facing door of another room or the section's own west/east door.
+		// Every door meets one facing door: another room's, or the section's own west/east door.
 		var doors = new List<(Dir dir, Vector2 at)> { (Dir.CONNECTION_RIGHT, new Vector2(0f, 3f)), (Dir.CONNECTION_LEFT, new Vector2(30f, 13f)) };
 		for (int i = 0; i < rooms.Length; i++) doors.AddRange(rooms[i]._connections.Select(c => (c.direction, rects[i].position + c.connection.position)));
-		foreach (var d in doors)
-		{
-			Assert.Single(doors, o => o.at == d.at && o.dir == new RoomConnection(d.dir).matchingDirection);
-		}
-		// The shrine's randomness ran with the section's flag: statue kept, rubble gone.
-		RoomDefinition shrine = rooms.Single(r => r.name.Contains("Shrine"));
-		Transform decor = Find(shrine.transform, "Decor");
-		Assert.True(Find(decor, "Statue").gameObject.activeSelf);
-		Assert.Null(Find(decor, "Rubble"));
+		foreach (var d in doors) Assert.Single(doors, o => o.at == d.at && o.dir == new RoomConnection(d.dir).matchingDirection);
+
+		// Rooms wait switched off until the player comes near; the shrine's decor was rolled with
+		// the section's flag when the loader finalized the generation.
+		Assert.All(rooms, r => Assert.False(r.gameObject.activeSelf));
+		GameUtil.PlayerObject.transform.position = new Vector3(15f, 10f, 0f);
+		Run(10);
+		Assert.All(rooms, r => Assert.True(r.gameObject.activeSelf));
+		Transform shrine = rooms.Single(r => r.name.Contains("Shrine")).transform;
+		Assert.True(Find(Find(shrine, "Decor"), "Statue").gameObject.activeSelf);
+		Assert.Null(Find(Find(shrine, "Decor"), "Rubble"));
+		Assert.Single(Find(shrine, "Crates").GetComponentsInChildren<Transform>(true), t => t.parent.name == "Crates");
+		Assert.NotNull(Find(shrine, "StatueLayout"));
+		Assert.Null(Find(shrine, "PlainLayout"));
 	}
 }

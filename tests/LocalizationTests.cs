@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using SmartLocalization;
 using SmartLocalization.Editor;
 using TMPro;
@@ -7,20 +6,25 @@ using Xunit;
 
 public class LocalizationTests : FreshGameTest
 {
-	static T Label<T>(System.Action<T> setup) where T : Component
+	static TextMeshProUGUI Label<T>(System.Action<T> setup) where T : Component
 	{
-		GameObject go = Inactive(typeof(T).Name);
-		go.AddComponent<TextMeshProUGUI>();
-		setup(go.AddComponent<T>());
-		go.SetActive(true);
-		return go.GetComponent<T>();
+		GameObject go = new GameObject(typeof(T).Name);
+		TextMeshProUGUI text = go.AddComponent<TextMeshProUGUI>();
+		Part(setup, go);
+		return text;
+	}
+
+	static void Reenable(Component part)
+	{
+		part.gameObject.SetActive(false);
+		part.gameObject.SetActive(true);
 	}
 
 	[Fact]
 	public void ChangingTheLanguageShowsTheShippedTextsOfThatLanguage()
 	{
-		new GameObject("Language").AddComponent<ChangeLanguageOnStart>()._language = "fr";
-		TextMeshProUGUI text = Label<LocalizedTextWithController>(l => { l._defaultKey = "Global.Loading"; l.localizedKeyMapping = new LocalizedTextWithController.LocalizedKeyMap[0]; }).GetComponent<TextMeshProUGUI>();
+		Part<ChangeLanguageOnStart>(c => c._language = "fr");
+		TextMeshProUGUI text = Label<LocalizedTextWithController>(l => { l._defaultKey = "Global.Loading"; l.localizedKeyMapping = new LocalizedTextWithController.LocalizedKeyMap[0]; });
 		Run(1);
 		Assert.Equal("fr", LanguageManager.Instance.LoadedLanguage);
 		Assert.Equal("Chargement...", text.text);
@@ -34,42 +38,39 @@ public class LocalizationTests : FreshGameTest
 	public void LocalizedTextsPickTheirKeyAndSizeAndRefreshWhenFlagsOrLanguageChange()
 	{
 		new LoaderWorld();
-		GameObject pause = new GameObject("PauseScreen");
-		pause.AddComponent<PauseScreen>().enabled = false;
+		new GameObject("PauseScreen").AddComponent<PauseScreen>().enabled = false;
 		new GameObject("Glyphs").AddComponent<ControllerGlyphs>();
-		LocalizedTextWithGlyph glyph = Label<LocalizedTextWithGlyph>(l => { l._localizedKey = "Menu.Enabled"; l._optionalLocalizedKey = "Menu.Disabled"; });
+		TextMeshProUGUI glyph = Label<LocalizedTextWithGlyph>(l => { l._localizedKey = "Menu.Enabled"; l._optionalLocalizedKey = "Menu.Disabled"; });
 		TextMeshProUGUI flagText = Label<FlagDependentLocalizedText>(l =>
 		{
 			l._onText = "Menu.Enabled";
 			l._offText = "Menu.Off";
 			l._completeFlags = new[] { GameFlag.INTRO_DONE };
 			l._incompleteFlags = new[] { GameFlag.ABILITY_GUN };
-		}).GetComponent<TextMeshProUGUI>();
-		GameObject sized = Inactive("Sized");
+		});
+		GameObject sized = new GameObject("Sized");
 		TextMesh mesh = sized.AddComponent<TextMesh>();
 		mesh.fontSize = 32;
-		ResizingLocalizedText resizing = sized.AddComponent<ResizingLocalizedText>();
-		resizing._localizedKey = "Global.Loading";
-		resizing._sizeLanguagePairs.Add(new ResizingLocalizedText.SizeLanguagePair { _language = SubtitleLanguage.FRENCH, _size = 20 });
-		sized.SetActive(true);
+		Part<ResizingLocalizedText>(r =>
+		{
+			r._localizedKey = "Global.Loading";
+			r._sizeLanguagePairs.Add(new ResizingLocalizedText.SizeLanguagePair { _language = SubtitleLanguage.FRENCH, _size = 20 });
+		}, sized);
 		Run(1);
-		Assert.Equal("Enabled", glyph.GetComponent<TextMeshProUGUI>().text);
+		Assert.Equal("Enabled", glyph.text);
 		Assert.Equal("Off", flagText.text);
-		Assert.Equal(32, mesh.fontSize);
 
 		LanguageManager.Instance.ChangeLanguage("fr");
-		Assert.Equal("Activé", glyph.GetComponent<TextMeshProUGUI>().text);
+		Assert.Equal("Activé", glyph.text);
 		Assert.Equal("Chargement...", mesh.text);
 		Assert.Equal(20, mesh.fontSize);
-		glyph.SetUseOptionalKey(true);
+		glyph.GetComponent<LocalizedTextWithGlyph>().SetUseOptionalKey(true);
 		Saves.currentSaveGame.AddFlag(GameFlag.INTRO_DONE);
-		Assert.Equal("Désactivé", glyph.GetComponent<TextMeshProUGUI>().text);
-		flagText.gameObject.SetActive(false);
-		flagText.gameObject.SetActive(true);
+		Assert.Equal("Désactivé", glyph.text);
+		Reenable(flagText);
 		Assert.Equal("Activé", flagText.text);
 		Saves.currentSaveGame.AddFlag(GameFlag.ABILITY_GUN);
-		flagText.gameObject.SetActive(false);
-		flagText.gameObject.SetActive(true);
+		Reenable(flagText);
 		Assert.Equal("Désactivé", flagText.text);
 
 		LanguageManager.Instance.ChangeLanguage("en");

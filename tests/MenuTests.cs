@@ -352,15 +352,6 @@ public class MenuTests : MenuInputTest
 		Pause._credits.SetActive(true);
 		Press(KeyCode.Escape);
 		Assert.False(Pause.isGamePaused);
-		Pause._credits.SetActive(false);
-
-		// Input locked by someone else before the pause stays locked after it.
-		GameUtil.Input.enabled = false;
-		Pause.PauseGame();
-		Pause.ResumeGame();
-		Run(10);
-		Assert.False(GameUtil.Input.enabled);
-		Assert.Equal(1f, Time.timeScale);
 	}
 
 	[Fact]

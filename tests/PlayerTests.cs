@@ -135,12 +135,18 @@ public class PlayerTests : EngineTest
 		Assert.Equal(1f, JumpTop(p, 90), 1);
 		Object.Destroy(ceiling);
 
-		// Off the ground's right edge: a jump pressed within 0.15 s still starts.
-		p.body.position = new Vector2(10.6f, 1f);
-		p.body.velocity = Vector2.zero;
-		Run(4); // 0.067 s of falling
-		Press(KeyCode.Space);
-		Assert.Same(jump, p.Running);
+		// Off the ground's right edge: a jump pressed within 0.15 s still starts, a later one not.
+		foreach (int frames in new[] { 12, 4 })
+		{
+			p.body.position = new Vector2(0f, 1f);
+			Run(3);
+			p.body.position = new Vector2(10.6f, 1f);
+			p.body.velocity = Vector2.zero;
+			Run(frames);
+			Press(KeyCode.Space);
+			Key(KeyCode.Space, false);
+			Assert.Equal(frames == 4, p.Running == jump);
+		}
 	}
 
 	[Fact]

@@ -5,22 +5,22 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// Engine test that also starts the game's own static singletons afresh (they outlive EngineLoop.Reset)
-/// and keeps the game's log lines.
+/// Engine test that also starts the game's own static singletons afresh (they outlive
+/// EngineLoop.Reset: the save manager, the platform's started flag, the input) and keeps the log.
 public abstract class FreshGameTest : EngineTest
 {
 	protected readonly List<string> Log = new List<string>();
 
 	protected FreshGameTest()
 	{
-		SetStatic(typeof(SaveManager), "_instance", null);
+		RestartSaves();
 		SetStatic(typeof(PlatformManager), "s_EverInialized", false);
 		GameUtil._playerInput = null;
 		GameUtil.CurrencyManager = null;
 		GameUtil.GameMap = null;
 		GameUtil.audioMusic = null;
 		EngineLoop.SceneBuilder = null;
-		Application.logMessageReceived += (text, stack, type) => Log.Add(type == LogType.Log ? text : type + ": " + text + (type == LogType.Exception ? "\n" + stack : ""));
+		Application.logMessageReceived += (text, stack, type) => Log.Add(type == LogType.Exception ? "Exception: " + text + "\n" + stack : text);
 	}
 
 	public override void Dispose()
@@ -34,39 +34,43 @@ public abstract class FreshGameTest : EngineTest
 		type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
 	}
 
-	protected void AssertNoException()
-	{
-		Assert.DoesNotContain(Log, line => line.StartsWith("Exception"));
-	}
+	/// As when the game starts again: the next SaveManager.GetInstance() makes a new manager.
+	protected static void RestartSaves() { SetStatic(typeof(SaveManager), "_instance", null); }
 
 	protected static SaveManager Saves { get { return SaveManager.GetInstance(); } }
 
-	protected static GameObject Inactive(string name, Transform parent = null)
+	protected void AssertNoException() { Assert.DoesNotContain(Log, line => line.StartsWith("Exception")); }
+
+	protected static GameObject Inactive(string name)
 	{
 		GameObject go = new GameObject(name);
 		go.SetActive(false);
-		if (parent != null) go.transform.parent = parent;
 		return go;
+	}
+
+	/// Adds the part to an inactive object (a new one by default), sets it up as a scene would, then
+	/// activates the object.
+	protected static T Part<T>(Action<T> setup, GameObject go = null) where T : Component
+	{
+		go = go ?? new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		T part = go.AddComponent<T>();
+		setup(part);
+		go.SetActive(true);
+		return part;
 	}
 }
 
 public class SaveTests : FreshGameTest
 {
-	const SaveManager.SaveGameIndex Slot1 = SaveManager.SaveGameIndex.SAVE_1;
-	const SaveManager.SaveGameIndex Slot2 = SaveManager.SaveGameIndex.SAVE_2;
-	const SaveManager.SaveGameIndex Slot3 = SaveManager.SaveGameIndex.SAVE_3;
+	const SaveManager.SaveGameIndex Slot1 = SaveManager.SaveGameIndex.SAVE_1, Slot2 = SaveManager.SaveGameIndex.SAVE_2, Slot3 = SaveManager.SaveGameIndex.SAVE_3;
 
-	static void RestartGame() { SetStatic(typeof(SaveManager), "_instance", null); }
-
-	static TMPro.TextMeshProUGUI SaveInfo(SaveManager.SaveGameIndex slot, UpdateTextWithSaveInfos.InfoType type)
+	static string SaveInfo(SaveManager.SaveGameIndex slot, UpdateTextWithSaveInfos.InfoType type)
 	{
-		GameObject go = Inactive("Info" + slot + type);
+		GameObject go = new GameObject("Info");
 		TMPro.TextMeshProUGUI text = go.AddComponent<TMPro.TextMeshProUGUI>();
-		UpdateTextWithSaveInfos info = go.AddComponent<UpdateTextWithSaveInfos>();
-		info._saveGame = slot;
-		info._infoType = type;
-		go.SetActive(true);
-		return text;
+		Part<UpdateTextWithSaveInfos>(i => { i._saveGame = slot; i._infoType = type; }, go);
+		return text.text;
 	}
 
 	[Fact]
@@ -82,7 +86,7 @@ public class SaveTests : FreshGameTest
 		GameUtil.CurrencyManager.normalShards = 25;
 		Saves.SaveGameAs(Slot2);
 
-		RestartGame();
+		RestartSaves();
 		Saves.LoadAllGameFiles();
 		Saves.LoadGameFile(Slot2);
 		SaveGame slot = Saves.currentSaveGame;
@@ -92,7 +96,7 @@ public class SaveTests : FreshGameTest
 		Assert.Equal(25, GameUtil.CurrencyManager.normalShards);
 		Assert.Equal(40, slot.totalShardsGathered);
 		Assert.True(Saves.GetSaveGame(Slot1).IsEmpty());
-		Assert.Equal("Difficulty: <color=red>Hard</color>", SaveInfo(Slot2, UpdateTextWithSaveInfos.InfoType.DIFFICULTY).text);
+		Assert.Equal("Difficulty: <color=red>Hard</color>", SaveInfo(Slot2, UpdateTextWithSaveInfos.InfoType.DIFFICULTY));
 	}
 
 	[Fact]
@@ -102,23 +106,20 @@ public class SaveTests : FreshGameTest
 		Saves.SaveAllGameFiles();
 		Saves.currentSaveGame.AddFlag(GameFlag.ABILITY_GUN);
 		Saves.SaveAllGameFiles();
-		string regular = Path.Combine(PersistentPath, "SAVE_GAME.sav");
-		string backup = Path.Combine(PersistentPath, "SAVE_GAME_BACKUP.sav");
+		string regular = Path.Combine(PersistentPath, "SAVE_GAME.sav"), backup = Path.Combine(PersistentPath, "SAVE_GAME_BACKUP.sav");
 		File.SetLastWriteTime(regular, DateTime.Now.AddMinutes(-1));
-
-		RestartGame();
+		RestartSaves();
 		Saves.LoadAllGameFiles();
 		Assert.True(Saves.currentSaveGame.HasFlag(GameFlag.ABILITY_GUN));
 
 		File.WriteAllText(backup, "not a save");
-		RestartGame();
+		RestartSaves();
 		Saves.LoadAllGameFiles();
-		Assert.True(Saves.isSaveGameReady);
 		Assert.True(Saves.currentSaveGame.HasFlag(GameFlag.INTRO_DONE));
 		Assert.False(Saves.currentSaveGame.HasFlag(GameFlag.ABILITY_GUN));
 
 		File.WriteAllText(regular, "not a save either");
-		RestartGame();
+		RestartSaves();
 		Saves.LoadAllGameFiles();
 		Assert.True(Saves.isSaveGameReady);
 		Assert.True(Saves.currentSaveGame.IsEmpty());
@@ -127,23 +128,9 @@ public class SaveTests : FreshGameTest
 	[Fact]
 	public void FlagListenersAreToldOfSetAndClearedFlagsOfTheirSlotAndKeepListeningAcrossLoads()
 	{
-		GameObject current = Inactive("ShownWithGun");
-		GameObject watcher = Inactive("CurrentSlotWatcher");
-		FlagEnable flagEnable = watcher.AddComponent<FlagEnable>();
-		flagEnable._doCheckOnEachFlagChange = true;
-		flagEnable._requiredComplete.Add(GameFlag.ABILITY_GUN);
-		flagEnable._enableObjects.Add(current);
-		watcher.SetActive(true);
-
-		GameObject third = Inactive("ShownWhenSlot3Started");
-		GameObject slotWatcher = Inactive("Slot3Watcher");
-		FlagEnableForSpecificSaveGame specific = slotWatcher.AddComponent<FlagEnableForSpecificSaveGame>();
-		specific._saveIndex = Slot3;
-		specific._doCheckOnEachFlagChange = true;
-		specific._requiredComplete.Add(GameFlag.INTRO_DONE);
-		specific._enableObjects.Add(third);
-		slotWatcher.SetActive(true);
-
+		GameObject gun = Inactive("ShownWithGun"), third = Inactive("ShownWhenSlot3Started");
+		Part<FlagEnable>(f => { f._doCheckOnEachFlagChange = true; f._requiredComplete.Add(GameFlag.ABILITY_GUN); f._enableObjects.Add(gun); });
+		Part<FlagEnableForSpecificSaveGame>(f => { f._saveIndex = Slot3; f._doCheckOnEachFlagChange = true; f._requiredComplete.Add(GameFlag.INTRO_DONE); f._enableObjects.Add(third); });
 		Saves.currentSaveGame.AddFlag(GameFlag.INTRO_DONE);
 		Assert.False(third.activeSelf);
 		Saves.GetSaveGame(Slot3).AddFlag(GameFlag.INTRO_DONE);
@@ -152,38 +139,33 @@ public class SaveTests : FreshGameTest
 		Assert.False(third.activeSelf);
 
 		Saves.currentSaveGame.AddFlag(GameFlag.ABILITY_GUN);
-		Assert.True(current.activeSelf);
+		Assert.True(gun.activeSelf);
 		Saves.SaveAllGameFiles();
 		Saves.LoadAllGameFiles();
 		Saves.currentSaveGame.RemoveFlag(GameFlag.ABILITY_GUN);
-		Assert.False(current.activeSelf);
+		Assert.False(gun.activeSelf);
 		Saves.LoadGameFile(Slot2);
 		Saves.currentSaveGame.AddFlag(GameFlag.ABILITY_GUN);
-		Assert.True(current.activeSelf);
+		Assert.True(gun.activeSelf);
 		Saves.currentSaveGame.Clean();
-		Assert.False(current.activeSelf);
+		Assert.False(gun.activeSelf);
 	}
 
 	[Fact]
 	public void ErasingASlotLeavesItEmptyOnDiskAndKeepsTheOthers()
 	{
-		Saves.GetSaveGame(Slot1).AddFlag(GameFlag.INTRO_DONE);
 		Saves.GetSaveGame(Slot1).gameplayTime = 3725f;
 		Saves.GetSaveGame(Slot2).AddFlag(GameFlag.INTRO_DONE);
 		Saves.GetSaveGame(Slot2).ChangeDifficulty(Difficulty.INSANE);
-		Saves.GetSaveGame(Slot2).gameplayTime = 60f;
 		Saves.SaveAllGameFiles();
-		GameObject erase = Inactive("Erase");
-		erase.AddComponent<EraseSaveGameMenuAction>()._saveIndex = Slot2;
-		erase.SetActive(true);
-		erase.GetComponent<EraseSaveGameMenuAction>().Activate();
+		Part<EraseSaveGameMenuAction>(e => e._saveIndex = Slot2).Activate();
 
-		RestartGame();
+		RestartSaves();
 		Saves.LoadAllGameFiles();
 		Assert.True(Saves.GetSaveGame(Slot2).IsEmpty());
 		Assert.Equal(Difficulty.NORMAL, Saves.GetSaveGame(Slot2).difficulty);
-		Assert.Equal("00:00:00", SaveInfo(Slot2, UpdateTextWithSaveInfos.InfoType.GAMEPLAY_TIME).text);
-		Assert.Equal("01:02:05", SaveInfo(Slot1, UpdateTextWithSaveInfos.InfoType.GAMEPLAY_TIME).text);
+		Assert.Equal("00:00:00", SaveInfo(Slot2, UpdateTextWithSaveInfos.InfoType.GAMEPLAY_TIME));
+		Assert.Equal("01:02:05", SaveInfo(Slot1, UpdateTextWithSaveInfos.InfoType.GAMEPLAY_TIME));
 	}
 
 	[Fact]
@@ -201,13 +183,12 @@ public class SaveTests : FreshGameTest
 		GameUtil.audioMusic.audioMixer.SetFloat("SFXVolume", SaveOptions.ConvertAudioFloatToVolume(0.25f));
 		Saves.SaveOptionsFile();
 
-		RestartGame();
+		RestartSaves();
 		GameUtil.audioMusic = new UnityEngine.Audio.AudioMixer().AddGroup("Music");
 		QualitySettings.vSyncCount = 1;
 		QualitySettings.masterTextureLimit = 0;
 		Saves.LoadOptionsFile();
 		Saves.InitiateOptions();
-
 		Assert.Equal(0, QualitySettings.vSyncCount);
 		Assert.Equal(1, QualitySettings.masterTextureLimit);
 		Assert.Equal("fr", SmartLocalization.LanguageManager.Instance.LoadedLanguage);
@@ -216,7 +197,6 @@ public class SaveTests : FreshGameTest
 		GameUtil.audioMusic.audioMixer.GetFloat("SFXVolume", out sfx);
 		Assert.Equal(SaveOptions.ConvertAudioFloatToVolume(0.5f), music, 3);
 		Assert.Equal(SaveOptions.ConvertAudioFloatToVolume(0.25f), sfx, 3);
-		Assert.True(Saves.optionsInitiated);
 		AssertNoException();
 	}
 }

@@ -186,11 +186,7 @@ public class SpawnTests : EngineTest
 		Run(60);
 		List<GameObject> live = Live();
 		Assert.Equal(3, live.Count);
-		foreach (GameObject m in live)
-		{
-			Vector3 v = GameUtil.ExplorationCamera.ScreenCamera.WorldToViewportPoint(m.transform.position);
-			Assert.False(v.x >= 0 && v.x <= 1 && v.y >= 0 && v.y <= 1);
-		}
+		Assert.DoesNotContain(live, m => new Rect(0, 0, 1, 1).Contains(GameUtil.ExplorationCamera.ScreenCamera.WorldToViewportPoint(m.transform.position)));
 		Kill(live[0]); Kill(live[1]);
 		Run(30);
 		Assert.Equal(2, s.killCount);
@@ -250,8 +246,7 @@ public class SpawnTests : EngineTest
 		{
 			cs.gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
 			cs._allowedCollisionLayers = new[] { LayerType.PLAYER_ATTACK };
-			cs._canOnlyTurnOn = onlyOn;
-			cs.transform.position = at;
+			cs._canOnlyTurnOn = onlyOn; cs.transform.position = at;
 		});
 	}
 
@@ -259,10 +254,8 @@ public class SpawnTests : EngineTest
 	{
 		return Make<BoxCollider2D>(box =>
 		{
-			box.isTrigger = true;
-			box.gameObject.layer = (int)layer;
+			box.isTrigger = true; box.gameObject.layer = (int)layer; box.transform.position = new Vector3(5, 0, 0);
 			box.gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
-			box.transform.position = new Vector3(5, 0, 0);
 		}).gameObject;
 	}
 
@@ -318,15 +311,13 @@ public class SpawnTests : EngineTest
 	{
 		BaseCooldownObject c = Make<BaseCooldownObject>(o => o._cooldown = 2f, null, false);
 		GameObject toggler = Make<ToggleCooldownObjectOnEnable>(t => t._cooldownObjects.Add(c)).gameObject;
-		Run(1);
 		Assert.True(c.gameObject.activeSelf);
 		Assert.False(c.IsAvailable());
 		c.gameObject.SetActive(false);
 		toggler.SetActive(false);
 		toggler.SetActive(true);
-		Run(1);
 		Assert.False(c.gameObject.activeSelf);
-		Run(120);
+		Run(121);
 		Assert.True(c.IsAvailable());
 		toggler.SetActive(false);
 		toggler.SetActive(true);

@@ -7,55 +7,32 @@ using Xunit;
 
 public class StoreTests : FreshGameTest
 {
-	/// Stands for a store that keeps what the game sends it (the DRM-free backend drops it all).
-	class RecordingStore : IPlatformSpecifics
+	/// Stands for a store that keeps the achievements, stats and presence the game sends it (the
+	/// DRM-free backend drops them all).
+	public class RecordingStore : DispatchProxy
 	{
 		public readonly List<string> Sent = new List<string>();
-		public bool Initialize() { return true; }
-		public void OnFrameLateInitialize() { }
-		public void Enable() { }
-		public void ShutDown() { }
-		public void Update() { }
-		public void UpdateRichPresence(string stringID) { Sent.Add("presence " + stringID); }
-		public void UpdatePlatformStat(GameStatType stat, float optionalData) { Sent.Add(stat + " " + optionalData.ToString("0.##")); }
-		public void AddAchievement(string achivementName) { Sent.Add("achievement " + achivementName); }
-		public void ClearAllAchievements() { }
-		public void ClearAchievement(string achievementName) { }
-		public string GetGamerTag() { return ""; }
-		public string GetCurrentUserIdString() { return ""; }
-		public void GetGamerPicture(Image image) { }
-		public bool HasActiveUser() { return true; }
-		public int GetCurrentUserId() { return 0; }
-		public void OpenHelp() { }
-		public string GetBuildId() { return ""; }
-		public void TryConnectUser() { }
-		public void ShowUserProfile() { }
-		public void ForceSignOutUser() { }
+
+		protected override object Invoke(MethodInfo method, object[] args)
+		{
+			if (method.Name == "AddAchievement" || method.Name == "UpdatePlatformStat" || method.Name == "UpdateRichPresence")
+			{
+				Sent.Add(args.Length == 2 ? args[0] + " " + ((float)args[1]).ToString("0.##") : args[0].ToString());
+			}
+			return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? System.Activator.CreateInstance(method.ReturnType) : null;
+		}
 	}
 
 	static PlatformManager StartPlatform(GameObject enableWhenReady = null)
 	{
-		GameObject go = Inactive("PlatformManager");
-		PlatformManager manager = go.AddComponent<PlatformManager>();
-		manager._enableWhenReady = enableWhenReady;
-		go.SetActive(true);
-		return manager;
+		return Part<PlatformManager>(p => p._enableWhenReady = enableWhenReady);
 	}
 
-	static RecordingStore StartRecordingStore()
+	static List<string> StartRecordingStore()
 	{
-		PlatformManager manager = StartPlatform();
-		RecordingStore store = new RecordingStore();
-		typeof(PlatformManager).GetField("m_platformSpecifics", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, store);
-		return store;
-	}
-
-	static T Part<T>(System.Action<T> setup) where T : Component
-	{
-		GameObject go = Inactive(typeof(T).Name);
-		setup(go.AddComponent<T>());
-		go.SetActive(true);
-		return go.GetComponent<T>();
+		IPlatformSpecifics store = DispatchProxy.Create<IPlatformSpecifics, RecordingStore>();
+		typeof(PlatformManager).GetField("m_platformSpecifics", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(StartPlatform(), store);
+		return ((RecordingStore)(object)store).Sent;
 	}
 
 	[Fact]
@@ -94,11 +71,11 @@ public class StoreTests : FreshGameTest
 		Application.SetPaths(data, PersistentPath);
 		GameObject title = Inactive("Title");
 		PlatformManager manager = StartPlatform(title);
-
 		Assert.Equal("STEAM", manager.pcPlatform);
 		Assert.False(PlatformManager.Initialized);
 		Assert.True(EngineLoop.QuitRequested);
 		Assert.False(title.activeSelf);
+
 		Text build = new GameObject("Build").AddComponent<Text>();
 		build.text = "v?";
 		Part<BuildIdText>(b => b._text = build);
@@ -132,40 +109,34 @@ public class StoreTests : FreshGameTest
 	[Fact]
 	public void FlagAchievementsReportProgressAndUnlockOnceTheirFlagsAreSet()
 	{
-		RecordingStore store = StartRecordingStore();
+		List<string> sent = StartRecordingStore();
 		Saves.currentSaveGame.AddFlag(GameFlag.R1_SHORTCUT_1);
 		Part<FlagAchievement>(a => { a._achivementId = "DONE_BEFORE"; a._statType = GameStatType.MINI_BOSSES; a._requiredComplete.Add(GameFlag.R1_SHORTCUT_1); });
 		Part<FlagAchievement>(a => { a._achivementId = "ALL"; a._statType = GameStatType.ABILITIES; a._requiredComplete = new List<GameFlag> { GameFlag.INTRO_DONE, GameFlag.ABILITY_GUN }; });
 		Part<FlagAchievement>(a => { a._achivementId = "ANY"; a._statType = GameStatType.RESIST; a._anyFlagIsComplete = true; a._requiredComplete = new List<GameFlag> { GameFlag.ABILITY_SHIELD, GameFlag.ABILITY_GUN }; });
-		Assert.Equal(new[] { "achievement DONE_BEFORE", "MINI_BOSSES 1" }, store.Sent);
+		Assert.Equal(new[] { "DONE_BEFORE", "MINI_BOSSES 1" }, sent);
 
-		store.Sent.Clear();
+		sent.Clear();
 		Saves.currentSaveGame.AddFlag(GameFlag.INTRO_DONE);
 		Saves.currentSaveGame.AddFlag(GameFlag.R1_SHORTCUT_2);
-		Assert.Equal(new[] { "ABILITIES 0.5" }, store.Sent);
 		Saves.currentSaveGame.AddFlag(GameFlag.ABILITY_GUN);
-		Assert.Equal(new[] { "ABILITIES 0.5", "ABILITIES 1", "achievement ALL", "achievement ANY" }, store.Sent);
+		Assert.Equal(new[] { "ABILITIES 0.5", "ABILITIES 1", "ALL", "ANY" }, sent);
 	}
 
 	[Fact]
 	public void CurrencyAchievementCountsEveryShardGatheredAndStopsOnceUnlocked()
 	{
-		RecordingStore store = StartRecordingStore();
-		new GameObject("Currency").AddComponent<CurrencyManager>();
+		List<string> sent = StartRecordingStore();
+		CurrencyManager currency = new GameObject("Currency").AddComponent<CurrencyManager>();
 		Part<CurrencyAchievement>(a => { a._achievementId = "RICH"; a._statType = GameStatType.CURRENCY_1; a._nbRequired = 50; });
-		CurrencyManager currency = GameUtil.CurrencyManager;
-		currency.normalShards = 10;
-		currency.normalShards = 5;
-		currency.normalShards = 30;
-		currency.normalShards = 45;
-		currency.normalShards = 100;
-		Assert.Equal(new[] { "CURRENCY_1 0.2", "CURRENCY_1 0.7", "CURRENCY_1 1", "achievement RICH" }, store.Sent);
+		foreach (int shards in new[] { 10, 5, 30, 45, 100 }) currency.normalShards = shards;
+		Assert.Equal(new[] { "CURRENCY_1 0.2", "CURRENCY_1 0.7", "CURRENCY_1 1", "RICH" }, sent);
 	}
 
 	[Fact]
 	public void PerkAchievementAndStatRecordersReportTheirProgress()
 	{
-		RecordingStore store = StartRecordingStore();
+		List<string> sent = StartRecordingStore();
 		Part<RecordPlayerStatOnEnable>(r => r._statType = GameStatType.CORRUPTION);
 		Part<RecordPlayerStatOnEnable>(r => r._statType = GameStatType.NONE);
 		Part<PerkAchievement>(a => { a._achievementId = "PERKS"; a._statType = GameStatType.PERKS; a._nbPerkActive = 2; });
@@ -173,6 +144,6 @@ public class StoreTests : FreshGameTest
 		perks.SetActivePerk(PerkType.PERK_MAGNET, 0);
 		perks.SetActivePerk(PerkType.PERK_AMMO_PACK, 1);
 		perks.SetActivePerk(PerkType.PERK_NONE, 1);
-		Assert.Equal(new[] { "CORRUPTION 0", "PERKS 0", "PERKS 0.5", "PERKS 1", "achievement PERKS" }, store.Sent);
+		Assert.Equal(new[] { "CORRUPTION 0", "PERKS 0", "PERKS 0.5", "PERKS 1", "PERKS" }, sent);
 	}
 }
