@@ -235,7 +235,6 @@ public class ProgressionTests : FreshSaveTest
 	{
 		CurrencyManager.CurrencySpawnDefine coinDefine = JobScene.Coin(5, 1);
 		coinDefine.spawnTemplates[0].GetComponent<Rigidbody2D>().gravityScale = 1f;
-		coinDefine.spawnTemplates[0].GetComponent<CurrencyVelocity>()._lockHorizontalMovementWhenGrounded = true;
 		CurrencyManager currency = JobScene.Currency(coinDefine);
 		GameObject floor = JobScene.Go("Floor");
 		floor.layer = 14;
@@ -248,7 +247,7 @@ public class ProgressionTests : FreshSaveTest
 		Run(60);
 		Assert.Equal(-2.3f, body.position.y, 1);
 		Assert.Equal(6f, body.drag);
-		Assert.Equal(RigidbodyConstraints2D.FreezePositionX, body.constraints);
+		Assert.Equal(CollisionDetectionMode2D.Discrete, body.collisionDetectionMode);
 
 		GameObject player = JobScene.Player(new Vector3(6f, -2f, 0f));
 		Magnet(player);
@@ -256,7 +255,7 @@ public class ProgressionTests : FreshSaveTest
 		Assert.Equal(RigidbodyType2D.Kinematic, body.bodyType);
 		Assert.Equal((Vector2)player.transform.position, body.position);
 		coin.SetActive(false); // back in the pool: ready to fly again
-		Assert.True(body.drag == 0f && body.constraints == RigidbodyConstraints2D.None && body.bodyType == RigidbodyType2D.Dynamic && coin.GetComponent<Collider2D>().enabled);
+		Assert.True(body.drag == 0f && body.bodyType == RigidbodyType2D.Dynamic && coin.GetComponent<Collider2D>().enabled);
 	}
 
 	[Fact]
