@@ -175,4 +175,177 @@ public class GenerationTests : EngineTest
 		Assert.NotNull(Find(shrine, "StatueLayout"));
 		Assert.Null(Find(shrine, "PlainLayout"));
 	}
+
+	[Fact]
+	public void ARevisitedRegionRebuildsItsSavedSectionInsteadOfGeneratingAgain()
+	{
+		EngineLoop.SceneBuilder = scene => { if (scene.name == "R1_Rooms") BuildBundle(); };
+		LevelLoader loader = Loader();
+		SectionGenerator first = Visit(loader, out RegionGenerator region);
+		string[] layout = Generated(first).Select(r => r._roomName + Bounds(r)).OrderBy(n => n).ToArray();
+		loader.LeavingLevel.Invoke();
+		RegionGenerator.DestroyGenerationCache();
+		Object.Destroy(region.gameObject);
+		Run(1);
+
+		var logs = new List<string>();
+		Application.logMessageReceived += (text, stack, type) => logs.Add(text);
+		SectionGenerator second = Visit(loader, out _);
+		Assert.DoesNotContain(logs, l => l.StartsWith("Time to generate"));
+		Assert.Equal(layout, Generated(second).Select(r => r._roomName + Bounds(r)).OrderBy(n => n).ToArray());
+	}
+
+	[Fact]
+	public void RoomRandomnessFollowsTheSectionsGenerationFlag()
+	{
+		Loader();
+		SectionGenerator without = Section(null, false), zeroOdd = Section(null, true);
+		zeroOdd._generationFlags[0].odd = 0f;
+		RoomDefinition plain = Room(without.transform, "Shrine", 10, 10), dim = Room(zeroOdd.transform, "Shrine", 10, 10);
+		Decorate(plain.transform);
+		Decorate(dim.transform);
+		GenerationCoordinator.GetInstance().FinalizeRoomDefinition(plain);
+		GenerationCoordinator.GetInstance().FinalizeRoomDefinition(dim);
+		Run(1);
+
+		// Without the flag: rubble instead of the statue, no crate, the plain layout.
+		Transform decor = Find(plain.transform, "Decor");
+		Assert.Null(Find(decor, "Statue"));
+		Assert.True(Find(decor, "Rubble").gameObject.activeSelf);
+		Assert.Equal(0, Find(plain.transform, "Crates").childCount);
+		Assert.Null(Find(plain.transform, "StatueLayout"));
+		Assert.True(Find(plain.transform, "PlainLayout").gameObject.activeSelf);
+		// The flag at odd 0: its objects never come, and neither do the no-flag ones.
+		Assert.Equal(0, Find(dim.transform, "Decor").childCount);
+		Assert.Equal(0, Find(dim.transform, "Crates").childCount);
+	}
+
+	// A section 30 x 10 with its west and east doors at height 3, as the generator's root layout
+	// holds it: the two connector rooms first, then the rooms at their corners.
+	static RoomDefinition Meta(out RoomDefinition west, out RoomDefinition east)
+	{
+		RoomDefinition meta = Room(new GameObject("Level").transform, "Meta", 30, 10, W3, E3);
+		List<RoomDefinition> connectors = meta.CreateConnectorsRoomDefinition();
+		west = connectors[0];
+		east = connectors[1];
+		return meta;
+	}
+
+	static SectionDefinition Layout(RoomDefinition meta, params (RoomDefinition room, float x)[] rooms) { return Layout(10f, meta, rooms); }
+
+	static SectionDefinition Layout(float height, RoomDefinition meta, params (RoomDefinition room, float x)[] rooms)
+	{
+		GenerationCoordinator coordinator = GenerationCoordinator.GetInstance();
+		SectionDefinition def = coordinator.CreateSectionDefinition();
+		if (meta != null)
+		{
+			foreach (RoomDefinition c in meta.transform.GetChild(0).GetComponentsInChildren<RoomDefinition>())
+				def.AddNewSectionRoom(coordinator.CreateSectionRoom(c, c.transform.localPosition), 30f, height);
+		}
+		foreach (var r in rooms) def.AddNewSectionRoom(Candidate(r.room, r.x), 30f, height);
+		return def;
+	}
+
+	static SectionDefinition.SectionRoom Candidate(RoomDefinition room, float x)
+	{
+		return GenerationCoordinator.GetInstance().CreateSectionRoom(room, new Vector2(x, 0f));
+	}
+
+	[Fact]
+	public void ConstraintsAcceptAClosedChainBetweenTheSectionDoors()
+	{
+		RoomDefinition meta = Meta(out RoomDefinition west, out RoomDefinition east);
+		RoomDefinition hall = Room(null, "Hall", 10, 10, W3, E3), shrine = Room(null, "Shrine", 10, 10, W3, E3);
+		RoomDefinition corridor = Room(null, "Corridor", 10, 10, W3, E3), altShrine = Room(null, "AltShrine", 10, 10, W3, E3);
+		hall._minConnectionTotal = 2;
+		var constraints = new List<IGenerationConstraint> { new SectionSizeContraint(30f, 10f), new NoOverlapConstraint(),
+			new NoBlockedConnectionConstraint(), new NoIdenticalNeighborsConstraint(), new MinRoomUsedConnectionConstraint(),
+			new SectionConnectorsConstraint(west, east, 3, 0), new ClosedSectionConstraint(true), new RequiredRoomConstraint(shrine),
+			new UniqueRoomConstraint(new List<RoomDefinition> { shrine, altShrine }) };
+
+		SectionDefinition def = Layout(meta);
+		foreach (var (room, x) in new[] { (hall, 0f), (shrine, 10f), (corridor, 20f) })
+		{
+			SectionDefinition.SectionRoom candidate = Candidate(room, x);
+			Assert.All(constraints, c => Assert.True(c.PreEvaluate(def, candidate), c.GetType().Name));
+			def.AddNewSectionRoom(candidate, 30f, 10f);
+		}
+		Assert.All(constraints, c => Assert.Equal(0, c.EvaluateConstraint(def)));
+		Assert.All(constraints, c => Assert.Equal(c is SectionSizeContraint || c is NoOverlapConstraint || c is NoBlockedConnectionConstraint
+			|| c is NoIdenticalNeighborsConstraint || c is UniqueRoomConstraint, c.IsHardConstraint()));
+	}
+
+	[Fact]
+	public void ConstraintsRejectOverlapsOverrunsWallsTwinsRepeatsAndMissingRooms()
+	{
+		RoomDefinition meta = Meta(out RoomDefinition west, out RoomDefinition east);
+		RoomDefinition hall = Room(null, "Hall", 10, 10, W3, E3), shrine = Room(null, "Shrine", 10, 10, W3, E3);
+		RoomDefinition shaft = Room(null, "Shaft", 10, 20, W3, E13), closet = Room(null, "Closet", 10, 10, E3);
+		RoomDefinition altShrine = Room(null, "AltShrine", 10, 10, W3, E3), hub = Room(null, "Hub", 10, 10, W3, E3);
+		hub._minConnectionTotal = 3;
+
+		// Checked as a room is placed: overlap, leaving the section, a second of exclusive uniques.
+		Assert.False(new NoOverlapConstraint().PreEvaluate(Layout(meta, (hall, 0f)), Candidate(shrine, 5f)));
+		Assert.False(new SectionSizeContraint(30f, 10f).PreEvaluate(Layout(meta, (hall, 0f)), Candidate(shaft, 10f)));
+		Assert.False(new UniqueRoomConstraint(new List<RoomDefinition> { shrine, altShrine }).PreEvaluate(Layout(meta, (shrine, 0f)), Candidate(altShrine, 10f)));
+		// A door against a wall is sealed, hard; so is a door on the section border with no connector.
+		var blocked = new NoBlockedConnectionConstraint();
+		Assert.Equal(1, blocked.EvaluateConstraint(Layout(meta, (hall, 0f), (closet, 10f))));
+		Assert.Equal(1, blocked.EvaluateConstraint(Layout(null, (hall, 0f))));
+		Assert.Equal(1, new NoIdenticalNeighborsConstraint().EvaluateConstraint(Layout(meta, (hall, 0f), (hall, 10f))));
+		// Connectors closer than the minimum are hard; open doors and a missing required room are soft.
+		SectionDefinition chain = Layout(meta, (hall, 0f), (altShrine, 10f), (hub, 20f));
+		var near = new SectionConnectorsConstraint(west, east, 4, 0);
+		Assert.Equal(100, near.EvaluateConstraint(chain));
+		Assert.True(near.IsHardConstraint());
+		Assert.Equal(1000, new RequiredRoomConstraint(shrine).EvaluateConstraint(chain));
+		Assert.Equal(1, new ClosedSectionConstraint(true).EvaluateConstraint(Layout(meta, (hall, 0f))));
+		// A room that can never reach its minimum of used doors is hard.
+		var minUsed = new MinRoomUsedConnectionConstraint();
+		Assert.Equal(1, minUsed.EvaluateConstraint(chain));
+		Assert.True(minUsed.IsHardConstraint());
+	}
+
+	[Fact]
+	public void OptionalDeadEndsBehindBlockableDoorsArePrunedUnlessRewarded()
+	{
+		RoomDefinition meta = Meta(out _, out _);
+		RoomDefinition hall = Room(null, "Hall", 10, 10, W3, E3, (Dir.CONNECTION_UP, 3f));
+		RoomDefinition attic = Room(null, "Attic", 10, 10, (Dir.CONNECTION_DOWN, 3f)), vault = Room(null, "Vault", 10, 10, (Dir.CONNECTION_DOWN, 3f));
+		foreach (RoomDefinition r in new[] { hall, attic, vault })
+		{
+			foreach (RoomConnection c in r._connections) if (c.direction != Dir.CONNECTION_LEFT && c.direction != Dir.CONNECTION_RIGHT) c.optionalBlocker = Child(r.transform, "Blocker");
+		}
+		Child(vault.transform, "Chest").AddComponent<BaseReward>();
+		GenerationCoordinator coordinator = GenerationCoordinator.GetInstance();
+		SectionDefinition def = Layout(20f, meta, (hall, 0f), (hall, 10f), (hall, 20f));
+		def.AddNewSectionRoom(coordinator.CreateSectionRoom(attic, new Vector2(0f, 10f)), 30f, 20f);
+		def.AddNewSectionRoom(coordinator.CreateSectionRoom(vault, new Vector2(20f, 10f)), 30f, 20f);
+
+		new NoOptionalDeadendConstraint().SetupDefinition(def);
+		Assert.DoesNotContain(def._rooms, r => r.room == attic);
+		Assert.DoesNotContain(def._rooms.SelectMany(r => r.neighbors), n => n.room != null && n.room.room == attic);
+		Assert.Contains(def._rooms, r => r.room == vault);
+	}
+
+	[Fact]
+	public void AssetBundleManagerLoadsEachBundleFolderOnceUntilUnloaded()
+	{
+		string folder = Path.Combine(PersistentPath, "bundles", "r1_rooms");
+		Directory.CreateDirectory(folder);
+		File.WriteAllText(Path.Combine(folder, "Corridor.prefab"), "");
+		AssetBundleManager manager = new GameObject("AssetBundles").AddComponent<AssetBundleManager>();
+		Assert.Same(manager, GameUtil.AssetBundleManager);
+
+		AssetBundle bundle = manager.LoadAssetBundle(folder);
+		Assert.NotNull(bundle);
+		Assert.Same(bundle, manager.LoadAssetBundle(folder));
+		manager.UnloadAssetBundle(folder);
+		AssetBundle reloaded = null;
+		manager.LoadAssetBundleAsync(folder, b => reloaded = b);
+		Run(2);
+		Assert.NotNull(reloaded);
+		Assert.NotSame(bundle, reloaded);
+		Assert.Equal(new[] { "corridor.prefab" }, reloaded.GetAllAssetNames());
+	}
 }

@@ -10,45 +10,32 @@ public class MapTests : FreshSaveTest
 	/// The map camera following the player, and the map with its room, icon and connection templates.
 	SectionMap Map()
 	{
-		GameObject cameraGo = new GameObject("MapCamera");
+		GameObject cameraGo = JobScene.Go("MapCamera", null, false);
 		cameraGo.tag = "MapCamera";
-		cameraGo.SetActive(false);
 		cameraGo.AddComponent<Camera>();
 		tk2dCamera mapCamera = cameraGo.AddComponent<tk2dCamera>();
 		FollowObjectMovement follow = cameraGo.AddComponent<FollowObjectMovement>();
 		follow._followObject = cameraGo.AddComponent<PlayerTarget>();
 		follow._moveSpeed = 0f;
 		cameraGo.SetActive(true);
-		GameObject mapGo = new GameObject("Map");
-		mapGo.SetActive(false);
+		GameObject mapGo = JobScene.Go("Map", null, false);
 		_map = mapGo.AddComponent<SectionMap>();
 		_map._mapCamera = mapCamera;
-		_map._roomTemplate = Template("Room");
-		_map._permanentRoomTemplate = _map._sectionTemplate = _map._endlessHordeSectionTemplate = Template("PermanentRoom");
+		_map._roomTemplate = JobScene.Go("Room", null, false);
+		_map._permanentRoomTemplate = _map._sectionTemplate = _map._endlessHordeSectionTemplate = JobScene.Go("PermanentRoom", null, false);
 		_map._permanentRoomTemplate.AddComponent<SpriteRenderer>();
-		_map._connectionTemplate = _map._permanentConnectionTemplate = _map._sectionConnectionTemplate = Template("Connection");
+		_map._connectionTemplate = _map._permanentConnectionTemplate = _map._sectionConnectionTemplate = JobScene.Go("Connection", null, false);
 		MapConnectionToggle toggle = _map._connectionTemplate.AddComponent<MapConnectionToggle>();
-		toggle._connectionBlock = new GameObject("Block");
-		toggle._connectionBlock.transform.parent = _map._connectionTemplate.transform;
-		_map._roomHolder = new GameObject("Rooms");
-		_map._roomHolder.transform.parent = mapGo.transform;
-		_map._generatedRoomHolder = new GameObject("GeneratedRooms");
-		_map._generatedRoomHolder.transform.parent = mapGo.transform;
+		toggle._connectionBlock = JobScene.Go("Block", _map._connectionTemplate);
+		_map._roomHolder = JobScene.Go("Rooms", mapGo);
+		_map._generatedRoomHolder = JobScene.Go("GeneratedRooms", mapGo);
 		mapGo.SetActive(true);
 		return _map;
 	}
 
-	static GameObject Template(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		return go;
-	}
-
 	static MapInfo Room(string name, Vector3 position, bool permanent, params RoomConnection[] connections)
 	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
+		GameObject go = JobScene.Go(name, null, false);
 		go.transform.position = position;
 		RoomDefinition room = go.AddComponent<RoomDefinition>();
 		room._roomWidth = room._roomHeight = 10f;
@@ -140,26 +127,24 @@ public class MapTests : FreshSaveTest
 		JobScene.Loader();
 		tk2dSpriteCollectionData sprites = new GameObject("Sprites").AddComponent<tk2dSpriteCollectionData>();
 		sprites.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "Boss" } };
-		GameObject icon = new GameObject("IconBoss");
-		icon.AddComponent<tk2dSprite>().SetSprite(sprites, "Boss");
 		MapInfo lair = Room("Lair", new Vector3(100f, 0f, 0f), true);
-		icon.transform.parent = lair.transform;
+		GameObject icon = JobScene.Go("IconBoss", lair.gameObject);
 		icon.transform.localPosition = Vector3.zero;
+		icon.AddComponent<tk2dSprite>().SetSprite(sprites, "Boss");
 		lair._icons = new[] { new MapInfo.MapIcon { icon = icon, alwaysVisible = true } };
 		Map();
 		Run(2);
 		Assert.True(_map.GetPermanentIcon("Boss", 0).gameObject.activeInHierarchy); // always visible, even before the room is found
 
-		GameObject frame = new GameObject("MapFrame");
+		GameObject frame = JobScene.Go("MapFrame");
 		MeshFilter quad = frame.AddComponent<MeshFilter>();
 		quad.sharedMesh = new Mesh { vertices = new[] { new Vector3(-4f, -2f, 0f), new Vector3(4f, 2f, 0f) } };
-		GameObject pointerGo = new GameObject("Pointer");
-		pointerGo.SetActive(false);
+		GameObject pointerGo = JobScene.Go("Pointer", null, false);
 		MapPointer pointer = pointerGo.AddComponent<MapPointer>();
 		pointer._mapMesh = frame.AddComponent<MeshRenderer>();
 		pointer._targetSpriteName = "Boss";
-		pointer._enablePointer = new GameObject("Arrow");
-		pointer._disablePointer = new GameObject("NoArrow");
+		pointer._enablePointer = JobScene.Go("Arrow");
+		pointer._disablePointer = JobScene.Go("NoArrow");
 		pointer._borderMargin = 2f;
 		pointerGo.SetActive(true);
 		Assert.True(pointer._enablePointer.activeSelf && !pointer._disablePointer.activeSelf);
@@ -183,16 +168,12 @@ public class MapTests : FreshSaveTest
 		JobScene.Player(Vector3.zero);
 		JobScene.Loader();
 		Map();
-		GameObject chest = new GameObject("Chest");
+		GameObject chest = JobScene.Go("Chest", null, false);
 		chest.transform.position = new Vector3(7f, 3f, 0f);
-		chest.SetActive(false);
 		MapDynamicIcon dynamicIcon = chest.AddComponent<MapDynamicIcon>();
-		dynamicIcon._icon = new GameObject("ChestIcon");
-		dynamicIcon._icon.transform.parent = chest.transform;
+		dynamicIcon._icon = JobScene.Go("ChestIcon", chest, false);
 		dynamicIcon._icon.transform.localPosition = new Vector3(1f, 1f, -2f);
-		dynamicIcon._icon.SetActive(false);
-		dynamicIcon._destroyIcon = new GameObject("Opened");
-		dynamicIcon._destroyIcon.SetActive(false);
+		dynamicIcon._destroyIcon = JobScene.Go("Opened", null, false);
 		chest.SetActive(true);
 		Assert.Same(_map.transform, dynamicIcon._icon.transform.parent);
 		Assert.Equal(new Vector3(7f, 3f, -2f), dynamicIcon._icon.transform.position);
@@ -209,13 +190,11 @@ public class MapTests : FreshSaveTest
 	{
 		MapConnectionToggle Connection(Vector3 position)
 		{
-			GameObject go = new GameObject("Connection");
-			go.SetActive(false);
+			GameObject go = JobScene.Go("Connection", null, false);
 			go.transform.position = position;
 			MapConnectionToggle toggle = go.AddComponent<MapConnectionToggle>();
 			toggle._checkRange = 3f;
-			toggle._objectToToggle = new GameObject("Arrow");
-			toggle._objectToToggle.SetActive(false);
+			toggle._objectToToggle = JobScene.Go("Arrow", null, false);
 			go.SetActive(true);
 			return toggle;
 		}
@@ -230,25 +209,16 @@ public class MapTests : FreshSaveTest
 	public void ThePlayerMarkerSticksToTheScreenEdgeWhenThePlayerIsOutOfSight()
 	{
 		JobScene.Player(Vector3.zero);
-		GameObject gameCamera = new GameObject("GameCamera");
-		gameCamera.tag = "MainCamera";
-		gameCamera.AddComponent<Camera>();
-		gameCamera.AddComponent<tk2dCamera>();
-		GameObject uiCamera = new GameObject("UICamera");
-		uiCamera.tag = "UICamera";
-		uiCamera.AddComponent<Camera>();
-		uiCamera.AddComponent<tk2dCamera>();
+		TextTests.Camera("MainCamera");
+		TextTests.Camera("UICamera");
 		MarkerState marker = SaveManager.GetInstance().saveOptions.markerState;
 		SaveManager.GetInstance().saveOptions.markerState = MarkerState.ALWAYS_ON;
 		try
 		{
-			GameObject go = new GameObject("PlayerMarker");
-			go.SetActive(false);
+			GameObject go = JobScene.Go("PlayerMarker", null, false);
 			PlayerPointer pointer = go.AddComponent<PlayerPointer>();
-			pointer._pointer = new GameObject("Arrow");
-			pointer._pointer.transform.parent = go.transform;
-			pointer._pointerDistance = new GameObject("Distance");
-			pointer._pointerDistance.transform.parent = go.transform;
+			pointer._pointer = JobScene.Go("Arrow", go);
+			pointer._pointerDistance = JobScene.Go("Distance", go);
 			tk2dSprite arrow = pointer._pointer.AddComponent<tk2dSprite>();
 			go.SetActive(true);
 			Run(30);

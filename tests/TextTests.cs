@@ -10,7 +10,7 @@ using Xunit;
 
 public class TextTests : FreshSaveTest
 {
-	static GameObject Camera(string tag)
+	public static GameObject Camera(string tag)
 	{
 		GameObject go = new GameObject(tag);
 		go.tag = tag;
@@ -25,33 +25,26 @@ public class TextTests : FreshSaveTest
 		JobScene.Input();
 		JobScene.Loader();
 		Camera("UICamera");
-		GameObject pauseGo = new GameObject("Pause");
-		pauseGo.SetActive(false);
-		GameObject eventSystemGo = new GameObject("EventSystem");
-		eventSystemGo.transform.parent = pauseGo.transform;
+		GameObject pauseGo = JobScene.Go("Pause", null, false);
+		GameObject eventSystemGo = JobScene.Go("EventSystem", pauseGo);
 		EventSystem eventSystem = eventSystemGo.AddComponent<EventSystem>();
 		PauseScreen pause = pauseGo.AddComponent<PauseScreen>();
 		pause._inputModule = eventSystemGo.AddComponent<RewiredStandaloneInputModule>();
-		new GameObject("Sounds").AddComponent<AudioManager>().transform.parent = pauseGo.transform;
-		pause._credits = new GameObject("Credits");
-		pause._credits.SetActive(false);
-		pause._screen = new GameObject("Screen");
-		pause._screen.transform.parent = pauseGo.transform;
-		pause._screen.SetActive(false);
-		pause._pauseMenu = new GameObject("PauseMenu");
-		pause._pauseMenu.transform.parent = pause._screen.transform;
+		JobScene.Go("Sounds", pauseGo).AddComponent<AudioManager>();
+		pause._credits = JobScene.Go("Credits", null, false);
+		pause._screen = JobScene.Go("Screen", pauseGo, false);
+		pause._pauseMenu = JobScene.Go("PauseMenu", pause._screen);
 		pause._pauseMenu.AddComponent<Canvas>();
 		pause._pauseMenu.AddComponent<BaseMenuSelector>();
-		GameObject rebind = new GameObject("JumpKey");
+		GameObject rebind = JobScene.Go("JumpKey", pause._pauseMenu);
 		rebind.tag = "RebindingButton";
-		rebind.transform.parent = pause._pauseMenu.transform;
 		TextMeshProUGUI keyLabel = JobScene.Text<TextMeshProUGUI>(rebind, "Label");
 		rebind.AddComponent<MenuButton>();
 		ChangeKeyboardBindingMenuAction change = rebind.AddComponent<ChangeKeyboardBindingMenuAction>();
 		change._controllerType = ControllerType.Keyboard;
 		change._inputType = "Jump";
 		pauseGo.SetActive(true);
-		GameObject hint = new GameObject("Hint");
+		GameObject hint = JobScene.Go("Hint");
 		TextMeshPro hintText = hint.AddComponent<TextMeshPro>();
 		hint.AddComponent<LocalizedTextWithGlyph>()._localizedKey = "Jump with $Jump$"; // not a key: shown as written
 		Run(2);
@@ -84,7 +77,7 @@ public class TextTests : FreshSaveTest
 		ControllerGlyphs glyphs = JobScene.Input();
 		glyphs._defaultGlyphs = new TMP_SpriteAsset();
 		Run(1);
-		TextMeshProUGUI text = new GameObject("Text").AddComponent<TextMeshProUGUI>();
+		TextMeshProUGUI text = JobScene.Go("Text").AddComponent<TextMeshProUGUI>();
 		Assert.Equal(new List<string> { "x", "y" }, glyphs.GetAllKeysFromLocalizedText("a $x$ b $y$ c $z"));
 		glyphs.SetLocalizedTextWithGlyph("$Attack$ deals $dmg$ $ThirdEye$", text);
 		Assert.Equal("J deals $dmg$ E", text.text);
@@ -137,8 +130,7 @@ public class TextTests : FreshSaveTest
 	public void TipsComeOnlyFromAllowedCategoriesAndDoNotRepeatUntilAllWereShown()
 	{
 		JobScene.Input();
-		GameObject go = new GameObject("Tips");
-		go.SetActive(false);
+		GameObject go = JobScene.Go("Tips", null, false);
 		DynamicTipsManager tips = go.AddComponent<DynamicTipsManager>();
 		tips._tmp = go.AddComponent<TextMeshProUGUI>();
 		tips._timeBetweenTips = 1f;
@@ -169,19 +161,17 @@ public class TextTests : FreshSaveTest
 	public void ARegionTitleShowsWhenThePlayerWalksInAndNotTwiceInARow()
 	{
 		JobScene.Player(Vector3.zero);
-		GameObject managerGo = new GameObject("ZoneTexts");
-		managerGo.SetActive(false);
+		GameObject managerGo = JobScene.Go("ZoneTexts", null, false);
 		ZoneTextManager zones = managerGo.AddComponent<ZoneTextManager>();
 		ZoneTextManager.TitleText Title(ZoneTextManager.TitleTextType type)
 		{
-			GameObject sequence = new GameObject(type + "Sequence");
-			sequence.SetActive(false);
+			GameObject sequence = JobScene.Go(type + "Sequence", null, false);
 			return new ZoneTextManager.TitleText { _type = type, _sequence = sequence, _titleText = JobScene.Text<TextMeshPro>(sequence, "Title"), _subtitleText = JobScene.Text<TextMeshPro>(sequence, "Subtitle"), _optionalText = JobScene.Text<TextMeshPro>(sequence, "Optional") };
 		}
 		ZoneTextManager.TitleText region = Title(ZoneTextManager.TitleTextType.REGION), ability = Title(ZoneTextManager.TitleTextType.ABILITY);
 		zones._titleTexts = new[] { region, ability };
 		managerGo.SetActive(true);
-		GameObject zone = new GameObject("Zone");
+		GameObject zone = JobScene.Go("Zone");
 		zone.transform.position = new Vector3(10f, 0f, 0f);
 		zone.AddComponent<BoxCollider2D>().isTrigger = true;
 		ShowTitleTextOnTriggerEnter enter = zone.AddComponent<ShowTitleTextOnTriggerEnter>();
@@ -189,7 +179,7 @@ public class TextTests : FreshSaveTest
 		enter._titleTextLocKey = "Menu.Difficulty";
 		enter._subtitleTextLocKey = "Menu.HARD";
 		enter._optionalTextLocKey = "";
-		GameObject crate = new GameObject("Crate");
+		GameObject crate = JobScene.Go("Crate");
 		crate.AddComponent<Rigidbody2D>().gravityScale = 0f;
 		crate.AddComponent<BoxCollider2D>();
 		crate.transform.position = new Vector3(10f, 0f, 0f);
@@ -201,8 +191,7 @@ public class TextTests : FreshSaveTest
 		Assert.True(region._sequence.activeSelf);
 		Assert.Equal(new[] { "— Difficulty —", "Hard" }, new[] { region._titleText.text, region._subtitleText.text });
 
-		GameObject gained = new GameObject("AbilityGained");
-		gained.SetActive(false);
+		GameObject gained = JobScene.Go("AbilityGained", null, false);
 		ShowTitleTextOnEnable onEnable = gained.AddComponent<ShowTitleTextOnEnable>();
 		onEnable._titleTextType = ZoneTextManager.TitleTextType.ABILITY;
 		onEnable._titleTextLocKey = "Menu.Enabled";
@@ -223,18 +212,15 @@ public class TextTests : FreshSaveTest
 	[Fact]
 	public void AcquiredMessagesWaitForTheOneOnScreen()
 	{
-		GameObject go = new GameObject("Acquired");
-		go.SetActive(false);
+		GameObject go = JobScene.Go("Acquired", null, false);
 		AcquiredMessageManager manager = go.AddComponent<AcquiredMessageManager>();
-		GameObject message = new GameObject("Message");
-		message.SetActive(false);
+		GameObject message = JobScene.Go("Message", null, false);
 		AcquiredMessageManager.AcquiredMessage entry = new AcquiredMessageManager.AcquiredMessage { _type = AcquiredMessageManager.MessageType.ITEM, _message = message, _text = JobScene.Text<TextMeshProUGUI>(message, "Text"), _statusText = JobScene.Text<TextMeshProUGUI>(message, "Status") };
 		manager._messages = new[] { entry };
 		go.SetActive(true);
 		ShowAcquiredMessage Show(string text, string second)
 		{
-			GameObject shower = new GameObject("Show");
-			shower.SetActive(false);
+			GameObject shower = JobScene.Go("Show", null, false);
 			ShowAcquiredMessage show = shower.AddComponent<ShowAcquiredMessage>();
 			show._text = text;
 			show._secondText = second;
@@ -254,7 +240,7 @@ public class TextTests : FreshSaveTest
 	[Fact]
 	public void TheFrameRateShownHoldsWhileTheGameIsPaused()
 	{
-		GameObject go = new GameObject("FPS");
+		GameObject go = JobScene.Go("FPS");
 		ShowFPS fps = go.AddComponent<ShowFPS>();
 		fps._text = go.AddComponent<TextMeshProUGUI>();
 		Run(120);
