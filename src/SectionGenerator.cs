@@ -265,7 +265,7 @@ public class SectionGenerator : MonoBehaviour
             }
             // Releases the chosen layout back to the coordinator pool once its rooms are built; it
             // must not be used after this.
-            GenerationCoordinator.GetInstance().ReleaseSectionDefinition(_bestDefinition);
+            if (_metaGenerator == this) GenerationCoordinator.GetInstance().ReleaseSectionDefinition(_bestDefinition);
         }
 
         FreeCaches();

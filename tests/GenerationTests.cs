@@ -70,27 +70,49 @@ public class GenerationTests : EngineTest
 		layouts._generationLayouts.Add(new GenerationFlagLayouts.GenerationLayout { flag = GenerationFlag.NONE, layout = Child(room, "PlainLayout"), weigth = 0f });
 	}
 
-	// The bundle scene (authored inactive): a corridor (filler), a two-storey shaft and the required,
-	// unique shrine with the flag-dependent decor.
-	static void BuildBundle()
+	// The bundle scenes (authored inactive). R1_Rooms: a corridor (filler), a two-storey shaft and the
+	// required, unique shrine with the flag-dependent decor. R2_Wings: a wing that is a section of its
+	// own, filled from R2_Nooks: a nook (filler) and the required, unique idol.
+	static void BuildBundle(UnityEngine.SceneManagement.Scene scene)
 	{
-		var root = new GameObject("R1_Rooms");
+		var root = new GameObject(scene.name);
 		root.SetActive(false);
 		root.AddComponent<RoomBundle>();
+		if (scene.name == "R2_Wings")
+		{
+			RoomDefinition wing = Room(root.transform, "Wing", 10, 10, W3, E3);
+			wing._isFillerRoom = true;
+			wing.gameObject.AddComponent<SectionGenerator>()._roomBundleConfigs.Add(new SectionGenerator.BundleConfig { bundleName = "R2_Nooks" });
+			return;
+		}
+		if (scene.name == "R2_Nooks")
+		{
+			Room(root.transform, "Nook", 5, 10, W3, E3)._isFillerRoom = true;
+			RoomDefinition idol = Room(root.transform, "Idol", 5, 10, W3, E3);
+			idol._isRequired = idol._isUnique = true;
+			return;
+		}
 		Room(root.transform, "Corridor", 10, 10, W3, E3)._isFillerRoom = true;
-		Room(root.transform, "Shaft", 10, 20, W3, E13);
+		Room(root.transform, "Shaft", 10, 20, (Dir.CONNECTION_LEFT, 13f), E3).transform.localScale = new Vector3(-1f, 1f, 1f);
 		RoomDefinition shrine = Room(root.transform, "Shrine", 10, 10, W3, E3);
 		shrine._isRequired = shrine._isUnique = true;
 		Decorate(shrine.transform);
 	}
 
-	static SectionGenerator Section(Transform parent, bool withFlag)
+	static SectionGenerator Section(Transform parent, bool withFlag, string bundle = "R1_Rooms", float width = 30f)
 	{
-		RoomDefinition meta = Room(parent, "Section_A", 30, 20, W3, E13);
-		meta.transform.position = new Vector3(15f, 10f, 0f);
+		RoomDefinition meta = bundle == "R1_Rooms" ? Room(parent, "Section_A", width, 20, W3, E13) : Room(parent, "Section_B", width, 10, W3, E3);
+		meta.transform.position = new Vector3(meta._roomWidth / 2f, meta._roomHeight / 2f, 0f);
 		SectionGenerator gen = meta.gameObject.AddComponent<SectionGenerator>();
-		gen._roomBundleConfigs.Add(new SectionGenerator.BundleConfig { bundleName = "R1_Rooms", bundleProbabilityModifier = 1f });
+		gen._roomBundleConfigs.Add(new SectionGenerator.BundleConfig { bundleName = bundle, bundleProbabilityModifier = 1f });
 		if (withFlag) gen._generationFlags.Add(new GenerationFlagAndOdd { flag = Statues, odd = 1f });
+		if (bundle == "R1_Rooms" && parent != null)
+		{
+			// A room placed by hand in the section's bottom-left corner.
+			GameObject copy = Child(meta.transform, "GateCopy");
+			copy.AddComponent<RoomCopy>();
+			Room(copy.transform, "Gate", 10, 10, W3, E3).transform.position = new Vector3(5f, 5f, 0f);
+		}
 		return gen;
 	}
 
@@ -115,12 +137,13 @@ public class GenerationTests : EngineTest
 	}
 
 	// A level with a region of one section, generated and finalized as the loader waits for it.
-	static SectionGenerator Visit(LevelLoader loader, out RegionGenerator region)
+	static SectionGenerator Visit(LevelLoader loader, out RegionGenerator region, string bundle = "R1_Rooms", float width = 30f)
 	{
+		EngineLoop.SceneBuilder = BuildBundle;
 		GameObject regionGo = new GameObject("Region");
 		regionGo.SetActive(false);
 		region = regionGo.AddComponent<RegionGenerator>();
-		SectionGenerator gen = Section(regionGo.transform, true);
+		SectionGenerator gen = Section(regionGo.transform, true, bundle, width);
 		region._sectionGenerators.Add(gen);
 		regionGo.SetActive(true);
 		loader.StartCoroutine("WaitForGeneration");
@@ -130,7 +153,8 @@ public class GenerationTests : EngineTest
 
 	static RoomDefinition[] Generated(SectionGenerator gen)
 	{
-		return Find(gen.transform, "GeneratedSection").GetComponentsInChildren<RoomDefinition>(true);
+		Transform holder = Find(gen.transform, "GeneratedSection");
+		return Enumerable.Range(0, holder.childCount).Select(i => holder.GetChild(i).GetComponent<RoomDefinition>()).ToArray();
 	}
 
 	static Rect Bounds(RoomDefinition r)
@@ -141,7 +165,6 @@ public class GenerationTests : EngineTest
 	[Fact]
 	public void RegionGeneratesAClosedSectionFromTheBundleScene()
 	{
-		EngineLoop.SceneBuilder = scene => { if (scene.name == "R1_Rooms") BuildBundle(); };
 		LevelLoader loader = Loader();
 		SectionGenerator gen = Visit(loader, out _);
 
@@ -152,6 +175,7 @@ public class GenerationTests : EngineTest
 		Assert.Single(rooms, r => r.name.EndsWith("Shrine|U|R"));
 		Assert.Single(rooms, r => r.name.Contains("Shaft"));
 		Rect[] rects = rooms.Select(Bounds).ToArray();
+		Assert.Equal(new Rect(0f, 0f, 10f, 10f), Bounds(rooms.Single(r => r.name.Contains("Gate"))));
 		for (int i = 0; i < rects.Length; i++)
 		{
 			Assert.True(rects[i].xMin >= 0f && rects[i].yMin >= 0f && rects[i].xMax <= 30f && rects[i].yMax <= 20f, rooms[i].name);
@@ -179,7 +203,6 @@ public class GenerationTests : EngineTest
 	[Fact]
 	public void ARevisitedRegionRebuildsItsSavedSectionInsteadOfGeneratingAgain()
 	{
-		EngineLoop.SceneBuilder = scene => { if (scene.name == "R1_Rooms") BuildBundle(); };
 		LevelLoader loader = Loader();
 		SectionGenerator first = Visit(loader, out RegionGenerator region);
 		string[] layout = Generated(first).Select(r => r._roomName + Bounds(r)).OrderBy(n => n).ToArray();
@@ -196,10 +219,21 @@ public class GenerationTests : EngineTest
 	}
 
 	[Fact]
+	public void AUniqueRoomUsedInOneSubsectionIsLeftOutOfTheNext()
+	{
+		SectionGenerator gen = Visit(Loader(), out _, "R2_Wings", 20f);
+		RoomDefinition[] wings = Generated(gen);
+		Assert.Equal(2, wings.Length);
+		Assert.All(wings, w => Assert.Equal(2, Generated(w.GetComponent<SectionGenerator>()).Length));
+		Assert.Single(wings.SelectMany(w => Generated(w.GetComponent<SectionGenerator>())), r => r._roomName == "Idol");
+	}
+
+	[Fact]
 	public void RoomRandomnessFollowsTheSectionsGenerationFlag()
 	{
 		Loader();
-		SectionGenerator without = Section(null, false), zeroOdd = Section(null, true);
+		Transform level = new GameObject("Level").transform;
+		SectionGenerator without = Section(level, false), zeroOdd = Section(level, true);
 		zeroOdd._generationFlags[0].odd = 0f;
 		RoomDefinition plain = Room(without.transform, "Shrine", 10, 10), dim = Room(zeroOdd.transform, "Shrine", 10, 10);
 		Decorate(plain.transform);

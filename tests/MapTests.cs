@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Rewired;
 using UnityEngine;
 using Xunit;
@@ -77,7 +76,8 @@ public class MapTests : FreshSaveTest
 		Assert.Equal(new Vector3(11f, 11f, 1f), hallOnMap.transform.localScale);
 		Assert.False(hallOnMap.activeSelf || caveOnMap.activeSelf);
 		GameObject block = hallOnMap.GetComponentInChildren<MapConnectionToggle>(true)._connectionBlock;
-		Assert.Equal(new Vector3(5f / 11f, 0f, -0.02f), block.transform.parent.localPosition, new Vector3EqualityComparer()); // the door on the room's right side
+		Vector3 doorOnMap = block.transform.parent.localPosition; // on the room's right side, in front of it
+		Assert.True(Mathf.Approximately(doorOnMap.x, 5f / 11f) && doorOnMap.y == 0f && Mathf.Approximately(doorOnMap.z, -0.02f), doorOnMap.ToString());
 
 		JobScene.MovePlayer(new Vector2(1f, 1f));
 		Run(2);
@@ -148,7 +148,7 @@ public class MapTests : FreshSaveTest
 		pointer._borderMargin = 2f;
 		pointerGo.SetActive(true);
 		Assert.True(pointer._enablePointer.activeSelf && !pointer._disablePointer.activeSelf);
-		Assert.Equal(4f * 8.6f / 9.6f, pointerGo.transform.position.x, 3); // as far out on the frame as the icon is past the view
+		Assert.Equal(4f * 8.6f / 9.6f, pointerGo.transform.position.x, 3); // on the frame, where the view's edge is
 		Assert.Equal(0f, pointerGo.transform.position.y, 3);
 		Assert.Equal(90f, pointerGo.transform.rotation.eulerAngles.z, 3); // its tip (down) turned to the right
 
@@ -242,10 +242,4 @@ public class MapTests : FreshSaveTest
 		}
 		finally { SaveManager.GetInstance().saveOptions.markerState = marker; }
 	}
-}
-
-class Vector3EqualityComparer : IEqualityComparer<Vector3>
-{
-	public bool Equals(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-6f; }
-	public int GetHashCode(Vector3 v) { return 0; }
 }

@@ -16,7 +16,7 @@ public abstract class FreshSaveTest : EngineTest
 	protected FreshSaveTest()
 	{
 		SaveManager.GetInstance().ResetSaveManager();
-		GameUtil.Input.enabled = true;
+		while (!GameUtil.Input.enabled) GameUtil.Input.enabled = true; // each disable needs its own enable
 		GameUtil.Input.SetInGameControlsDisable(false);
 		GameUtil.RemoveTimeModifiers(0f);
 	}
