@@ -13,11 +13,12 @@ public class RichPresenceManager : MonoBehaviour
     private void OnEnable()
     {
         PlatformManager.Instance.UpdateRichPresence(ID_MENU);
+        LevelLoader.GetInstance().LevelChanged += LevelChanged;
     }
 
     private void OnDisable()
     {
-
+        LevelLoader.GetInstance().LevelChanged -= LevelChanged;
     }
 
     void LevelChanged()

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +16,8 @@ public abstract class EngineTest : IDisposable
 	{
 		EngineLoop.Reset();
 		Application.SetPaths(DataPath, PersistentPath);
+		// The platform starts once per process in the game; each test is a new run.
+		typeof(PlatformManager).GetField("s_EverInialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 	}
 
 	public virtual void Dispose()

@@ -44,7 +44,9 @@ public class StoreTests : FreshGameTest
 		Assert.True(PlatformManager.Initialized);
 		Assert.True(title.activeSelf);
 
-		Part<RichPresenceManager>(p => { });
+		LoaderWorld world = new LoaderWorld();
+		world.AddLevel("R0_Prototype", Vector3.zero);
+		manager.gameObject.AddComponent<RichPresenceManager>();
 		Part<FlagAchievement>(a => { a._achivementId = "ACH_START"; a._requiredComplete = new List<GameFlag> { GameFlag.INTRO_DONE, GameFlag.ABILITY_GUN }; });
 		Saves.currentSaveGame.AddFlag(GameFlag.INTRO_DONE);
 		Assert.DoesNotContain("Achievement complete: ACH_START", Log);
@@ -58,7 +60,10 @@ public class StoreTests : FreshGameTest
 		Assert.Equal(1, userChanges);
 		Assert.True(manager.HasActiveUser());
 		Assert.Equal("ThoraTheViking", manager.GetGamerTag());
-		Run(5);
+		Run(2);
+		world.Loader.CleanLoadLevel("R0_Prototype");
+		Run(120);
+		Assert.Contains("Changing the presence text to InGame", Log);
 		Assert.False(EngineLoop.QuitRequested);
 		AssertNoException();
 	}
@@ -79,6 +84,7 @@ public class StoreTests : FreshGameTest
 		Text build = new GameObject("Build").AddComponent<Text>();
 		build.text = "v?";
 		Part<BuildIdText>(b => b._text = build);
+		new LoaderWorld();
 		Part<RichPresenceManager>(p => { });
 		EngineLoop.Step(0.02f);
 		Assert.Equal("", build.text);
