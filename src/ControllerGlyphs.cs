@@ -96,9 +96,10 @@ public class ControllerGlyphs : MonoBehaviour
         {
             pressed = player.controllers.Keyboard;
         }
-        else if (player.controllers.hasMouse && ReInput.controllers.Mouse.GetAnyButtonDown())
+        else if (player.controllers.hasMouse && player.controllers.hasKeyboard && ReInput.controllers.Mouse.GetAnyButtonDown())
         {
-            pressed = ReInput.controllers.Mouse;
+            // Mouse and keyboard share the keyboard's glyphs; the texts only tell keyboard from pads.
+            pressed = player.controllers.Keyboard;
         }
         else
         {

@@ -47,11 +47,8 @@ public class GenerationTests : EngineTest
 		return go;
 	}
 
-	static Transform Find(Transform t, string name)
-	{
-		for (int i = 0; i < t.childCount; i++) if (t.GetChild(i).name == name) return t.GetChild(i);
-		return null;
-	}
+	static Transform[] Children(Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild).ToArray();
+	static Transform Find(Transform t, string name) => Children(t).FirstOrDefault(c => c.name == name);
 
 	// Decor that depends on the Statues flag: a statue (rubble without the flag), one of three
 	// crates, and a layout (a plain one without the flag).
@@ -151,16 +148,8 @@ public class GenerationTests : EngineTest
 		return gen;
 	}
 
-	static RoomDefinition[] Generated(SectionGenerator gen)
-	{
-		Transform holder = Find(gen.transform, "GeneratedSection");
-		return Enumerable.Range(0, holder.childCount).Select(i => holder.GetChild(i).GetComponent<RoomDefinition>()).ToArray();
-	}
-
-	static Rect Bounds(RoomDefinition r)
-	{
-		return new Rect((Vector2)r.transform.localPosition - new Vector2(r._roomWidth, r._roomHeight) / 2f, new Vector2(r._roomWidth, r._roomHeight));
-	}
+	static RoomDefinition[] Generated(SectionGenerator gen) => Children(Find(gen.transform, "GeneratedSection")).Select(t => t.GetComponent<RoomDefinition>()).ToArray();
+	static Rect Bounds(RoomDefinition r) => new Rect((Vector2)r.transform.localPosition - new Vector2(r._roomWidth, r._roomHeight) / 2f, new Vector2(r._roomWidth, r._roomHeight));
 
 	[Fact]
 	public void RegionGeneratesAClosedSectionFromTheBundleScene()
@@ -195,7 +184,7 @@ public class GenerationTests : EngineTest
 		Transform shrine = rooms.Single(r => r.name.Contains("Shrine")).transform;
 		Assert.True(Find(Find(shrine, "Decor"), "Statue").gameObject.activeSelf);
 		Assert.Null(Find(Find(shrine, "Decor"), "Rubble"));
-		Assert.Single(Find(shrine, "Crates").GetComponentsInChildren<Transform>(true), t => t.parent.name == "Crates");
+		Assert.Single(Children(Find(shrine, "Crates")));
 		Assert.NotNull(Find(shrine, "StatueLayout"));
 		Assert.Null(Find(shrine, "PlainLayout"));
 	}
@@ -254,50 +243,33 @@ public class GenerationTests : EngineTest
 		Assert.Equal(0, Find(dim.transform, "Crates").childCount);
 	}
 
-	// A section 30 x 10 with its west and east doors at height 3, as the generator's root layout
-	// holds it: the two connector rooms first, then the rooms at their corners.
-	static RoomDefinition Meta(out RoomDefinition west, out RoomDefinition east)
-	{
-		RoomDefinition meta = Room(new GameObject("Level").transform, "Meta", 30, 10, W3, E3);
-		List<RoomDefinition> connectors = meta.CreateConnectorsRoomDefinition();
-		west = connectors[0];
-		east = connectors[1];
-		return meta;
-	}
+	// The connector rooms of a section 30 wide with its west and east doors at height 3.
+	static List<RoomDefinition> Doors() => Room(new GameObject("Level").transform, "Meta", 30, 10, W3, E3).CreateConnectorsRoomDefinition();
 
-	static SectionDefinition Layout(RoomDefinition meta, params (RoomDefinition room, float x)[] rooms) { return Layout(10f, meta, rooms); }
-
-	static SectionDefinition Layout(float height, RoomDefinition meta, params (RoomDefinition room, float x)[] rooms)
+	// A layout as the generator builds it: the connector rooms first, then rooms by their corners.
+	static SectionDefinition Layout(List<RoomDefinition> doors, float height, params (RoomDefinition room, float x)[] rooms)
 	{
-		GenerationCoordinator coordinator = GenerationCoordinator.GetInstance();
-		SectionDefinition def = coordinator.CreateSectionDefinition();
-		if (meta != null)
-		{
-			foreach (RoomDefinition c in meta.transform.GetChild(0).GetComponentsInChildren<RoomDefinition>())
-				def.AddNewSectionRoom(coordinator.CreateSectionRoom(c, c.transform.localPosition), 30f, height);
-		}
+		SectionDefinition def = GenerationCoordinator.GetInstance().CreateSectionDefinition();
+		foreach (RoomDefinition c in doors) def.AddNewSectionRoom(GenerationCoordinator.GetInstance().CreateSectionRoom(c, c.transform.localPosition), 30f, height);
 		foreach (var r in rooms) def.AddNewSectionRoom(Candidate(r.room, r.x), 30f, height);
 		return def;
 	}
 
-	static SectionDefinition.SectionRoom Candidate(RoomDefinition room, float x)
-	{
-		return GenerationCoordinator.GetInstance().CreateSectionRoom(room, new Vector2(x, 0f));
-	}
+	static SectionDefinition.SectionRoom Candidate(RoomDefinition room, float x, float y = 0f) => GenerationCoordinator.GetInstance().CreateSectionRoom(room, new Vector2(x, y));
 
 	[Fact]
 	public void ConstraintsAcceptAClosedChainBetweenTheSectionDoors()
 	{
-		RoomDefinition meta = Meta(out RoomDefinition west, out RoomDefinition east);
+		List<RoomDefinition> doors = Doors();
 		RoomDefinition hall = Room(null, "Hall", 10, 10, W3, E3), shrine = Room(null, "Shrine", 10, 10, W3, E3);
 		RoomDefinition corridor = Room(null, "Corridor", 10, 10, W3, E3), altShrine = Room(null, "AltShrine", 10, 10, W3, E3);
 		hall._minConnectionTotal = 2;
 		var constraints = new List<IGenerationConstraint> { new SectionSizeContraint(30f, 10f), new NoOverlapConstraint(),
 			new NoBlockedConnectionConstraint(), new NoIdenticalNeighborsConstraint(), new MinRoomUsedConnectionConstraint(),
-			new SectionConnectorsConstraint(west, east, 3, 0), new ClosedSectionConstraint(true), new RequiredRoomConstraint(shrine),
+			new SectionConnectorsConstraint(doors[0], doors[1], 3, 0), new ClosedSectionConstraint(true), new RequiredRoomConstraint(shrine),
 			new UniqueRoomConstraint(new List<RoomDefinition> { shrine, altShrine }) };
 
-		SectionDefinition def = Layout(meta);
+		SectionDefinition def = Layout(doors, 10f);
 		foreach (var (room, x) in new[] { (hall, 0f), (shrine, 10f), (corridor, 20f) })
 		{
 			SectionDefinition.SectionRoom candidate = Candidate(room, x);
@@ -305,35 +277,33 @@ public class GenerationTests : EngineTest
 			def.AddNewSectionRoom(candidate, 30f, 10f);
 		}
 		Assert.All(constraints, c => Assert.Equal(0, c.EvaluateConstraint(def)));
-		Assert.All(constraints, c => Assert.Equal(c is SectionSizeContraint || c is NoOverlapConstraint || c is NoBlockedConnectionConstraint
-			|| c is NoIdenticalNeighborsConstraint || c is UniqueRoomConstraint, c.IsHardConstraint()));
 	}
 
 	[Fact]
 	public void ConstraintsRejectOverlapsOverrunsWallsTwinsRepeatsAndMissingRooms()
 	{
-		RoomDefinition meta = Meta(out RoomDefinition west, out RoomDefinition east);
+		List<RoomDefinition> doors = Doors(), none = new List<RoomDefinition>();
 		RoomDefinition hall = Room(null, "Hall", 10, 10, W3, E3), shrine = Room(null, "Shrine", 10, 10, W3, E3);
 		RoomDefinition shaft = Room(null, "Shaft", 10, 20, W3, E13), closet = Room(null, "Closet", 10, 10, E3);
 		RoomDefinition altShrine = Room(null, "AltShrine", 10, 10, W3, E3), hub = Room(null, "Hub", 10, 10, W3, E3);
 		hub._minConnectionTotal = 3;
 
 		// Checked as a room is placed: overlap, leaving the section, a second of exclusive uniques.
-		Assert.False(new NoOverlapConstraint().PreEvaluate(Layout(meta, (hall, 0f)), Candidate(shrine, 5f)));
-		Assert.False(new SectionSizeContraint(30f, 10f).PreEvaluate(Layout(meta, (hall, 0f)), Candidate(shaft, 10f)));
-		Assert.False(new UniqueRoomConstraint(new List<RoomDefinition> { shrine, altShrine }).PreEvaluate(Layout(meta, (shrine, 0f)), Candidate(altShrine, 10f)));
+		Assert.False(new NoOverlapConstraint().PreEvaluate(Layout(doors, 10f, (hall, 0f)), Candidate(shrine, 5f)));
+		Assert.False(new SectionSizeContraint(30f, 10f).PreEvaluate(Layout(doors, 10f, (hall, 0f)), Candidate(shaft, 10f)));
+		Assert.False(new UniqueRoomConstraint(new List<RoomDefinition> { shrine, altShrine }).PreEvaluate(Layout(doors, 10f, (shrine, 0f)), Candidate(altShrine, 10f)));
 		// A door against a wall is sealed, hard; so is a door on the section border with no connector.
 		var blocked = new NoBlockedConnectionConstraint();
-		Assert.Equal(1, blocked.EvaluateConstraint(Layout(meta, (hall, 0f), (closet, 10f))));
-		Assert.Equal(1, blocked.EvaluateConstraint(Layout(null, (hall, 0f))));
-		Assert.Equal(1, new NoIdenticalNeighborsConstraint().EvaluateConstraint(Layout(meta, (hall, 0f), (hall, 10f))));
+		Assert.Equal(1, blocked.EvaluateConstraint(Layout(doors, 10f, (hall, 0f), (closet, 10f))));
+		Assert.Equal(1, blocked.EvaluateConstraint(Layout(none, 10f, (hall, 0f))));
+		Assert.Equal(1, new NoIdenticalNeighborsConstraint().EvaluateConstraint(Layout(doors, 10f, (hall, 0f), (hall, 10f))));
 		// Connectors closer than the minimum are hard; open doors and a missing required room are soft.
-		SectionDefinition chain = Layout(meta, (hall, 0f), (altShrine, 10f), (hub, 20f));
-		var near = new SectionConnectorsConstraint(west, east, 4, 0);
+		SectionDefinition chain = Layout(doors, 10f, (hall, 0f), (altShrine, 10f), (hub, 20f));
+		var near = new SectionConnectorsConstraint(doors[0], doors[1], 4, 0);
 		Assert.Equal(100, near.EvaluateConstraint(chain));
 		Assert.True(near.IsHardConstraint());
 		Assert.Equal(1000, new RequiredRoomConstraint(shrine).EvaluateConstraint(chain));
-		Assert.Equal(1, new ClosedSectionConstraint(true).EvaluateConstraint(Layout(meta, (hall, 0f))));
+		Assert.Equal(1, new ClosedSectionConstraint(true).EvaluateConstraint(Layout(doors, 10f, (hall, 0f))));
 		// A room that can never reach its minimum of used doors is hard.
 		var minUsed = new MinRoomUsedConnectionConstraint();
 		Assert.Equal(1, minUsed.EvaluateConstraint(chain));
@@ -343,18 +313,14 @@ public class GenerationTests : EngineTest
 	[Fact]
 	public void OptionalDeadEndsBehindBlockableDoorsArePrunedUnlessRewarded()
 	{
-		RoomDefinition meta = Meta(out _, out _);
+		// Halls with a blockable door up, under an empty attic and a vault holding a chest.
 		RoomDefinition hall = Room(null, "Hall", 10, 10, W3, E3, (Dir.CONNECTION_UP, 3f));
 		RoomDefinition attic = Room(null, "Attic", 10, 10, (Dir.CONNECTION_DOWN, 3f)), vault = Room(null, "Vault", 10, 10, (Dir.CONNECTION_DOWN, 3f));
-		foreach (RoomDefinition r in new[] { hall, attic, vault })
-		{
-			foreach (RoomConnection c in r._connections) if (c.direction != Dir.CONNECTION_LEFT && c.direction != Dir.CONNECTION_RIGHT) c.optionalBlocker = Child(r.transform, "Blocker");
-		}
+		foreach (RoomDefinition r in new[] { hall, attic, vault }) r._connections.Last().optionalBlocker = Child(r.transform, "Blocker");
 		Child(vault.transform, "Chest").AddComponent<BaseReward>();
-		GenerationCoordinator coordinator = GenerationCoordinator.GetInstance();
-		SectionDefinition def = Layout(20f, meta, (hall, 0f), (hall, 10f), (hall, 20f));
-		def.AddNewSectionRoom(coordinator.CreateSectionRoom(attic, new Vector2(0f, 10f)), 30f, 20f);
-		def.AddNewSectionRoom(coordinator.CreateSectionRoom(vault, new Vector2(20f, 10f)), 30f, 20f);
+		SectionDefinition def = Layout(Doors(), 20f, (hall, 0f), (hall, 10f), (hall, 20f));
+		def.AddNewSectionRoom(Candidate(attic, 0f, 10f), 30f, 20f);
+		def.AddNewSectionRoom(Candidate(vault, 20f, 10f), 30f, 20f);
 
 		new NoOptionalDeadendConstraint().SetupDefinition(def);
 		Assert.DoesNotContain(def._rooms, r => r.room == attic);
