@@ -264,7 +264,8 @@ public class SectionGenerator : MonoBehaviour
                 GameUtil.RunThroughEnumerator(GenerateSectionFromBestDefinition());
             }
             // Releases the chosen layout back to the coordinator pool once its rooms are built; it
-            // must not be used after this.
+            // must not be used after this. A nested section keeps its layout, which the parent still
+            // reads for the unique rooms it used.
             if (_metaGenerator == this) GenerationCoordinator.GetInstance().ReleaseSectionDefinition(_bestDefinition);
         }
 

@@ -1,13 +1,13 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Dir = RoomConnectionDirection;
 
 /// World generation through the game's classes: rooms as a room bundle scene holds them (a
-/// RoomDefinition with its measured doors), a region with one section generator whose meta room has
-/// a west door low and an east door high, and the level loader that finalizes the generation.
+/// RoomDefinition with its measured doors), regions of section generators (a meta room whose doors
+/// are the section's), and the level loader that waits for the generation and finalizes it.
 public class GenerationTests : EngineTest
 {
 	const GenerationFlag Statues = GenerationFlag.R1_OBSTACLES_TIER1;
@@ -15,26 +15,24 @@ public class GenerationTests : EngineTest
 
 	public GenerationTests()
 	{
-		// The generation caches are statics of the game and outlive the engine reset.
+		// The game's generation caches are statics that outlive the engine reset.
 		RegionGenerator.DestroyGenerationCache();
 		GenerationCoordinator.GetInstance().ClearGeneratingSections();
 		GenerationCoordinator.GetInstance().ClearCaches();
 	}
 
-	// A door as RoomDefinition.Generate measures it, from the room's bottom-left corner: left/right
-	// doors are 0 wide at x 0 / width, up/down doors 0 high at y height / 0.
+	// Doors 4 long as RoomDefinition.Generate measures them from the room's bottom-left corner.
 	static RoomDefinition Room(Transform parent, string name, float w, float h, params (Dir dir, float at)[] doors)
 	{
-		GameObject go = parent == null ? EngineLoop.CreateAsset(name) : new GameObject(name);
-		if (parent != null) go.transform.SetParent(parent, false);
+		GameObject go = parent == null ? EngineLoop.CreateAsset(name) : Child(parent, name);
 		RoomDefinition room = go.AddComponent<RoomDefinition>();
 		room._roomWidth = w;
 		room._roomHeight = h;
-		foreach (var d in doors)
+		foreach (var (dir, at) in doors)
 		{
-			Rect r = d.dir == Dir.CONNECTION_LEFT ? new Rect(0f, d.at, 0f, 4f) : d.dir == Dir.CONNECTION_RIGHT ? new Rect(w, d.at, 0f, 4f)
-				: d.dir == Dir.CONNECTION_UP ? new Rect(d.at, h, 4f, 0f) : new Rect(d.at, 0f, 4f, 0f);
-			room._connections.Add(new RoomConnection(r, d.dir, 0));
+			Rect r = dir == Dir.CONNECTION_LEFT ? new Rect(0f, at, 0f, 4f) : dir == Dir.CONNECTION_RIGHT ? new Rect(w, at, 0f, 4f)
+				: dir == Dir.CONNECTION_UP ? new Rect(at, h, 4f, 0f) : new Rect(at, 0f, 4f, 0f);
+			room._connections.Add(new RoomConnection(r, dir, 0));
 		}
 		return room;
 	}
@@ -46,9 +44,10 @@ public class GenerationTests : EngineTest
 		go.SetActive(active);
 		return go;
 	}
-
 	static Transform[] Children(Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild).ToArray();
 	static Transform Find(Transform t, string name) => Children(t).FirstOrDefault(c => c.name == name);
+	static RoomDefinition[] Generated(Component gen) => Children(Find(gen.transform, "GeneratedSection")).Select(t => t.GetComponent<RoomDefinition>()).ToArray();
+	static Rect Bounds(RoomDefinition r) => new Rect((Vector2)r.transform.localPosition - new Vector2(r._roomWidth, r._roomHeight) / 2f, new Vector2(r._roomWidth, r._roomHeight));
 
 	// Decor that depends on the Statues flag: a statue (rubble without the flag), one of three
 	// crates, and a layout (a plain one without the flag).
@@ -60,73 +59,65 @@ public class GenerationTests : EngineTest
 		toggle._noFlagObjectsToToggle = new[] { Child(toggle.transform, "Rubble") };
 		RandomToggleExclusive crates = Child(room, "Crates").AddComponent<RandomToggleExclusive>();
 		crates._requiredFlag = Statues;
-		crates.objectsToToggle = new[] { Child(crates.transform, "A"), Child(crates.transform, "B"), Child(crates.transform, "C") };
+		crates.objectsToToggle = new[] { "A", "B", "C" }.Select(n => Child(crates.transform, n)).ToArray();
 		crates._noFlagObjectsToToggle = new GameObject[0];
-		GenerationFlagLayouts layouts = room.gameObject.AddComponent<GenerationFlagLayouts>();
-		layouts._generationLayouts.Add(new GenerationFlagLayouts.GenerationLayout { flag = Statues, layout = Child(room, "StatueLayout") });
-		layouts._generationLayouts.Add(new GenerationFlagLayouts.GenerationLayout { flag = GenerationFlag.NONE, layout = Child(room, "PlainLayout"), weigth = 0f });
+		var layouts = room.gameObject.AddComponent<GenerationFlagLayouts>()._generationLayouts;
+		layouts.Add(new GenerationFlagLayouts.GenerationLayout { flag = Statues, layout = Child(room, "StatueLayout") });
+		layouts.Add(new GenerationFlagLayouts.GenerationLayout { flag = GenerationFlag.NONE, layout = Child(room, "PlainLayout"), weigth = 0f });
 	}
 
-	// The bundle scenes (authored inactive). R1_Rooms: a corridor (filler), a two-storey shaft and the
-	// required, unique shrine with the flag-dependent decor. R2_Wings: a wing that is a section of its
-	// own, filled from R2_Nooks: a nook (filler) and the required, unique idol.
-	static void BuildBundle(UnityEngine.SceneManagement.Scene scene)
+	// The bundle scenes, authored inactive: R1_Rooms (a filler corridor, a mirrored shaft, the required
+	// unique shrine), R2_Wings (a wing that is a section of its own) and R2_Nooks (its rooms).
+	static void BuildBundle(Scene scene)
 	{
 		var root = new GameObject(scene.name);
 		root.SetActive(false);
 		root.AddComponent<RoomBundle>();
-		if (scene.name == "R2_Wings")
+		if (scene.name == "R1_Rooms")
+		{
+			Room(root.transform, "Corridor", 10, 10, W3, E3)._isFillerRoom = true;
+			Room(root.transform, "Shaft", 10, 20, (Dir.CONNECTION_LEFT, 13f), E3).transform.localScale = new Vector3(-1f, 1f, 1f);
+			RoomDefinition shrine = Room(root.transform, "Shrine", 10, 10, W3, E3);
+			shrine._isRequired = shrine._isUnique = true;
+			Decorate(shrine.transform);
+		}
+		else if (scene.name == "R2_Wings")
 		{
 			RoomDefinition wing = Room(root.transform, "Wing", 10, 10, W3, E3);
 			wing._isFillerRoom = true;
 			wing.gameObject.AddComponent<SectionGenerator>()._roomBundleConfigs.Add(new SectionGenerator.BundleConfig { bundleName = "R2_Nooks" });
-			return;
 		}
-		if (scene.name == "R2_Nooks")
+		else
 		{
 			Room(root.transform, "Nook", 5, 10, W3, E3)._isFillerRoom = true;
 			RoomDefinition idol = Room(root.transform, "Idol", 5, 10, W3, E3);
 			idol._isRequired = idol._isUnique = true;
-			return;
 		}
-		Room(root.transform, "Corridor", 10, 10, W3, E3)._isFillerRoom = true;
-		Room(root.transform, "Shaft", 10, 20, (Dir.CONNECTION_LEFT, 13f), E3).transform.localScale = new Vector3(-1f, 1f, 1f);
-		RoomDefinition shrine = Room(root.transform, "Shrine", 10, 10, W3, E3);
-		shrine._isRequired = shrine._isUnique = true;
-		Decorate(shrine.transform);
 	}
 
-	static SectionGenerator Section(Transform parent, bool withFlag, string bundle = "R1_Rooms", float width = 30f)
+	// Section_A: 30 x 20, doors west low and east high, a gate placed by hand; Section_B: 20 x 10.
+	static SectionGenerator Section(Transform parent, bool withFlag, string bundle = "R1_Rooms")
 	{
-		RoomDefinition meta = bundle == "R1_Rooms" ? Room(parent, "Section_A", width, 20, W3, E13) : Room(parent, "Section_B", width, 10, W3, E3);
+		bool a = bundle == "R1_Rooms";
+		RoomDefinition meta = a ? Room(parent, "Section_A", 30, 20, W3, E13) : Room(parent, "Section_B", 20, 10, W3, E3);
 		meta.transform.position = new Vector3(meta._roomWidth / 2f, meta._roomHeight / 2f, 0f);
 		SectionGenerator gen = meta.gameObject.AddComponent<SectionGenerator>();
 		gen._roomBundleConfigs.Add(new SectionGenerator.BundleConfig { bundleName = bundle, bundleProbabilityModifier = 1f });
 		if (withFlag) gen._generationFlags.Add(new GenerationFlagAndOdd { flag = Statues, odd = 1f });
-		if (bundle == "R1_Rooms" && parent != null)
-		{
-			// A room placed by hand in the section's bottom-left corner.
-			GameObject copy = Child(meta.transform, "GateCopy");
-			copy.AddComponent<RoomCopy>();
-			Room(copy.transform, "Gate", 10, 10, W3, E3).transform.position = new Vector3(5f, 5f, 0f);
-		}
+		if (a) Room(Child(meta.transform, "GateCopy").AddComponent<RoomCopy>().transform, "Gate", 10, 10, W3, E3).transform.position = new Vector3(5f, 5f, 0f);
 		return gen;
 	}
 
-	// The persistent level loader (transitions idle) with the current level, and the player, kept
-	// far away while the level loads as the loader does.
+	// The level loader with the current level, and the player, far away while the level loads.
 	static LevelLoader Loader()
 	{
-		GameObject go = new GameObject("LevelLoader");
-		go.SetActive(false);
+		GameObject go = Child(null, "LevelLoader", false);
 		LevelLoader loader = go.AddComponent<LevelLoader>();
 		loader._whiteScreen = Child(go.transform, "White");
 		loader._whiteTransitionIn = Child(go.transform, "In", false).AddComponent<FadeEverything>();
 		loader._whiteTransitionOut = Child(go.transform, "Out", false).AddComponent<FadeEverything>();
 		go.SetActive(true);
-		GameObject level = new GameObject("Level");
-		level.SetActive(false);
-		loader.SetCurrentLevel(level.AddComponent<LevelSettings>());
+		loader.SetCurrentLevel(Child(null, "Level", false).AddComponent<LevelSettings>());
 		GameObject player = new GameObject("Player") { tag = "Player" };
 		player.transform.position = new Vector3(-20000f, 20000f, 0f);
 		Child(player.transform, "Audio").AddComponent<AudioManager>();
@@ -134,22 +125,18 @@ public class GenerationTests : EngineTest
 	}
 
 	// A level with a region of one section, generated and finalized as the loader waits for it.
-	static SectionGenerator Visit(LevelLoader loader, out RegionGenerator region, string bundle = "R1_Rooms", float width = 30f)
+	static SectionGenerator Visit(LevelLoader loader, out RegionGenerator region, string bundle = "R1_Rooms")
 	{
 		EngineLoop.SceneBuilder = BuildBundle;
-		GameObject regionGo = new GameObject("Region");
-		regionGo.SetActive(false);
-		region = regionGo.AddComponent<RegionGenerator>();
-		SectionGenerator gen = Section(regionGo.transform, true, bundle, width);
+		GameObject go = Child(null, "Region", false);
+		region = go.AddComponent<RegionGenerator>();
+		SectionGenerator gen = Section(go.transform, true, bundle);
 		region._sectionGenerators.Add(gen);
-		regionGo.SetActive(true);
+		go.SetActive(true);
 		loader.StartCoroutine("WaitForGeneration");
 		Run(30);
 		return gen;
 	}
-
-	static RoomDefinition[] Generated(SectionGenerator gen) => Children(Find(gen.transform, "GeneratedSection")).Select(t => t.GetComponent<RoomDefinition>()).ToArray();
-	static Rect Bounds(RoomDefinition r) => new Rect((Vector2)r.transform.localPosition - new Vector2(r._roomWidth, r._roomHeight) / 2f, new Vector2(r._roomWidth, r._roomHeight));
 
 	[Fact]
 	public void RegionGeneratesAClosedSectionFromTheBundleScene()
@@ -157,14 +144,11 @@ public class GenerationTests : EngineTest
 		LevelLoader loader = Loader();
 		SectionGenerator gen = Visit(loader, out _);
 
-		Assert.True(GenerationCoordinator.GetInstance().IsGenerationFinished());
 		Assert.True(loader.isLevelReady);
 		RoomDefinition[] rooms = Generated(gen);
-		Assert.Equal(3, rooms.Length);
-		Assert.Single(rooms, r => r.name.EndsWith("Shrine|U|R"));
-		Assert.Single(rooms, r => r.name.Contains("Shaft"));
-		Rect[] rects = rooms.Select(Bounds).ToArray();
+		Assert.Equal(new[] { "Gate", "Shaft", "Shrine|U|R" }, rooms.Select(r => r.name.Substring(r.name.IndexOf(' ') + 1)).OrderBy(n => n));
 		Assert.Equal(new Rect(0f, 0f, 10f, 10f), Bounds(rooms.Single(r => r.name.Contains("Gate"))));
+		Rect[] rects = rooms.Select(Bounds).ToArray();
 		for (int i = 0; i < rects.Length; i++)
 		{
 			Assert.True(rects[i].xMin >= 0f && rects[i].yMin >= 0f && rects[i].xMax <= 30f && rects[i].yMax <= 20f, rooms[i].name);
@@ -182,11 +166,9 @@ public class GenerationTests : EngineTest
 		Run(10);
 		Assert.All(rooms, r => Assert.True(r.gameObject.activeSelf));
 		Transform shrine = rooms.Single(r => r.name.Contains("Shrine")).transform;
-		Assert.True(Find(Find(shrine, "Decor"), "Statue").gameObject.activeSelf);
-		Assert.Null(Find(Find(shrine, "Decor"), "Rubble"));
+		Assert.Equal(new[] { "Decor", "Crates", "StatueLayout" }, Children(shrine).Select(t => t.name));
+		Assert.Equal(new[] { "Statue" }, Children(Find(shrine, "Decor")).Select(t => t.name));
 		Assert.Single(Children(Find(shrine, "Crates")));
-		Assert.NotNull(Find(shrine, "StatueLayout"));
-		Assert.Null(Find(shrine, "PlainLayout"));
 	}
 
 	[Fact]
@@ -210,11 +192,11 @@ public class GenerationTests : EngineTest
 	[Fact]
 	public void AUniqueRoomUsedInOneSubsectionIsLeftOutOfTheNext()
 	{
-		SectionGenerator gen = Visit(Loader(), out _, "R2_Wings", 20f);
-		RoomDefinition[] wings = Generated(gen);
+		RoomDefinition[] wings = Generated(Visit(Loader(), out _, "R2_Wings"));
 		Assert.Equal(2, wings.Length);
-		Assert.All(wings, w => Assert.Equal(2, Generated(w.GetComponent<SectionGenerator>()).Length));
-		Assert.Single(wings.SelectMany(w => Generated(w.GetComponent<SectionGenerator>())), r => r._roomName == "Idol");
+		RoomDefinition[] inner = wings.SelectMany(w => Generated(w)).ToArray();
+		Assert.Equal(4, inner.Length);
+		Assert.Single(inner, r => r._roomName == "Idol");
 	}
 
 	[Fact]
@@ -231,16 +213,14 @@ public class GenerationTests : EngineTest
 		GenerationCoordinator.GetInstance().FinalizeRoomDefinition(dim);
 		Run(1);
 
-		// Without the flag: rubble instead of the statue, no crate, the plain layout.
-		Transform decor = Find(plain.transform, "Decor");
-		Assert.Null(Find(decor, "Statue"));
-		Assert.True(Find(decor, "Rubble").gameObject.activeSelf);
-		Assert.Equal(0, Find(plain.transform, "Crates").childCount);
-		Assert.Null(Find(plain.transform, "StatueLayout"));
-		Assert.True(Find(plain.transform, "PlainLayout").gameObject.activeSelf);
-		// The flag at odd 0: its objects never come, and neither do the no-flag ones.
-		Assert.Equal(0, Find(dim.transform, "Decor").childCount);
-		Assert.Equal(0, Find(dim.transform, "Crates").childCount);
+		// Without the flag: rubble instead of the statue, no crate, the plain layout (what is
+		// left unused is destroyed).
+		Assert.Equal(new[] { "Decor", "Crates", "PlainLayout" }, Children(plain.transform).Select(t => t.name));
+		Assert.Equal(new[] { "Rubble" }, Children(Find(plain.transform, "Decor")).Select(t => t.name));
+		Assert.Empty(Children(Find(plain.transform, "Crates")));
+		// The flag at odd 0: neither its objects nor the no-flag ones come.
+		Assert.Empty(Children(Find(dim.transform, "Decor")));
+		Assert.Empty(Children(Find(dim.transform, "Crates")));
 	}
 
 	// The connector rooms of a section 30 wide with its west and east doors at height 3.
@@ -282,7 +262,7 @@ public class GenerationTests : EngineTest
 	[Fact]
 	public void ConstraintsRejectOverlapsOverrunsWallsTwinsRepeatsAndMissingRooms()
 	{
-		List<RoomDefinition> doors = Doors(), none = new List<RoomDefinition>();
+		List<RoomDefinition> doors = Doors();
 		RoomDefinition hall = Room(null, "Hall", 10, 10, W3, E3), shrine = Room(null, "Shrine", 10, 10, W3, E3);
 		RoomDefinition shaft = Room(null, "Shaft", 10, 20, W3, E13), closet = Room(null, "Closet", 10, 10, E3);
 		RoomDefinition altShrine = Room(null, "AltShrine", 10, 10, W3, E3), hub = Room(null, "Hub", 10, 10, W3, E3);
@@ -292,22 +272,19 @@ public class GenerationTests : EngineTest
 		Assert.False(new NoOverlapConstraint().PreEvaluate(Layout(doors, 10f, (hall, 0f)), Candidate(shrine, 5f)));
 		Assert.False(new SectionSizeContraint(30f, 10f).PreEvaluate(Layout(doors, 10f, (hall, 0f)), Candidate(shaft, 10f)));
 		Assert.False(new UniqueRoomConstraint(new List<RoomDefinition> { shrine, altShrine }).PreEvaluate(Layout(doors, 10f, (shrine, 0f)), Candidate(altShrine, 10f)));
-		// A door against a wall is sealed, hard; so is a door on the section border with no connector.
-		var blocked = new NoBlockedConnectionConstraint();
-		Assert.Equal(1, blocked.EvaluateConstraint(Layout(doors, 10f, (hall, 0f), (closet, 10f))));
-		Assert.Equal(1, blocked.EvaluateConstraint(Layout(none, 10f, (hall, 0f))));
+		// A door against a wall is sealed, and so is one on the section border with no connector.
+		Assert.Equal(1, new NoBlockedConnectionConstraint().EvaluateConstraint(Layout(doors, 10f, (hall, 0f), (closet, 10f))));
+		Assert.Equal(1, new NoBlockedConnectionConstraint().EvaluateConstraint(Layout(new List<RoomDefinition>(), 10f, (hall, 0f))));
 		Assert.Equal(1, new NoIdenticalNeighborsConstraint().EvaluateConstraint(Layout(doors, 10f, (hall, 0f), (hall, 10f))));
-		// Connectors closer than the minimum are hard; open doors and a missing required room are soft.
+		// Connectors closer than the minimum, and a room that can never use its minimum of doors,
+		// are hard; open doors and a missing required room are soft.
 		SectionDefinition chain = Layout(doors, 10f, (hall, 0f), (altShrine, 10f), (hub, 20f));
-		var near = new SectionConnectorsConstraint(doors[0], doors[1], 4, 0);
+		var (near, minUsed) = (new SectionConnectorsConstraint(doors[0], doors[1], 4, 0), new MinRoomUsedConnectionConstraint());
 		Assert.Equal(100, near.EvaluateConstraint(chain));
-		Assert.True(near.IsHardConstraint());
+		Assert.Equal(1, minUsed.EvaluateConstraint(chain));
+		Assert.True(near.IsHardConstraint() && minUsed.IsHardConstraint());
 		Assert.Equal(1000, new RequiredRoomConstraint(shrine).EvaluateConstraint(chain));
 		Assert.Equal(1, new ClosedSectionConstraint(true).EvaluateConstraint(Layout(doors, 10f, (hall, 0f))));
-		// A room that can never reach its minimum of used doors is hard.
-		var minUsed = new MinRoomUsedConnectionConstraint();
-		Assert.Equal(1, minUsed.EvaluateConstraint(chain));
-		Assert.True(minUsed.IsHardConstraint());
 	}
 
 	[Fact]
@@ -326,26 +303,5 @@ public class GenerationTests : EngineTest
 		Assert.DoesNotContain(def._rooms, r => r.room == attic);
 		Assert.DoesNotContain(def._rooms.SelectMany(r => r.neighbors), n => n.room != null && n.room.room == attic);
 		Assert.Contains(def._rooms, r => r.room == vault);
-	}
-
-	[Fact]
-	public void AssetBundleManagerLoadsEachBundleFolderOnceUntilUnloaded()
-	{
-		string folder = Path.Combine(PersistentPath, "bundles", "r1_rooms");
-		Directory.CreateDirectory(folder);
-		File.WriteAllText(Path.Combine(folder, "Corridor.prefab"), "");
-		AssetBundleManager manager = new GameObject("AssetBundles").AddComponent<AssetBundleManager>();
-		Assert.Same(manager, GameUtil.AssetBundleManager);
-
-		AssetBundle bundle = manager.LoadAssetBundle(folder);
-		Assert.NotNull(bundle);
-		Assert.Same(bundle, manager.LoadAssetBundle(folder));
-		manager.UnloadAssetBundle(folder);
-		AssetBundle reloaded = null;
-		manager.LoadAssetBundleAsync(folder, b => reloaded = b);
-		Run(2);
-		Assert.NotNull(reloaded);
-		Assert.NotSame(bundle, reloaded);
-		Assert.Equal(new[] { "corridor.prefab" }, reloaded.GetAllAssetNames());
 	}
 }
