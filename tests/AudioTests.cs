@@ -13,8 +13,6 @@ public class AudioTests : EngineTest
 
 	public AudioTests()
 	{
-		GameUtil._playerInput = null;
-		EngineLoop.SceneBuilder = null;
 		New("RewiredInputManager").AddComponent<InputManager>().tag = "RewiredInputManager";
 		AudioMixer mixer = new AudioMixer();
 		GameStartup startup = New("GameStartup", null, false).AddComponent<GameStartup>();
@@ -23,8 +21,6 @@ public class AudioTests : EngineTest
 		startup._audioSubtitle = _subtitle = mixer.AddGroup("Subtitle");
 		startup.gameObject.SetActive(true);
 	}
-
-	public override void Dispose() { EngineLoop.SceneBuilder = null; base.Dispose(); }
 
 	internal static GameObject New(string name, GameObject parent = null, bool active = true)
 	{

@@ -14,13 +14,6 @@ public class DemoTests : EngineTest
 	PauseScreen pause;
 	LevelLoader loader;
 
-	public DemoTests()
-	{
-		// The save manager and the player input are static and outlive the engine reset.
-		typeof(SaveManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		GameUtil._playerInput = null;
-	}
-
 	static GameObject Inactive(string name, Transform parent = null)
 	{
 		GameObject go = new GameObject(name);

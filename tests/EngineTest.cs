@@ -16,8 +16,10 @@ public abstract class EngineTest : IDisposable
 	{
 		EngineLoop.Reset();
 		Application.SetPaths(DataPath, PersistentPath);
-		// The platform starts once per process in the game; each test is a new run.
+		// The game's own statics live for the whole process in the game; each test is a new run.
 		typeof(PlatformManager).GetField("s_EverInialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		typeof(SaveManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		GameUtil._playerInput = null;
 	}
 
 	public virtual void Dispose()

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Rewired;
 using Rewired.Integration.UnityUI;
 using TMPro;
@@ -34,11 +33,9 @@ public abstract class MenuInputTest : EngineTest
 
 	static void ResetStatics()
 	{
-		GameUtil._playerInput = null;
 		GameUtil.RemoveTimeModifiers(0f);
 		GameUtil.audioMusic = null;
 		AudioListener.pause = false;
-		typeof(SaveManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
 	protected static SaveOptions Options { get { return SaveManager.GetInstance().saveOptions; } }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static CharacterScene;
@@ -7,12 +6,6 @@ using static CharacterScene;
 /// Job 15: the player's resources (heal items, energy, finisher charges, extra life, ammo) and their bars.
 public class ResourceTests : EngineTest
 {
-	public ResourceTests()
-	{
-		typeof(SaveManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		EngineLoop.SceneBuilder = null;
-	}
-
 	static GameObject New(string name, GameObject parent = null, bool active = true) { return AudioTests.New(name, parent, active); }
 
 	static T Bar<T>(UIWatchable watched, float delay = 0f) where T : UIBar

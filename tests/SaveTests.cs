@@ -5,28 +5,18 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// Engine test that also starts the game's own static singletons afresh (they outlive
-/// EngineLoop.Reset: the save manager, the platform's started flag, the input) and keeps the log.
+/// Engine test that also clears the game's managers read through GameUtil statics (they outlive
+/// EngineLoop.Reset) and keeps the log.
 public abstract class FreshGameTest : EngineTest
 {
 	protected readonly List<string> Log = new List<string>();
 
 	protected FreshGameTest()
 	{
-		RestartSaves();
-		SetStatic(typeof(PlatformManager), "s_EverInialized", false);
-		GameUtil._playerInput = null;
 		GameUtil.CurrencyManager = null;
 		GameUtil.GameMap = null;
 		GameUtil.audioMusic = null;
-		EngineLoop.SceneBuilder = null;
 		Application.logMessageReceived += (text, stack, type) => Log.Add(type == LogType.Exception ? "Exception: " + text + "\n" + stack : text);
-	}
-
-	public override void Dispose()
-	{
-		EngineLoop.SceneBuilder = null;
-		base.Dispose();
 	}
 
 	protected static void SetStatic(Type type, string field, object value)

@@ -1,4 +1,3 @@
-using System.Reflection;
 using Rewired;
 using Rewired.Integration.UnityUI;
 using UnityEngine;
@@ -10,20 +9,6 @@ using Xunit;
 /// scene load wakes them.
 public class StartTests : EngineTest
 {
-	public StartTests()
-	{
-		// The game's singletons outlive EngineLoop.Reset.
-		typeof(SaveManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-		typeof(PlatformManager).GetField("s_EverInialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-		GameUtil._playerInput = null;
-	}
-
-	public override void Dispose()
-	{
-		EngineLoop.SceneBuilder = null;
-		base.Dispose();
-	}
-
 	[Fact]
 	public void BootHoldsTheMainMenuBehindTheSplashForItsTimeThenHandsItOver()
 	{
