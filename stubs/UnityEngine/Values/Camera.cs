@@ -133,8 +133,6 @@ namespace UnityEngine
             return x1 >= 0f && x0 <= 1f && y1 >= 0f && y0 <= 1f;
         }
 
-        private void LateUpdate() { RenderPass.Run(); }
-
         // Half extents of the view at the given distance in front of the camera.
         private Vector2 HalfExtents(float distance)
         {
@@ -194,21 +192,16 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
     }
 
-    // The frame's render step, run once per frame after the first camera's LateUpdate: renderers
+    // The frame's render step, run by the frame loop once per frame after LateUpdate: renderers
     // are culled against the enabled cameras (OnBecameVisible / OnBecameInvisible go to their
     // objects), then each camera, by depth, sends OnPreCull, OnPreRender, OnRenderImage and
     // OnPostRender to the enabled scripts on its object. No pixels are produced.
     internal static class RenderPass
     {
-        private static int s_LastFrame = -1;
-        private static float s_LastTime = -1f;
         private static HashSet<Renderer> s_Visible = new HashSet<Renderer>();
 
         internal static void Run()
         {
-            if (Time.frameCount == s_LastFrame && Time.unscaledTime == s_LastTime) return;
-            s_LastFrame = Time.frameCount;
-            s_LastTime = Time.unscaledTime;
             Camera[] cameras = Camera.allCameras;
             Cull(cameras);
             // Cameras drawing into textures go first, then those drawing to the screen.
