@@ -23,7 +23,7 @@ public class LoaderWorld
 		Child("PlayerAudio", Player, true).AddComponent<AudioManager>();
 		Kept(new GameObject("Currency")).AddComponent<CurrencyManager>();
 
-		GameObject loader = Inactive("LevelLoader");
+		GameObject loader = EngineTest.Inactive("LevelLoader");
 		WhiteScreen = Child("WhiteScreen", loader, false);
 		Loader = loader.AddComponent<LevelLoader>();
 		Loader._whiteScreen = WhiteScreen;
@@ -31,7 +31,7 @@ public class LoaderWorld
 		Loader._whiteTransitionOut = Fade("WhiteOut", loader);
 		loader.SetActive(true);
 
-		GameObject rig = Kept(Inactive("CameraRig"));
+		GameObject rig = Kept(EngineTest.Inactive("CameraRig"));
 		GameObject cam = Child("MainCamera", rig, true);
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>();
@@ -40,7 +40,7 @@ public class LoaderWorld
 		rig.SetActive(true);
 
 		// The map registers itself as the game's map in Awake; drawing it is another job's.
-		GameObject map = Kept(Inactive("Map"));
+		GameObject map = Kept(EngineTest.Inactive("Map"));
 		GameObject mapCam = Child("MapCamera", map, true);
 		mapCam.AddComponent<Camera>();
 		mapCam.AddComponent<FollowObjectMovement>().enabled = false;
@@ -82,13 +82,6 @@ public class LoaderWorld
 		managers.AddComponent<HealingManager>();
 		managers.AddComponent<GunManager>();
 		managers.AddComponent<BuffManager>();
-	}
-
-	static GameObject Inactive(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		return go;
 	}
 
 	static GameObject Kept(GameObject go) { Object.DontDestroyOnLoad(go); return go; }

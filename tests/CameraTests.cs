@@ -11,14 +11,6 @@ public class CameraTests : EngineTest
 	CameraContoller controller;
 	tk2dCamera cam;
 
-	static GameObject Inactive(string name, Transform parent = null)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		if (parent != null) go.transform.SetParent(parent, false);
-		return go;
-	}
-
 	static CameraBounds Bounds(Transform parent, Vector3 position, Vector3 size)
 	{
 		GameObject go = Inactive("Bounds", parent);

@@ -14,14 +14,6 @@ public class DemoTests : EngineTest
 	PauseScreen pause;
 	LevelLoader loader;
 
-	static GameObject Inactive(string name, Transform parent = null)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		if (parent != null) go.transform.SetParent(parent, false);
-		return go;
-	}
-
 	void Scene()
 	{
 		Inactive("Rewired").AddComponent<InputManager>().gameObject.SetActive(true);

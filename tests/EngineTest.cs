@@ -31,6 +31,15 @@ public abstract class EngineTest : IDisposable
 
 	protected static void Run(int frames) { EngineLoop.RunFrames(frames); }
 
+	/// An inactive object (its components' fields are set before Awake), under parent when given.
+	public static GameObject Inactive(string name, Transform parent = null)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		if (parent != null) go.transform.SetParent(parent, false);
+		return go;
+	}
+
 	static string FindData()
 	{
 		for (string dir = AppContext.BaseDirectory; dir != null; dir = Path.GetDirectoryName(dir))

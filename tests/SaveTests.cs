@@ -31,13 +31,6 @@ public abstract class FreshGameTest : EngineTest
 
 	protected void AssertNoException() { Assert.DoesNotContain(Log, line => line.StartsWith("Exception")); }
 
-	protected static GameObject Inactive(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		return go;
-	}
-
 	/// Adds the part to an inactive object (a new one by default), sets it up as a scene would, then
 	/// activates the object.
 	protected static T Part<T>(Action<T> setup, GameObject go = null) where T : Component

@@ -7,14 +7,6 @@ using Xunit;
 /// stand-in's trigger messages, and the Delayed* parts on Invoke.
 public class SequenceTests : EngineTest
 {
-	static GameObject Inactive(string name, Transform parent = null)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		if (parent != null) go.transform.SetParent(parent, false);
-		return go;
-	}
-
 	static T Part<T>(string name) where T : Component
 	{
 		return Inactive(name).AddComponent<T>();

@@ -5,14 +5,6 @@ using Xunit;
 /// following the camera, recolouring through property blocks and shader parameters.
 public class VisualTests : EngineTest
 {
-	static GameObject Inactive(string name, Transform parent = null)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		if (parent != null) go.transform.SetParent(parent, false);
-		return go;
-	}
-
 	static tk2dCamera MainCamera()
 	{
 		GameObject go = new GameObject("Camera");
