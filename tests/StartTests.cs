@@ -1,51 +1,29 @@
 using Rewired;
-using Rewired.Integration.UnityUI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// The program's start (example/Program.cs): the first scene's boot objects, woken together as a
-/// scene load wakes them.
-public class StartTests : EngineTest
+/// The program's start (example/Program.cs): its first scene, woken together as a scene load wakes it.
+public class StartTests : FreshGameTest
 {
+	public StartTests()
+	{
+		EngineLoop.SceneBuilder = Program.BuildScene;
+		SceneManager.LoadScene("Startup");
+	}
+
 	[Fact]
 	public void BootHoldsTheMainMenuBehindTheSplashForItsTimeThenHandsItOver()
 	{
-		EventSystem events = null;
-		SplashScreen splash = null;
-		MainMenuController menu = null;
-		GameObject player = null;
-		EngineLoop.SceneBuilder = scene =>
-		{
-			new GameObject("Rewired") { tag = "RewiredInputManager" }.AddComponent<InputManager>();
-			new GameObject("GameStartup").AddComponent<GameStartup>();
-			new GameObject("PlatformManager").AddComponent<PlatformManager>();
-			GameObject camera = new GameObject("Camera") { tag = "MainCamera" };
-			camera.AddComponent<Camera>();
-			camera.AddComponent<tk2dCamera>();
-			player = new GameObject("Player") { tag = "Player" };
-			player.AddComponent<Rigidbody2D>();
-			player.AddComponent<PhysicsManager>();
-			events = new GameObject("EventSystem").AddComponent<EventSystem>();
-			PauseScreen pause = new GameObject("PauseScreen").AddComponent<PauseScreen>();
-			pause._inputModule = events.gameObject.AddComponent<RewiredStandaloneInputModule>();
-			pause._screen = new GameObject("Screen");
-			pause._pauseMenu = new GameObject("PauseMenu");
-			pause._screen.SetActive(false);
-			pause._pauseMenu.SetActive(false);
-			splash = new GameObject("SplashScreen").AddComponent<SplashScreen>();
-			splash._eventSystem = events;
-			menu = new GameObject("MainMenu").AddComponent<MainMenuController>();
-		};
-		SceneManager.LoadScene("Startup");
-
 		Run(1);
+		EventSystem events = EventSystem.current;
+		SplashScreen splash = Object.FindObjectOfType<SplashScreen>();
 		Assert.True(PlatformManager.Initialized);
 		Assert.Equal(PlatformManager.PLATFORM_DRM_FREE, PlatformManager.Instance.pcPlatform);
 		Assert.True(PauseScreen.GetInstance().isGamePaused);
 		Assert.Equal(1f, Time.timeScale);
-		Assert.True(player.GetComponent<PhysicsManager>()._isFlying);
+		Assert.True(GameUtil.PlayerObject.GetComponent<PhysicsManager>()._isFlying);
 		Assert.False(events.sendNavigationEvents);
 
 		Run(230);
@@ -58,8 +36,23 @@ public class StartTests : EngineTest
 		Assert.True(GameUtil.Input.GetCursorActive());
 		// The menu still holds the game's input; once it hands it back nothing else holds it.
 		Assert.False(GameUtil.Input.enabled);
-		menu.RestorePlayerInput();
+		Object.FindObjectOfType<MainMenuController>().RestorePlayerInput();
 		Run(10);
 		Assert.True(GameUtil.Input.enabled);
+	}
+
+	[Fact]
+	public void ReturnOnNewGameLeavesTheMenuForTheFirstLevelWithThePlayerAtItsStart()
+	{
+		Run(300);
+		ReInput.controllers.Keyboard.SetKey(KeyCode.Return, true);
+		Run(5);
+		ReInput.controllers.Keyboard.SetKey(KeyCode.Return, false);
+		Run(300);
+		Assert.Equal("Region2_2_Prototype", LevelLoader.GetInstance().CurrentLevel.levelName);
+		Assert.True(Object.FindObjectOfType<MainMenuController>() == null);
+		Assert.Equal(new Vector3(4f, 1f, 0f), GameUtil.PlayerObject.transform.position);
+		Assert.True(GameUtil.Input.enabled);
+		AssertNoException();
 	}
 }
