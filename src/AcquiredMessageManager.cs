@@ -13,10 +13,7 @@ public class AcquiredMessageManager : MonoBehaviour
     public enum MessageType
     {
         ITEM = 0,
-        ABILITY = 1,
-        UPGRADE = 2,
         PERK = 3,
-        CORRUPTION = 4,
     }
 
     [System.Serializable]

@@ -25,14 +25,6 @@ public class ActivateOnDamage : MonoBehaviour
 	private bool _isActive;
 	private float _endTime;
 
-	public bool isActive
-	{
-		get
-		{
-			return _isActive;
-		}
-	}
-
 	void Awake()
 	{
 		if (_pawn == null)

@@ -51,14 +51,6 @@ public class ActiveMonsterDebugLog
 		}
 	}
 
-	public float highestMonstersHealthTotal
-	{
-		get
-		{
-			return _highestMonstersHealthTotal;
-		}
-	}
-
 	public void SaveLogToFile()
 	{
 		if (_entryCount == 0)

@@ -8,7 +8,6 @@ using UnityEngine;
 public class AddAvailablePerkOnEnable : MonoBehaviour
 {
 	public PerkType _type = PerkType.PERK_NONE;
-	public bool _showAcquiredMessage = true;
 	public string _messageStatus = "Global.AcquiredStatus.Acquired";
 
 	private void OnEnable()
@@ -20,7 +19,7 @@ public class AddAvailablePerkOnEnable : MonoBehaviour
 
 		SaveManager.GetInstance().currentSaveGame.perkData.AddAvailablePerk(_type);
 
-		if (_showAcquiredMessage && GameUtil.AcquiredMessageManager != null)
+		if (GameUtil.AcquiredMessageManager != null)
 		{
 			GameUtil.AcquiredMessageManager.ShowMessage(AcquiredMessageManager.MessageType.PERK, GetPerkTitle(_type), GameUtil.LocalizeText(_messageStatus));
 		}

@@ -9,13 +9,11 @@ public class AddCurrencyOnEnable : MonoBehaviour
 {
 	public RewardType _currencyType = RewardType.REWARD_CURRENCY;
 
-	[SerializeField]
-	private int _currency = 1;
+	public int _currency = 1;
 
 	public int currency
 	{
 		get { return _currency; }
-		set { _currency = value; }
 	}
 
 	private void OnEnable()

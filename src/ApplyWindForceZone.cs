@@ -46,25 +46,8 @@ public class ApplyWindForceZone : MonoBehaviour
 	private Vector2 _currentForce;
 	private bool? _windActive;
 
-	private List<PhysicsManager> _affectedPhysicObjects = new List<PhysicsManager>();
 	private Dictionary<PhysicsManager, Vector2> _appliedForces = new Dictionary<PhysicsManager, Vector2>();
 	private Dictionary<PhysicsManager, int> _colliderCounts = new Dictionary<PhysicsManager, int>();
-
-	public WindPhase phase
-	{
-		get
-		{
-			return _phase;
-		}
-	}
-
-	public Vector2 currentForce
-	{
-		get
-		{
-			return _currentForce;
-		}
-	}
 
 	void OnEnable()
 	{
@@ -81,11 +64,10 @@ public class ApplyWindForceZone : MonoBehaviour
 
 	void OnDisable()
 	{
-		foreach (PhysicsManager manager in _affectedPhysicObjects)
+		foreach (PhysicsManager manager in _colliderCounts.Keys)
 		{
 			RemoveForce(manager);
 		}
-		_affectedPhysicObjects.Clear();
 		_colliderCounts.Clear();
 	}
 
@@ -100,9 +82,8 @@ public class ApplyWindForceZone : MonoBehaviour
 		int count;
 		_colliderCounts.TryGetValue(manager, out count);
 		_colliderCounts[manager] = count + 1;
-		if (!_affectedPhysicObjects.Contains(manager))
+		if (count == 0)
 		{
-			_affectedPhysicObjects.Add(manager);
 			ApplyForce(manager);
 		}
 	}
@@ -110,7 +91,7 @@ public class ApplyWindForceZone : MonoBehaviour
 	void OnTriggerExit2D(Collider2D other)
 	{
 		PhysicsManager manager = GetPhysicsManager(other);
-		if (manager == null || !_affectedPhysicObjects.Contains(manager))
+		if (manager == null || !_colliderCounts.ContainsKey(manager))
 		{
 			return;
 		}
@@ -123,7 +104,6 @@ public class ApplyWindForceZone : MonoBehaviour
 		}
 
 		_colliderCounts.Remove(manager);
-		_affectedPhysicObjects.Remove(manager);
 		RemoveForce(manager);
 	}
 
@@ -221,7 +201,7 @@ public class ApplyWindForceZone : MonoBehaviour
 		}
 
 		_currentForce = _maxForce * strength;
-		foreach (PhysicsManager manager in _affectedPhysicObjects)
+		foreach (PhysicsManager manager in _colliderCounts.Keys)
 		{
 			ApplyForce(manager);
 		}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Attack aimed at the closest target: available off cooldown while a target lies within
-/// _attackDistance (and beyond _minAttackDistance), it turns to face that target when it starts
+/// _attackDistance, it turns to face that target when it starts
 /// and ends when its animation completes.
 /// </summary>
 public class AttackTargetBehaviour : AttackBehaviour
@@ -11,7 +11,6 @@ public class AttackTargetBehaviour : AttackBehaviour
 
 	public ObjectTarget _target;
 	public float _attackDistance = 5f;
-	public float _minAttackDistance;
 
 	/* Behaviour overrides */
 
@@ -53,8 +52,8 @@ public class AttackTargetBehaviour : AttackBehaviour
 			return false;
 		}
 
-		// Squared distances avoid a square root; the target must lie between the two ranges.
+		// Squared distances avoid a square root.
 		float sqrDistance = ((Vector2)target.transform.position - _rbProxy.position).sqrMagnitude;
-		return sqrDistance <= _attackDistance * _attackDistance && sqrDistance >= _minAttackDistance * _minAttackDistance;
+		return sqrDistance <= _attackDistance * _attackDistance;
 	}
 }

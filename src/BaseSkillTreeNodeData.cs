@@ -1,19 +1,14 @@
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
 /// What a skill-tree node shows and sells, read by its SkillTreeNodeButton, the SkillTreeManager's
 /// description panel and the links between nodes. The base is a node that sells nothing: it is
-/// available once the save holds all of its required flags, has no ranks and no requirements.
+/// always available, has no ranks and no requirements.
 /// Upgrade and perk nodes override what they sell.
 /// </summary>
 public abstract class BaseSkillTreeNodeData : MonoBehaviour
 {
-	[Tooltip("The node is available only once the save holds all of these flags")]
-	[SerializeField]
-	protected List<GameFlag> _requiredFlags = new List<GameFlag>();
-
 	[Tooltip("Which flavor text the node shows")]
 	[SerializeField]
 	protected FlavorType _flavorType = FlavorType.NONE;
@@ -50,26 +45,7 @@ public abstract class BaseSkillTreeNodeData : MonoBehaviour
 
 	public virtual bool IsAvailable()
 	{
-		if (_requiredFlags.Count == 0)
-		{
-			return true;
-		}
-
-		SaveGame saveGame = SaveManager.GetInstance().currentSaveGame;
-		for (int i = 0; i < _requiredFlags.Count; i++)
-		{
-			if (!saveGame.HasFlag(_requiredFlags[i]))
-			{
-				return false;
-			}
-		}
 		return true;
-	}
-
-	public FlavorType flavorType
-	{
-		get { return _flavorType; }
-		set { _flavorType = value; }
 	}
 
 	public virtual bool isPerk

@@ -113,7 +113,7 @@ public class MonsterTests : EngineTest
 		ObjectTarget target = Target(new Vector2(12f, 1f));
 		Character m = Monster(new Vector2(0f, 1f), Clip("Bite_E", 4, 12, true), Clip("Shoot_E", 4, 12, true));
 		var bite = m.Add<AttackTargetBehaviour>(10, "Bite");
-		bite._target = target; bite._attackDistance = 5f; bite._minAttackDistance = 1f;
+		bite._target = target; bite._attackDistance = 5f;
 		var shoot = m.Add<DistanceAttackCooldownBehaviour>(20, "Shoot");
 		shoot._targetToShoot = target; shoot._distanceToShoot = 8f;
 		m.root.SetActive(true);
@@ -125,10 +125,6 @@ public class MonsterTests : EngineTest
 		Run(3);
 		Assert.Same(bite, m.Running);
 		Assert.True(m.sprite.FlipX);
-		bite.Terminate();
-		target.transform.position = new Vector3(0.5f, 1f, 0f);
-		Run(3);
-		Assert.IsType<IdleBehaviour>(m.Running);
 	}
 
 	[Fact]

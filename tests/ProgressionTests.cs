@@ -105,7 +105,7 @@ static class JobScene
 		GameObject pickup = Go("Pickup", coin, false);
 		AddCurrencyOnEnable add = pickup.AddComponent<AddCurrencyOnEnable>();
 		add._currencyType = type;
-		add.currency = value;
+		add._currency = value;
 		ReturnToCurrencyPool back = pickup.AddComponent<ReturnToCurrencyPool>();
 		back._rewardType = type;
 		back._returnedToPool = new UnityEngine.Events.UnityEvent();
