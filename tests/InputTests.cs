@@ -379,4 +379,25 @@ public class InputTests : MenuInputTest
 		Assert.Equal(0.6f, pad.GetVibration(1), 3);
 		Assert.Equal(4, events);
 	}
+
+	[Fact]
+	public void TapReadInFixedUpdateOnAFrameWithNoFixedStepStartsOneAttack()
+	{
+		CharacterScene.Character p = CharacterScene.Make("Player", Vector2.zero, true, CharacterScene.Clip("Slash_E", 6, 12, false));
+		PlayerAttackBehaviour attack = p.Add<PlayerAttackBehaviour>(30, "Slash");
+		int started = 0;
+		p.manager.BehaviourChanged += b => { if (b == attack) started++; };
+		StartInput();
+		p.root.SetActive(true);
+		Run(6);
+
+		// Frame 7 (at 7/60 s) runs no fixed step; the next fixed step comes with frame 8.
+		Keys.SetKey(KeyCode.J, true);
+		Run(1);
+		Keys.SetKey(KeyCode.J, false);
+		Run(1);
+		Assert.Same(attack, p.Running);
+		Run(60);
+		Assert.Equal(1, started);
+	}
 }

@@ -2,8 +2,8 @@
 //
 // Put one on a scene object (the game finds it by the tag "RewiredInputManager"). On Awake it
 // reads the game's input configuration and makes ReInput ready; it ticks ReInput every Update
-// and shuts ReInput down when destroyed. The configuration file is dataFile when set (relative
-// paths are taken from Application.dataPath), otherwise
+// and FixedUpdate, and shuts ReInput down when destroyed. The configuration file is dataFile
+// when set (relative paths are taken from Application.dataPath), otherwise
 // <Application.dataPath>/Rewired/InputConfig.txt: the start and the tests set the engine's data
 // path to the repo's data/ folder, where the game's file is data/Rewired/InputConfig.txt.
 using System;
@@ -49,6 +49,11 @@ namespace Rewired
         }
 
         private void Update()
+        {
+            if (_owner) ReInput.Tick();
+        }
+
+        private void FixedUpdate()
         {
             if (_owner) ReInput.Tick();
         }

@@ -15,6 +15,8 @@ namespace Rewired
         private float[] _previous = new float[0];
         private float[] _nextRepeat = new float[0];
         private bool[] _repeat = new bool[0];
+        private int[] _downFrame = new int[0];
+        private int[] _upFrame = new int[0];
 
         public int id { get; private set; }
         internal string name { get; private set; }
@@ -42,6 +44,8 @@ namespace Rewired
                 _previous = new float[count];
                 _nextRepeat = new float[count];
                 _repeat = new bool[count];
+                _downFrame = new int[count];
+                _upFrame = new int[count];
             }
             float[] old = _previous;
             _previous = _value;
@@ -65,8 +69,10 @@ namespace Rewired
             {
                 _value[i] = Mathf.Clamp(_value[i], -1f, 1f);
                 bool held = IsHeld(_value[i]);
+                if (!held && IsHeld(_previous[i])) _upFrame[i] = Time.frameCount;
                 if (held && !IsHeld(_previous[i]))
                 {
+                    _downFrame[i] = Time.frameCount;
                     _repeat[i] = true;
                     _nextRepeat[i] = now + (inputBehavior.buttonRepeatDelay > 0f ? inputBehavior.buttonRepeatDelay : interval);
                 }
@@ -103,17 +109,19 @@ namespace Rewired
             return i >= 0 && IsHeld(_value[i]);
         }
 
-        /// <summary>True on the first frame the action is held.</summary>
+        /// <summary>True on the first frame the action is held; in a fixed step, at the first fixed step after that frame.</summary>
         public bool GetButtonDown(string actionName)
         {
             int i = Index(actionName);
+            if (i >= 0 && Time.inFixedTimeStep) return _downFrame[i] > ReInput.previousFixedFrame;
             return i >= 0 && IsHeld(_value[i]) && !IsHeld(_previous[i]);
         }
 
-        /// <summary>True on the first frame the action is no longer held.</summary>
+        /// <summary>True on the first frame the action is no longer held; in a fixed step, at the first fixed step after that frame.</summary>
         public bool GetButtonUp(string actionName)
         {
             int i = Index(actionName);
+            if (i >= 0 && Time.inFixedTimeStep) return _upFrame[i] > ReInput.previousFixedFrame;
             return i >= 0 && !IsHeld(_value[i]) && IsHeld(_previous[i]);
         }
 

@@ -8,6 +8,8 @@
 // Once a frame (Time.frameCount), on the first read of that frame or from InputManager.Update,
 // Rewired takes the fed controller state, works out every player's actions through the maps of
 // the controllers assigned to that player, and then tells the last-active-controller listeners.
+// Reads made in a fixed step (Time.inFixedTimeStep; InputManager also ticks in FixedUpdate) see
+// a down or up edge once, at the first fixed step after the frame it happened in.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -28,6 +30,8 @@ namespace Rewired
         private static readonly List<Joystick> _joysticks = new List<Joystick>();
         private static int _nextJoystickId;
         private static int _lastFrame = int.MinValue;
+        private static float _lastFixedTime = -1f;
+        private static int _fixedFrame, _previousFixedFrame;
         private static readonly Dictionary<string, int> _actionIndexByName = new Dictionary<string, int>();
         private static readonly Dictionary<int, int> _actionIndexById = new Dictionary<int, int>();
         private static readonly HashSet<string> _reportedUnknownActions = new HashSet<string>();
@@ -86,6 +90,8 @@ namespace Rewired
             _joysticks.Clear();
             _nextJoystickId = 0;
             _lastFrame = int.MinValue;
+            _lastFixedTime = -1f;
+            _fixedFrame = _previousFixedFrame = 0;
             _actionIndexByName.Clear();
             _actionIndexById.Clear();
             _reportedUnknownActions.Clear();
@@ -103,6 +109,12 @@ namespace Rewired
         internal static void Tick()
         {
             if (!_isReady) return;
+            if (Time.inFixedTimeStep && Time.fixedTime != _lastFixedTime)
+            {
+                _lastFixedTime = Time.fixedTime;
+                _previousFixedFrame = _fixedFrame;
+                _fixedFrame = Time.frameCount;
+            }
             int frame = Time.frameCount;
             if (frame == _lastFrame) return;
             _lastFrame = frame;
@@ -119,6 +131,9 @@ namespace Rewired
             }
             _controllerHelper.UpdateLastActive(wentDown);
         }
+
+        /// <summary>The frame of the fixed step before the current one; edges after it are new to this step.</summary>
+        internal static int previousFixedFrame { get { return _previousFixedFrame; } }
 
         internal static IEnumerable<Controller> AllControllers()
         {

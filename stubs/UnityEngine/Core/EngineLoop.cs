@@ -74,10 +74,12 @@ namespace UnityEngine
                 // Inside a fixed step time and deltaTime give the fixed step's, as in the engine.
                 Time.time = (float)fixedTime;
                 Time.deltaTime = step;
+                Time.inFixedTimeStep = true;
                 CallAll("FixedUpdate");
                 Physics2D.Simulate(step);
                 Coroutines.Run(Coroutines.Phase.Fixed);
                 step = Time.fixedDeltaTime;
+                Time.inFixedTimeStep = false;
             }
             SetFrameTime(delta);
 
@@ -210,6 +212,7 @@ namespace UnityEngine
             Time.time = Time.deltaTime = Time.unscaledTime = Time.unscaledDeltaTime = 0f;
             Time.fixedTime = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = Time.smoothDeltaTime = 0f;
             Time.frameCount = 0;
+            Time.inFixedTimeStep = false;
             Time.timeScale = 1f;
             Time.fixedDeltaTime = 0.02f;
             Time.maximumDeltaTime = 0.3333333f;

@@ -15,6 +15,8 @@ namespace UnityEngine
         public static int frameCount { get; internal set; }
         public static float timeSinceLevelLoad { get; internal set; }
         public static float smoothDeltaTime { get; internal set; }
+        // True while the frame loop runs its fixed steps (FixedUpdate, physics, WaitForFixedUpdate).
+        public static bool inFixedTimeStep { get; internal set; }
         // A frame longer than this counts as this long (before timeScale), as in the engine.
         internal static float maximumDeltaTime = 0.3333333f;
     }
