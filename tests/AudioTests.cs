@@ -224,6 +224,22 @@ public class AudioTests : EngineTest
 	}
 
 	[Fact]
+	public void TheVoiceOverBoxFrameScalesToTheSubtitlesHeight()
+	{
+		tk2dSpriteCollectionData frames = New("Frames").AddComponent<tk2dSpriteCollectionData>();
+		frames.spriteDefinitions = new[] { new tk2dSpriteDefinition { boundsData = new[] { Vector3.zero, new Vector3(4f, 2f, 0f) } } };
+		GameObject box = New("VOBox", null, false);
+		TMPro.TextMeshPro text = New("Subtitle", box).AddComponent<TMPro.TextMeshPro>();
+		text.fontSize = 72f; text.text = "SUB_Door"; // one line 7.2 high
+		tk2dSprite frame = New("Frame", box).AddComponent<tk2dSprite>();
+		frame.SetSprite(frames, 0);
+		VODialogBox dialog = box.AddComponent<VODialogBox>();
+		dialog._text = text; dialog._elementsToScale = new[] { frame }; dialog._margin = 0.5f;
+		box.SetActive(true); Run(2);
+		Assert.Equal(4.8f, frame.scale.y, 3); // 7.2 over the frame's 2 less its 0.5 margin
+	}
+
+	[Fact]
 	public void DisableAudioFadesTheMasterVolumeOutAndBringsItBack()
 	{
 		AudioMixer mixer = _music.audioMixer;

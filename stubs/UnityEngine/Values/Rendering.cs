@@ -168,15 +168,20 @@ namespace UnityEngine
         }
     }
 
+    // A tk2d sprite on the object would build its mesh: what is drawn is the sprite's own bounds.
     public class MeshRenderer : Renderer
     {
         protected override Vector3 LocalDrawSize()
         {
+            tk2dBaseSprite s = GetComponent<tk2dBaseSprite>();
+            if (s != null) return s.GetBounds().size;
             MeshFilter f = GetComponent<MeshFilter>();
             return f == null || f.sharedMesh == null ? Vector3.zero : f.sharedMesh.bounds.size;
         }
         protected override Vector3 LocalDrawCenter()
         {
+            tk2dBaseSprite s = GetComponent<tk2dBaseSprite>();
+            if (s != null) return s.GetBounds().center;
             MeshFilter f = GetComponent<MeshFilter>();
             return f == null || f.sharedMesh == null ? Vector3.zero : f.sharedMesh.bounds.center;
         }
