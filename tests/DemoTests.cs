@@ -5,6 +5,7 @@ using Rewired;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 /// Job 22: the demo loop (DemoScene, RestartDemo, EnableWhenNoInputDemo), the credits and the two
@@ -90,25 +91,21 @@ public class DemoTests : EngineTest
 		Assert.False(pause.isGamePaused);
 	}
 
-	[Fact]
-	public void CreditsOpenFromThePauseScreenScrollAndCloseOnAButtonAfterTheDelay()
+	/// The credits on the pause screen, one large-titled section of names, opened with ShowCredits.
+	ScrollingCredits Credits()
 	{
-		Scene();
 		GameObject musicManager = new GameObject("Music");
 		musicManager.tag = "MusicManager";
 		musicManager.AddComponent<MusicManager>();
-		EventSystem events = new GameObject("EventSystem").AddComponent<EventSystem>();
 
 		ScrollingCredits credits = pause._credits.AddComponent<ScrollingCredits>();
 		GameObject music = Inactive("CreditsMusic");
 		music.AddComponent<AudioSource>();
 		credits._music = music.AddComponent<ManagedMusic>();
-		credits._eventSystem = events;
+		credits._eventSystem = new GameObject("EventSystem").AddComponent<EventSystem>();
 		credits._fadeOutSequence = Inactive("FadeOut");
 		credits._scrollSpeed = 100f;
-		credits._menuSceneName = loader.CurrentLevel.levelName;
 		credits._scrollingObject = new GameObject("Scroll").AddComponent<RectTransform>();
-		credits._scrollingObject.sizeDelta = new Vector2(0f, 3000f);
 		credits._creditHolder = credits._scrollingObject;
 		credits.largeFontSize = 60f;
 		credits.sectionFontSize = 30f;
@@ -116,6 +113,18 @@ public class DemoTests : EngineTest
 		{
 			new ScrollingCredits.CreditSection { sectionName = "*CREDITS_TITLE", names = new List<string> { "Ada", "", "Bob" } },
 		};
+		return credits;
+	}
+
+	[Fact]
+	public void CreditsOpenFromThePauseScreenScrollAndCloseOnAButtonAfterTheDelay()
+	{
+		Scene();
+		ScrollingCredits credits = Credits();
+		EventSystem events = credits._eventSystem;
+		GameObject music = credits._music.gameObject;
+		credits._menuSceneName = loader.CurrentLevel.levelName;
+		credits._scrollingObject.sizeDelta = new Vector2(0f, 3000f);
 
 		GameObject show = Inactive("ShowCredits");
 		show.AddComponent<ShowCredits>();
@@ -138,6 +147,32 @@ public class DemoTests : EngineTest
 		Press(KeyCode.Return);
 		Assert.True(credits._fadeOutSequence.activeSelf);
 		Assert.True(events.sendNavigationEvents);
+	}
+
+	[Fact]
+	public void CreditsStartedInALevelScrollToTheEndOfTheirLaidOutTextsAndCloseAfterTheAutoCancelTime()
+	{
+		Scene();
+		ScrollingCredits credits = Credits();
+		credits._isInGame = true; // the menu scene is not this level
+		credits._scrollSpeed = 300f;
+		credits._timeBeforeAutoCancel = 1f;
+		credits.nameFontSize = 200f;
+		// As the game's prefab holds it: a vertical layout group sized by a content size fitter.
+		VerticalLayoutGroup group = credits._scrollingObject.gameObject.AddComponent<VerticalLayoutGroup>();
+		group.spacing = 10f;
+		group.padding = new RectOffset(0, 0, 20, 20);
+		credits._scrollingObject.gameObject.AddComponent<ContentSizeFitter>().verticalFit = ContentSizeFitter.FitMode.PreferredSize;
+		new GameObject("ShowCredits").AddComponent<ShowCredits>();
+
+		Run(2);
+		Assert.Equal(20f + 60f + 10f + 4 * 200f + 20f, credits._scrollingObject.rect.height); // title, then four name lines
+		Run(200); // the end is 805 units (2.7 s) on, then the auto-cancel second
+		Assert.True(credits._music.gameObject.activeSelf && !credits._eventSystem.sendNavigationEvents);
+		Run(30);
+		Assert.True(credits._eventSystem.sendNavigationEvents);
+		Assert.True(loader._whiteTransitionIn.gameObject.activeSelf, "the menu scene is loading");
+		Assert.False(credits._fadeOutSequence.activeSelf);
 	}
 
 	[Fact]

@@ -130,6 +130,9 @@ namespace TMPro
             }
         }
 
+        /// <summary>Height of the laid-out lines: one font size (times unitsPerPoint) each.</summary>
+        public float preferredHeight { get { return textInfo.lineCount * m_fontSize * unitsPerPoint; } }
+
         /// <summary>Box of the mesh from the last layout (not laid out again here, as the mesh is not).</summary>
         public Bounds bounds { get { return m_textBounds; } }
 
@@ -310,7 +313,7 @@ namespace TMPro
     }
 
     /// <summary>A text drawn on a Canvas.</summary>
-    public class TextMeshProUGUI : TMP_Text
+    public class TextMeshProUGUI : TMP_Text, ILayoutElement
     {
     }
 }

@@ -7,8 +7,8 @@ namespace UnityEngine
 {
     // The engine's player loop, stepped by the host (the start program or a test). Each frame:
     // pending scene loads, Start of new components, fixed steps (FixedUpdate, Physics2D.Simulate,
-    // WaitForFixedUpdate), Update, Invoke and coroutines, LateUpdate, rendering, end of frame
-    // (WaitForEndOfFrame, destroys).
+    // WaitForFixedUpdate), Update, Invoke and coroutines, LateUpdate, UI layout, rendering, end of
+    // frame (WaitForEndOfFrame, destroys).
     public static class EngineLoop
     {
         // Every live component and object, in creation order (destroyed ones are dropped at frame end).
@@ -86,6 +86,7 @@ namespace UnityEngine
             Invokes.Run();
             Coroutines.Run(Coroutines.Phase.Update);
             CallAll("LateUpdate");
+            UI.LayoutPass.Run();
             RenderPass.Run();
             Coroutines.Run(Coroutines.Phase.EndOfFrame);
             RunDestroys();

@@ -1,4 +1,4 @@
-// Stand-in for the UnityEngine engine (Canvas, CanvasRenderer, RectTransform); not the engine's code.
+// Stand-in for the UnityEngine engine (Canvas, CanvasRenderer, RectTransform, RectOffset); not the engine's code.
 using System;
 
 namespace UnityEngine
@@ -35,6 +35,18 @@ namespace UnityEngine
         public Color GetColor() { return _color; }
         public void SetAlpha(float alpha) { _color.a = alpha; }
         public float GetAlpha() { return _color.a; }
+    }
+
+    [Serializable]
+    public class RectOffset
+    {
+        public int left, right, top, bottom;
+
+        public RectOffset() { }
+        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
+
+        public int horizontal { get { return left + right; } }
+        public int vertical { get { return top + bottom; } }
     }
 
     public class RectTransform : Transform
