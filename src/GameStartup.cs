@@ -292,6 +292,7 @@ public class GameStartup : MonoBehaviour
 
     void OnApplicationQuit()
     {
+        GameUtil.isQuitting = true;
         // The monster log is written before the game files are saved.
         ActiveMonsterDebugLog.GetInstance().SaveLogToFile();
         SaveManager.GetInstance().SaveAllGameFiles(false);

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using SmartLocalization;
 
 /// <summary>
-/// Sets the native window title to localized text, using the Win32 user32 API.
+/// Sets the native window title to localized text, using the Win32 user32 API where it exists.
 /// </summary>
 public class LocalizedWindowsTitle : MonoBehaviour
 {
@@ -43,7 +43,8 @@ public class LocalizedWindowsTitle : MonoBehaviour
     protected virtual void OnChangeLanguage(LanguageManager languageManager)
     {
         // If no window has that title, FindWindow returns a zero handle and SetWindowText fails.
-        System.IntPtr windowHandle = FindWindow(null, _lastSetName);
+        bool hasWindowApi = RuntimeInformation.IsOSPlatform(OSPlatform.Windows);
+        System.IntPtr windowHandle = hasWindowApi ? FindWindow(null, _lastSetName) : System.IntPtr.Zero;
 
         // On this console type a fixed title is used instead of the localized key.
         if (GameUtil.IsConsole(ConsoleType.ODDISH))
@@ -51,13 +52,13 @@ public class LocalizedWindowsTitle : MonoBehaviour
             string title = "破碎遗迹";
             // Stored before the title is set, so the next lookup uses the new name.
             _lastSetName = title;
-            SetWindowText(windowHandle, title);
+            if (hasWindowApi) SetWindowText(windowHandle, title);
         }
         else
         {
             string title = GameUtil.LocalizeText(_localizedKey);
             _lastSetName = title;
-            SetWindowText(windowHandle, title);
+            if (hasWindowApi) SetWindowText(windowHandle, title);
         }
     }
 

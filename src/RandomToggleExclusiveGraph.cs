@@ -20,14 +20,6 @@ public class RandomToggleExclusiveGraph : RandomToggle
     public List<Edge> _edges = new List<Edge>();
 
     private Edge currentEdge;
-    /// <summary>
-    /// Starts walking the graph from the first edge; an empty _edges list throws here.
-    /// </summary>
-    protected override void Start()
-    {
-        currentEdge = _edges[0];
-        base.Start();        
-    }
 
     /// <summary>
     /// Enables the objects whose name matches a node linked from the current edge. Edge i
@@ -66,10 +58,12 @@ public class RandomToggleExclusiveGraph : RandomToggle
 
     /// <summary>
     /// Picks a uniformly random link of the current edge; an edge with no links makes the indexing
-    /// throw.
+    /// throw. The walk starts from the first edge (generation may toggle before Start); an empty
+    /// _edges list throws here.
     /// </summary>
     private Node FindValidNode()
     {
+        if (currentEdge == null) currentEdge = _edges[0];
         int edgesCount = currentEdge._links.Count;
         int randomIndex = UnityEngine.Random.Range(0, edgesCount);
         return currentEdge._links[randomIndex];

@@ -203,7 +203,9 @@ public class CombatTests : EngineTest
 		PoisonBuff poison = holder.AddComponent<PoisonBuff>();
 		poison._pawn = player; poison._damageFX = Effect("PoisonFX");
 		poison._baseDamage = 4f; poison._duration = 2f; poison._damageInterval = 0.5f;
-		poison.poisonEnabled = true;
+		BaseBuff buff = new GameObject("PoisonBuff").AddComponent<BaseBuff>();
+		buff._time = 0f; buff._enableWhileActive = new[] { holder };
+		buff.StartBuff();
 		Run(2);
 
 		monster.ApplyDamage(Hit(DamageType.PHYSICAL, 10f, player));

@@ -20,6 +20,7 @@ public abstract class EngineTest : IDisposable
 		typeof(PlatformManager).GetField("s_EverInialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		typeof(SaveManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		GameUtil._playerInput = null;
+		GameUtil.isQuitting = false;
 	}
 
 	public virtual void Dispose()

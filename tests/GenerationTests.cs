@@ -67,7 +67,8 @@ public class GenerationTests : EngineTest
 	}
 
 	// The bundle scenes, authored inactive: R1_Rooms (a filler corridor, a mirrored shaft, the required
-	// unique shrine), R2_Wings (a wing that is a section of its own) and R2_Nooks (its rooms).
+	// unique shrine), R1_Paths (a filler hall, a crossing whose graph leads from its first edge to the
+	// right), R2_Wings (a wing that is a section of its own) and R2_Nooks (its rooms).
 	static void BuildBundle(Scene scene)
 	{
 		var root = new GameObject(scene.name);
@@ -86,6 +87,16 @@ public class GenerationTests : EngineTest
 			RoomDefinition wing = Room(root.transform, "Wing", 10, 10, W3, E3);
 			wing._isFillerRoom = true;
 			wing.gameObject.AddComponent<SectionGenerator>()._roomBundleConfigs.Add(new SectionGenerator.BundleConfig { bundleName = "R2_Nooks" });
+		}
+		else if (scene.name == "R1_Paths")
+		{
+			Room(root.transform, "Hall", 10, 10, W3, E3)._isFillerRoom = true;
+			RoomDefinition crossing = Room(root.transform, "Crossing", 10, 10, W3, E3);
+			crossing._isRequired = crossing._isUnique = true;
+			var paths = Child(crossing.transform, "Paths").AddComponent<RandomToggleExclusiveGraph>();
+			paths.objectsToToggle = new[] { "Left", "Right" }.Select(n => Child(paths.transform, n)).ToArray();
+			paths._noFlagObjectsToToggle = new GameObject[0];
+			paths._edges = new List<RandomToggleExclusiveGraph.Edge> { new() { _links = { new() { name = "Right" } } }, new() };
 		}
 		else
 		{
@@ -197,6 +208,13 @@ public class GenerationTests : EngineTest
 		RoomDefinition[] inner = wings.SelectMany(w => Generated(w)).ToArray();
 		Assert.Equal(4, inner.Length);
 		Assert.Single(inner, r => r._roomName == "Idol");
+	}
+
+	[Fact]
+	public void AGeneratedRoomsExclusiveGraphIsRolledFromItsFirstEdgeWhenFinalized()
+	{
+		RoomDefinition crossing = Generated(Visit(Loader(), out _, "R1_Paths")).Single(r => r._roomName == "Crossing");
+		Assert.Equal(new[] { "Right" }, Children(Find(crossing.transform, "Paths")).Select(t => t.name));
 	}
 
 	[Fact]

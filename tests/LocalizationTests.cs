@@ -35,6 +35,19 @@ public class LocalizationTests : FreshGameTest
 	}
 
 	[Fact]
+	public void ALanguageChangeReachesTheListenersSubscribedAfterTheWindowTitle()
+	{
+		Part<LocalizedWindowsTitle>(t => t._localizedKey = "Global.Loading");
+		TextMeshProUGUI text = Label<LocalizedTextWithController>(l => { l._defaultKey = "Global.Loading"; l.localizedKeyMapping = new LocalizedTextWithController.LocalizedKeyMap[0]; });
+		Run(1);
+
+		Saves.saveOptions.subtitleLanguage = SubtitleLanguage.FRENCH;
+		Saves.saveOptions.UpdateLanguage();
+		Assert.Equal("Chargement...", text.text);
+		AssertNoException();
+	}
+
+	[Fact]
 	public void LocalizedTextsPickTheirKeyAndSizeAndRefreshWhenFlagsOrLanguageChange()
 	{
 		new LoaderWorld();

@@ -444,6 +444,21 @@ public class MenuTests : MenuInputTest
 	}
 
 	[Fact]
+	public void QuittingFromTheMainMenuEndsTheGameWithoutTheMenuResettingThePlayer()
+	{
+		Add<PhysicsManager>("Player", null, p => { p.tag = "Player"; p.gameObject.AddComponent<Rigidbody2D>(); });
+		Add<GameStartup>("GameStartup");
+		Add<MainMenuController>("MainMenu");
+		var quit = Entry<QuitMenuAction>("Quit", Menu("Main", Canvas.transform).transform);
+		Run(2);
+
+		Select(quit);
+		Events.SendSubmit();
+		EngineLoop.Step(1f / 60f);
+		Assert.True(quit == null); // everything destroyed; Dispose fails the test on a caught exception
+	}
+
+	[Fact]
 	public void PlayerButtonAsksForAControllerUntilItsPlayerHasOne()
 	{
 		PlayerMenuButton button = Add<PlayerMenuButton>("Player 2", Menu("Players", Canvas.transform).transform, b =>
