@@ -229,7 +229,7 @@ public class PhysicsManager : MonoBehaviour
 
         if(_rigidBody.gravityScale != 0 && !_isFlying)
         {
-            if (!_bodyCollider.IsTouchingLayers(GameUtil.GetLayerMaskFromLayer((int)LayerType.COLLIDE_ENVRIONMENT_ONLY)) || !isGrounded)
+            if (!_bodyCollider.IsTouchingLayers(GameUtil.GetLayerMaskFromLayer((int)LayerType.COLLIDE_ENVRIONMENT_ONLY) | GameUtil.GetLayerMaskFromLayer((int)LayerType.COLLIDE_PASSTHROUGH_ONLY)) || !isGrounded)
             {
                 // Custom gravity of 34 times gravityScale per second, applied only when airborne
                 // or not touching ground layers. Example: scale 1 at 50 Hz subtracts 0.68 per

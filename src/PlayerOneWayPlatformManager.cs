@@ -185,7 +185,7 @@ public class PlayerOneWayPlatformManager : OneWayPlatformManager
                             {
                                 // Walking into a slope-facing edge with down held drops only if
                                 // ground or platform lies under the probe point beyond it.
-                                if (Physics2D.OverlapPoint((Vector2)hit.point + new Vector2(-Mathf.Sign(hit.normal.x) * _holeCheckDistances.x, _holeCheckDistances.y), GameUtil.GetLayerMaskFromLayer((int) LayerType.COLLIDE_ENVRIONMENT_ONLY)))
+                                if (Physics2D.OverlapPoint((Vector2)hit.point + new Vector2(-Mathf.Sign(hit.normal.x) * _holeCheckDistances.x, _holeCheckDistances.y), GameUtil.GetLayerMaskFromLayer((int) LayerType.COLLIDE_ENVRIONMENT_ONLY) | GameUtil.GetLayerMaskFromLayer((int) LayerType.COLLIDE_PASSTHROUGH_ONLY)))
                                 {
                                     defaultResult = true;
                                 }

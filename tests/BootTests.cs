@@ -15,7 +15,7 @@ public class LoaderWorld
 
 	public LoaderWorld()
 	{
-		Player = Kept(new GameObject("Player") { tag = "Player" });
+		Player = Kept(new GameObject("Player") { tag = "Player", layer = (int)LayerType.PLAYER });
 		Player.AddComponent<Rigidbody2D>().gravityScale = 0f;
 		Player.AddComponent<MeshRenderer>();
 		Player.AddComponent<Pawn>();

@@ -6,15 +6,6 @@ using static CharacterScene;
 /// Job 9: monster behaviours, their cooldowns and controllers.
 public class MonsterTests : EngineTest
 {
-	// The project's layer matrix: layer 16 (COLLIDE_LEVEL_BOUND_ONLY) meets only the level bounds.
-	public MonsterTests() { SetLevelBoundOnlyRow(true); }
-	public override void Dispose() { SetLevelBoundOnlyRow(false); base.Dispose(); }
-	static void SetLevelBoundOnlyRow(bool only)
-	{
-		for (int layer = 0; layer < 32; layer++)
-			if (layer != (int)LayerType.LEVEL_BOUND) Physics2D.IgnoreLayerCollision((int)LayerType.COLLIDE_LEVEL_BOUND_ONLY, layer, only);
-	}
-
 	static Character Monster(Vector2 at, params tk2dSpriteAnimationClip[] clips)
 	{
 		var all = new List<tk2dSpriteAnimationClip>(clips) { Clip("Idle_E", 4, 8, true), Clip("Walk_E", 4, 8, true) };
@@ -59,7 +50,7 @@ public class MonsterTests : EngineTest
 	public void LungeAttackWaitsForAClearLineAndThenForItsCooldownAfterEachLunge()
 	{
 		Ground(new Vector2(0f, -0.5f), new Vector2(60f, 1f));
-		GameObject bound = Ground(new Vector2(4f, 6f), new Vector2(0.5f, 10f));
+		GameObject bound = Ground(new Vector2(4f, 5.5f), new Vector2(0.5f, 10f));
 		bound.layer = (int)LayerType.LEVEL_BOUND;
 		ObjectTarget target = Target(new Vector2(8f, 1f));
 		Character m = Monster(new Vector2(0f, 1f), Clip("Lunge_E", 8, 12, false, (1, "StartMoving"), (3, "CanStop")));
@@ -83,6 +74,46 @@ public class MonsterTests : EngineTest
 		Run(150);
 		Assert.Equal(2, starts.Count);
 		Assert.InRange(starts[1] - starts[0], 2.2f, 3.2f); // lunge time + 2 s of cooldown
+	}
+
+	[Fact]
+	public void WalkerLungesAtThePlayerBesideItAndAgainAfterItsCooldown()
+	{
+		StartInput();
+		Ground(new Vector2(0f, -0.5f), new Vector2(60f, 1f));
+		Character player = Make("Player", new Vector2(3f, 1f), true, Clip("Idle_E", 4, 8, true));
+		player.root.layer = (int)LayerType.PLAYER;
+		player.Add<PlayerIdleBehaviour>(100, "Idle");
+		var target = player.root.AddComponent<ObjectTarget>();
+		player.root.SetActive(true);
+		Character m = Monster(new Vector2(0f, 1f), Clip("Lunge_E", 8, 12, false, (1, "StartMoving"), (3, "CanStop")));
+		m.Add<BackAndForthBehaviour>(50, "Walk")._speed = 2f;
+		var lunge = m.Add<LungeAttackBehaviour>(10, "Lunge");
+		lunge._target = target; lunge._horizontalAttackDistance = 6f; lunge._lungeSpeed = 10f; lunge._cooldown = 2f;
+		var starts = new List<float>();
+		m.manager.BehaviourChanged += b => { if (b == lunge) starts.Add(Time.time); };
+		m.root.SetActive(true);
+
+		Run(200);
+		Assert.Equal(2, starts.Count);
+		Assert.InRange(starts[1] - starts[0], 2f, 3.2f); // lunge time + 2 s of cooldown
+	}
+
+	[Fact]
+	public void JumperLandsWhereItJumpedFromAndJumpsAgainAfterItsCooldown()
+	{
+		Ground(new Vector2(0f, -0.5f), new Vector2(20f, 1f)).layer = (int)LayerType.ENVIRONMENT;
+		Character m = Monster(new Vector2(0f, 1f), Clip("Jump_E", 8, 12, true, (1, "StartImpulse")), Clip("Fall_E", 2, 12, true));
+		var jump = m.Add<JumpAttackBehaviour>(10, "Jump");
+		jump._upAnimation = "Jump"; jump._downAnimation = "Fall"; jump._initialImpulse = 14f; jump._cooldown = 2f;
+		jump._disableWhileJumping = new GameObject[0];
+		var starts = new List<float>();
+		m.manager.BehaviourChanged += b => { if (b == jump) starts.Add(Time.time); };
+		m.root.SetActive(true);
+
+		Run(200);
+		Assert.Equal(2, starts.Count);
+		Assert.InRange(starts[1] - starts[0], 2f, 3f); // jump time + 2 s of cooldown
 	}
 
 	[Fact]

@@ -175,6 +175,30 @@ public class PlayerTests : EngineTest
 	}
 
 	[Fact]
+	public void DownAndJumpDropsThroughAPlatformAlsoWhenItsDetectorWasAddedBeforeTheBehaviours()
+	{
+		Ground(new Vector2(0f, -0.5f), new Vector2(20f, 1f));
+		Ground(new Vector2(0f, 3.5f), new Vector2(6f, 0.5f)).layer = (int)LayerType.PASSTHROUGH;
+		GameObject detector = Inactive("PlatformDetector");
+		var box = detector.AddComponent<BoxCollider2D>();
+		box.size = new Vector2(1.2f, 2.2f); box.isTrigger = true;
+		detector.AddComponent<PlayerOneWayPlatformManager>();
+		Character p = Player(new Vector2(0f, 4.75f));
+		AddJumpAndFall(p);
+		detector.transform.SetParent(p.root.transform, false);
+		detector.SetActive(true);
+		p.root.SetActive(true);
+		Run(10);
+
+		Key(KeyCode.S, true);
+		Press(KeyCode.Space);
+		Key(KeyCode.Space, false);
+		Run(60);
+		Key(KeyCode.S, false);
+		Assert.Equal(1f, p.body.position.y, 1);
+	}
+
+	[Fact]
 	public void DashCostsEnergyCoversItsDistanceAndDodgesOnlyBetweenItsEventFrames()
 	{
 		Ground(new Vector2(0f, -0.5f), new Vector2(60f, 1f));

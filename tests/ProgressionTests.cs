@@ -237,7 +237,7 @@ public class ProgressionTests : FreshSaveTest
 		coinDefine.spawnTemplates[0].GetComponent<Rigidbody2D>().gravityScale = 1f;
 		CurrencyManager currency = JobScene.Currency(coinDefine);
 		GameObject floor = JobScene.Go("Floor");
-		floor.layer = 14;
+		floor.layer = (int)LayerType.ENVIRONMENT;
 		floor.transform.position = new Vector3(0f, -3f, 0f);
 		floor.AddComponent<BoxCollider2D>().size = new Vector2(40f, 1f);
 		GameObject coin = currency.CreateRewards(RewardType.REWARD_CURRENCY, 0f, 5, null, Vector2.zero).Single();

@@ -25,7 +25,8 @@ namespace UnityEngine
         }
 
         // The game's data folder (StreamingAssets/ and Resources/ inside) and the folder saves and
-        // prefs go to. Both are created if missing.
+        // prefs go to. Both are created if missing. The physics layer matrix is read from the data
+        // folder, as the engine applies its settings.
         public static void SetPaths(string dataPath, string persistentDataPath)
         {
             Application.dataPath = Path.GetFullPath(dataPath);
@@ -33,6 +34,7 @@ namespace UnityEngine
             Directory.CreateDirectory(Application.dataPath);
             Directory.CreateDirectory(Application.persistentDataPath);
             PlayerPrefs.Reload();
+            Physics2D.LoadLayerCollisionMatrix(Application.dataPath);
         }
 
         public static bool isPlaying { get { return true; } }

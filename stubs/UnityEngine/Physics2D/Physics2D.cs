@@ -1,6 +1,7 @@
 // Stand-in for the UnityEngine engine (2D physics settings and queries); not the engine's code.
 using System;
 using System.Collections.Generic;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -33,6 +34,26 @@ namespace UnityEngine
             int[] masks = new int[32];
             for (int i = 0; i < 32; i++) masks[i] = AllLayers;
             return masks;
+        }
+
+        /// <summary>
+        /// Applies the project's layer collision matrix from the data folder's LayerCollisionMatrix.txt
+        /// (rows: a layer, then the layers it meets), as the engine applies its settings; called by
+        /// Application.SetPaths. Without the file every layer meets every other.
+        /// </summary>
+        internal static void LoadLayerCollisionMatrix(string dataPath)
+        {
+            for (int i = 0; i < 32; i++) s_LayerCollisionMasks[i] = AllLayers;
+            string file = Path.Combine(dataPath, "LayerCollisionMatrix.txt");
+            if (!File.Exists(file)) return;
+            foreach (string line in File.ReadAllLines(file))
+            {
+                string[] fields = line.Split('#')[0].Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                if (fields.Length == 0) continue;
+                int layer = int.Parse(fields[0]), meets = 0;
+                for (int i = 1; i < fields.Length; i++) meets |= 1 << int.Parse(fields[i]);
+                for (int other = 0; other < 32; other++) IgnoreLayerCollision(layer, other, (meets & (1 << other)) == 0);
+            }
         }
 
         public static void IgnoreCollision(Collider2D collider1, Collider2D collider2)
@@ -481,7 +502,7 @@ namespace UnityEngine
             if (c == null || !c.IsLive || !s_Touching.TryGetValue(c, out list)) return s_NoColliders;
             List<Collider2D> live = new List<Collider2D>(list.Count);
             foreach (Collider2D other in list)
-                if (other != null && other.IsLive && !GetIgnoreCollision(c, other)) live.Add(other);
+                if (other != null && other.IsLive) live.Add(other);
             return live;
         }
     }

@@ -56,8 +56,8 @@ namespace UnityEngine
 
         /// <summary>
         /// One fixed step, called by the frame loop after FixedUpdate: moves the bodies, pushes
-        /// dynamic bodies out of solid colliders, then sends the trigger and collision messages
-        /// for contacts that began, lasted or ended.
+        /// dynamic bodies out of the solid colliders they were in contact with at the last step,
+        /// then sends the trigger and collision messages for contacts that began, lasted or ended.
         /// </summary>
         public static bool Simulate(float step)
         {
@@ -139,6 +139,8 @@ namespace UnityEngine
                         if (a.body != null && ReferenceEquals(a.body, b.body)) continue;
                         if (!BoxesOverlap(a.min, a.max, b.min, b.max, 0f)) continue;
                         if (PairIgnored(a.collider, b.collider)) continue;
+                        // A contact that begins during this step is solved from the next one.
+                        if (!s_Contacts.ContainsKey(new PairKey(a.collider, b.collider))) continue;
 
                         float sep; Vector2 n, point;
                         if (!Separation(a.parts, b.parts, out sep, out n, out point) || sep >= 0f) continue;
