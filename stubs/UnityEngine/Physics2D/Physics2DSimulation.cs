@@ -35,6 +35,7 @@ namespace UnityEngine
             public bool trigger;
             public Vector2 normal;
             public Vector2 point;
+            public float separation;
             public bool ended;
             public bool entered;
         }
@@ -139,8 +140,10 @@ namespace UnityEngine
                         if (a.body != null && ReferenceEquals(a.body, b.body)) continue;
                         if (!BoxesOverlap(a.min, a.max, b.min, b.max, 0f)) continue;
                         if (PairIgnored(a.collider, b.collider)) continue;
-                        // A contact that begins during this step is solved from the next one.
-                        if (!s_Contacts.ContainsKey(new PairKey(a.collider, b.collider))) continue;
+                        // A contact that begins during this step (none at the last step, or one still
+                        // apart by the contact offset then) is solved from the next one.
+                        Contact before;
+                        if (!s_Contacts.TryGetValue(new PairKey(a.collider, b.collider), out before) || before.separation > OverlapTolerance) continue;
 
                         float sep; Vector2 n, point;
                         if (!Separation(a.parts, b.parts, out sep, out n, out point) || sep >= 0f) continue;
@@ -221,6 +224,7 @@ namespace UnityEngine
                     contact.trigger = trigger;
                     contact.normal = n;
                     contact.point = point;
+                    contact.separation = sep;
                     current[new PairKey(a.collider, b.collider)] = contact;
                 }
             }
