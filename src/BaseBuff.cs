@@ -4,8 +4,8 @@ using UnityEngine;
 /// A timed buff, kept as a child of the BuffManager (the inactive children are the locked buffs).
 /// StartBuff runs it for _time seconds, or until StopBuff when _time is not positive. While it
 /// runs, the objects in _enableWhileActive are active (the PoisonBuff, ChainLightningBuff,
-/// CorpseExplosionBuff... they hold do the work; a PoisonBuff's poisonEnabled is on) and _tempFlag,
-/// unless NONE, is set as a temporary flag. The BuffManager is told when it starts and stops.
+/// CorpseExplosionBuff... they hold do the work; a PoisonBuff's poisonEnabled is on). The
+/// BuffManager is told when it starts and stops.
 ///
 /// As a UIWatchable it reports the seconds left: once when it starts, each frame while it counts
 /// down and a last time with 0 when it stops, so a UIBuff icon follows it and then closes.
@@ -18,26 +18,9 @@ public class BaseBuff : UIWatchable
     public int _spriteId;
     public int _offSpriteId;
     public GameObject[] _enableWhileActive;
-    public GameFlag _tempFlag;
 
     bool _isRunning;
     float _timeLeft;
-
-    public bool isRunning
-    {
-        get
-        {
-            return _isRunning;
-        }
-    }
-
-    public float timeLeft
-    {
-        get
-        {
-            return _timeLeft;
-        }
-    }
 
     public void StartBuff()
     {
@@ -117,18 +100,6 @@ public class BaseBuff : UIWatchable
                     PoisonBuff poison = _enableWhileActive[i].GetComponent<PoisonBuff>();
                     if (poison != null) poison.poisonEnabled = active;
                 }
-            }
-        }
-
-        if (_tempFlag != GameFlag.NONE)
-        {
-            if (active)
-            {
-                GameUtil.AddTempFlag(_tempFlag);
-            }
-            else
-            {
-                GameUtil.RemoveTempFlag(_tempFlag);
             }
         }
     }

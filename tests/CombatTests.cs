@@ -252,7 +252,6 @@ public class CombatTests : EngineTest
 		UIBuff shown = Assert.Single(bar.GetComponentsInChildren<UIBuff>());
 		Assert.Equal(0.5f, shown._frontSprite.clipTopRight.y, 1);
 		Run(62);
-		Assert.False(buff.isRunning);
 		Assert.False(effects.activeSelf);
 		Assert.Equal(0, manager.eschatonBuffCounter);
 	}
