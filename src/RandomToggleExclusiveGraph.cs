@@ -20,6 +20,14 @@ public class RandomToggleExclusiveGraph : RandomToggle
     public List<Edge> _edges = new List<Edge>();
 
     private Edge currentEdge;
+    /// <summary>
+    /// Starts walking the graph from the first edge; an empty _edges list throws here.
+    /// </summary>
+    protected override void Start()
+    {
+        currentEdge = _edges[0];
+        base.Start();        
+    }
 
     /// <summary>
     /// Enables the objects whose name matches a node linked from the current edge. Edge i
@@ -58,8 +66,7 @@ public class RandomToggleExclusiveGraph : RandomToggle
 
     /// <summary>
     /// Picks a uniformly random link of the current edge; an edge with no links makes the indexing
-    /// throw. The walk starts from the first edge (generation may toggle before Start); an empty
-    /// _edges list throws here.
+    /// throw. A toggle before Start (from generation) also starts from the first edge.
     /// </summary>
     private Node FindValidNode()
     {
