@@ -7,8 +7,7 @@ namespace Rewired
     {
         Keyboard = 0,
         Mouse = 1,
-        Joystick = 2,
-        Custom = 20
+        Joystick = 2
     }
 
     public enum ControllerElementType
@@ -48,16 +47,7 @@ namespace Rewired
     [Flags]
     public enum ModifierKeyFlags
     {
-        None = 0,
-        LeftControl = 1,
-        RightControl = 2,
-        Control = 4,
-        LeftShift = 8,
-        RightShift = 16,
-        Shift = 32,
-        LeftAlt = 64,
-        RightAlt = 128,
-        Alt = 256
+        None = 0
     }
 
     /// <summary>

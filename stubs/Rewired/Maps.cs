@@ -183,9 +183,7 @@ namespace Rewired
                 elementIdentifierId = elementIdentifierId,
                 axisRange = axisRange,
                 keyboardKey = keyboardKey,
-                modifierKeyFlags = modifierKeyFlags,
-                actionId = actionId,
-                axisContribution = axisContribution
+                modifierKeyFlags = modifierKeyFlags
             };
         }
     }
@@ -198,8 +196,6 @@ namespace Rewired
         internal AxisRange axisRange;
         internal KeyCode keyboardKey;
         internal ModifierKeyFlags modifierKeyFlags;
-        internal int actionId;
-        internal Pole axisContribution;
     }
 
     /// <summary>A binding that already uses the element an assignment asks for.</summary>

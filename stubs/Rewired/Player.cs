@@ -19,15 +19,13 @@ namespace Rewired
         private int[] _upFrame = new int[0];
 
         public int id { get; private set; }
-        internal string name { get; private set; }
         public ControllerHelper controllers { get; private set; }
         internal bool isSystem { get; private set; }
         internal InputBehavior inputBehavior { get; private set; }
 
-        internal Player(int id, string name, bool isSystem)
+        internal Player(int id, bool isSystem)
         {
             this.id = id;
-            this.name = name;
             this.isSystem = isSystem;
             inputBehavior = new InputBehavior();
             controllers = new ControllerHelper(this);

@@ -18,8 +18,6 @@ namespace Rewired
 {
     public static class ReInput
     {
-        internal const int SystemPlayerId = 9999999;
-
         private static InputConfiguration _config;
         private static bool _isReady;
         private static readonly List<Player> _players = new List<Player>();
@@ -65,7 +63,7 @@ namespace Rewired
             _isReady = true;
             foreach (PlayerDefinition definition in config.players)
             {
-                Player player = new Player(definition.id, definition.name, definition.isSystem);
+                Player player = new Player(definition.id, definition.isSystem);
                 _allPlayers.Add(player);
                 if (definition.isSystem) _systemPlayer = player;
                 else _players.Add(player);

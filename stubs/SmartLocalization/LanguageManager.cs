@@ -201,10 +201,7 @@ namespace SmartLocalization
 				{
 					continue;
 				}
-				string englishName = parts.Length > 1 ? parts[1].Trim() : code;
-				string nativeName = parts.Length > 2 ? parts[2].Trim() : englishName;
-				bool rightToLeft = parts.Length > 3 && parts[3].Trim().Equals("true", StringComparison.OrdinalIgnoreCase);
-				_supportedLanguages.Add(new SmartCultureInfo(code, englishName, nativeName, rightToLeft));
+				_supportedLanguages.Add(new SmartCultureInfo(code));
 			}
 		}
 

@@ -5,16 +5,8 @@ namespace Steamworks
 {
 	public struct AppId_t
 	{
-		public uint m_AppId;
-
 		public AppId_t(uint value)
 		{
-			m_AppId = value;
-		}
-
-		public override string ToString()
-		{
-			return m_AppId.ToString();
 		}
 	}
 
@@ -51,13 +43,10 @@ namespace Steamworks
 	public static class SteamClient
 	{
 		/// <summary>
-		/// The hook last registered; no store client sends it warnings here.
+		/// No store client sends the hook warnings here.
 		/// </summary>
-		public static SteamAPIWarningMessageHook_t WarningMessageHook { get; private set; }
-
 		public static void SetWarningMessageHook(SteamAPIWarningMessageHook_t pFunction)
 		{
-			WarningMessageHook = pFunction;
 		}
 	}
 
