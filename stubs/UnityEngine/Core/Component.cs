@@ -15,32 +15,15 @@ namespace UnityEngine
         public override string name { get { return go == null ? base.name : go.name; } set { if (go != null) go.name = value; else base.name = value; } }
         public bool CompareTag(string t) { return go.CompareTag(t); }
 
-        public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
-        public Component[] GetComponents(Type type) { return go.GetComponents(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
         public void GetComponents<T>(List<T> results) { go.GetComponents(results); }
-        public Component GetComponentInChildren(Type type) { return go.GetComponentInChildren(type); }
-        public Component GetComponentInChildren(Type type, bool includeInactive) { return go.GetComponentInChildren(type, includeInactive); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type type) { return go.GetComponentsInChildren(type); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return go.GetComponentsInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
-        public void GetComponentsInChildren<T>(List<T> results) { go.GetComponentsInChildren(results); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { go.GetComponentsInChildren(includeInactive, results); }
-        public Component GetComponentInParent(Type type) { return go.GetComponentInParent(type); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-        public Component[] GetComponentsInParent(Type type) { return go.GetComponentsInParent(type); }
-        public Component[] GetComponentsInParent(Type type, bool includeInactive) { return go.GetComponentsInParent(type, includeInactive); }
-        public T[] GetComponentsInParent<T>() { return go.GetComponentsInParent<T>(); }
         public T[] GetComponentsInParent<T>(bool includeInactive) { return go.GetComponentsInParent<T>(includeInactive); }
-
-        public void SendMessage(string methodName) { go.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
     }
 
     public class Behaviour : Component
@@ -63,8 +46,6 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
         // Runs the routine at once up to its first yield; it stops when the object is deactivated
         // or the behaviour destroyed.
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -73,7 +54,6 @@ namespace UnityEngine
             return Coroutines.Start(this, routine, null);
         }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null, false); }
-        public Coroutine StartCoroutine(string methodName, object value) { return StartCoroutine(methodName, value, true); }
 
         Coroutine StartCoroutine(string methodName, object value, bool hasValue)
         {
@@ -85,7 +65,6 @@ namespace UnityEngine
             }
             return Coroutines.Start(this, routine, methodName);
         }
-        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, routine); }
         public void StopCoroutine(Coroutine routine) { Coroutines.Stop(routine); }
         public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }
         public void StopAllCoroutines() { Coroutines.StopAll(this); }

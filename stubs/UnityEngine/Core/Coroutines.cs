@@ -66,7 +66,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
 
@@ -209,14 +208,6 @@ namespace UnityEngine
         internal static void Stop(Coroutine c)
         {
             if (c != null) Kill(c);
-        }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Coroutine c in running.ToArray())
-            {
-                if (c.owner == (object)owner && c.routine == routine) Kill(c);
-            }
         }
 
         internal static void Stop(MonoBehaviour owner, string methodName)

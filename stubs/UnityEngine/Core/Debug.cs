@@ -3,17 +3,14 @@ using System;
 
 namespace UnityEngine
 {
-    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+    public enum LogType { Error = 0, Warning = 2, Log = 3, Exception = 4 }
 
     // Prints to the console and feeds Application.logMessageReceived(Threaded).
     public static class Debug
     {
         public static void Log(object message) { Write(LogType.Log, message); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, message); }
         public static void LogException(Exception exception) { LogException(exception, null); }
         public static void LogException(Exception exception, Object context)
         {
@@ -22,9 +19,7 @@ namespace UnityEngine
         }
 
         // Drawing in the scene view: nothing to draw here.
-        public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
 
         static void Write(LogType type, object message)
         {

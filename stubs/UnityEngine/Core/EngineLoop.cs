@@ -167,15 +167,6 @@ namespace UnityEngine
             DestroyAll();
         }
 
-        // OnApplicationFocus(focused) to every component on an active object.
-        public static void SetFocus(bool focused)
-        {
-            foreach (Component c in components.ToArray())
-            {
-                if (!c.destroyed && c.go != null && c.go.IsLive) Messages.Send(c, "OnApplicationFocus", focused, true);
-            }
-        }
-
         // Brings every object's Awake/OnEnable/OnDisable up to date (after a scene was built).
         internal static void RefreshAll()
         {

@@ -125,14 +125,6 @@ namespace UnityEngine
             return t;
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-            {
-                if (type.IsInstanceOfType(c)) return c;
-            }
-            return null;
-        }
         public T GetComponent<T>()
         {
             foreach (Component c in components)
@@ -140,15 +132,6 @@ namespace UnityEngine
                 if (c is T found) return found;
             }
             return default(T);
-        }
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (Component c in components)
-            {
-                if (type.IsInstanceOfType(c)) list.Add(c);
-            }
-            return list.ToArray();
         }
         public T[] GetComponents<T>()
         {
@@ -202,26 +185,12 @@ namespace UnityEngine
             }
         }
 
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            Component[] all = GetComponentsInChildren(type, includeInactive);
-            return all.Length > 0 ? all[0] : null;
-        }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             var list = new List<T>();
             CollectInChildren(includeInactive, list, true);
             return list.Count > 0 ? list[0] : default(T);
-        }
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            var list = new List<Component>();
-            CollectInChildren(includeInactive, list, false);
-            list.RemoveAll(c => !type.IsInstanceOfType(c));
-            return list.ToArray();
         }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -230,33 +199,13 @@ namespace UnityEngine
             CollectInChildren(includeInactive, list, false);
             return list.ToArray();
         }
-        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            CollectInChildren(includeInactive, results, false);
-        }
 
-        public Component GetComponentInParent(Type type)
-        {
-            Component[] all = GetComponentsInParent(type, false);
-            return all.Length > 0 ? all[0] : null;
-        }
         public T GetComponentInParent<T>()
         {
             var list = new List<T>();
             CollectInParent(false, list, true);
             return list.Count > 0 ? list[0] : default(T);
         }
-        public Component[] GetComponentsInParent(Type type) { return GetComponentsInParent(type, false); }
-        public Component[] GetComponentsInParent(Type type, bool includeInactive)
-        {
-            var list = new List<Component>();
-            CollectInParent(includeInactive, list, false);
-            list.RemoveAll(c => !type.IsInstanceOfType(c));
-            return list.ToArray();
-        }
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
         public T[] GetComponentsInParent<T>(bool includeInactive)
         {
             var list = new List<T>();
@@ -268,8 +217,6 @@ namespace UnityEngine
 
         // Calls the method on every component of this object (disabled behaviours too); inactive
         // objects get nothing.
-        public void SendMessage(string methodName) { SendMessage(methodName, null, false, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, true, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, false, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { SendMessage(methodName, value, true, options); }
 

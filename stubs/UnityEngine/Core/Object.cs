@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { DontSave = 52, HideAndDontSave = 61 }
 
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
@@ -53,7 +53,6 @@ namespace UnityEngine
         }
 
         public static void DestroyImmediate(Object obj) { DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyNow(obj); }
 
         internal static void DestroyNow(Object obj)
         {
@@ -90,10 +89,6 @@ namespace UnityEngine
         {
             return Cloner.Instantiate(original, parent, false, null, null);
         }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-        {
-            return Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-        }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return Cloner.Instantiate(original, null, true, position, rotation);
@@ -104,7 +99,6 @@ namespace UnityEngine
         }
         public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Instantiate((Object)original, parent, worldPositionStays); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Instantiate((Object)original, position, rotation, parent); }
 

@@ -33,23 +33,14 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        public int handle { get { return handleValue; } }
         public string name { get { return Data?.name; } }
         public string path { get { return Data?.path; } }
-        public int buildIndex { get { SceneData d = Data; return d == null ? -1 : d.buildIndex; } }
         public bool isLoaded { get { SceneData d = Data; return d != null && d.isLoaded; } }
-        public int rootCount { get { SceneData d = Data; return d == null ? 0 : d.roots.Count; } }
         public bool IsValid() { return isLoaded; }
         public GameObject[] GetRootGameObjects()
         {
             SceneData d = Data;
             return d == null ? new GameObject[0] : d.roots.ToArray();
-        }
-        public void GetRootGameObjects(List<GameObject> rootGameObjects)
-        {
-            rootGameObjects.Clear();
-            SceneData d = Data;
-            if (d != null) rootGameObjects.AddRange(d.roots);
         }
 
         public static bool operator ==(Scene a, Scene b) { return a.handleValue == b.handleValue; }
@@ -104,8 +95,6 @@ namespace UnityEngine.SceneManagement
             }
         }
 
-        public static int sceneCount { get { return loaded.Count; } }
-
         // ---- loading ----
 
         // The load happens at the start of the next frame, as in the engine.
@@ -148,14 +137,6 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() { return active == null ? default(Scene) : active.Handle; }
 
-        public static bool SetActiveScene(Scene scene)
-        {
-            SceneData d = scene.Data;
-            if (d == null || !d.isLoaded || d == dontDestroy) return false;
-            SetActive(d);
-            return true;
-        }
-
         public static Scene GetSceneByName(string name)
         {
             foreach (SceneData d in loaded)
@@ -164,8 +145,6 @@ namespace UnityEngine.SceneManagement
             }
             return default(Scene);
         }
-
-        public static Scene GetSceneAt(int index) { return loaded[index].Handle; }
 
         public static void MoveGameObjectToScene(GameObject go, Scene scene)
         {

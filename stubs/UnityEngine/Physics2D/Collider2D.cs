@@ -212,23 +212,4 @@ namespace UnityEngine
             Shapes2D.AddPolygon(parts, world, 0f);
         }
     }
-
-    public class EdgeCollider2D : Collider2D
-    {
-        [SerializeField] private Vector2[] m_Points = { new Vector2(-0.5f, 0f), new Vector2(0.5f, 0f) };
-
-        public Vector2[] points
-        {
-            get { return (Vector2[])m_Points.Clone(); }
-            set { m_Points = value != null ? (Vector2[])value.Clone() : new Vector2[0]; ShapeChanged(); }
-        }
-
-
-        internal override void BuildParts(List<ShapePart> parts)
-        {
-            // Each segment is a thin piece; a single point makes none.
-            for (int i = 0; i + 1 < m_Points.Length; i++)
-                parts.Add(new ShapePart(new[] { WorldPoint(m_Points[i] + offset), WorldPoint(m_Points[i + 1] + offset) }, 0f));
-        }
-    }
 }

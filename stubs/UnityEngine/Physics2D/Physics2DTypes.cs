@@ -8,19 +8,16 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints2D
     {
-        None = 0,
         FreezePositionX = 1,
         FreezePositionY = 2,
-        FreezePosition = 3,
-        FreezeRotation = 4,
-        FreezeAll = 7
+        FreezeRotation = 4
     }
 
-    public enum RigidbodyInterpolation2D { None = 0, Interpolate = 1, Extrapolate = 2 }
+    public enum RigidbodyInterpolation2D { None = 0, Interpolate = 1 }
 
-    public enum CollisionDetectionMode2D { None = 0, Discrete = 0, Continuous = 1 }
+    public enum CollisionDetectionMode2D { Discrete = 0, Continuous = 1 }
 
-    public enum CapsuleDirection2D { Vertical = 0, Horizontal = 1 }
+    public enum CapsuleDirection2D { Vertical = 0 }
 
     /// <summary>One hit of a ray, line or shape cast.</summary>
     public struct RaycastHit2D
@@ -36,8 +33,6 @@ namespace UnityEngine
         public float distance { get { return m_Distance; } }
         public float fraction { get { return m_Fraction; } }
         public Collider2D collider { get { return m_Collider; } }
-
-        public static implicit operator bool(RaycastHit2D hit) { return hit.m_Collider != null; }
     }
 
     /// <summary>One contact of a collision, seen from the collider that receives it.</summary>

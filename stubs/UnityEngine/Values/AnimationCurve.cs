@@ -6,12 +6,10 @@ namespace UnityEngine
 {
     public enum WrapMode
     {
-        Once = 1,
         Loop = 2,
         PingPong = 4,
         Default = 0,
-        ClampForever = 8,
-        Clamp = 1
+        ClampForever = 8
     }
 
     [Serializable]
@@ -51,36 +49,6 @@ namespace UnityEngine
         }
 
         public int length { get { return m_Curve.Length; } }
-
-        public Keyframe this[int index] { get { return m_Curve[index]; } }
-
-        public int AddKey(float time, float value) { return AddKey(new Keyframe(time, value)); }
-        public int AddKey(Keyframe key)
-        {
-            for (int i = 0; i < m_Curve.Length; i++)
-            {
-                if (m_Curve[i].time == key.time) return -1;
-            }
-            List<Keyframe> list = new List<Keyframe>(m_Curve);
-            int index = 0;
-            while (index < list.Count && list[index].time < key.time) index++;
-            list.Insert(index, key);
-            m_Curve = list.ToArray();
-            return index;
-        }
-
-        public void RemoveKey(int index)
-        {
-            List<Keyframe> list = new List<Keyframe>(m_Curve);
-            list.RemoveAt(index);
-            m_Curve = list.ToArray();
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            RemoveKey(index);
-            return AddKey(key);
-        }
 
         public float Evaluate(float time)
         {
@@ -125,17 +93,6 @@ namespace UnityEngine
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
             float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-        {
-            return Linear(timeStart, value, timeEnd, value);
         }
     }
 }

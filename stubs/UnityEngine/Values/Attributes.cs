@@ -11,7 +11,6 @@ namespace UnityEngine
 
     public abstract class PropertyAttribute : Attribute
     {
-        public int order { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
@@ -44,23 +43,6 @@ namespace UnityEngine
         public SpaceAttribute(float height) { this.height = height; }
     }
 
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public class MultilineAttribute : PropertyAttribute
-    {
-        public readonly int lines;
-        public MultilineAttribute() { lines = 3; }
-        public MultilineAttribute(int lines) { this.lines = lines; }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
-    public class TextAreaAttribute : PropertyAttribute
-    {
-        public readonly int minLines;
-        public readonly int maxLines;
-        public TextAreaAttribute() { minLines = 3; maxLines = 3; }
-        public TextAreaAttribute(int minLines, int maxLines) { this.minLines = minLines; this.maxLines = maxLines; }
-    }
-
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
     public sealed class ExecuteInEditMode : Attribute { }
 
@@ -71,11 +53,7 @@ namespace UnityEngine
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0;
-        public Type m_Type1;
-        public Type m_Type2;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
@@ -84,22 +62,6 @@ namespace UnityEngine
         public string menuName { get; set; }
         public string fileName { get; set; }
         public int order { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
-    public sealed class AddComponentMenu : Attribute
-    {
-        public string componentMenu;
-        public int componentOrder;
-        public AddComponentMenu(string menuName) { componentMenu = menuName; }
-        public AddComponentMenu(string menuName, int order) { componentMenu = menuName; componentOrder = order; }
-    }
-
-    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
-    public sealed class ContextMenu : Attribute
-    {
-        public readonly string menuItem;
-        public ContextMenu(string itemName) { menuItem = itemName; }
     }
 }
 

@@ -7,9 +7,8 @@ using UnityEngine.Audio;
 
 namespace UnityEngine
 {
-    public enum AudioClipLoadType { DecompressOnLoad = 0, CompressedInMemory = 1, Streaming = 2 }
-    public enum AudioDataLoadState { Unloaded = 0, Loading = 1, Loaded = 2, Failed = 3 }
-    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
+    public enum AudioClipLoadType { DecompressOnLoad = 0 }
+    public enum AudioDataLoadState { Unloaded = 0, Loaded = 2 }
 
     public class AudioClip : Object
     {
@@ -17,19 +16,12 @@ namespace UnityEngine
         [SerializeField] private int m_Frequency = 44100;
         [SerializeField] private int m_Channels = 2;
         public AudioClipLoadType loadType = AudioClipLoadType.DecompressOnLoad;
-        public bool preloadAudioData = true;
-        public bool loadInBackground;
         private AudioDataLoadState _loadState = AudioDataLoadState.Unloaded;
         private float[] _data;
 
         public int samples { get { return m_Samples; } }
         public int frequency { get { return m_Frequency; } }
-        public int channels { get { return m_Channels; } }
         public float length { get { return m_Frequency > 0 ? (float)m_Samples / m_Frequency : 0f; } }
-        public AudioDataLoadState loadState { get { return preloadAudioData && _loadState == AudioDataLoadState.Unloaded ? AudioDataLoadState.Loaded : _loadState; } }
-
-        public bool LoadAudioData() { _loadState = AudioDataLoadState.Loaded; return true; }
-        public bool UnloadAudioData() { _loadState = AudioDataLoadState.Unloaded; preloadAudioData = false; return true; }
 
         // Interleaved samples; a clip with no sound data reads as silence.
         public bool GetData(float[] data, int offsetSamples)
@@ -39,18 +31,6 @@ namespace UnityEngine
             {
                 int at = offsetSamples * ch + i;
                 data[i] = _data != null && at >= 0 && at < _data.Length ? _data[at] : 0f;
-            }
-            return true;
-        }
-
-        public bool SetData(float[] data, int offsetSamples)
-        {
-            int ch = Math.Max(1, m_Channels);
-            if (_data == null || _data.Length != m_Samples * ch) _data = new float[m_Samples * ch];
-            for (int i = 0; i < data.Length; i++)
-            {
-                int at = offsetSamples * ch + i;
-                if (at >= 0 && at < _data.Length) _data[at] = data[i];
             }
             return true;
         }
@@ -100,16 +80,10 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
         public int priority = 128;
         public float spatialBlend;
         public float panStereo;
-        public float minDistance = 1f;
-        public float maxDistance = 500f;
-        public float dopplerLevel = 1f;
-        public AudioRolloffMode rolloffMode = AudioRolloffMode.Logarithmic;
-        public bool bypassEffects;
         public bool ignoreListenerVolume;
         public AudioMixerGroup outputAudioMixerGroup;
         [SerializeField] private bool m_IgnoreListenerPause;
@@ -206,7 +180,6 @@ namespace UnityEngine
         }
 
         public void Play() { PlayDelayed(0f); }
-        public void Play(ulong delay) { PlayDelayed(delay / 44100f); }
 
         public void PlayDelayed(float delay)
         {
@@ -218,8 +191,6 @@ namespace UnityEngine
             _delay = Math.Max(0f, delay);
             _lastClock = Clock;
         }
-
-        public void PlayScheduled(double time) { PlayDelayed(0f); }
 
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         public void PlayOneShot(AudioClip clip, float volumeScale)
@@ -245,15 +216,6 @@ namespace UnityEngine
             if (_playing) _paused = true;
         }
 
-        public void UnPause()
-        {
-            Advance();
-            _paused = false;
-        }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
-
         private void OnEnable()
         {
             _lastClock = Clock;
@@ -270,8 +232,6 @@ namespace UnityEngine.Audio
     {
         private readonly Dictionary<string, float> _params = new Dictionary<string, float>();
         private readonly List<AudioMixerGroup> _groups = new List<AudioMixerGroup>();
-        private readonly List<AudioMixerSnapshot> _snapshots = new List<AudioMixerSnapshot>();
-        public AudioMixerGroup outputAudioMixerGroup;
 
         public AudioMixer() { name = ""; }
 
@@ -287,54 +247,11 @@ namespace UnityEngine.Audio
             return _params.TryGetValue(name ?? "", out value);
         }
 
-        public bool ClearFloat(string name) { return _params.Remove(name ?? ""); }
-
-        // Groups and snapshots belong to a mixer; a lookup for a missing one makes it, so a
-        // mixer without authored data still answers by name.
-        public AudioMixerGroup[] FindMatchingGroups(string subPath)
-        {
-            List<AudioMixerGroup> found = new List<AudioMixerGroup>();
-            foreach (AudioMixerGroup g in _groups)
-            {
-                if (string.IsNullOrEmpty(subPath) || g.name.IndexOf(subPath, StringComparison.OrdinalIgnoreCase) >= 0) found.Add(g);
-            }
-            return found.ToArray();
-        }
-
         public AudioMixerGroup AddGroup(string groupName)
         {
             AudioMixerGroup g = new AudioMixerGroup(this, groupName);
             _groups.Add(g);
             return g;
-        }
-
-        public AudioMixerSnapshot FindSnapshot(string name)
-        {
-            foreach (AudioMixerSnapshot s in _snapshots)
-            {
-                if (s.name == name) return s;
-            }
-            return null;
-        }
-
-        public AudioMixerSnapshot AddSnapshot(string snapshotName)
-        {
-            AudioMixerSnapshot s = new AudioMixerSnapshot(this, snapshotName);
-            _snapshots.Add(s);
-            return s;
-        }
-
-        public AudioMixerSnapshot currentSnapshot { get; internal set; }
-
-        public void TransitionToSnapshots(AudioMixerSnapshot[] snapshots, float[] weights, float timeToReach)
-        {
-            AudioMixerSnapshot best = null;
-            float bestWeight = float.NegativeInfinity;
-            for (int i = 0; i < snapshots.Length && i < weights.Length; i++)
-            {
-                if (weights[i] > bestWeight) { bestWeight = weights[i]; best = snapshots[i]; }
-            }
-            if (best != null) currentSnapshot = best;
         }
     }
 
@@ -346,20 +263,5 @@ namespace UnityEngine.Audio
         internal AudioMixerGroup(AudioMixer mixer, string groupName) { m_AudioMixer = mixer; name = groupName; }
 
         public AudioMixer audioMixer { get { return m_AudioMixer; } }
-    }
-
-    public class AudioMixerSnapshot : Object
-    {
-        [SerializeField] private AudioMixer m_AudioMixer;
-
-        public AudioMixerSnapshot() { name = ""; }
-        internal AudioMixerSnapshot(AudioMixer mixer, string snapshotName) { m_AudioMixer = mixer; name = snapshotName; }
-
-        public AudioMixer audioMixer { get { return m_AudioMixer; } }
-
-        public void TransitionTo(float timeToReach)
-        {
-            if (m_AudioMixer != null) m_AudioMixer.currentSnapshot = this;
-        }
     }
 }

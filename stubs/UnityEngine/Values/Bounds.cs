@@ -37,12 +37,6 @@ namespace UnityEngine
         }
         public void Expand(Vector3 amount) { extents += amount * 0.5f; }
 
-        public bool Intersects(Bounds bounds)
-        {
-            Vector3 aMin = min, aMax = max, bMin = bounds.min, bMax = bounds.max;
-            return aMin.x <= bMax.x && aMax.x >= bMin.x && aMin.y <= bMax.y && aMax.y >= bMin.y && aMin.z <= bMax.z && aMax.z >= bMin.z;
-        }
-
         public bool Contains(Vector3 point)
         {
             Vector3 mn = min, mx = max;
@@ -57,44 +51,6 @@ namespace UnityEngine
 
         public float SqrDistance(Vector3 point) { return (ClosestPoint(point) - point).sqrMagnitude; }
 
-        public bool IntersectRay(Ray ray)
-        {
-            float d;
-            return IntersectRay(ray, out d);
-        }
-        public bool IntersectRay(Ray ray, out float distance)
-        {
-            Vector3 mn = min, mx = max;
-            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
-            for (int i = 0; i < 3; i++)
-            {
-                float o = ray.origin[i], d = ray.direction[i];
-                if (Math.Abs(d) < 1e-12f)
-                {
-                    if (o < mn[i] || o > mx[i]) { distance = 0f; return false; }
-                }
-                else
-                {
-                    float t1 = (mn[i] - o) / d, t2 = (mx[i] - o) / d;
-                    if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
-                    tmin = Math.Max(tmin, t1);
-                    tmax = Math.Min(tmax, t2);
-                }
-            }
-            if (tmax < Math.Max(tmin, 0f)) { distance = 0f; return false; }
-            distance = Math.Max(tmin, 0f);
-            return true;
-        }
-
-        public static bool operator ==(Bounds lhs, Bounds rhs) { return lhs.center == rhs.center && lhs.extents == rhs.extents; }
-        public static bool operator !=(Bounds lhs, Bounds rhs) { return !(lhs == rhs); }
-        public override bool Equals(object other) { return other is Bounds && Equals((Bounds)other); }
         public bool Equals(Bounds other) { return center.Equals(other.center) && extents.Equals(other.extents); }
-        public override int GetHashCode() { return center.GetHashCode() ^ (extents.GetHashCode() << 2); }
-
-        public override string ToString()
-        {
-            return "Center: " + m_Center.ToString() + ", Extents: " + m_Extents.ToString();
-        }
     }
 }

@@ -6,9 +6,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum TransparencySortMode { Default = 0, Perspective = 1, Orthographic = 2, CustomAxis = 3 }
-
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum TransparencySortMode { Default = 0 }
 
     public class Camera : Behaviour
     {
@@ -18,15 +16,10 @@ namespace UnityEngine
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public int cullingMask = -1;
         public float depth;
         public RenderTexture targetTexture;
-        public bool useOcclusionCulling = true;
         public TransparencySortMode transparencySortMode = TransparencySortMode.Default;
-        public bool allowHDR;
-        public bool allowMSAA = true;
         private float _aspect = -1f;
 
         // The first enabled camera tagged "MainCamera".
@@ -41,8 +34,6 @@ namespace UnityEngine
                 return null;
             }
         }
-
-        public static Camera current { get { return null; } }
 
         // Enabled cameras on active objects, by depth.
         public static Camera[] allCameras
@@ -64,8 +55,6 @@ namespace UnityEngine
                 return sorted.ToArray();
             }
         }
-
-        public static int allCamerasCount { get { return allCameras.Length; } }
 
         private float TargetWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         private float TargetHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
@@ -99,8 +88,6 @@ namespace UnityEngine
             }
             set { _aspect = value; }
         }
-
-        public void ResetAspect() { _aspect = -1f; }
 
         // Nothing is drawn; the camera's scripts get their render messages (see RenderPass).
         public void Render() { RenderPass.RenderCamera(this); }
@@ -160,36 +147,6 @@ namespace UnityEngine
             Vector3 local = new Vector3((position.x - 0.5f) * 2f * half.x, (position.y - 0.5f) * 2f * half.y, position.z);
             return CamPosition + CamRotation * local;
         }
-
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-        {
-            Rect p = pixelRect;
-            return new Vector3(p.x + position.x * p.width, p.y + position.y * p.height, position.z);
-        }
-
-        public Vector3 ScreenToViewportPoint(Vector3 position)
-        {
-            Rect p = pixelRect;
-            float vx = p.width != 0f ? (position.x - p.x) / p.width : 0f;
-            float vy = p.height != 0f ? (position.y - p.y) / p.height : 0f;
-            return new Vector3(vx, vy, position.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
-        public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
-
-        public Ray ViewportPointToRay(Vector3 position)
-        {
-            if (orthographic)
-            {
-                Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-                return new Ray(origin, CamRotation * Vector3.forward);
-            }
-            Vector3 near = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-            return new Ray(CamPosition, near - CamPosition);
-        }
-
-        public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
     }
 
     // The frame's render step, run by the frame loop once per frame after LateUpdate: renderers

@@ -10,25 +10,12 @@ namespace UnityEngine
         public float radius;
 
         public BoundingSphere(Vector3 pos, float rad) { position = pos; radius = rad; }
-        public BoundingSphere(Vector4 packedSphere) { position = new Vector3(packedSphere.x, packedSphere.y, packedSphere.z); radius = packedSphere.w; }
-    }
-
-    public struct CullingGroupEvent
-    {
-        public int index;
-        public bool isVisible;
-        public bool wasVisible;
-        public bool hasBecomeVisible { get { return isVisible && !wasVisible; } }
-        public bool hasBecomeInvisible { get { return !isVisible && wasVisible; } }
     }
 
     public class CullingGroup : IDisposable
     {
-        public delegate void StateChanged(CullingGroupEvent sphere);
-
         public Camera targetCamera;
         public bool enabled = true;
-        public StateChanged onStateChanged;
         private BoundingSphere[] _spheres = new BoundingSphere[0];
         private int _count;
 

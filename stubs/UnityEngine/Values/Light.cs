@@ -1,15 +1,8 @@
 // Stand-in for the UnityEngine engine (Light); not the engine's code. Holds its settings; lights nothing.
 namespace UnityEngine
 {
-    public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
-
     public class Light : Behaviour
     {
-        public LightType type = LightType.Point;
-        public Color color = Color.white;
         public float intensity = 1f;
-        public float range = 10f;
-        public float spotAngle = 30f;
-        public int cullingMask = -1;
     }
 }

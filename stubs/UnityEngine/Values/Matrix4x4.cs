@@ -12,14 +12,6 @@ namespace UnityEngine
         public float m02, m12, m22, m32;
         public float m03, m13, m23, m33;
 
-        public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
-        {
-            m00 = column0.x; m01 = column1.x; m02 = column2.x; m03 = column3.x;
-            m10 = column0.y; m11 = column1.y; m12 = column2.y; m13 = column3.y;
-            m20 = column0.z; m21 = column1.z; m22 = column2.z; m23 = column3.z;
-            m30 = column0.w; m31 = column1.w; m32 = column2.w; m33 = column3.w;
-        }
-
         public float this[int row, int column]
         {
             get { return this[row + column * 4]; }
@@ -52,7 +44,6 @@ namespace UnityEngine
             }
         }
 
-        public static Matrix4x4 zero { get { return new Matrix4x4(); } }
         public static Matrix4x4 identity
         {
             get
@@ -64,9 +55,6 @@ namespace UnityEngine
         }
 
         public Vector4 GetColumn(int index) { return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]); }
-        public Vector4 GetRow(int index) { return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]); }
-        public void SetColumn(int index, Vector4 column) { this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w; }
-        public void SetRow(int index, Vector4 row) { this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w; }
 
         public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
         {
@@ -81,39 +69,12 @@ namespace UnityEngine
             return res;
         }
 
-        public static Vector4 operator *(Matrix4x4 lhs, Vector4 v)
-        {
-            return new Vector4(
-                lhs.m00 * v.x + lhs.m01 * v.y + lhs.m02 * v.z + lhs.m03 * v.w,
-                lhs.m10 * v.x + lhs.m11 * v.y + lhs.m12 * v.z + lhs.m13 * v.w,
-                lhs.m20 * v.x + lhs.m21 * v.y + lhs.m22 * v.z + lhs.m23 * v.w,
-                lhs.m30 * v.x + lhs.m31 * v.y + lhs.m32 * v.z + lhs.m33 * v.w);
-        }
-
-        public Vector3 MultiplyPoint(Vector3 point)
-        {
-            float x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
-            float y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
-            float z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-            float w = m30 * point.x + m31 * point.y + m32 * point.z + m33;
-            w = 1f / w;
-            return new Vector3(x * w, y * w, z * w);
-        }
-
         public Vector3 MultiplyPoint3x4(Vector3 point)
         {
             return new Vector3(
                 m00 * point.x + m01 * point.y + m02 * point.z + m03,
                 m10 * point.x + m11 * point.y + m12 * point.z + m13,
                 m20 * point.x + m21 * point.y + m22 * point.z + m23);
-        }
-
-        public Vector3 MultiplyVector(Vector3 vector)
-        {
-            return new Vector3(
-                m00 * vector.x + m01 * vector.y + m02 * vector.z,
-                m10 * vector.x + m11 * vector.y + m12 * vector.z,
-                m20 * vector.x + m21 * vector.y + m22 * vector.z);
         }
 
         public static Matrix4x4 Translate(Vector3 vector)
@@ -148,67 +109,6 @@ namespace UnityEngine
         {
             return Translate(pos) * Rotate(q) * Scale(s);
         }
-
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
-
-        public static Matrix4x4 Inverse(Matrix4x4 m) { return m.inverse; }
-
-        public Matrix4x4 inverse
-        {
-            get
-            {
-                // Gauss-Jordan elimination on a double copy.
-                double[,] a = new double[4, 8];
-                for (int r = 0; r < 4; r++)
-                {
-                    for (int c = 0; c < 4; c++) a[r, c] = this[r, c];
-                    a[r, r + 4] = 1.0;
-                }
-                for (int col = 0; col < 4; col++)
-                {
-                    int pivot = col;
-                    for (int r = col + 1; r < 4; r++)
-                    {
-                        if (Math.Abs(a[r, col]) > Math.Abs(a[pivot, col])) pivot = r;
-                    }
-                    if (Math.Abs(a[pivot, col]) < 1e-12) return zero;
-                    if (pivot != col)
-                    {
-                        for (int c = 0; c < 8; c++) { double t = a[col, c]; a[col, c] = a[pivot, c]; a[pivot, c] = t; }
-                    }
-                    double div = a[col, col];
-                    for (int c = 0; c < 8; c++) a[col, c] /= div;
-                    for (int r = 0; r < 4; r++)
-                    {
-                        if (r == col) continue;
-                        double f = a[r, col];
-                        if (f == 0.0) continue;
-                        for (int c = 0; c < 8; c++) a[r, c] -= f * a[col, c];
-                    }
-                }
-                Matrix4x4 res = new Matrix4x4();
-                for (int r = 0; r < 4; r++)
-                {
-                    for (int c = 0; c < 4; c++) res[r, c] = (float)a[r, c + 4];
-                }
-                return res;
-            }
-        }
-
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 res = new Matrix4x4();
-                for (int r = 0; r < 4; r++)
-                {
-                    for (int c = 0; c < 4; c++) res[r, c] = this[c, r];
-                }
-                return res;
-            }
-        }
-
-        public bool isIdentity { get { return this == identity; } }
 
         public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)
         {

@@ -16,34 +16,6 @@ namespace UnityEngine
 
         public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    case 3: return w;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    case 3: w = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-                }
-            }
-        }
-
-        public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
-
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
         public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
@@ -93,8 +65,6 @@ namespace UnityEngine
             if (mag < Mathf.Epsilon) return identity;
             return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
         }
-        public void Normalize() { this = Normalize(this); }
-        public Quaternion normalized { get { return Normalize(this); } }
 
         public static Quaternion Inverse(Quaternion rotation)
         {
@@ -172,7 +142,6 @@ namespace UnityEngine
             else axis = new Vector3(q.x / s, q.y / s, q.z / s);
         }
 
-        public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             Vector3 f = forward.normalized;
@@ -247,11 +216,7 @@ namespace UnityEngine
             Vector3 c = Vector3.Cross(a, b);
             return Normalize(new Quaternion(c.x, c.y, c.z, 1f + dot));
         }
-        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection) { this = FromToRotation(fromDirection, toDirection); }
-        public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
-        public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
 
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
         public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
         {
             float dot = Dot(a, b);
@@ -267,7 +232,6 @@ namespace UnityEngine
             float wb = (float)Math.Sin(t * theta) / sinTheta;
             return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
         }
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
         public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
         {
             if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
@@ -284,8 +248,6 @@ namespace UnityEngine
         public bool Equals(Quaternion other) { return x == other.x && y == other.y && z == other.z && w == other.w; }
         public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
 
-        public override string ToString() { return ToString(null, null); }
-        public string ToString(string format) { return ToString(format, null); }
         public string ToString(string format, IFormatProvider formatProvider)
         {
             if (string.IsNullOrEmpty(format)) format = "F1";

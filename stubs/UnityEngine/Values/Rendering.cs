@@ -38,12 +38,6 @@ namespace UnityEngine
             }
         }
 
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])m_Materials.Clone(); }
-            set { m_Materials = value == null ? new Material[0] : (Material[])value.Clone(); }
-        }
-
         // Like the engine: the first read gives this renderer its own copy of the shared material.
         public Material material
         {
@@ -54,16 +48,6 @@ namespace UnityEngine
                 return m_Materials[0];
             }
             set { sharedMaterial = value; }
-        }
-
-        public Material[] materials
-        {
-            get
-            {
-                for (int i = 0; i < m_Materials.Length; i++) m_Materials[i] = OwnCopy(m_Materials[i]);
-                return (Material[])m_Materials.Clone();
-            }
-            set { sharedMaterials = value; }
         }
 
         private Material OwnCopy(Material shared)
@@ -78,8 +62,6 @@ namespace UnityEngine
             _instances.Add(copy);
             return copy;
         }
-
-        public bool HasPropertyBlock() { return _block != null; }
 
         public void SetPropertyBlock(MaterialPropertyBlock properties)
         {
@@ -138,23 +120,17 @@ namespace UnityEngine
         }
     }
 
-    public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
+    public enum SpriteDrawMode { Simple = 0 }
 
     public class SpriteRenderer : Renderer
     {
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private bool m_FlipX;
-        [SerializeField] private bool m_FlipY;
         [SerializeField] private Vector2 m_Size = Vector2.one;
         [SerializeField] private SpriteDrawMode m_DrawMode;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public Color color { get { return m_Color; } set { m_Color = value; } }
-        public bool flipX { get { return m_FlipX; } set { m_FlipX = value; } }
-        public bool flipY { get { return m_FlipY; } set { m_FlipY = value; } }
-        public SpriteDrawMode drawMode { get { return m_DrawMode; } set { m_DrawMode = value; } }
-        public Vector2 size { get { return m_Size; } set { m_Size = value; } }
 
         protected override Vector3 LocalDrawSize()
         {
@@ -221,28 +197,8 @@ namespace UnityEngine
     {
         [SerializeField] private Vector3[] m_Positions = new Vector3[0];
         public bool useWorldSpace = true;
-        public bool loop;
         public float startWidth = 1f;
         public float endWidth = 1f;
-        public Color startColor = Color.white;
-        public Color endColor = Color.white;
-
-        public int positionCount
-        {
-            get { return m_Positions.Length; }
-            set
-            {
-                Vector3[] p = new Vector3[Math.Max(0, value)];
-                Array.Copy(m_Positions, p, Math.Min(p.Length, m_Positions.Length));
-                m_Positions = p;
-            }
-        }
-
-        public float widthMultiplier
-        {
-            get { return startWidth; }
-            set { startWidth = value; endWidth = value; }
-        }
 
         protected override Bounds WorldBounds()
         {
@@ -254,20 +210,6 @@ namespace UnityEngine
             b.Expand(Math.Max(startWidth, endWidth));
             return b;
         }
-
-        public void SetPosition(int index, Vector3 position) { m_Positions[index] = position; }
-        public Vector3 GetPosition(int index) { return m_Positions[index]; }
-        public void SetPositions(Vector3[] positions)
-        {
-            int n = Math.Min(positions.Length, m_Positions.Length);
-            Array.Copy(positions, m_Positions, n);
-        }
-        public int GetPositions(Vector3[] positions)
-        {
-            int n = Math.Min(positions.Length, m_Positions.Length);
-            Array.Copy(m_Positions, positions, n);
-            return n;
-        }
     }
 
     public class Shader : Object
@@ -275,8 +217,6 @@ namespace UnityEngine
         private static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
         private static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
         private static readonly Dictionary<int, object> s_Globals = new Dictionary<int, object>();
-
-        public int maximumLOD = -1;
 
         private Shader() { }
         private Shader(string name) { this.name = name; }
@@ -307,17 +247,6 @@ namespace UnityEngine
         }
 
         public static void SetGlobalTexture(string name, Texture value) { s_Globals[PropertyToID(name)] = value; }
-        public static void SetGlobalTexture(int nameID, Texture value) { s_Globals[nameID] = value; }
-        public static Texture GetGlobalTexture(string name) { return GetGlobalTexture(PropertyToID(name)); }
-        public static Texture GetGlobalTexture(int nameID)
-        {
-            object v;
-            return s_Globals.TryGetValue(nameID, out v) ? v as Texture : null;
-        }
-        public static void SetGlobalFloat(string name, float value) { s_Globals[PropertyToID(name)] = value; }
-        public static void SetGlobalFloat(int nameID, float value) { s_Globals[nameID] = value; }
-        public static void SetGlobalColor(string name, Color value) { s_Globals[PropertyToID(name)] = value; }
-        public static void SetGlobalVector(string name, Vector4 value) { s_Globals[PropertyToID(name)] = value; }
     }
 
     // Named values shared by Material and MaterialPropertyBlock, kept in a serialized list so that
@@ -336,8 +265,6 @@ namespace UnityEngine
     internal class ShaderValues
     {
         [SerializeField] private List<ShaderProperty> m_Props = new List<ShaderProperty>();
-
-        public int Count { get { return m_Props.Count; } }
 
         private int Find(int id)
         {
@@ -387,28 +314,13 @@ namespace UnityEngine
     {
         internal readonly ShaderValues values = new ShaderValues();
 
-        public bool isEmpty { get { return values.Count == 0; } }
-
         public void Clear() { values.Clear(); }
         internal void CopyFrom(MaterialPropertyBlock other) { values.CopyFrom(other.values); }
 
         public void SetFloat(string name, float value) { values.SetFloat(Shader.PropertyToID(name), value); }
-        public void SetFloat(int nameID, float value) { values.SetFloat(nameID, value); }
-        public void SetColor(string name, Color value) { values.SetVector(Shader.PropertyToID(name), value); }
         public void SetColor(int nameID, Color value) { values.SetVector(nameID, value); }
-        public void SetVector(string name, Vector4 value) { values.SetVector(Shader.PropertyToID(name), value); }
-        public void SetVector(int nameID, Vector4 value) { values.SetVector(nameID, value); }
-        public void SetTexture(string name, Texture value) { values.SetTexture(Shader.PropertyToID(name), value); }
-        public void SetTexture(int nameID, Texture value) { values.SetTexture(nameID, value); }
 
-        public float GetFloat(string name) { return values.GetFloat(Shader.PropertyToID(name)); }
-        public float GetFloat(int nameID) { return values.GetFloat(nameID); }
         public Color GetColor(string name) { return values.GetVector(Shader.PropertyToID(name)); }
-        public Color GetColor(int nameID) { return values.GetVector(nameID); }
-        public Vector4 GetVector(string name) { return values.GetVector(Shader.PropertyToID(name)); }
-        public Vector4 GetVector(int nameID) { return values.GetVector(nameID); }
-        public Texture GetTexture(string name) { return values.GetTexture(Shader.PropertyToID(name)); }
-        public Texture GetTexture(int nameID) { return values.GetTexture(nameID); }
     }
 
     public class Material : Object
@@ -439,55 +351,20 @@ namespace UnityEngine
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-        public int renderQueue { get { return m_RenderQueue; } set { m_RenderQueue = value; } }
-
-        public string[] shaderKeywords
-        {
-            get { return m_Keywords.ToArray(); }
-            set
-            {
-                m_Keywords.Clear();
-                if (value != null) foreach (string k in value) EnableKeyword(k);
-            }
-        }
-
-        public void EnableKeyword(string keyword) { if (!m_Keywords.Contains(keyword)) m_Keywords.Add(keyword); }
-        public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
 
         // Shaders are not read, so a property exists once something has set it.
         public bool HasProperty(string name) { return m_Values.Has(Shader.PropertyToID(name)); }
-        public bool HasProperty(int nameID) { return m_Values.Has(nameID); }
-
-        public void CopyPropertiesFromMaterial(Material mat)
-        {
-            m_Values.Clear();
-            m_Values.CopyFrom(mat.m_Values);
-            m_Keywords.Clear();
-            m_Keywords.AddRange(mat.m_Keywords);
-        }
 
         public void SetFloat(string name, float value) { m_Values.SetFloat(Shader.PropertyToID(name), value); }
         public void SetFloat(int nameID, float value) { m_Values.SetFloat(nameID, value); }
-        public void SetInt(string name, int value) { m_Values.SetFloat(Shader.PropertyToID(name), value); }
-        public void SetInt(int nameID, int value) { m_Values.SetFloat(nameID, value); }
         public void SetColor(string name, Color value) { m_Values.SetVector(Shader.PropertyToID(name), value); }
         public void SetColor(int nameID, Color value) { m_Values.SetVector(nameID, value); }
-        public void SetVector(string name, Vector4 value) { m_Values.SetVector(Shader.PropertyToID(name), value); }
-        public void SetVector(int nameID, Vector4 value) { m_Values.SetVector(nameID, value); }
         public void SetTexture(string name, Texture value) { m_Values.SetTexture(Shader.PropertyToID(name), value); }
-        public void SetTexture(int nameID, Texture value) { m_Values.SetTexture(nameID, value); }
 
         public float GetFloat(string name) { return m_Values.GetFloat(Shader.PropertyToID(name)); }
         public float GetFloat(int nameID) { return m_Values.GetFloat(nameID); }
-        public int GetInt(string name) { return (int)m_Values.GetFloat(Shader.PropertyToID(name)); }
-        public int GetInt(int nameID) { return (int)m_Values.GetFloat(nameID); }
         public Color GetColor(string name) { return m_Values.GetVector(Shader.PropertyToID(name)); }
-        public Color GetColor(int nameID) { return m_Values.GetVector(nameID); }
-        public Vector4 GetVector(string name) { return m_Values.GetVector(Shader.PropertyToID(name)); }
-        public Vector4 GetVector(int nameID) { return m_Values.GetVector(nameID); }
         public Texture GetTexture(string name) { return m_Values.GetTexture(Shader.PropertyToID(name)); }
-        public Texture GetTexture(int nameID) { return m_Values.GetTexture(nameID); }
     }
 
     public class Mesh : Object
@@ -511,8 +388,6 @@ namespace UnityEngine
             m_Normals = (Vector3[])source.m_Normals.Clone();
             m_Bounds = source.m_Bounds;
         }
-
-        public int vertexCount { get { return m_Vertices.Length; } }
 
         // Setting vertices recomputes the bounds, as the engine does.
         public Vector3[] vertices
@@ -559,28 +434,14 @@ namespace UnityEngine
             colors.Clear();
             foreach (Color c in m_Colors) colors.Add(c);
         }
-        public void GetColors(List<Color> colors)
-        {
-            colors.Clear();
-            colors.AddRange(m_Colors);
-        }
         public void SetColors(List<Color32> inColors)
         {
             Color[] c = new Color[inColors.Count];
             for (int i = 0; i < c.Length; i++) c[i] = inColors[i];
             m_Colors = c;
         }
-        public void SetColors(List<Color> inColors) { m_Colors = inColors.ToArray(); }
 
-        public Vector3[] normals
-        {
-            get { return (Vector3[])m_Normals.Clone(); }
-            set { m_Normals = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
-        }
         public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
-
-        public void SetTriangles(int[] triangles, int submesh) { this.triangles = triangles; }
-        public int[] GetTriangles(int submesh) { return triangles; }
 
         public void Clear() { Clear(true); }
         public void Clear(bool keepVertexLayout)

@@ -4,7 +4,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
+    public enum FullScreenMode { FullScreenWindow = 1, Windowed = 3 }
 
     public struct Resolution
     {
@@ -32,7 +32,6 @@ namespace UnityEngine
             new Resolution(1600, 900, 60),
             new Resolution(1920, 1080, 60)
         };
-        public static float dpi = 96f;
 
         public static int width { get { return s_Width; } set { s_Width = value; } }
         public static int height { get { return s_Height; } set { s_Height = value; } }
@@ -43,51 +42,23 @@ namespace UnityEngine
             set { s_Mode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
         }
 
-        public static FullScreenMode fullScreenMode { get { return s_Mode; } set { s_Mode = value; } }
-
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             s_Width = width;
             s_Height = height;
             fullScreen = fullscreen;
         }
-
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
-        {
-            SetResolution(width, height, fullscreen);
-        }
-
-        public static void SetResolution(int width, int height, FullScreenMode mode)
-        {
-            s_Width = width;
-            s_Height = height;
-            s_Mode = mode;
-        }
     }
 
     public static class QualitySettings
     {
-        private static int s_Level = 5;
-
-        public static string[] names = new string[] { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
         public static int vSyncCount = 1;
         public static int masterTextureLimit;
         public static int maxQueuedFrames = 2;
-        public static int antiAliasing;
-
-        public static int GetQualityLevel() { return s_Level; }
-        public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges)
-        {
-            s_Level = Mathf.Clamp(index, 0, names.Length - 1);
-        }
     }
-
-    public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
 
     public static class Cursor
     {
         public static bool visible = true;
-        public static CursorLockMode lockState = CursorLockMode.None;
     }
 }

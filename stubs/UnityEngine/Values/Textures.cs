@@ -6,18 +6,13 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, R16 = 9, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, RHalf = 15, RGHalf = 16, RGBAHalf = 17, RFloat = 18, RGFloat = 19, RGBAFloat = 20 }
-    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Shadowmap = 3, RGB565 = 4, ARGB4444 = 5, ARGB1555 = 6, Default = 7, ARGBFloat = 11, RGFloat = 12, RGHalf = 13, RFloat = 14, RHalf = 15, R8 = 16 }
+    public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+    public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
 
     public class Texture : Object
     {
         [SerializeField] protected int m_Width;
         [SerializeField] protected int m_Height;
-        public FilterMode filterMode = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode = TextureWrapMode.Repeat;
-        public int anisoLevel = 1;
 
         public virtual int width { get { return m_Width; } set { m_Width = value; } }
         public virtual int height { get { return m_Height; } set { m_Height = value; } }
@@ -30,7 +25,6 @@ namespace UnityEngine
 
         // A blank texture (what a picture with no art loads as).
         private Texture2D() : this(0, 0, TextureFormat.RGBA32, false) { }
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
             name = "";
@@ -39,8 +33,6 @@ namespace UnityEngine
             m_Format = format;
             m_Pixels = new Color[Math.Max(0, width) * Math.Max(0, height)];
         }
-
-        public TextureFormat format { get { return m_Format; } }
 
         private Color[] Pixels
         {
@@ -51,72 +43,13 @@ namespace UnityEngine
             }
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            if (m_Width <= 0 || m_Height <= 0) return Color.clear;
-            if (wrapMode == TextureWrapMode.Clamp)
-            {
-                x = Mathf.Clamp(x, 0, m_Width - 1);
-                y = Mathf.Clamp(y, 0, m_Height - 1);
-            }
-            else
-            {
-                x = ((x % m_Width) + m_Width) % m_Width;
-                y = ((y % m_Height) + m_Height) % m_Height;
-            }
-            return Pixels[y * m_Width + x];
-        }
-
         public void SetPixel(int x, int y, Color color)
         {
             if (x < 0 || y < 0 || x >= m_Width || y >= m_Height) return;
             Pixels[y * m_Width + x] = color;
         }
 
-        public Color[] GetPixels() { return (Color[])Pixels.Clone(); }
-        public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-        {
-            Color[] res = new Color[blockWidth * blockHeight];
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++)
-                    res[j * blockWidth + i] = GetPixel(x + i, y + j);
-            return res;
-        }
-        public void SetPixels(Color[] colors)
-        {
-            Color[] p = Pixels;
-            Array.Copy(colors, p, Math.Min(colors.Length, p.Length));
-        }
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            for (int j = 0; j < blockHeight; j++)
-                for (int i = 0; i < blockWidth; i++)
-                    SetPixel(x + i, y + j, colors[j * blockWidth + i]);
-        }
-        public Color32[] GetPixels32()
-        {
-            Color[] p = Pixels;
-            Color32[] res = new Color32[p.Length];
-            for (int i = 0; i < p.Length; i++) res[i] = p[i];
-            return res;
-        }
-        public void SetPixels32(Color32[] colors)
-        {
-            Color[] p = Pixels;
-            for (int i = 0; i < p.Length && i < colors.Length; i++) p[i] = colors[i];
-        }
-
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-        public bool Resize(int width, int height)
-        {
-            m_Width = width;
-            m_Height = height;
-            m_Pixels = new Color[Math.Max(0, width * height)];
-            return true;
-        }
 
         // Nothing is drawn, so the screen or render target reads back blank (black, opaque).
         public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
@@ -201,7 +134,6 @@ namespace UnityEngine
     {
         public int depth;
         public RenderTextureFormat format = RenderTextureFormat.Default;
-        public bool useMipMap;
         public bool autoGenerateMips = true;
         private bool _created;
 
@@ -218,12 +150,8 @@ namespace UnityEngine
             this.format = format;
         }
 
-        public bool Create() { _created = true; return true; }
         public void Release() { _created = false; }
-        public bool IsCreated() { return _created; }
 
-        public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) { return new RenderTexture(width, height, depthBuffer, format); }
         public static void ReleaseTemporary(RenderTexture temp) { if (temp != null) temp.Release(); }
     }
@@ -252,22 +180,14 @@ namespace UnityEngine
             if (!_playing) _startTime = Time.unscaledTime;
             _playing = true;
         }
-        public void Pause() { _playing = false; }
         public void Stop() { _playing = false; }
     }
 
     public class Sprite : Object
     {
-        [SerializeField] private Texture2D m_Texture;
         [SerializeField] private Rect m_Rect;
         [SerializeField] private Vector2 m_Pivot;
         [SerializeField] private float m_PixelsPerUnit = 100f;
-
-        public Texture2D texture { get { return m_Texture; } }
-        public Rect rect { get { return m_Rect; } }
-        public Rect textureRect { get { return m_Rect; } }
-        public Vector2 pivot { get { return m_Pivot; } }
-        public float pixelsPerUnit { get { return m_PixelsPerUnit; } }
 
         public Bounds bounds
         {
@@ -279,24 +199,11 @@ namespace UnityEngine
                 return new Bounds(center, size);
             }
         }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
-        {
-            Sprite s = new Sprite();
-            s.name = "";
-            s.m_Texture = texture;
-            s.m_Rect = rect;
-            s.m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
-            s.m_PixelsPerUnit = pixelsPerUnit;
-            return s;
-        }
     }
 
     public static class Graphics
     {
         public static void Blit(Texture source, RenderTexture dest) { }
         public static void Blit(Texture source, RenderTexture dest, Material mat) { }
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
     }
 }

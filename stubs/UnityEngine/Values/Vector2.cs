@@ -37,16 +37,12 @@ namespace UnityEngine
             }
         }
 
-        public void Set(float newX, float newY) { x = newX; y = newY; }
-
         public static Vector2 zero { get { return new Vector2(0f, 0f); } }
         public static Vector2 one { get { return new Vector2(1f, 1f); } }
         public static Vector2 up { get { return new Vector2(0f, 1f); } }
         public static Vector2 down { get { return new Vector2(0f, -1f); } }
         public static Vector2 left { get { return new Vector2(-1f, 0f); } }
         public static Vector2 right { get { return new Vector2(1f, 0f); } }
-        public static Vector2 positiveInfinity { get { return new Vector2(float.PositiveInfinity, float.PositiveInfinity); } }
-        public static Vector2 negativeInfinity { get { return new Vector2(float.NegativeInfinity, float.NegativeInfinity); } }
 
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
         public float sqrMagnitude { get { return x * x + y * y; } }
@@ -73,10 +69,6 @@ namespace UnityEngine
             t = Mathf.Clamp01(t);
             return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
         }
-        public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t)
-        {
-            return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-        }
         public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
         {
             float dx = target.x - current.x;
@@ -89,12 +81,6 @@ namespace UnityEngine
         public static Vector2 Scale(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
         public void Scale(Vector2 scale) { x *= scale.x; y *= scale.y; }
 
-        public static Vector2 Reflect(Vector2 inDirection, Vector2 inNormal)
-        {
-            float factor = -2f * Dot(inNormal, inDirection);
-            return new Vector2(factor * inNormal.x + inDirection.x, factor * inNormal.y + inDirection.y);
-        }
-        public static Vector2 Perpendicular(Vector2 inDirection) { return new Vector2(-inDirection.y, inDirection.x); }
         public static float Dot(Vector2 lhs, Vector2 rhs) { return lhs.x * rhs.x + lhs.y * rhs.y; }
 
         public static float Angle(Vector2 from, Vector2 to)
@@ -103,12 +89,6 @@ namespace UnityEngine
             if (denominator < kEpsilonNormalSqrt) return 0f;
             float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
             return (float)Math.Acos(dot) * Mathf.Rad2Deg;
-        }
-        public static float SignedAngle(Vector2 from, Vector2 to)
-        {
-            float unsigned = Angle(from, to);
-            float sign = Mathf.Sign(from.x * to.y - from.y * to.x);
-            return unsigned * sign;
         }
         public static float Distance(Vector2 a, Vector2 b)
         {
@@ -127,62 +107,11 @@ namespace UnityEngine
             return vector;
         }
         public static float SqrMagnitude(Vector2 a) { return a.x * a.x + a.y * a.y; }
-        public float SqrMagnitude() { return x * x + y * y; }
         public static Vector2 Min(Vector2 lhs, Vector2 rhs) { return new Vector2(Mathf.Min(lhs.x, rhs.x), Mathf.Min(lhs.y, rhs.y)); }
         public static Vector2 Max(Vector2 lhs, Vector2 rhs) { return new Vector2(Mathf.Max(lhs.x, rhs.x), Mathf.Max(lhs.y, rhs.y)); }
 
-        public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-        }
-        public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-        }
-        public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            smoothTime = Mathf.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float x = omega * deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            float changeX = current.x - target.x;
-            float changeY = current.y - target.y;
-            Vector2 originalTo = target;
-            float maxChange = maxSpeed * smoothTime;
-            float maxChangeSq = maxChange * maxChange;
-            float sqDist = changeX * changeX + changeY * changeY;
-            if (sqDist > maxChangeSq)
-            {
-                float mag = (float)Math.Sqrt(sqDist);
-                changeX = changeX / mag * maxChange;
-                changeY = changeY / mag * maxChange;
-            }
-            target.x = current.x - changeX;
-            target.y = current.y - changeY;
-            float tempX = (currentVelocity.x + omega * changeX) * deltaTime;
-            float tempY = (currentVelocity.y + omega * changeY) * deltaTime;
-            currentVelocity.x = (currentVelocity.x - omega * tempX) * exp;
-            currentVelocity.y = (currentVelocity.y - omega * tempY) * exp;
-            float outX = target.x + (changeX + tempX) * exp;
-            float outY = target.y + (changeY + tempY) * exp;
-            float origMinusCurrentX = originalTo.x - current.x;
-            float origMinusCurrentY = originalTo.y - current.y;
-            float outMinusOrigX = outX - originalTo.x;
-            float outMinusOrigY = outY - originalTo.y;
-            if (origMinusCurrentX * outMinusOrigX + origMinusCurrentY * outMinusOrigY > 0f)
-            {
-                outX = originalTo.x;
-                outY = originalTo.y;
-                currentVelocity.x = (outX - originalTo.x) / deltaTime;
-                currentVelocity.y = (outY - originalTo.y) / deltaTime;
-            }
-            return new Vector2(outX, outY);
-        }
-
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-        public static Vector2 operator *(Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
-        public static Vector2 operator /(Vector2 a, Vector2 b) { return new Vector2(a.x / b.x, a.y / b.y); }
         public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
         public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }

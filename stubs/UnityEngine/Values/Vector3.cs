@@ -17,32 +17,6 @@ namespace UnityEngine
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public Vector3(float x, float y) { this.x = x; this.y = y; z = 0f; }
 
-        public float this[int index]
-        {
-            get
-            {
-                switch (index)
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
-            }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
-            }
-        }
-
-        public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
-
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
@@ -51,15 +25,10 @@ namespace UnityEngine
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
         public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
-        public static Vector3 positiveInfinity { get { return new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity); } }
-        public static Vector3 negativeInfinity { get { return new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity); } }
 
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public float sqrMagnitude { get { return x * x + y * y + z * z; } }
         public Vector3 normalized { get { return Normalize(this); } }
-
-        public static float Magnitude(Vector3 v) { return v.magnitude; }
-        public static float SqrMagnitude(Vector3 v) { return v.sqrMagnitude; }
 
         public static Vector3 Normalize(Vector3 value)
         {
@@ -67,32 +36,11 @@ namespace UnityEngine
             if (mag > kEpsilon) return value / mag;
             return zero;
         }
-        public void Normalize() { this = Normalize(this); }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
             t = Mathf.Clamp01(t);
             return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        }
-        public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t)
-        {
-            return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-        }
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
-        public static Vector3 SlerpUnclamped(Vector3 a, Vector3 b, float t)
-        {
-            float magA = a.magnitude;
-            float magB = b.magnitude;
-            if (magA < kEpsilon || magB < kEpsilon) return LerpUnclamped(a, b, t);
-            Vector3 na = a / magA;
-            Vector3 nb = b / magB;
-            float dot = Mathf.Clamp(Dot(na, nb), -1f, 1f);
-            float theta = (float)Math.Acos(dot) * t;
-            Vector3 rel = nb - na * dot;
-            if (rel.sqrMagnitude < kEpsilon * kEpsilon) return LerpUnclamped(a, b, t);
-            rel = rel.normalized;
-            Vector3 dir = na * (float)Math.Cos(theta) + rel * (float)Math.Sin(theta);
-            return dir * Mathf.LerpUnclamped(magA, magB, t);
         }
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
@@ -104,58 +52,12 @@ namespace UnityEngine
             float dist = (float)Math.Sqrt(sq);
             return new Vector3(current.x + dx / dist * maxDistanceDelta, current.y + dy / dist * maxDistanceDelta, current.z + dz / dist * maxDistanceDelta);
         }
-        public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
-        {
-            float magA = current.magnitude;
-            float magB = target.magnitude;
-            if (magA < kEpsilon || magB < kEpsilon) return MoveTowards(current, target, maxMagnitudeDelta);
-            float angle = Angle(current, target) * Mathf.Deg2Rad;
-            float t = angle > 0f ? Mathf.Min(1f, maxRadiansDelta / angle) : 1f;
-            Vector3 dir = SlerpUnclamped(current / magA, target / magB, t).normalized;
-            float mag = Mathf.MoveTowards(magA, magB, maxMagnitudeDelta);
-            return dir * mag;
-        }
-
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
-        }
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-        }
-        public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-        {
-            smoothTime = Mathf.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float x = omega * deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            Vector3 change = current - target;
-            Vector3 originalTo = target;
-            float maxChange = maxSpeed * smoothTime;
-            change = ClampMagnitude(change, maxChange);
-            target = current - change;
-            Vector3 temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * exp;
-            Vector3 output = target + (change + temp) * exp;
-            if (Dot(originalTo - current, output - originalTo) > 0f)
-            {
-                output = originalTo;
-                currentVelocity = (output - originalTo) / deltaTime;
-            }
-            return output;
-        }
 
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
         public void Scale(Vector3 scale) { x *= scale.x; y *= scale.y; z *= scale.z; }
         public static Vector3 Cross(Vector3 lhs, Vector3 rhs)
         {
             return new Vector3(lhs.y * rhs.z - lhs.z * rhs.y, lhs.z * rhs.x - lhs.x * rhs.z, lhs.x * rhs.y - lhs.y * rhs.x);
-        }
-        public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
-        {
-            float factor = -2f * Dot(inNormal, inDirection);
-            return new Vector3(factor * inNormal.x + inDirection.x, factor * inNormal.y + inDirection.y, factor * inNormal.z + inDirection.z);
         }
         public static float Dot(Vector3 lhs, Vector3 rhs) { return lhs.x * rhs.x + lhs.y * rhs.y + lhs.z * rhs.z; }
         public static Vector3 Project(Vector3 vector, Vector3 onNormal)
@@ -165,10 +67,6 @@ namespace UnityEngine
             float dot = Dot(vector, onNormal);
             return new Vector3(onNormal.x * dot / sqrMag, onNormal.y * dot / sqrMag, onNormal.z * dot / sqrMag);
         }
-        public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
-        {
-            return vector - Project(vector, planeNormal);
-        }
         public static float Angle(Vector3 from, Vector3 to)
         {
             float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
@@ -176,29 +74,12 @@ namespace UnityEngine
             float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
             return (float)Math.Acos(dot) * Mathf.Rad2Deg;
         }
-        public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
-        {
-            float unsigned = Angle(from, to);
-            Vector3 c = Cross(from, to);
-            float sign = Mathf.Sign(axis.x * c.x + axis.y * c.y + axis.z * c.z);
-            return unsigned * sign;
-        }
         public static float Distance(Vector3 a, Vector3 b)
         {
             float dx = a.x - b.x;
             float dy = a.y - b.y;
             float dz = a.z - b.z;
             return (float)Math.Sqrt(dx * dx + dy * dy + dz * dz);
-        }
-        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-        {
-            float sq = vector.sqrMagnitude;
-            if (sq > maxLength * maxLength)
-            {
-                float mag = (float)Math.Sqrt(sq);
-                return new Vector3(vector.x / mag * maxLength, vector.y / mag * maxLength, vector.z / mag * maxLength);
-            }
-            return vector;
         }
         public static Vector3 Min(Vector3 lhs, Vector3 rhs) { return new Vector3(Mathf.Min(lhs.x, rhs.x), Mathf.Min(lhs.y, rhs.y), Mathf.Min(lhs.z, rhs.z)); }
         public static Vector3 Max(Vector3 lhs, Vector3 rhs) { return new Vector3(Mathf.Max(lhs.x, rhs.x), Mathf.Max(lhs.y, rhs.y), Mathf.Max(lhs.z, rhs.z)); }
@@ -224,7 +105,6 @@ namespace UnityEngine
         public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
 
         public override string ToString() { return ToString(null, null); }
-        public string ToString(string format) { return ToString(format, null); }
         public string ToString(string format, IFormatProvider formatProvider)
         {
             if (string.IsNullOrEmpty(format)) format = "F1";
