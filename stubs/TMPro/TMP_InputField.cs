@@ -11,52 +11,24 @@ namespace TMPro
     /// A text field. A click, a select or a submit focuses it (on the next LateUpdate, selecting
     /// it in the EventSystem); a submit while focused ends the edit (as Enter would), as do a
     /// deselect and a disable: onEndEdit (after onSubmit, for a submit) gets the text.
-    /// There is no keyboard here: text changes only through `text`. A focused field does not
+    /// There is no keyboard here: the text does not change. A focused field does not
     /// swallow navigation events (nothing could release it).
     /// </summary>
-    public class TMP_InputField : Selectable, IPointerClickHandler, ISubmitHandler
+    public class TMP_InputField : Selectable, ISubmitHandler
     {
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
         [SerializeField] protected TMP_Text m_TextComponent;
-        [SerializeField] protected int m_CharacterLimit = 0;
         [SerializeField] protected string m_Text = string.Empty;
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
         [SerializeField] private SubmitEvent m_OnSubmit = new SubmitEvent();
-        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 
         private bool m_AllowInput;
         private bool m_ShouldActivateNextUpdate;
 
         protected TMP_InputField() { }
 
-        public TMP_Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
-        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
-        public SubmitEvent onSubmit { get { return m_OnSubmit; } set { m_OnSubmit = value; } }
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public bool isFocused { get { return m_AllowInput; } }
-
-        /// <summary>0 means no limit; a longer text is cut.</summary>
-        public int characterLimit
-        {
-            get { return m_CharacterLimit; }
-            set { m_CharacterLimit = Math.Max(0, value); text = m_Text; }
-        }
-
-        public string text
-        {
-            get { return m_Text; }
-            set
-            {
-                string v = value ?? string.Empty;
-                if (m_CharacterLimit > 0 && v.Length > m_CharacterLimit) v = v.Substring(0, m_CharacterLimit);
-                if (m_Text == v) return;
-                m_Text = v;
-                UpdateLabel();
-                m_OnValueChanged.Invoke(m_Text);
-            }
-        }
 
         private void UpdateLabel()
         {

@@ -54,18 +54,10 @@ namespace TMPro
             }
         }
 
-        public void SetText(string sourceText) { text = sourceText; }
-
         public override Color color
         {
             get { return base.color; }
             set { if (base.color != value) { base.color = value; havePropertiesChanged = true; } }
-        }
-
-        public float alpha
-        {
-            get { return color.a; }
-            set { Color c = color; c.a = value; color = c; }
         }
 
         public TMP_FontAsset font
@@ -82,25 +74,21 @@ namespace TMPro
 
         public FontStyles fontStyle
         {
-            get { return m_fontStyle; }
             set { if (m_fontStyle != value) { m_fontStyle = value; havePropertiesChanged = true; } }
         }
 
         public TextAlignmentOptions alignment
         {
-            get { return m_textAlignment; }
             set { if (m_textAlignment != value) { m_textAlignment = value; havePropertiesChanged = true; } }
         }
 
         public bool enableWordWrapping
         {
-            get { return m_enableWordWrapping; }
             set { if (m_enableWordWrapping != value) { m_enableWordWrapping = value; havePropertiesChanged = true; } }
         }
 
         public TextOverflowModes overflowMode
         {
-            get { return m_overflowMode; }
             set { if (m_overflowMode != value) { m_overflowMode = value; havePropertiesChanged = true; } }
         }
 

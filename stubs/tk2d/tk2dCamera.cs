@@ -125,7 +125,6 @@ public class tk2dCameraAnchor : MonoBehaviour
 
 	public Camera AnchorCamera
 	{
-		get { return _anchorCamera; }
 		set { _anchorCamera = value; }
 	}
 }

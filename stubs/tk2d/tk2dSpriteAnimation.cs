@@ -11,8 +11,6 @@ public class tk2dSpriteAnimationFrame
 
 	public bool triggerEvent;
 	public string eventInfo = "";
-	public int eventInt;
-	public float eventFloat;
 }
 
 /// <summary>A named sequence of frames played at fps frames per second, wrapping by its wrap mode.</summary>

@@ -49,12 +49,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		set { library = value; }
 	}
 
-	public int DefaultClipId
-	{
-		get { return defaultClipId; }
-		set { defaultClipId = value; }
-	}
-
 	public tk2dSpriteAnimationClip DefaultClip
 	{
 		get { return library == null ? null : library.GetClipById(defaultClipId); }
@@ -115,24 +109,9 @@ public class tk2dSpriteAnimator : MonoBehaviour
 		get { return _clipFps > 0f ? _clipTime / _clipFps : 0f; }
 	}
 
-	public bool Playing
-	{
-		get { return _playing; }
-	}
-
-	public bool Paused
-	{
-		get { return _paused; }
-	}
-
 	public bool IsPlaying(string name)
 	{
 		return _playing && _currentClip != null && _currentClip.name == name;
-	}
-
-	public bool IsPlaying(tk2dSpriteAnimationClip clip)
-	{
-		return _playing && clip != null && _currentClip == clip;
 	}
 
 	/// <summary>Whether the sprite's renderer is seen by a camera.</summary>

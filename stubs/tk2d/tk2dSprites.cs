@@ -84,7 +84,6 @@ public class tk2dTiledSprite : tk2dBaseSprite
 
 	public Anchor anchor
 	{
-		get { return _anchor; }
 		set { _anchor = value; }
 	}
 

@@ -8,7 +8,6 @@ namespace UnityEngine.EventSystems
         protected bool m_Used;
 
         public virtual void Reset() { m_Used = false; }
-        public virtual void Use() { m_Used = true; }
         public virtual bool used { get { return m_Used; } }
     }
 
@@ -18,10 +17,9 @@ namespace UnityEngine.EventSystems
 
         public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
 
-        /// <summary>Reading gives the event system's selection; writing selects through it (with this data).</summary>
+        /// <summary>Writing selects through the event system (with this data).</summary>
         public GameObject selectedObject
         {
-            get { return m_EventSystem != null ? m_EventSystem.currentSelectedGameObject : null; }
             set { if (m_EventSystem != null) m_EventSystem.SetSelectedGameObject(value, this); }
         }
     }
@@ -36,17 +34,14 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public enum InputButton { Left = 0 }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
             button = InputButton.Left;
         }
 
-        public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
-        public Vector2 position { get; set; }
-        public int clickCount { get; set; }
-        public InputButton button { get; set; }
+        public GameObject pointerPress { get; }
+        public InputButton button { get; }
     }
 }

@@ -12,8 +12,6 @@ namespace UnityEngine.EventSystems
     /// these public methods, which act on currentSelectedGameObject like the engine's module does:
     ///   bool SendMove(MoveDirection direction)   - IMoveHandler.OnMove; Selectable.OnMove selects
     ///                                              the neighbour found by its navigation.
-    ///   bool SendMove(Vector2 move, float deadZone = 0.6f) - same, direction from an axis pair
-    ///                                              (MoveDirection.None / below dead zone: nothing).
     ///   bool SendSubmit()                        - ISubmitHandler.OnSubmit (Button clicks, Toggle flips).
     ///   bool SendCancel()                        - ICancelHandler.OnCancel.
     ///   bool SendUpdateSelected()                - IUpdateSelectedHandler.OnUpdateSelected; a focused
@@ -37,7 +35,7 @@ namespace UnityEngine.EventSystems
 
         protected EventSystem() { }
 
-        /// <summary>The first enabled EventSystem (setting moves one to the front).</summary>
+        /// <summary>The first enabled EventSystem.</summary>
         public static EventSystem current
         {
             get
@@ -45,24 +43,12 @@ namespace UnityEngine.EventSystems
                 s_Systems.RemoveAll(s => s == null);
                 return s_Systems.Count > 0 ? s_Systems[0] : null;
             }
-            set
-            {
-                int index = s_Systems.IndexOf(value);
-                if (index >= 0)
-                {
-                    s_Systems.RemoveAt(index);
-                    s_Systems.Insert(0, value);
-                }
-            }
         }
 
         public bool sendNavigationEvents { get { return m_sendNavigationEvents; } set { m_sendNavigationEvents = value; } }
-        public BaseInputModule currentInputModule { get { return m_CurrentInputModule; } }
         public GameObject firstSelectedGameObject { get { return m_FirstSelected; } set { m_FirstSelected = value; } }
         public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
         public bool alreadySelecting { get { return m_SelectionGuard; } }
-        /// <summary>The application always has focus here.</summary>
-        public bool isFocused { get { return true; } }
 
         private BaseEventData baseEventDataCache
         {
@@ -113,10 +99,6 @@ namespace UnityEngine.EventSystems
             SetSelectedGameObject(selected, baseEventDataCache);
         }
 
-        /// <summary>No pointer is tracked here, so the pointer is never over a UI object.</summary>
-        public bool IsPointerOverGameObject() { return false; }
-        public bool IsPointerOverGameObject(int pointerId) { return false; }
-
         private bool CanSendNavigation { get { return isActiveAndEnabled && m_sendNavigationEvents; } }
 
         public bool SendMove(MoveDirection direction)
@@ -134,11 +116,6 @@ namespace UnityEngine.EventSystems
             }
             bool handled = ExecuteEvents.Execute(m_CurrentSelected, data, ExecuteEvents.moveHandler);
             return handled || data.used;
-        }
-
-        public bool SendMove(Vector2 move, float deadZone = 0.6f)
-        {
-            return SendMove(BaseInputModule.DetermineMoveDirection(move.x, move.y, deadZone));
         }
 
         public bool SendSubmit()

@@ -4,11 +4,6 @@ using System.Collections.Generic;
 namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler { }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IUpdateSelectedHandler : IEventSystemHandler { void OnUpdateSelected(BaseEventData eventData); }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
@@ -32,11 +27,6 @@ namespace UnityEngine.EventSystems
             return t;
         }
 
-        public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, d) => h.OnPointerEnter(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, d) => h.OnPointerExit(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
-        public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
         public static EventFunction<IUpdateSelectedHandler> updateSelectedHandler { get; } = (h, d) => h.OnUpdateSelected(d);
         public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
         public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
@@ -79,24 +69,6 @@ namespace UnityEngine.EventSystems
                 }
             }
             return handlers.Count > 0;
-        }
-
-        public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler
-        {
-            return Handlers<T>(go).Count > 0;
-        }
-
-        public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
-        {
-            if (root == null) return null;
-            Transform t = root.transform;
-            while (t != null)
-            {
-                if (CanHandleEvent<T>(t.gameObject))
-                    return t.gameObject;
-                t = t.parent;
-            }
-            return null;
         }
     }
 }

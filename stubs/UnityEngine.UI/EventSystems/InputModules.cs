@@ -89,9 +89,6 @@ namespace UnityEngine.EventSystems
         private MoveDirection m_LastMoveDir = MoveDirection.None;
         private int m_ConsecutiveMoveCount;
 
-        public float inputActionsPerSecond { get { return m_InputActionsPerSecond; } set { m_InputActionsPerSecond = value; } }
-        public float repeatDelay { get { return m_RepeatDelay; } set { m_RepeatDelay = value; } }
-
         /// <summary>Raw move axes (x = horizontal, y = vertical).</summary>
         protected virtual Vector2 ReadMoveInput() { return Vector2.zero; }
         /// <summary>True on the frame the submit button goes down.</summary>

@@ -7,8 +7,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     /// <summary>
     /// Holds runtime listeners (persistent, scene-authored ones are not modelled: there are none
@@ -30,8 +28,6 @@ namespace UnityEngine.Events
             int i = Listeners.IndexOf(d);
             if (i >= 0) Listeners.RemoveAt(i);
         }
-
-        public void RemoveAllListeners() { Listeners.Clear(); }
 
         protected Delegate[] Snapshot() { return Listeners.ToArray(); }
     }
@@ -55,24 +51,6 @@ namespace UnityEngine.Events
     [Serializable]
     public abstract class UnityEvent<T0, T1> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0, T1> call) { AddDelegate(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { RemoveDelegate(call); }
         public void Invoke(T0 arg0, T1 arg1) { foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1); }
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) { AddDelegate(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveDelegate(call); }
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1, T2>)d)(arg0, arg1, arg2); }
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0, T1, T2, T3> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2, T3> call) { AddDelegate(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) { RemoveDelegate(call); }
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) { foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1, T2, T3>)d)(arg0, arg1, arg2, arg3); }
     }
 }

@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     /// <summary>onClick runs on a left click or a submit while the button is active and interactable.</summary>
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, ISubmitHandler
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent { }
@@ -15,8 +15,6 @@ namespace UnityEngine.UI
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
         protected Button() { }
-
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
 
         private void Press()
         {

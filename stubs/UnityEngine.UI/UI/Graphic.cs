@@ -35,7 +35,6 @@ namespace UnityEngine.UI
         public virtual Material material
         {
             get { return m_Material != null ? m_Material : DefaultMaterial; }
-            set { m_Material = value; }
         }
 
         /// <summary>The object's RectTransform (a plain Transform is replaced by one, as the engine's RequireComponent does).</summary>
@@ -67,9 +66,6 @@ namespace UnityEngine.UI
                 return m_CanvasRenderer;
             }
         }
-
-        /// <summary>Would rebuild layout, mesh and material: nothing is drawn here.</summary>
-        public virtual void SetAllDirty() { }
 
         /// <summary>Sets the CanvasRenderer tint to targetColor at once (duration is not waited).</summary>
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha)
@@ -104,7 +100,7 @@ namespace UnityEngine.UI
 
         protected Image() { }
 
-        public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+        public Sprite sprite { set { m_Sprite = value; } }
     }
 
     public class Text : MaskableGraphic

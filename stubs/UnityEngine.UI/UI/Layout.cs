@@ -61,14 +61,12 @@ namespace UnityEngine.UI
 
     public class ContentSizeFitter : UIBehaviour
     {
-        public enum FitMode { Unconstrained = 0, MinSize = 1, PreferredSize = 2 }
+        public enum FitMode { Unconstrained = 0, PreferredSize = 2 }
 
-        [SerializeField] protected FitMode m_HorizontalFit = FitMode.Unconstrained;
         [SerializeField] protected FitMode m_VerticalFit = FitMode.Unconstrained;
 
         protected ContentSizeFitter() { }
 
-        public FitMode horizontalFit { get { return m_HorizontalFit; } set { m_HorizontalFit = value; } }
         public FitMode verticalFit { get { return m_VerticalFit; } set { m_VerticalFit = value; } }
     }
 

@@ -39,12 +39,12 @@ namespace UnityEngine.UI
         [SerializeField] private float m_ColorMultiplier;
         [SerializeField] private float m_FadeDuration;
 
-        public Color normalColor { get { return m_NormalColor; } set { m_NormalColor = value; } }
-        public Color highlightedColor { get { return m_HighlightedColor; } set { m_HighlightedColor = value; } }
-        public Color pressedColor { get { return m_PressedColor; } set { m_PressedColor = value; } }
-        public Color disabledColor { get { return m_DisabledColor; } set { m_DisabledColor = value; } }
-        public float colorMultiplier { get { return m_ColorMultiplier; } set { m_ColorMultiplier = value; } }
-        public float fadeDuration { get { return m_FadeDuration; } set { m_FadeDuration = value; } }
+        public Color normalColor { get { return m_NormalColor; } }
+        public Color highlightedColor { get { return m_HighlightedColor; } }
+        public Color pressedColor { get { return m_PressedColor; } }
+        public Color disabledColor { get { return m_DisabledColor; } }
+        public float colorMultiplier { get { return m_ColorMultiplier; } }
+        public float fadeDuration { get { return m_FadeDuration; } }
 
         public static ColorBlock defaultColorBlock
         {
@@ -69,10 +69,9 @@ namespace UnityEngine.UI
     /// </summary>
     [DisallowMultipleComponent]
     public class Selectable : UIBehaviour,
-        IMoveHandler, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler,
-        ISelectHandler, IDeselectHandler
+        IMoveHandler, ISelectHandler, IDeselectHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public enum Transition { ColorTint }
 
         protected enum SelectionState { Normal, Highlighted, Pressed, Disabled }
 
@@ -102,8 +101,7 @@ namespace UnityEngine.UI
         protected Selectable() { }
 
         public Navigation navigation { get { return m_Navigation; } set { m_Navigation = value; OnSetProperty(); } }
-        public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; OnSetProperty(); } }
-        public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; OnSetProperty(); } }
+        public ColorBlock colors { get { return m_Colors; } }
 
         /// <summary>Turning it off deselects this control if the EventSystem had it selected.</summary>
         public bool interactable
@@ -342,12 +340,6 @@ namespace UnityEngine.UI
         public virtual void OnPointerEnter(PointerEventData eventData)
         {
             isPointerInside = true;
-            EvaluateAndTransitionToSelectionState(eventData);
-        }
-
-        public virtual void OnPointerExit(PointerEventData eventData)
-        {
-            isPointerInside = false;
             EvaluateAndTransitionToSelectionState(eventData);
         }
 

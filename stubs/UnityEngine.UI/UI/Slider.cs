@@ -12,7 +12,7 @@ namespace UnityEngine.UI
     /// </summary>
     public class Slider : Selectable
     {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+        public enum Direction { LeftToRight, RightToLeft, TopToBottom }
 
         private enum Axis { Horizontal = 0, Vertical = 1 }
 
@@ -28,26 +28,12 @@ namespace UnityEngine.UI
 
         protected Slider() { }
 
-        public Direction direction { get { return m_Direction; } set { m_Direction = value; } }
-        public float minValue { get { return m_MinValue; } set { if (m_MinValue != value) { m_MinValue = value; Set(m_Value); } } }
-        public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value); } } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers != value) { m_WholeNumbers = value; Set(m_Value); } } }
-        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public SliderEvent onValueChanged { get { return m_OnValueChanged; } }
 
         public virtual float value
         {
             get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
             set { Set(value); }
-        }
-
-        public float normalizedValue
-        {
-            get
-            {
-                if (Mathf.Approximately(m_MinValue, m_MaxValue)) return 0f;
-                return Mathf.InverseLerp(m_MinValue, m_MaxValue, value);
-            }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
         }
 
         private float stepSize { get { return m_WholeNumbers ? 1f : (m_MaxValue - m_MinValue) * 0.1f; } }

@@ -6,7 +6,7 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI
 {
     /// <summary>A left click or a submit flips isOn (when active and interactable); a change of isOn raises onValueChanged.</summary>
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Toggle : Selectable, ISubmitHandler
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
