@@ -83,7 +83,7 @@ namespace Rewired
         public string name { get; private set; }
         public Guid hardwareTypeGuid { get; private set; }
         internal bool isConnected { get; set; }
-        public bool enabled { get; set; } = true;
+        public bool enabled { get; } = true;
 
         internal Controller(int id, ControllerType type, string name, IEnumerable<ControllerElementIdentifier> elements)
         {

@@ -17,7 +17,6 @@ namespace Rewired
     internal class PlayerDefinition
     {
         public int id;
-        public string name;
         public bool keyboard;
         public bool mouse;
         public bool isSystem;
@@ -94,7 +93,7 @@ namespace Rewired
                             break;
                         case "player":
                         case "systemplayer":
-                            PlayerDefinition p = new PlayerDefinition { id = Int(f[1]), name = f[2], isSystem = f[0] == "systemplayer" };
+                            PlayerDefinition p = new PlayerDefinition { id = Int(f[1]), isSystem = f[0] == "systemplayer" };
                             for (int i = 3; i < f.Length; i++)
                             {
                                 if (f[i] == "keyboard") p.keyboard = true;

@@ -11,24 +11,18 @@ namespace Rewired
     {
         public int id { get; private set; }
         public string name { get; private set; }
-        public InputActionType type { get; private set; }
-        public int categoryId { get; private set; }
 
         public InputAction(int id, string name, InputActionType type, int categoryId)
         {
             this.id = id;
             this.name = name;
-            this.type = type;
-            this.categoryId = categoryId;
         }
     }
 
     /// <summary>A named id of the configuration: an action category, map category or layout.</summary>
     internal class InputCategory
     {
-        public int id { get; private set; }
-        public string name { get; private set; }
-        public InputCategory(int id, string name) { this.id = id; this.name = name; }
+        public InputCategory(int id, string name) { }
     }
 
     /// <summary>A player's button timing settings (one behaviour, id 0, for every action).</summary>

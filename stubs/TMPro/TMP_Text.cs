@@ -222,9 +222,7 @@ namespace TMPro
                 float bottom = top - lineHeight;
 
                 TMP_CharacterInfo ci = new TMP_CharacterInfo();
-                ci.character = c;
                 ci.isVisible = visible;
-                ci.lineNumber = line;
                 ci.materialReferenceIndex = 0;
                 ci.vertexIndex = visibleCount * 4;
                 ci.bottomLeft = new Vector3(x, bottom, 0f);
@@ -268,12 +266,8 @@ namespace TMPro
             if (m_mesh == null) m_mesh = new Mesh();
             if (info.meshInfo.Length != 1) info.meshInfo = new TMP_MeshInfo[1];
             Vector3[] verts = vertices.ToArray();
-            Color32[] cols = new Color32[verts.Length];
-            Color32 vertexColor = color;
-            for (int k = 0; k < cols.Length; k++) cols[k] = vertexColor;
             info.meshInfo[0].mesh = m_mesh;
             info.meshInfo[0].vertices = verts;
-            info.meshInfo[0].colors32 = cols;
             m_mesh.vertices = verts;
 
             m_textBounds = visibleCount > 0

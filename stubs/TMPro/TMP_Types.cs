@@ -37,9 +37,7 @@ namespace TMPro
 
     public struct TMP_CharacterInfo
     {
-        public char character;
         public bool isVisible;
-        public int lineNumber;
         public int materialReferenceIndex;
         public int vertexIndex;
         public Vector3 bottomLeft;
@@ -60,7 +58,6 @@ namespace TMPro
     {
         public Mesh mesh;
         public Vector3[] vertices;
-        public Color32[] colors32;
     }
 
     /// <summary>

@@ -113,18 +113,15 @@ public class tk2dCamera : MonoBehaviour
 	}
 }
 
-/// <summary>Keeps an object anchored to a camera; it holds the camera it anchors to.</summary>
+/// <summary>Keeps an object anchored to a camera.</summary>
 public class tk2dCameraAnchor : MonoBehaviour
 {
 	/// <summary>True when the anchor's camera is the one above it in the hierarchy.</summary>
 	[SerializeField]
 	protected bool _isChildOfCamera = true;
 
-	[SerializeField]
-	private Camera _anchorCamera;
-
 	public Camera AnchorCamera
 	{
-		set { _anchorCamera = value; }
+		set { }
 	}
 }

@@ -107,13 +107,6 @@ namespace UnityEngine.EventSystems
                 return false;
             AxisEventData data = new AxisEventData(this);
             data.moveDir = direction;
-            switch (direction)
-            {
-                case MoveDirection.Left: data.moveVector = new Vector2(-1f, 0f); break;
-                case MoveDirection.Right: data.moveVector = new Vector2(1f, 0f); break;
-                case MoveDirection.Up: data.moveVector = new Vector2(0f, 1f); break;
-                case MoveDirection.Down: data.moveVector = new Vector2(0f, -1f); break;
-            }
             bool handled = ExecuteEvents.Execute(m_CurrentSelected, data, ExecuteEvents.moveHandler);
             return handled || data.used;
         }

@@ -96,11 +96,9 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        [SerializeField] private Sprite m_Sprite;
-
         protected Image() { }
 
-        public Sprite sprite { set { m_Sprite = value; } }
+        public Sprite sprite { set { } }
     }
 
     public class Text : MaskableGraphic

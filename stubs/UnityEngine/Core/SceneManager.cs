@@ -14,7 +14,6 @@ namespace UnityEngine.SceneManagement
         internal int handle;
         internal string name;
         internal string path;
-        internal int buildIndex;
         internal bool isLoaded;
         internal readonly List<GameObject> roots = new List<GameObject>();
         internal Scene Handle { get { return new Scene { handleValue = handle }; } }
@@ -57,7 +56,6 @@ namespace UnityEngine.SceneManagement
 
         internal static readonly Dictionary<int, SceneData> all = new Dictionary<int, SceneData>();
         static readonly List<SceneData> loaded = new List<SceneData>();
-        static readonly Dictionary<string, int> buildIndexes = new Dictionary<string, int>();
         static readonly List<Pending> pending = new List<Pending>();
         static SceneData active;
         static SceneData dontDestroy;
@@ -88,7 +86,7 @@ namespace UnityEngine.SceneManagement
             {
                 if (dontDestroy == null)
                 {
-                    dontDestroy = NewScene("DontDestroyOnLoad", -1);
+                    dontDestroy = NewScene("DontDestroyOnLoad");
                     dontDestroy.path = "";
                 }
                 return dontDestroy;
@@ -162,9 +160,9 @@ namespace UnityEngine.SceneManagement
             return d.name == nameOrPath || d.path == nameOrPath || d.path == nameOrPath + ".unity";
         }
 
-        static SceneData NewScene(string name, int buildIndex)
+        static SceneData NewScene(string name)
         {
-            var d = new SceneData { handle = nextHandle++, name = name, path = name, buildIndex = buildIndex, isLoaded = true };
+            var d = new SceneData { handle = nextHandle++, name = name, path = name, isLoaded = true };
             all[d.handle] = d;
             return d;
         }
@@ -222,13 +220,7 @@ namespace UnityEngine.SceneManagement
             {
                 foreach (SceneData old in loaded.ToArray()) Unload(old);
             }
-            int index;
-            if (!buildIndexes.TryGetValue(name, out index))
-            {
-                index = buildIndexes.Count;
-                buildIndexes[name] = index;
-            }
-            SceneData d = NewScene(name, index);
+            SceneData d = NewScene(name);
             d.path = nameOrPath;
             loaded.Add(d);
             // A single load makes the new scene the active one before its objects wake.
@@ -276,7 +268,6 @@ namespace UnityEngine.SceneManagement
         {
             all.Clear();
             loaded.Clear();
-            buildIndexes.Clear();
             pending.Clear();
             dontDestroy = null;
             building = null;

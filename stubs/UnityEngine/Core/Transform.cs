@@ -50,7 +50,6 @@ namespace UnityEngine
         public Vector3 eulerAngles
         {
             get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
         }
         // The world scale, ignoring the skew rotated parents would give (as the engine's).
         public Vector3 lossyScale

@@ -180,7 +180,7 @@ namespace UnityEngine
         [SerializeField] private CapsuleDirection2D m_Direction = CapsuleDirection2D.Vertical;
 
         public Vector2 size { get { return m_Size; } set { m_Size = value; ShapeChanged(); } }
-        public CapsuleDirection2D direction { get { return m_Direction; } set { m_Direction = value; ShapeChanged(); } }
+        public CapsuleDirection2D direction { get { return m_Direction; } }
 
         internal override void BuildParts(List<ShapePart> parts)
         {

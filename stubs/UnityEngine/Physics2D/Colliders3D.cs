@@ -7,7 +7,7 @@ namespace UnityEngine
         [SerializeField] private Vector3 m_Center;
         [SerializeField] private Vector3 m_Size = new Vector3(1f, 1f, 1f);
 
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public Vector3 size { get { return m_Size; } set { m_Size = value; } }
+        public Vector3 center { get { return m_Center; } }
+        public Vector3 size { get { return m_Size; } }
     }
 }

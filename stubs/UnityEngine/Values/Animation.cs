@@ -23,12 +23,7 @@ namespace UnityEngine
 
     public struct AnimatorStateInfo
     {
-        internal int m_FullPath;
-        internal int m_Name;
         internal float m_NormalizedTime;
-        internal float m_Length;
-        internal float m_Speed;
-        internal bool m_Loop;
 
         public float normalizedTime { get { return m_NormalizedTime; } }
     }
@@ -74,13 +69,7 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             AnimatorStateInfo info = new AnimatorStateInfo();
-            info.m_FullPath = _stateHash;
-            info.m_Name = _stateHash;
             info.m_NormalizedTime = _normalizedTime;
-            AnimationClip clip = CurrentClip();
-            info.m_Length = clip != null ? clip.length : 0f;
-            info.m_Loop = clip != null && (clip.wrapMode == WrapMode.Loop || clip.wrapMode == WrapMode.PingPong);
-            info.m_Speed = 1f;
             return info;
         }
 
@@ -106,7 +95,6 @@ namespace UnityEngine
     public class AnimationState
     {
         public AnimationClip clip;
-        public string name;
         public float time;
         public float speed = 1f;
         public bool enabled;
@@ -136,7 +124,6 @@ namespace UnityEngine
             if (found == null) return null;
             s = new AnimationState();
             s.clip = found;
-            s.name = name;
             s.wrapMode = found.wrapMode != WrapMode.Default ? found.wrapMode : wrapMode;
             _states[name] = s;
             return s;

@@ -16,31 +16,26 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
     public class HeaderAttribute : PropertyAttribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public class TooltipAttribute : PropertyAttribute
     {
-        public readonly string tooltip;
-        public TooltipAttribute(string tooltip) { this.tooltip = tooltip; }
+        public TooltipAttribute(string tooltip) { }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public sealed class RangeAttribute : PropertyAttribute
     {
-        public readonly float min;
-        public readonly float max;
-        public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+        public RangeAttribute(float min, float max) { }
     }
 
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Class | AttributeTargets.Struct, Inherited = true, AllowMultiple = true)]
     public class SpaceAttribute : PropertyAttribute
     {
-        public readonly float height;
-        public SpaceAttribute() { height = 8f; }
-        public SpaceAttribute(float height) { this.height = height; }
+        public SpaceAttribute() { }
+        public SpaceAttribute(float height) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
@@ -52,8 +47,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0;
-        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent) { }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
@@ -70,7 +64,6 @@ namespace UnityEngine.Serialization
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true, Inherited = false)]
     public class FormerlySerializedAsAttribute : Attribute
     {
-        public string oldName { get; }
-        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
+        public FormerlySerializedAsAttribute(string oldName) { }
     }
 }

@@ -8,7 +8,6 @@ using UnityEngine.Audio;
 namespace UnityEngine
 {
     public enum AudioClipLoadType { DecompressOnLoad = 0 }
-    public enum AudioDataLoadState { Unloaded = 0, Loaded = 2 }
 
     public class AudioClip : Object
     {
@@ -16,7 +15,6 @@ namespace UnityEngine
         [SerializeField] private int m_Frequency = 44100;
         [SerializeField] private int m_Channels = 2;
         public AudioClipLoadType loadType = AudioClipLoadType.DecompressOnLoad;
-        private AudioDataLoadState _loadState = AudioDataLoadState.Unloaded;
         private float[] _data;
 
         public int samples { get { return m_Samples; } }
@@ -42,7 +40,6 @@ namespace UnityEngine
             c.m_Samples = lengthSamples;
             c.m_Channels = channels;
             c.m_Frequency = frequency;
-            c._loadState = AudioDataLoadState.Loaded;
             return c;
         }
     }
@@ -176,7 +173,6 @@ namespace UnityEngine
         public int timeSamples
         {
             get { return m_Clip != null ? (int)(time * m_Clip.frequency) : 0; }
-            set { if (m_Clip != null && m_Clip.frequency > 0) time = (float)value / m_Clip.frequency; }
         }
 
         public void Play() { PlayDelayed(0f); }

@@ -20,7 +20,6 @@ namespace UnityEngine
         public float depth;
         public RenderTexture targetTexture;
         public TransparencySortMode transparencySortMode = TransparencySortMode.Default;
-        private float _aspect = -1f;
 
         // The first enabled camera tagged "MainCamera".
         public static Camera main
@@ -68,11 +67,6 @@ namespace UnityEngine
                 float y0 = Mathf.Clamp01(rect.yMin) * h, y1 = Mathf.Clamp01(rect.yMax) * h;
                 return new Rect(x0, y0, x1 - x0, y1 - y0);
             }
-            set
-            {
-                float w = TargetWidth, h = TargetHeight;
-                rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h);
-            }
         }
 
         public int pixelWidth { get { return (int)pixelRect.width; } }
@@ -82,11 +76,9 @@ namespace UnityEngine
         {
             get
             {
-                if (_aspect > 0f) return _aspect;
                 Rect p = pixelRect;
                 return p.height > 0f ? p.width / p.height : 1f;
             }
-            set { _aspect = value; }
         }
 
         // Nothing is drawn; the camera's scripts get their render messages (see RenderPass).

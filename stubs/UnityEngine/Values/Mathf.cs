@@ -75,10 +75,5 @@ namespace UnityEngine
             t = Repeat(t, length * 2f);
             return length - Abs(t - length);
         }
-        public static float InverseLerp(float a, float b, float value)
-        {
-            if (a != b) return Clamp01((value - a) / (b - a));
-            return 0f;
-        }
     }
 }

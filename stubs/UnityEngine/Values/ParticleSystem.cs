@@ -16,7 +16,6 @@ namespace UnityEngine
         private readonly List<Particle> _particles = new List<Particle>();
         private bool _playing;
         private bool _paused;
-        private float _startTime;
 
         public int particleCount { get { return _particles.Count; } }
 
@@ -25,7 +24,6 @@ namespace UnityEngine
         {
             if (!_playing || _paused)
             {
-                if (!_paused) _startTime = Time.time;
                 _playing = true;
                 _paused = false;
             }

@@ -113,7 +113,6 @@ namespace UnityEngine
                 }
                 return new Vector3(MakePositive(ex * Mathf.Rad2Deg), MakePositive(ey * Mathf.Rad2Deg), MakePositive(ez * Mathf.Rad2Deg));
             }
-            set { this = Euler(value); }
         }
 
         private static float MakePositive(float deg)

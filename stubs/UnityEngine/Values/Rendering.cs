@@ -441,7 +441,7 @@ namespace UnityEngine
             m_Colors = c;
         }
 
-        public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
+        public Bounds bounds { get { return m_Bounds; } }
 
         public void Clear() { Clear(true); }
         public void Clear(bool keepVertexLayout)

@@ -9,9 +9,7 @@ namespace UnityEngine
         public int index;
         public int size;
         public FontStyle style;
-        public int advance { get; set; }
         public int glyphWidth { get; set; }
-        public int glyphHeight { get; set; }
     }
 
     // A font's glyphs are not read from any file. A dynamic font (the default) makes a glyph for
@@ -42,9 +40,7 @@ namespace UnityEngine
                 info.size = size;
                 info.style = style;
                 bool blank = char.IsWhiteSpace(c);
-                info.advance = (px + 1) / 2;
                 info.glyphWidth = blank ? 0 : (px + 1) / 2;
-                info.glyphHeight = blank ? 0 : px;
                 list.Add(info);
             }
             m_CharacterInfo = list.ToArray();

@@ -14,14 +14,13 @@ namespace UnityEngine
         [SerializeField] protected int m_Width;
         [SerializeField] protected int m_Height;
 
-        public virtual int width { get { return m_Width; } set { m_Width = value; } }
-        public virtual int height { get { return m_Height; } set { m_Height = value; } }
+        public virtual int width { get { return m_Width; } }
+        public virtual int height { get { return m_Height; } }
     }
 
     public class Texture2D : Texture
     {
         [SerializeField] private Color[] m_Pixels;
-        [SerializeField] private TextureFormat m_Format = TextureFormat.RGBA32;
 
         // A blank texture (what a picture with no art loads as).
         private Texture2D() : this(0, 0, TextureFormat.RGBA32, false) { }
@@ -30,7 +29,6 @@ namespace UnityEngine
             name = "";
             m_Width = width;
             m_Height = height;
-            m_Format = format;
             m_Pixels = new Color[Math.Max(0, width) * Math.Max(0, height)];
         }
 
@@ -132,10 +130,8 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public int depth;
         public RenderTextureFormat format = RenderTextureFormat.Default;
         public bool autoGenerateMips = true;
-        private bool _created;
 
         public static RenderTexture active { get; set; }
 
@@ -146,11 +142,10 @@ namespace UnityEngine
             name = "";
             m_Width = width;
             m_Height = height;
-            this.depth = depth;
             this.format = format;
         }
 
-        public void Release() { _created = false; }
+        public void Release() { }
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) { return new RenderTexture(width, height, depthBuffer, format); }
         public static void ReleaseTemporary(RenderTexture temp) { if (temp != null) temp.Release(); }

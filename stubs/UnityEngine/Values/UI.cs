@@ -19,10 +19,10 @@ namespace UnityEngine
     [Serializable]
     public class RectOffset
     {
-        public int left, right, top, bottom;
+        public int top, bottom;
 
         public RectOffset() { }
-        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
+        public RectOffset(int left, int right, int top, int bottom) { this.top = top; this.bottom = bottom; }
 
         public int vertical { get { return top + bottom; } }
     }
