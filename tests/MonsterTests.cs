@@ -14,6 +14,14 @@ public class MonsterTests : EngineTest
 		return m;
 	}
 
+	/// The times at which the behaviour starts.
+	static List<float> StartTimes(Character m, BaseBehaviour behaviour)
+	{
+		var starts = new List<float>();
+		m.manager.BehaviourChanged += b => { if (b == behaviour) starts.Add(Time.time); };
+		return starts;
+	}
+
 	static ObjectTarget Target(Vector2 at)
 	{
 		var go = new GameObject("Target");
@@ -90,8 +98,7 @@ public class MonsterTests : EngineTest
 		m.Add<BackAndForthBehaviour>(50, "Walk")._speed = 2f;
 		var lunge = m.Add<LungeAttackBehaviour>(10, "Lunge");
 		lunge._target = target; lunge._horizontalAttackDistance = 6f; lunge._lungeSpeed = 10f; lunge._cooldown = 2f;
-		var starts = new List<float>();
-		m.manager.BehaviourChanged += b => { if (b == lunge) starts.Add(Time.time); };
+		List<float> starts = StartTimes(m, lunge);
 		m.root.SetActive(true);
 
 		Run(200);
@@ -107,8 +114,7 @@ public class MonsterTests : EngineTest
 		var jump = m.Add<JumpAttackBehaviour>(10, "Jump");
 		jump._upAnimation = "Jump"; jump._downAnimation = "Fall"; jump._initialImpulse = 14f; jump._cooldown = 2f;
 		jump._disableWhileJumping = new GameObject[0];
-		var starts = new List<float>();
-		m.manager.BehaviourChanged += b => { if (b == jump) starts.Add(Time.time); };
+		List<float> starts = StartTimes(m, jump);
 		m.root.SetActive(true);
 
 		Run(200);

@@ -7,6 +7,16 @@ public class PlayerTests : EngineTest
 {
 	static void Press(KeyCode key) { Key(key, true); EngineLoop.Step(0.02f); }
 
+	/// Down held while jump is tapped, then a second's wait.
+	static void DownAndJump()
+	{
+		Key(KeyCode.S, true);
+		Press(KeyCode.Space);
+		Key(KeyCode.Space, false);
+		Run(60);
+		Key(KeyCode.S, false);
+	}
+
 	static Character Player(Vector2 at, params tk2dSpriteAnimationClip[] extra)
 	{
 		var clips = new System.Collections.Generic.List<tk2dSpriteAnimationClip> {
@@ -166,11 +176,7 @@ public class PlayerTests : EngineTest
 		Assert.Equal(4.75f, p.body.position.y, 1);
 		Assert.True(p.physics.isGrounded);
 
-		Key(KeyCode.S, true);
-		Press(KeyCode.Space);
-		Key(KeyCode.Space, false);
-		Run(60);
-		Key(KeyCode.S, false);
+		DownAndJump();
 		Assert.Equal(1f, p.body.position.y, 1);
 	}
 
@@ -190,11 +196,7 @@ public class PlayerTests : EngineTest
 		p.root.SetActive(true);
 		Run(10);
 
-		Key(KeyCode.S, true);
-		Press(KeyCode.Space);
-		Key(KeyCode.Space, false);
-		Run(60);
-		Key(KeyCode.S, false);
+		DownAndJump();
 		Assert.Equal(1f, p.body.position.y, 1);
 	}
 
