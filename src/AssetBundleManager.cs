@@ -48,7 +48,7 @@ public class AssetBundleManager : MonoBehaviour
         else
         {
             // Two async calls for the same path before the first finishes both start a load, and
-            // the second Add throws on the duplicate key.
+            // the later one to finish uses the bundle already cached.
             StartCoroutine(LoadAsync(path, callback));
         }
     }
@@ -64,6 +64,16 @@ public class AssetBundleManager : MonoBehaviour
         yield return request;
 
         AssetBundle bundle = request.assetBundle;
+        int key = path.GetHashCode();
+        if (_loadedAssetBundles.ContainsKey(key))
+        {
+            if (bundle != null && bundle != _loadedAssetBundles[key])
+            {
+                bundle.Unload(false);
+            }
+            callback(_loadedAssetBundles[key]);
+            yield break;
+        }
         if (bundle != null)
         {
             // Cached before its assets load, so a synchronous call in the meantime gets the bundle
