@@ -104,7 +104,7 @@ public class BehaviourSpawnOnEnable : MonoBehaviour
         pos += (Vector3)_spawnOffset;
         // Keeps the prefab's own z and shifts it by the body's z, so layering follows the parent
         // depth.
-        _spawnedObject.transform.position = new Vector3(pos.x, pos.y, _spawnedObject.transform.position.z + _rb.transform.position.z);
+        _spawnedObject.transform.position = new Vector3(pos.x, pos.y, _objectToSpawn.transform.position.z + _rb.transform.position.z);
 
         var spawnedObject = _spawnedObject.GetComponent<BehaviourSpawnedObject>();
         if (spawnedObject != null)
