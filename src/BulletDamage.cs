@@ -51,6 +51,7 @@ public class BulletDamage : MonoBehaviour
     {
         // Clears the hit list so a pooled bullet can hit the same pawns again.
         _damagedPawn.Clear();
+        _canDamage = true;
     }
 
     public DamageType GetDamageType()
