@@ -412,7 +412,7 @@ public class CameraContoller : MonoBehaviour
         _followObjects.Remove(cameraBounds);
 
         // Decay entries are created even for a zero decay time and are removed on the next update.
-        if ( cameraBounds._outSpeedAdjustTime >= 0.0f )
+        if ( cameraBounds._boundDecayTime >= 0.0f )
         {
             AddDecayingCameraBound(cameraBounds);
         }
@@ -442,7 +442,7 @@ public class CameraContoller : MonoBehaviour
 
     void CalculateSpeedModifier()
     {
-        float newSpeedModifier = 0.0f;
+        float newSpeedModifier = -1.0f;
         bool isTargetSpeedModifierInstantaneous = true;
         float inStartSpeedModifier = -1.0f;
         _usedSpeedModifierAdjustTime = _speedModifierAdjustTime;
