@@ -300,16 +300,18 @@ public class ChangeKeyboardBindingMenuAction : BaseMenuAction
             }
 
             ElementAssignment swapAssignment = new ElementAssignment();
+            // The old element is given back in the map the active action was bound in.
+            ControllerMap swapMap = activeActionMap.controllerMap != null ? activeActionMap.controllerMap : conflictMap;
 
             if (conflictingMapToSwap != null)
             {
-                if (conflictMap.controllerType == ControllerType.Keyboard)
+                if (swapMap.controllerType == ControllerType.Keyboard)
                 {
                     swapAssignment = new ElementAssignment(activeActionMap.keyCode, ModifierKeyFlags.None, conflictOfAction.actionId, conflictingMapToSwap.axisContribution);
                     swapAssignment.elementMapId = conflictOfAction.elementMapId;
                     swapAssignment.type = activeActionMap.elementType == ControllerElementType.Button ? ElementAssignmentType.FullAxis : ElementAssignmentType.KeyboardKey;
                 }
-                else if (conflictMap.controllerType == ControllerType.Mouse)
+                else if (swapMap.controllerType == ControllerType.Mouse)
                 {
                     if (activeActionMap.elementType == ControllerElementType.Axis)
                     {
@@ -338,10 +340,14 @@ public class ChangeKeyboardBindingMenuAction : BaseMenuAction
                 // && binds tighter than ||, so this reads as: (both menu and not mouse) or (both
                 // gameplay). In any other case the conflicting action keeps its element and only
                 // the new assignment is written.
-                if (IsMenuAction(activeActionMap) && IsMenuAction(conflictingMapToSwap) && conflictMap.controllerType != ControllerType.Mouse || (!IsMenuAction(activeActionMap) && !IsMenuAction(conflictingMapToSwap)))
+                if (IsMenuAction(activeActionMap) && IsMenuAction(conflictingMapToSwap) && swapMap.controllerType != ControllerType.Mouse || (!IsMenuAction(activeActionMap) && !IsMenuAction(conflictingMapToSwap)))
                 {
-                    conflictMap.ReplaceOrCreateElementMap(swapAssignment);
-                    if (_changeSystemPlayerBinding)
+                    if (swapMap.controllerType != conflictMap.controllerType)
+                    {
+                        conflictMap.DeleteElementMap(conflictOfAction.elementMapId);
+                    }
+                    swapMap.ReplaceOrCreateElementMap(swapAssignment);
+                    if (_changeSystemPlayerBinding && swapMap.controllerType == ControllerType.Keyboard)
                     {
                         ReInput.players.GetSystemPlayer().controllers.maps.GetFirstMapInCategory(ControllerType.Keyboard, 0, 0).ReplaceOrCreateElementMap(swapAssignment);
                     }
@@ -351,7 +357,7 @@ public class ChangeKeyboardBindingMenuAction : BaseMenuAction
             // The conflicting action's axis contribution is not carried onto the new binding.
             newAssignment.axisContribution = activeActionMap.axisContribution; // prevent bugs with primary, secondary, and keep the secondary behaviour instead of primary on the active action.
             conflictMap.ReplaceOrCreateElementMap(newAssignment);
-            if (_changeSystemPlayerBinding)
+            if (_changeSystemPlayerBinding && conflictMap.controllerType == ControllerType.Keyboard)
             {
                 ReInput.players.GetSystemPlayer().controllers.maps.GetFirstMapInCategory(ControllerType.Keyboard, 0, 0).ReplaceOrCreateElementMap(newAssignment);
             }

@@ -66,6 +66,7 @@ namespace Rewired
         internal ActionElementMap() { }
 
         public KeyCode keyCode { get { return Keyboard.ToKeyCode(keyboardKeyCode); } }
+        public ControllerMap controllerMap { get { return _map; } }
 
         /// <summary>The element's name, with " +" or " -" for half an axis; null outside a map.</summary>
         public string elementIdentifierName
