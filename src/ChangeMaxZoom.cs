@@ -29,6 +29,7 @@ public class ChangeMaxZoom : MonoBehaviour
         if (_interpTime == 0.0f)
         {
             _cameraController.AddMaxZoomChange(_maxZoom);
+            _currentCameraZoom = _maxZoom;
         }
         else
         {
@@ -41,8 +42,7 @@ public class ChangeMaxZoom : MonoBehaviour
     {
         if (_cameraController != null)
         {
-            // Removes the last value added by Update; with instant mode this removes 0 rather than
-            // _maxZoom.
+            // Removes the last value added by Update; with instant mode this removes _maxZoom.
             _cameraController.RemoveMaxZoomChange(_currentCameraZoom);
         }
         _timeSinceStarted = 0f;
