@@ -55,7 +55,12 @@ public class ChangeResolutionMenuAction : BaseMenuAction
         {
             if (Screen.resolutions[i].width == _usedResolution.width && Screen.resolutions[i].height == _usedResolution.height)
             {
-                _usedResolution = Screen.resolutions[i + 1];
+                int next = i + 1;
+                while (next < Screen.resolutions.Length && Screen.resolutions[next].width == _usedResolution.width && Screen.resolutions[next].height == _usedResolution.height)
+                    next++;
+                if (next == Screen.resolutions.Length)
+                    break;
+                _usedResolution = Screen.resolutions[next];
                 _uiText.text = GetResolutionString();
                 base.CycleRight();
                 break;
@@ -70,7 +75,12 @@ public class ChangeResolutionMenuAction : BaseMenuAction
         {
             if (Screen.resolutions[i].width == _usedResolution.width && Screen.resolutions[i].height == _usedResolution.height)
             {
-                _usedResolution = Screen.resolutions[i - 1];
+                int prev = i - 1;
+                while (prev >= 0 && Screen.resolutions[prev].width == _usedResolution.width && Screen.resolutions[prev].height == _usedResolution.height)
+                    prev--;
+                if (prev < 0)
+                    break;
+                _usedResolution = Screen.resolutions[prev];
                 _uiText.text = GetResolutionString();
                 base.CycleLeft();
                 break;
