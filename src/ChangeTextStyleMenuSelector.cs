@@ -49,6 +49,10 @@ public class ChangeTextStyleMenuSelector : BaseMenuSelector
 
 	private string _previousString;
 
+	private string[] _previousTexts;
+
+	private string[] _previousTMPTexts;
+
 	/// <summary>
 	/// Restores the previously highlighted entry, then saves the current look of the new one and
 	/// applies the highlight style; entries with a player menu button keep their own style and are
@@ -77,6 +81,12 @@ public class ChangeTextStyleMenuSelector : BaseMenuSelector
 						// them too.
 						text.text = text.text.TrimStart(_prefix.ToCharArray());
 						text.text = text.text.TrimEnd(_suffix.ToCharArray());
+						// The saved text comes back only while the uppercased one is still shown.
+						string previousText = _previousTexts[System.Array.IndexOf(_selectedTexts, text)];
+						if (previousText != null && text.text == previousText.ToUpperInvariant())
+						{
+							text.text = previousText;
+						}
 					}
 				}
 			}
@@ -95,6 +105,11 @@ public class ChangeTextStyleMenuSelector : BaseMenuSelector
 						}
 						textMeshProUGUI.text = textMeshProUGUI.text.TrimStart(_prefix.ToCharArray());
 						textMeshProUGUI.text = textMeshProUGUI.text.TrimEnd(_suffix.ToCharArray());
+						string previousTMPText = _previousTMPTexts[System.Array.IndexOf(_selectedTMPs, textMeshProUGUI)];
+						if (previousTMPText != null && textMeshProUGUI.text == previousTMPText.ToUpperInvariant())
+						{
+							textMeshProUGUI.text = previousTMPText;
+						}
 					}
 				}
 			}
@@ -113,6 +128,7 @@ public class ChangeTextStyleMenuSelector : BaseMenuSelector
 			_selectedTexts = menuObject.GetComponentsInChildren<Text>();
 			if (_selectedTexts != null && _selectedTexts.Length > 0)
 			{
+				_previousTexts = new string[_selectedTexts.Length];
 				Text[] selectedTexts2 = _selectedTexts;
 				foreach (Text text2 in selectedTexts2)
 				{
@@ -134,6 +150,7 @@ public class ChangeTextStyleMenuSelector : BaseMenuSelector
 					text2.color = _fontColor;
 					if (_capsLock)
 					{
+						_previousTexts[System.Array.IndexOf(_selectedTexts, text2)] = text2.text;
 						text2.text = text2.text.ToUpperInvariant();
 					}
 					if (_font != null)
@@ -153,6 +170,7 @@ public class ChangeTextStyleMenuSelector : BaseMenuSelector
 			_selectedTMPs = menuObject.GetComponentsInChildren<TextMeshProUGUI>();
 			if (_selectedTMPs != null && _selectedTMPs.Length > 0)
 			{
+				_previousTMPTexts = new string[_selectedTMPs.Length];
 				TextMeshProUGUI[] selectedTMPs2 = _selectedTMPs;
 				foreach (TextMeshProUGUI textMeshProUGUI2 in selectedTMPs2)
 				{
@@ -170,6 +188,7 @@ public class ChangeTextStyleMenuSelector : BaseMenuSelector
 					textMeshProUGUI2.color = _fontColor;
 					if (_capsLock)
 					{
+						_previousTMPTexts[System.Array.IndexOf(_selectedTMPs, textMeshProUGUI2)] = textMeshProUGUI2.text;
 						textMeshProUGUI2.text = textMeshProUGUI2.text.ToUpperInvariant();
 					}
 					if (_TMP_Font != null)
