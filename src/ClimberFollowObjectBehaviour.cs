@@ -83,7 +83,7 @@ public class ClimberFollowObjectBehaviour : MoveBehaviour
 	void UpdateLineOfSight (GameObject target)
 	{
 		// The blocking layer depends on whether the target is above or below.
-		int mask = transform.position.y < (_target).transform.position.y ? GameUtil.GetLayerMaskFromLayer(14) : GameUtil.GetLayerMaskFromLayer(16);
+		int mask = transform.position.y < (target).transform.position.y ? GameUtil.GetLayerMaskFromLayer(14) : GameUtil.GetLayerMaskFromLayer(16);
 		RaycastHit2D hit = Physics2D.Linecast(_rbProxy.position, target.transform.position, mask);
 		_hasLineOfSight = hit.collider == null;	
 	}
@@ -309,7 +309,7 @@ public class ClimberFollowObjectBehaviour : MoveBehaviour
 			}
 		}
 
-		if (Vector2.Distance ((target).transform.position, transform.position) >= _maxDistance)
+		if (target != _alternativeTarget && Vector2.Distance ((target).transform.position, transform.position) >= _maxDistance)
 		{
 			Terminate ();
 		}
