@@ -71,9 +71,9 @@ public class CollisionSwitch : BaseSwitch
                 // if multiple damageOnCollide with multiple flag in one object      
                 if (!passesDamageTypes)
                 {
-                    // Damage components are read from the collider's parent, so the collider must
-                    // have a parent.
-                    DamageOnCollide[] damageOnCollides = collider.transform.parent.GetComponents<DamageOnCollide>();
+                    // Damage components are read from the collider's parent; a collider without
+                    // a parent has none.
+                    DamageOnCollide[] damageOnCollides = collider.transform.parent != null ? collider.transform.parent.GetComponents<DamageOnCollide>() : new DamageOnCollide[0];
 
                     foreach (DamageOnCollide damageOnCollide in damageOnCollides)
                     {
