@@ -145,9 +145,9 @@ public class ColorBlendWithFlagCounter : MonoBehaviour, IFlagListener
 					continue;
 				}
 				Vector3[] vertices = mesh.vertices;
-				// Builds a fresh array rather than reading existing colours, so each vertex starts
-				// from a zero colour before the blend.
-				Color32[] array = new Color32[vertices.Length];
+				// Reads the existing vertex colours, so each vertex keeps its own base colour
+				// before the blend.
+				Color32[] array = mesh.colors32;
 				for (int j = 0; j < vertices.Length; j++)
 				{
 					array[j] = RestrictColorChange(array[j], lerpedColor);
