@@ -7,6 +7,7 @@ public class CorruptedMonster : MonoBehaviour
 	public static ActionDelegate<Action<int>> CorruptedMonsterCountChanged = new ActionDelegate<Action<int>>();
 
 	private List<tk2dBaseSprite> _sprites;
+	private Dictionary<tk2dBaseSprite, Material> _spriteMaterials = new Dictionary<tk2dBaseSprite, Material>();
 	private static List<Shader> _shaderToChange = new List<Shader>();
 	private static Shader _shaderToUseSwap;
 	private static Shader _shaderToUseSimple;
@@ -132,7 +133,8 @@ public class CorruptedMonster : MonoBehaviour
 		for (int i = 0; i < _sprites.Count; i++)
 		{
 			tk2dBaseSprite sprite = _sprites[i];
-			Material mat = sprite.CachedRenderer.material;
+			Material mat;
+			_spriteMaterials.TryGetValue(sprite, out mat);
 
 			if(sprite.CachedRenderer.material.shader==_shaderToChange[0])
 			{
@@ -146,6 +148,7 @@ public class CorruptedMonster : MonoBehaviour
 			// avoid leaking materials.
 			if(mat!=null && sprite.CachedRenderer.material!=mat)
 				Destroy(mat);
+			_spriteMaterials[sprite] = sprite.CachedRenderer.material;
 		}
 	}
 }
