@@ -16,19 +16,20 @@ public class DirectionalShield : PawnShield {
     public override ShieldResult AbsorbDamage(float damage, Vector2 damageSource, DamageType damageType) {
         Vector2 flattenDamageDir = (damageSource - (Vector2) transform.position).normalized;
 
-        bool keepsKnockback = false;
+        bool isCanceled = false;
 
         // _tolerance is a cosine: 0.5 covers hits within 60° of _reductionDirection.
         if (Vector2.Dot(flattenDamageDir, _reductionDirection) >= _tolerance) {
             NotifyShieldDamaged(damageSource);
             damage *= _damageMultiplier;
 
-            // Knockback is kept only for hits that were reduced and carried the KNOCKBACK flag.
-            if ((damageType & DamageType.KNOCKBACK) != 0) {
-                keepsKnockback = true;
+            // A reduced hit carrying KNOCKBACK is canceled (no damage, no knockback) while
+            // _cancelKnockback is on.
+            if (_cancelKnockback && (damageType & DamageType.KNOCKBACK) != 0) {
+                isCanceled = true;
             }
         }
 
-        return new ShieldResult(damage, keepsKnockback);
+        return new ShieldResult(damage, isCanceled);
     }
 }
