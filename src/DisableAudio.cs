@@ -14,10 +14,13 @@ public class DisableAudio : MonoBehaviour
 
     void OnEnable()
     {
+        if (!IsInvoking("RestoreVolume"))
+        {
+            // Read in decibels from the mixer and converted to a linear value for Lerp.
+            GameUtil.audioMusic.audioMixer.GetFloat("MasterVolume", out _initialVolume);
+            _initialVolume = SaveOptions.ConvertAudioVolumeToFloat(_initialVolume);
+        }
         CancelInvoke("RestoreVolume");
-        // Read in decibels from the mixer and converted to a linear value for Lerp.
-        GameUtil.audioMusic.audioMixer.GetFloat("MasterVolume", out _initialVolume);
-        _initialVolume = SaveOptions.ConvertAudioVolumeToFloat(_initialVolume);
         _fadeStartTime = Time.realtimeSinceStartup;
         _controllingInstance = this;
     }
@@ -28,9 +31,8 @@ public class DisableAudio : MonoBehaviour
         // Fades back in at about 60 steps per second using unscaled time, so it still works while
         // timeScale is 0.
         InvokeRepeating("RestoreVolume", 0, 1f / 60f);
-        // Possibly jumps to the full volume at once; the repeating restore then starts from 0 on
-        // its first tick.
-        ChangeVolume(_initialVolume);
+        // Starts from 0 at once, matching the first tick of the repeating restore.
+        ChangeVolume(0);
     }
 
     void OnDestroy()
