@@ -39,9 +39,9 @@ public class DisableByLevelName : MonoBehaviour
             foreach (LevelNameObjectPair obj in _levelObjects)
             {
                 
-                // Each pair's object is active when its level name differs from the current
+                // Each pair's object is active when its level name matches the current
                 // level's name.
-                bool isValidLevel = obj.levelName != LevelLoader.GetInstance().CurrentLevel.levelName;
+                bool isValidLevel = obj.levelName == LevelLoader.GetInstance().CurrentLevel.levelName;
 
                 // The default object is shown only when no pair sets this flag.
                 syncsWithLevelName |= isValidLevel;
