@@ -74,6 +74,8 @@ public class DynamicTipsManager : MonoBehaviour
             }
         }
 
+        tips = new List<string>(new HashSet<string>(tips));
+
         // Once as many tips have been shown as are now available, the history resets so tips
         // repeat.
         if (_showedHints.Count >= tips.Count)
