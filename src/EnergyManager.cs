@@ -75,7 +75,10 @@ public class EnergyManager : UIWatchable
 		}
 		// Runs even while regeneration is frozen. A zero drain still goes through the setter but
 		// changes nothing.
+		bool roundDown = _roundDownOnDecrease;
+		_roundDownOnDecrease = false;
 		this.energy = Mathf.Clamp(_energy - _effectiveDrain * Time.deltaTime, 0, _maxEnergy);
+		_roundDownOnDecrease = roundDown;
 	}
 
 	public bool HasEnoughEnergy(float energyCost)
