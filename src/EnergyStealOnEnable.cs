@@ -20,9 +20,9 @@ public class EnergyStealOnEnable : MonoBehaviour {
 	{
 		if(!wasAlreadyDead)
 		{
-			// Note that the modifier is applied twice, once here and once when stored: 100 damage
-			// at 10% gives 1 energy, not 10.
-			GameUtil.EnergyManager.energy += _damageToDrain*(_energyStealModifier/100f);
+			// The modifier is already applied when the amount is stored: 100 damage
+			// at 10% gives 10 energy.
+			GameUtil.EnergyManager.energy += _damageToDrain;
 		}
 	}
 
@@ -34,10 +34,11 @@ public class EnergyStealOnEnable : MonoBehaviour {
 	void GetDamageToDrain (DamageDefine damageDefine, Pawn pawnDamaged)
 	{
 		float damage = damageDefine.damage;
+		_damageToDrain = 0;
 		if(damageDefine.IsDamageType(_energyStealOnDamageType))
 		{
 			// Bosses give energy only through their weakness part. Other hits on a boss leave the
-			// previous stored value unchanged.
+			// stored value at zero.
 			if(pawnDamaged && pawnDamaged._pawnType == PawnType.PAWN_BOSS)
 			{
 				// pour ignorer les capacites des boss ( ex vampire frappe le bouclier du maraudeur) 
