@@ -172,6 +172,7 @@ public class EventManager : MonoBehaviour
             }
         }
         DestroyMonsterPool();
+        _monsterPoolHolder = GameUtil.CreateGameObject(transform, "MonsterPool").transform;
     }
     /// <summary>
     /// Events whose type has no matching system are silently ignored.
