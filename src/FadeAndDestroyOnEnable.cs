@@ -35,8 +35,10 @@ public class FadeAndDestroyOnEnable : SequentiableBehaviour
     	// it removes nothing more.
     	_meshFilters = _meshFilters.Where(p => p.GetComponent<tk2dBaseSprite>() == null).ToArray();
     	
-    	// The colour lists are appended on every enable and never cleared, so only the first
-    	// capture's entries are read by index.
+    	// The colour lists are cleared and refilled on every enable, so the latest capture is read
+    	// by index.
+    	_initialColors.Clear();
+    	_finalColors.Clear();
     	for (int i = 0; i < _tk2dSprites.Length; i++)
     	{
     		tk2dBaseSprite tk2dSprite = _tk2dSprites[i];
