@@ -29,9 +29,11 @@ public class FallBehaviour : BaseBehaviour
 
 	protected override void ExecuteInternal ()
 	{
-		// Steps _speed toward _sidewaySpeed by _fallSidewayAdjustSpeed per second, capped at
-		// _sidewaySpeed; e.g. speed 1, target 5, rate 5, dt 0.1 gives 1.5.
-		_speed = Mathf.Min(_sidewaySpeed, _speed + Mathf.Sign(_sidewaySpeed - _speed) * Time.deltaTime * _fallSidewayAdjustSpeed);
+		// Steps the magnitude of _speed toward _sidewaySpeed by _fallSidewayAdjustSpeed per second,
+		// capped at _sidewaySpeed and keeping its sign; e.g. speed 1, target 5, rate 5, dt 0.1 gives 1.5.
+		float speedSign = Mathf.Sign(_speed);
+		float speedMagnitude = Mathf.Abs(_speed);
+		_speed = speedSign * Mathf.Min(_sidewaySpeed, speedMagnitude + Mathf.Sign(_sidewaySpeed - speedMagnitude) * Time.deltaTime * _fallSidewayAdjustSpeed);
 		_manager.physicsManager.ChangeVelocityInternal(new Vector2(_speed, _rbProxy.velocity.y));
 
 		// Ends on landing, on any upward velocity or once flying, mirroring CanExecute.
