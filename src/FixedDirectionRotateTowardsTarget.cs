@@ -28,8 +28,8 @@ public class FixedDirectionRotateTowardsTarget : MonoBehaviour
         }
         var t = _target.GetClosestTarget(_rotationTarget, float.MaxValue);
         Quaternion rotation = Quaternion.FromToRotation(_baseDirection, t.transform.position - _rotationTarget.position);
-        // Raw Euler z difference, not wrapped into -180..180.
-        float shortestRotationTowardsTarget = rotation.eulerAngles.z - _rotationTarget.transform.rotation.eulerAngles.z;
+        // Euler z difference, wrapped into -180..180.
+        float shortestRotationTowardsTarget = Mathf.DeltaAngle(_rotationTarget.transform.rotation.eulerAngles.z, rotation.eulerAngles.z);
         _rotationDirection = Mathf.Sign(shortestRotationTowardsTarget);
     }
 
