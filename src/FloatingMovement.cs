@@ -98,7 +98,9 @@ public class FloatingMovement : MonoBehaviour {
 	{
         // Beyond _ignoreDistance in the XY plane nothing moves. Squared lengths avoid a square
         // root.
-        if (((Vector2)transform.position - (Vector2)GameUtil.ExplorationCamera.transform.position).sqrMagnitude < _ignoreDistance * _ignoreDistance)
+        tk2dCamera parallaxCamera = GameUtil.ExplorationCamera;
+        Vector2 cameraPosition = parallaxCamera ? parallaxCamera.transform.position : Camera.main.transform.position;
+        if (((Vector2)transform.position - cameraPosition).sqrMagnitude < _ignoreDistance * _ignoreDistance)
         {
             // PingPong maps time to 0, 1, 0 and repeats. _startingPosition shifts the phase, so
             // the default 0.5 starts mid-swing.
