@@ -52,9 +52,9 @@ public class FlyingTargetActionBehaviour : CooldownBehaviour
         GameObject target = _target.GetClosestTarget(transform, _distance);
         // Squared distances avoid a square root; the range is strictly between _minDistance and
         // _distance.
-        float sqrDistance = ((Vector2)target.transform.position - _rbProxy.position).sqrMagnitude;                
-        if (_target != null)
+        if (target != null)
         {
+            float sqrDistance = ((Vector2)target.transform.position - _rbProxy.position).sqrMagnitude;
             return sqrDistance < _distance * _distance && sqrDistance > _minDistance * _minDistance;
         }
 
