@@ -15,7 +15,8 @@ public class FlyingZoneWanderBehaviour : MoveTowardTargetBehaviour {
 	public float _maxDistanceFromTarget = 30f;
 
 	protected override void InitiateInternal() {
-		Vector2 targetPosition = (Vector2)_target.GetClosestTarget(transform, _distance).transform.position;
+		var closest = _target.GetClosestTarget(transform, _distance);
+		Vector2 targetPosition = closest != null ? (Vector2)closest.transform.position : (Vector2)transform.position;
 
 		_point = targetPosition;
 
