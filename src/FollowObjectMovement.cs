@@ -51,7 +51,7 @@ public class FollowObjectMovement : MonoBehaviour
 			}
 			else
 			{
-				base.transform.position = new Vector3(v.x, v.y, base.transform.position.z);
+				base.transform.position = new Vector3(this._followX ? v.x : base.transform.position.x, this._followY ? v.y : base.transform.position.y, base.transform.position.z);
 			}
 		}
 	}
@@ -85,8 +85,13 @@ public class FollowObjectMovement : MonoBehaviour
 	{
 		if (this._recenterOnEnable)
 		{
-			// Unlike LateUpdate, this does not check that a target was found.
-			Vector2 targetPos = this._followObject.GetClosestTarget(base.transform, float.MaxValue).transform.position;
+			// As in LateUpdate, nothing moves when no target was found.
+			GameObject target = this._followObject.GetClosestTarget(base.transform, float.MaxValue);
+			if (!target)
+			{
+				return;
+			}
+			Vector2 targetPos = target.transform.position;
 			Vector2 v = this.ClampPosition(targetPos + this._targetOffset);
 			if (!this._followX)
 			{
