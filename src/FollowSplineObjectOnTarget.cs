@@ -35,7 +35,12 @@ public class FollowSplineObjectOnTarget : MonoBehaviour
 		Queue<float> queue = new Queue<float>();
 		queue.Enqueue(this._iterationStep);
 		queue.Enqueue(-this._iterationStep);
-		Vector2 position = this._target.GetClosestTarget(base.transform, float.MaxValue).transform.position;
+		var closestTarget = this._target.GetClosestTarget(base.transform, float.MaxValue);
+		if (closestTarget == null)
+		{
+			return;
+		}
+		Vector2 position = closestTarget.transform.position;
 		float num = Mathf.Abs(Vector2.SqrMagnitude((Vector2)base.transform.position - position));
 		float progress = this._splineFollower.progress;
 		float num2 = progress;
