@@ -38,6 +38,8 @@ public class FollowStraightLine : MonoBehaviour, ITargetModifier {
 
     private bool _usingTell;
 
+    private bool _lastPointRemoved;
+
     // Use this for initialization
     protected virtual void Start () {
         Vector2 targetPosition = _target.GetClosestTarget(transform).transform.position;
@@ -73,6 +75,7 @@ public class FollowStraightLine : MonoBehaviour, ITargetModifier {
             return;
         }
         if (gameObject.activeSelf && !StopFollowingLineCondition()) {
+            _lastPointRemoved = false;
             //acceleration
             if (_acceleration > 0) {
                 _internalSpeed += _acceleration * Time.deltaTime;
@@ -87,8 +90,9 @@ public class FollowStraightLine : MonoBehaviour, ITargetModifier {
             if (_pointOnLineRegisterer > 0) {
                 AddPointOnLine();
             }
-        } else if (!_includeLastPointPosition && _pointsOnTheLine != null && _pointsOnTheLine.Count != 0) {
+        } else if (!_includeLastPointPosition && !_lastPointRemoved && _pointsOnTheLine != null && _pointsOnTheLine.Count != 0) {
             _pointsOnTheLine.RemoveAt(_pointsOnTheLine.Count - 1);
+            _lastPointRemoved = true;
         }
     }
 
