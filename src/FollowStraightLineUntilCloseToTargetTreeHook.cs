@@ -12,9 +12,9 @@ public class FollowStraightLineUntilCloseToTargetTreeHook : FollowStraightLineUn
     public float _randomTimeToDisable = 3;
 
     protected override bool StopFollowingLineCondition() {
-        if (Vector2.Distance(transform.position, GetTargetPosition()) <= _distance) {
-            // Runs on every frame within range, so several delayed DisableSelf calls can be
-            // queued.
+        if (Vector2.Distance(transform.position, GetTargetPosition()) <= _distance && !IsInvoking("DisableSelf")) {
+            // Runs on every frame within range, but only one delayed DisableSelf call is
+            // queued at a time.
             Invoke("DisableSelf", _timeBeforeDisable + Random.value * _randomTimeToDisable);
         }
         // Keeps moving until DisableSelf has run.
