@@ -106,12 +106,14 @@ public class GameMenuButton : MenuButton
 			if ( m != null )
 			{
 				Vector3[] vertices = m.vertices;
-				// The new array starts all zero, so the RGB copied from it is black, and only
-				// alpha comes from a.
+				// Each vertex keeps its current RGB, or white where the mesh has no colours, and
+				// only alpha comes from a.
+				Color32[] oldColors = m.colors32;
 				Color32[] colors = new Color32[vertices.Length];
 				for ( int j = 0; j < vertices.Length; ++j )
 				{
-					colors[j] = new Color( colors[j].r, colors[j].g, colors[j].b, a );
+					Color c = j < oldColors.Length ? (Color)oldColors[j] : Color.white;
+					colors[j] = new Color( c.r, c.g, c.b, a );
 				}
 				m.colors32 = colors;
 			}
