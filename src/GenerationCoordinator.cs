@@ -387,7 +387,7 @@ public class GenerationCoordinator {
 	  }
 	}
 	
-    float lastYieldTime = Time.time;
+    float lastYieldTime = Time.realtimeSinceStartup;
     for (int i = 0; i < _generatedRoomList.Count; ++i) {
       RoomDefinition roomDefinition = _generatedRoomList[i];
       if (roomDefinition == null) {
@@ -464,10 +464,10 @@ public class GenerationCoordinator {
         FinalizeRoomDefinition(roomDefinition);
       }
       ++_completedRoomInitializations;
-      // Yields at most every 0.25 seconds of game time, so long finalization work is spread across
+      // Yields at most every 0.25 seconds of real time, so long finalization work is spread across
       // frames.
-      if (Time.time - lastYieldTime > 0.25f) {
-        lastYieldTime = Time.time;
+      if (Time.realtimeSinceStartup - lastYieldTime > 0.25f) {
+        lastYieldTime = Time.realtimeSinceStartup;
         yield return null;
       }
     }
