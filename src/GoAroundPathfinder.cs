@@ -64,7 +64,7 @@ public class GoAroundPathfinder : BasePathfinder {
 
                     // Candidates near the destination sort first. A positive dot product with the
                     // previous heading shrinks the score, favoring the side already chosen.
-                    foreach (Vector2 potentialDestination in _potentialDestinations.OrderBy(a => (destination - a).sqrMagnitude * (1f - .25f * Vector2.Dot(a - origin, _lastDestination - origin)))) {
+                    foreach (Vector2 potentialDestination in _potentialDestinations.OrderBy(a => (destination - a).sqrMagnitude * (1f - .25f * Vector2.Dot((a - origin).normalized, (_lastDestination - origin).normalized)))) {
                         // The first candidate with a clear line wins. If none is clear, the
                         // destination stays as given.
                         RaycastHit2D[] sanityHits = Physics2D.LinecastAll(origin, potentialDestination, targetL);
