@@ -103,8 +103,8 @@ public class HordeMonsterSpawner : BaseMonsterSpawner
         {
             RoomDefinition selectedRoom;
             // With no front room, the full list is used whatever the ratio says. Note that the
-            // full list is chosen when Random.value < _frontSpawningRatio.
-            if (frontRoomsToUse.Count == 0 || Random.value < _frontSpawningRatio)
+            // full list is chosen when Random.value >= _frontSpawningRatio.
+            if (frontRoomsToUse.Count == 0 || Random.value >= _frontSpawningRatio)
             {
                 selectedRoom = roomsToUse[Random.Range(0, roomsToUse.Count)];
             }
