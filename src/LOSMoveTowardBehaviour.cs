@@ -32,7 +32,7 @@ public class LOSMoveTowardBehaviour : MoveTowardTargetBehaviour
         {
             GameObject target = _target.GetClosestTarget(transform, float.MaxValue);
             // The layer tested depends on whether this object is below the target.
-            int groundLayerMask = (transform.position.y < _target.transform.position.y) ? GameUtil.GetLayerMaskFromLayer(14) : GameUtil.GetLayerMaskFromLayer(16);
+            int groundLayerMask = (transform.position.y < target.transform.position.y) ? GameUtil.GetLayerMaskFromLayer(14) : GameUtil.GetLayerMaskFromLayer(16);
             RaycastHit2D result = Physics2D.Linecast((Vector2)transform.position, (Vector2)target.transform.position, groundLayerMask);
             _hasLineOfSight = (result.collider == null);
             _lastLineOfSightUpdate = Time.timeSinceLevelLoad;
