@@ -44,8 +44,8 @@ public class ModifyPawnDamageAndResistanceOnEnable : IUIperkDescription {
 		return 1;
 	}
 	/// <summary>
-	/// This checks only whether the attacker is the player, not the entry's pawn type, so the first
-	/// entry always decides. A modifier of 2 halves the damage, and a modifier of 0 would divide by
+	/// When the attacker is the player, the first entry whose pawn type matches wins. A modifier of 2
+	/// halves the damage, and a modifier of 0 would divide by
 	/// zero.
 	/// </summary>
 	float ApplyHealthResistance(DamageDefine damageDefine)
@@ -54,7 +54,7 @@ public class ModifyPawnDamageAndResistanceOnEnable : IUIperkDescription {
 		{
 			foreach(ModifierData data in _modifiers)
 			{		
-				if(damageDefine.pawn._pawnType == PawnType.PAWN_PLAYER)
+				if(damageDefine.pawn._pawnType == PawnType.PAWN_PLAYER && damageDefine.pawnType == data._pawnType)
 				{
 					return 1/data._pawnDamageResistanceModifier;
 				}

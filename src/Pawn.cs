@@ -276,8 +276,12 @@ public class Pawn : UIWatchable {
             DamageNumberManager.GetInstance().DisplayDamageNumber(_damageNumberPositionOverride != null ? _damageNumberPositionOverride.position : transform.position, isInvulnerable ? 0f : -damage, damageDefine.IsDamageType(DamageType.CRITICAL), this);
 
         }
-        if (damageDefine.pawn)
-            damage *= ActionDelegateOverride.InvokeMultiply(damageDefine.pawn.ReturnDamageResistanceModifier, damageDefine);
+        if (damageDefine.pawn) {
+            // The attacker's resistance modifiers are told the damaged pawn's type.
+            DamageDefine received = damageDefine;
+            received.pawnType = _pawnType;
+            damage *= ActionDelegateOverride.InvokeMultiply(damageDefine.pawn.ReturnDamageResistanceModifier, received);
+        }
         // Within one buffer window only the part exceeding the largest hit so far gets through;
         // e.g. hits of 10 then 15 deal 10 then 5.
         if (_damageBufferTime > 0 && damage > 0) {
