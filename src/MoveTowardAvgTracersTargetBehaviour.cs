@@ -154,9 +154,9 @@ public class MoveTowardAvgTracersTargetBehaviour : MoveBehaviour
 	protected virtual bool IsOutOfRange(Vector2 followPoint)
 	{
 		Vector2 deltaPosition = followPoint - _rbProxy.position;
-		// In X-only mode the absolute distance is compared against squared limits, e.g. _distance
-		// 4 allows up to 16 units horizontally.
-		float distance = _onlyConsiderXForDistance ? Mathf.Abs(deltaPosition.x) : deltaPosition.sqrMagnitude;
+		// In X-only mode the squared horizontal distance is compared against squared limits, e.g.
+		// _distance 4 allows up to 4 units horizontally.
+		float distance = _onlyConsiderXForDistance ? deltaPosition.x * deltaPosition.x : deltaPosition.sqrMagnitude;
 		return distance > _distance * _distance || distance < _minDistance * _minDistance;
 	}
 
