@@ -102,8 +102,8 @@ public class MoveTowardRandomGraphTargetBehaviour : MoveBehaviour
 	private bool IsOutOfRange(Vector2 followPoint)
 	{
 		Vector2 deltaPosition = followPoint - _rbProxy.position;
-		// X-only mode compares an unsquared distance against squared limits.
-		float distance = _onlyConsiderXForDistance ? Mathf.Abs(deltaPosition.x) : deltaPosition.sqrMagnitude;
+		// Both modes compare a squared distance against squared limits.
+		float distance = _onlyConsiderXForDistance ? deltaPosition.x * deltaPosition.x : deltaPosition.sqrMagnitude;
 		return distance > _distance * _distance || distance < _minDistance * _minDistance;
 	}
 
