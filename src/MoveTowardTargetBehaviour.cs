@@ -37,9 +37,9 @@ public class MoveTowardTargetBehaviour : MoveBehaviour
 	protected virtual bool IsOutOfRange(Vector2 followPoint)
 	{
 		Vector2 deltaPosition = followPoint - _rbProxy.position;
-		// In X-only mode the absolute offset is compared against squared limits, e.g. _distance 3
-		// allows 9 units.
-		float distance = _onlyConsiderXForDistance ? Mathf.Abs(deltaPosition.x) : deltaPosition.sqrMagnitude;
+		// In X-only mode the squared horizontal offset is compared against squared limits, e.g. _distance 3
+		// allows 3 units.
+		float distance = _onlyConsiderXForDistance ? deltaPosition.x * deltaPosition.x : deltaPosition.sqrMagnitude;
 		return distance > _distance * _distance || distance < _minDistance * _minDistance;
 	}
 
