@@ -96,7 +96,7 @@ public class MultipartHorizontalSprite : MonoBehaviour
 				// does, for example 1.5 of 3 units left gives a clip of 0.5.
 				if (num5 < 0f)
 				{
-					num4 -= Mathf.Min(num5, Mathf.Abs(spritePart._offset));
+					num4 -= Mathf.Min(-num5, Mathf.Abs(spritePart._offset));
 					num5 = num2 - num4;
 					if (num5 < 0f)
 					{
