@@ -42,6 +42,8 @@ public class NoOptionalDeadendConstraint : BaseGenerationConstraint
             // Removals are collected and applied after the loop, because the loop cannot modify
             // _rooms while it enumerates it.
             List<SectionDefinition.SectionRoom> _roomToRemove = new List<SectionDefinition.SectionRoom>();
+            // Neighbors that already lose one room this pass; further detaches wait for the next pass.
+            HashSet<SectionDefinition.SectionRoom> _reducedRooms = new HashSet<SectionDefinition.SectionRoom>();
             foreach (SectionDefinition.SectionRoom sectionRoom in sectionDefinition._rooms)
             {
                 if (IsSectionRoomOptional(sectionRoom))
@@ -55,7 +57,8 @@ public class NoOptionalDeadendConstraint : BaseGenerationConstraint
                         // one.
                         if (neighbor.connection.optionalBlocker != null && neighbors[0].room.numberRealNeighbors > neighbors[0].room.room._minConnectionTotal)
                         {
-                            _roomToRemove.Add(sectionRoom);
+                            if (_reducedRooms.Add(neighbors[0].room))
+                                _roomToRemove.Add(sectionRoom);
                             shouldCheckRoom = true;
                         }
                         else
