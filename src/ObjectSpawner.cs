@@ -63,7 +63,7 @@ public class ObjectSpawner : MonoBehaviour {
 	            // InstantiateObject always activates the object. If it is inactive here, the
 	            // modifier or a SpawnedObject listener turned it off, so it is handed back at once
 	            // as reusable.
-	            if (!objToSpawn.activeSelf) {
+	            if (!objToSpawn.activeSelf && _spawnedObjects.Contains(notifyOnDone)) {
 	                notifyOnDone.CanBeReused(false);
 	            }
 	        }
