@@ -40,7 +40,7 @@ public class ParticleQualityToggle : MonoBehaviour
 		{
 			if (_EnableOnLowQuality[i] != null)
 			{
-				_EnableOnLowQuality[i].SetActive(!flag);
+				_EnableOnLowQuality[i].SetActive(flag);
 			}
 		}
 		flag = ((!SaveManager.GetInstance().saveOptions.enableParticleEffects) ? false : (!(QualitySettings.masterTextureLimit == 1)));
