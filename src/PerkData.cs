@@ -234,9 +234,12 @@ public class PerkData  {
 		
 		public void NotifyAllDelegates() {
 			for (int i = 0; i < this._activePerks.Count; i++) {
-				// Setting a slot to its own value fires no events, because SetActivePerk fires
+				// Invokes the events directly, because SetActivePerk fires
 				// only when the value changes.
-				this.SetActivePerk(this.activePerks[i], i);
+				PerkType perkType = this._activePerks[i];
+				this.ActivePerksChanged.Invoke(perkType, i);
+				this.AfterActivePerksChanged.Invoke(perkType, i);
+				this.AfterEverythingActiveChanged.Invoke(perkType, i);
 			}
 			if (this.AvailablePerksChanged != null) {
 				foreach (PerkType type in this._availablePerks) {
