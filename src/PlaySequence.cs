@@ -71,9 +71,9 @@ public class PlaySequence : MonoBehaviour
 
 	private void OnEnable()
 	{
-		// Restarts only after Start has run, and only if the sequence finished or progress resets
-		// on enable.
-		if (_restartOnEnable && (_activeSequence.Count == 0 || _resetProgressOnEnable) && _isInitialized)
+		// Restarts only after Start has run, and only if the sequence finished, was reset on disable,
+		// or progress resets on enable.
+		if (_restartOnEnable && (_activeSequence.Count == 0 || _resetProgressOnEnable || _currentPhase == null) && _isInitialized)
 		{
 			Awake();
 			StartSequenceNextPhase();
