@@ -64,14 +64,18 @@ public class PlayVoiceover : MonoBehaviour
 			}
 		}
 
-		// The first override whose flag state matches replaces the default clip; its early return
-		// also skips disabling this component.
+		// The first override whose flag state matches replaces the default clip; it disables this
+		// component under the same play rule before returning.
 		foreach (FlagVoiceoverOverride flagOverride in _flagOverrides)
 		{
 			bool flagIsActive = SaveManager.GetInstance().currentSaveGame.HasFlag(flagOverride.flag, false);
 			if(flagIsActive == flagOverride.flagMustBeActive)
 			{
 				GameUtil.VoiceoverManager.PlayVoiceover(flagOverride.voiceoverClip, _overrideQueue, _onlyPlayIfNoOtherVO);
+				if(_playRule != VoiceoverPlayRule.PLAY_EVERYTIME)
+				{
+					this.enabled = false;
+				}
 				return;
 			}
 		}
