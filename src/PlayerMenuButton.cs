@@ -171,13 +171,15 @@ public class PlayerMenuButton : MenuButton
             if (mesh != null)
             {
                 var vertices = mesh.vertices;
-                // The new array starts zeroed, so vertex RGB becomes black and only alpha takes
+                // Vertex RGB is kept from the mesh (white where it has none), and only alpha takes
                 // the value passed in.
+                var existing = mesh.colors32;
                 var cols = new Color32[vertices.Length];
 
                 for (var i = 0; i < vertices.Length; i++)
                 {
-                    cols[i] = new Color(cols[i].r, cols[i].g, cols[i].b, a);
+                    var c = i < existing.Length ? existing[i] : (Color32)Color.white;
+                    cols[i] = new Color32(c.r, c.g, c.b, (byte)Mathf.RoundToInt(Mathf.Clamp01(a) * 255f));
                 }
                 mesh.colors32 = cols;
             }
