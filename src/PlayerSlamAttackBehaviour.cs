@@ -74,15 +74,15 @@ public class PlayerSlamAttackBehaviour : AttackBehaviour
 			Vector2 releaseVelocity = new Vector2(_releaseVelocity.x * Mathf.Sign(_direction.x), _releaseVelocity.y);
 			_manager.physicsManager.ApplyInternalImpulse(releaseVelocity, false);
 
-			// Sets a constant deceleration so vertical speed reaches -34 * duration by the end;
-			// for example, y = 20 over 0.8 s gives (20 - 27.2) / 0.8 = -9.
+			// With the 34 per second gravity PhysicsManager adds while airborne, this brings vertical
+			// speed to 0 by the end; for example, y = 20 over 0.8 s gives (20 - 27.2) / 0.8 = -9.
 			_verticalDecceleration = _releaseDuration > 0f ? (releaseVelocity.y - 34f * _releaseDuration) / _releaseDuration : 0f;
 
 			_manager._controller.energy -= _energyCost;
 
 			TriggerBehaviourEvent(BehaviourEventType.PLAYER_SLAM_RELEASE);
 		}
-		else if(_allowDirectionChange && _animationName != _releaseAnim)
+		else if(_allowDirectionChange && _animationName != _releaseAnim && _animationName != _strongerReleaseAnim)
 		{
 			_direction = _manager._controller.GetInputDirection();
 
