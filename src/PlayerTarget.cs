@@ -17,9 +17,9 @@ public class PlayerTarget : ObjectTarget
 	{
 		if (_playerDecoys.Count == 0)
 		{
-			// With n other players the local player is kept with chance 1/n, else a random other
-			// player is picked. With one other player the local player is always kept.
-			if (_otherPlayers.Count > 0 && Random.value > (1f / _otherPlayers.Count))
+			// With n other players the local player is kept with chance 1/(n+1), else a random other
+			// player is picked. Every player is thus equally likely to be chosen.
+			if (_otherPlayers.Count > 0 && Random.value > (1f / (_otherPlayers.Count + 1)))
 			{
 				return _otherPlayers[Random.Range(0, _otherPlayers.Count)];
 			}
