@@ -41,6 +41,7 @@ public class ProjectileCollision : MonoBehaviour
 	private void OnDisable()
 	{
 		_damagedPawn.Clear();
+		_canDamage = true;
 	}
 
 	private void OnCollisionEnter2D(Collision2D coll)
