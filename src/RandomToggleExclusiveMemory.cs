@@ -18,7 +18,7 @@ public class RandomToggleExclusiveMemory : RandomToggle
     {
         if (FlagAllowToggle() && UnityEngine.Random.value <= effectiveProbability && objectsToToggle.Length > 0)
         {
-            int newObjID = oldObjID;
+            int newObjID = objectsToToggle.Length == 1 ? 0 : oldObjID;
             // Re-rolls until the pick differs from the previous one. A single-entry array is
             // exempt, because otherwise the loop would never end.
             while(newObjID == oldObjID && objectsToToggle.Length != 1)
@@ -39,7 +39,7 @@ public class RandomToggleExclusiveMemory : RandomToggle
         {
             // Shares oldObjID with the flagged group, so the memory carries over between the two
             // arrays.
-            int newObjID = oldObjID;
+            int newObjID = _noFlagObjectsToToggle.Length == 1 ? 0 : oldObjID;
             while (newObjID == oldObjID && _noFlagObjectsToToggle.Length != 1)
             {
                 newObjID = UnityEngine.Random.Range(0, _noFlagObjectsToToggle.Length);
