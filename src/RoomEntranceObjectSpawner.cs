@@ -32,10 +32,10 @@ public class RoomEntranceObjectSpawner : MonoBehaviour
             // Connection positions are measured from the room's corner, so half the room size is
             // subtracted to make them relative to the room transform.
             plagueCloud.transform.localPosition = (Vector3)conn.connection.position - new Vector3(currentRoom._roomWidth * 0.5f, currentRoom._roomHeight * 0.5f, 0);
-            // A zero x size marks a vertical entrance, which keeps rotation 0. Horizontal
-            // entrances are centred along x... rotated -90 degrees and shifted by half their y
+            // A non-zero x size marks a horizontal entrance, which is centred along x and keeps
+            // rotation 0. Vertical entrances are rotated -90 degrees and shifted by half their y
             // size.
-            if (conn.connection.size.x == 0)
+            if (conn.connection.size.x != 0)
             {
                 plagueCloud.transform.localPosition += new Vector3(conn.connection.size.x * 0.5f, 0, 0);
                 plagueCloud.transform.localRotation = Quaternion.AngleAxis(0, Vector3.forward);
