@@ -22,6 +22,10 @@ public class RotateTowardTargetOnEnable : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
+        if (_rotationTarget == null)
+        {
+            _rotationTarget = this.transform;
+        }
         GameObject frontTarget = _target.GetClosestTarget(this.transform, float.MaxValue);
         Vector3 target = frontTarget.transform.position;
 
