@@ -115,7 +115,7 @@ public class SafeToggleOnTriggerEnter : MonoBehaviour
         // The player is inside if any tracked collider's attached body is GameUtil.PlayerObject.
         for (int i = 0; i < _colliders.Count; i++)
         {
-            if (_colliders[i].attachedRigidbody.gameObject == GameUtil.PlayerObject)
+            if (_colliders[i].attachedRigidbody != null && _colliders[i].attachedRigidbody.gameObject == GameUtil.PlayerObject)
             {
                 _mainPlayerInside = true;
                 break;
