@@ -265,7 +265,7 @@ public class SectionDefinition
 									{
                                         if (room.room._maxConnectionTotal > 0 || other.room._maxConnectionTotal > 0)
                                         {
-                                            if (totalSpotsUsed >= room.room._maxConnectionTotal || other.numberRealNeighbors >= other.room._maxConnectionTotal)
+                                            if ((room.room._maxConnectionTotal > 0 && totalSpotsUsed >= room.room._maxConnectionTotal) || (other.room._maxConnectionTotal > 0 && other.numberRealNeighbors >= other.room._maxConnectionTotal))
                                             {
                                                 // The room has hit its total door limit or the other
                                                 // room already has its maximum of real neighbours,
