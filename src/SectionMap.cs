@@ -247,9 +247,16 @@ public class SectionMap : MonoBehaviour
                         // Always-visible icons are moved out of the room so they show even while
                         // the room is hidden.
                         newIcon.transform.parent = newRoom.transform.parent;
-                        // Only one always-visible icon per room can be stored; a second one throws
-                        // on the duplicate key.
-                        _permanentIcons.Add(newRoom, newIcon);
+                        // Only one always-visible icon per room is stored; further ones are
+                        // parented to it so they are destroyed along with it.
+                        if (_permanentIcons.ContainsKey(newRoom))
+                        {
+                            newIcon.transform.parent = _permanentIcons[newRoom].transform;
+                        }
+                        else
+                        {
+                            _permanentIcons.Add(newRoom, newIcon);
+                        }
                         toActivate.Add(newIcon);
                     }
                 }
