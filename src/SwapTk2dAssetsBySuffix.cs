@@ -14,7 +14,7 @@ public class SwapTk2dAssetsBySuffix : MonoBehaviour
         tk2dSprite[] sprites = GetComponentsInChildren<tk2dSprite>();
         foreach(var elem in sprites)
         {
-            var id = elem.Collection.GetSpriteIdByName(elem.CurrentSprite.name + _suffix);
+            var id = elem.Collection.GetSpriteIdByName(elem.CurrentSprite.name + _suffix, -1);
             if(id != -1)
             {
                 elem.SetSprite(id);
