@@ -72,6 +72,8 @@ public class SyncTk2dSprite : MonoBehaviour
             if (!_leaderSprite.gameObject.activeInHierarchy || !_leaderSprite.GetComponent<MeshRenderer>().enabled)
             {
                 _renderer.enabled = false;
+                // Force a resync once the leader is shown again.
+                _lastId = -1;
                 return;
             }
 
