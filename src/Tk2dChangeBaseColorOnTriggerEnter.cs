@@ -17,6 +17,7 @@ public class Tk2dChangeBaseColorOnTriggerEnter : MonoBehaviour
 				sprite.RemoveBaseColor(this._newBaseColor);
 			}
 		}
+		this._affectedSprites.Clear();
 	}
 
 	private void OnTriggerEnter2D(Collider2D other)
