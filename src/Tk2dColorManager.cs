@@ -37,6 +37,10 @@ public class Tk2dColorManager : MonoBehaviour
 			// from the current colour also speeds the ease up before that.
 			this._sprite.color = Color.Lerp(this._sprite.color, this._sprite.baseColor, this._changeTimer / 0.5f);
 		}
+		else
+		{
+			this._changeTimer = 0f;
+		}
 	}
 
 	protected float _changeTimer;
