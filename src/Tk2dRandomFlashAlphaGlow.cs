@@ -32,7 +32,7 @@ public class Tk2dRandomFlashAlphaGlow : MonoBehaviour
 			flashingSprite.occuranceTime -= Time.deltaTime;
 			// The colour is white at the start of a flash and lerps toward _minColor. Lerp clamps,
 			// so after the flash it stays at _minColor until the next one.
-			flashingSprite.sprite.color = Color.Lerp(Color.white, this._minColor, flashingSprite.flashTimer / flashingSprite.flashTime);
+			flashingSprite.sprite.color = Color.Lerp(this._minColor, Color.white, flashingSprite.flashTimer / flashingSprite.flashTime);
 		}
 	}
 
