@@ -31,11 +31,11 @@ public class ToggleBasedOnMonsterCount : MonoBehaviour
         CalculateMonsterCount();
         if (_usedTargetMonsterCount <= _currentMonsterCount)
         {
-            _targetScript.enabled = false;
+            _targetScript.enabled = _enableOnMonsterCountInstead;
         }
         else
         {
-            _targetScript.enabled = true;
+            _targetScript.enabled = !_enableOnMonsterCountInstead;
         }
     }
 
