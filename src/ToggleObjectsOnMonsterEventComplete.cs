@@ -22,7 +22,10 @@ public class ToggleObjectsOnMonsterEventComplete : MonoBehaviour
 
     private void OnDisable()
     {
-        _monsterEventRequired.EventCompleted -= EventCompleted;
+        if (_monsterEventRequired != null)
+        {
+            _monsterEventRequired.EventCompleted -= EventCompleted;
+        }
     }
 
     private void EventCompleted(BaseEvent baseEvent)
