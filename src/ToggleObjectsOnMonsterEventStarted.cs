@@ -22,7 +22,10 @@ public class ToggleObjectsOnMonsterEventStarted : MonoBehaviour
 
     private void OnDisable()
     {
-        _monsterEventRequired.EventStarted -= EventStarted;
+        if (_monsterEventRequired != null)
+        {
+            _monsterEventRequired.EventStarted -= EventStarted;
+        }
     }
 
     private void EventStarted(BaseEvent baseEvent)
