@@ -12,6 +12,10 @@ public class ToggleObjectsOnMouseClick : MonoBehaviour
 
     private void OnMouseDown()
     {
+        if (_onlyToggleOnce && !base.enabled)
+        {
+            return;
+        }
         GameObject[] gameObjects = _gameObjects;
         foreach (GameObject gameObject in gameObjects)
         {
@@ -34,8 +38,8 @@ public class ToggleObjectsOnMouseClick : MonoBehaviour
 
         if (_onlyToggleOnce)
         {
-            // Disabling the component does not stop OnMouseDown in Unity, so this flag alone does
-            // not limit clicks.
+            // Disabling the component does not stop OnMouseDown in Unity; the check at the top
+            // skips clicks while it is disabled.
             base.enabled = false;
         }
     }
