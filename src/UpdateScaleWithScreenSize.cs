@@ -13,6 +13,7 @@ public class UpdateScaleWithScreenSize : MonoBehaviour
         _isInitialized = true;
 
         UpdateScale ();
+        SaveManager.GetInstance ().saveOptions.VideoSettingsChangedDelegate += UpdateScale;
     }
 
     private void OnEnable()
