@@ -65,7 +65,7 @@ public class VignetteManager : MonoBehaviour {
 
                 // Only the fade-in stays enabled, so it alone drives the vignette.
                 vignette._fadeIn.enabled = true;
-                vignette._fadeOut.enabled = false;
+                if (vignette._fadeOut != null) vignette._fadeOut.enabled = false;
             }
         }
     }
@@ -80,7 +80,7 @@ public class VignetteManager : MonoBehaviour {
             vignette._fadeOut._timeBeforeFade = timeBeforeFade;
 
             // The fade-in is switched off so only the fade-out drives the vignette.
-            vignette._fadeIn.enabled = false;
+            if (vignette._fadeIn != null) vignette._fadeIn.enabled = false;
             vignette._fadeOut.enabled = true;
         }
     }
