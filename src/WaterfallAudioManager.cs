@@ -47,6 +47,11 @@ public class WaterfallAudioManager : MonoBehaviour
 		if (pair != null)
 		{
 			_boundsAudioPairs.Remove(pair);
+			if (pair.audioSource != null)
+			{
+				pair.audioSource.Stop();
+				Destroy(pair.audioSource);
+			}
 		}
 	}
 
