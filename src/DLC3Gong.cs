@@ -26,7 +26,7 @@ public class DLC3Gong : MonoBehaviour {
 
     void TryGongHit(Collider2D collider) {
         // Only a hit from an object whose parent carries red melee damage counts.
-        DamageOnCollide[] damageComponents = collider.transform.parent.GetComponents<DamageOnCollide>();
+        DamageOnCollide[] damageComponents = collider.transform.parent != null ? collider.transform.parent.GetComponents<DamageOnCollide>() : new DamageOnCollide[0];
         foreach(DamageOnCollide damage in damageComponents) {
             if((damage._damageType & DamageType.RED_MELEE_ATTACK) != 0) {
                 GongWasHit();
