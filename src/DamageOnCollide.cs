@@ -73,9 +73,9 @@ public class DamageOnCollide : BaseOnCollide
 						if(!(target == this._ownerPawn.pawnOwner))
 						{
 							float modifiedDamage = this._damage;
-							// Assumes the hit collider has a parent transform; the reaction
-							// component there may be missing.
-							ColliderDamageReaction modifier = other.transform.parent.GetComponent<ColliderDamageReaction>();
+							// The reaction component sits on the hit collider's parent; a collider
+							// without a parent, or a parent without one, has none.
+							ColliderDamageReaction modifier = other.transform.parent != null ? other.transform.parent.GetComponent<ColliderDamageReaction>() : null;
 							this.DamagePawn(target, this._damageType, modifiedDamage, modifier);
 							this._damagedPawn.Add(target);
 							this.ApplyAdditionalDamageFX(other, self);
