@@ -37,7 +37,7 @@ public class DotOnCollide : BaseOnCollide
 				{
 					DamageType damageType = DamageType.STANDARD;
 					float modifiedDamage = this._damage;
-					ColliderDamageReaction modifier = other.transform.parent.GetComponent<ColliderDamageReaction>();
+					ColliderDamageReaction modifier = other.transform.parent != null ? other.transform.parent.GetComponent<ColliderDamageReaction>() : null;
 					// Scaled by frame time so the total follows seconds in contact, not frame
 					// count.
 					this.DamagePawn(target, damageType, modifiedDamage * Time.deltaTime, modifier);
