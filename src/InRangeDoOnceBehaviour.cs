@@ -16,8 +16,12 @@ public class InRangeDoOnceBehaviour : DoOnceBehaviour {
 
 		if(_target == null)
 			return false;
-		
-		Vector2 distance = _target.GetClosestTarget(transform, _distance).transform.position - transform.position;
+
+		GameObject target = _target.GetClosestTarget(transform, _distance);
+		if(target == null)
+			return false;
+
+		Vector2 distance = target.transform.position - transform.position;
 
 		return distance.sqrMagnitude <= _distance * _distance;	
 	}
