@@ -70,6 +70,19 @@ public class CameraTests : EngineTest
 	}
 
 	[Fact]
+	public void CameraFollowsAtFullSpeedWhenBoundsReturnAfterAllHadDecayed()
+	{
+		Scene();
+		GameObject own = player.GetComponentInChildren<CameraBounds>().gameObject;
+		own.SetActive(false);
+		Run(120);
+		player.transform.position = new Vector3(5f, 0f, 0f);
+		own.SetActive(true);
+		Run(60);
+		Assert.Equal(5f, controller.transform.position.x, 1);
+	}
+
+	[Fact]
 	public void ZoomIsClampedAndTheLargestMaxZoomOverrideWinsEvenBelowTheMaximum()
 	{
 		Scene();
@@ -85,6 +98,22 @@ public class CameraTests : EngineTest
 		Bounds(null, Vector3.zero, new Vector3(400f, 10f, 0f)).gameObject.SetActive(true);
 		Run(300);
 		Assert.Equal(controller._minZoom, cam.ZoomFactor, 3);
+	}
+
+	[Fact]
+	public void AnInstantMaxZoomChangeIsLiftedWhenDisabled()
+	{
+		Scene();
+		GameObject go = Inactive("MaxZoom");
+		ChangeMaxZoom change = go.AddComponent<ChangeMaxZoom>();
+		change._maxZoom = 0.6f;
+		change._interpTime = 0f;
+		go.SetActive(true);
+		Run(300);
+		Assert.Equal(0.6f, cam.ZoomFactor, 3);
+		go.SetActive(false);
+		Run(300);
+		Assert.Equal(1f, cam.ZoomFactor, 3);
 	}
 
 	[Fact]

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static CharacterScene;
@@ -63,6 +64,25 @@ public class CombatTests : EngineTest
 	}
 
 	[Fact]
+	public void PooledBulletThatExplodedOnItsHitDamagesAgainOnceReEnabled()
+	{
+		Pawn monster = Body(Vector2.zero, 100f, PawnType.PAWN_MONSTER);
+		GameObject bullet = Inactive("Bullet");
+		bullet.AddComponent<BoxCollider2D>().isTrigger = true;
+		var damage = bullet.AddComponent<BulletDamage>();
+		damage._damageData = Data(10f); damage._damageType = DamageType.PHYSICAL; damage._isPlayerBullet = false;
+		damage._explosionFX = Inactive("Explosion", bullet.transform);
+		bullet.SetActive(true);
+		Run(2);
+		Assert.Equal(90f, monster.health);
+
+		bullet.SetActive(false);
+		bullet.SetActive(true);
+		Run(2);
+		Assert.Equal(80f, monster.health);
+	}
+
+	[Fact]
 	public void ResistanceImmunityStackedInvulnerabilityBufferAndModifiersChangeWhatLands()
 	{
 		Pawn pawn = Body(Vector2.zero, 100f, PawnType.PAWN_MONSTER);
@@ -92,6 +112,25 @@ public class CombatTests : EngineTest
 		Assert.Equal(10f, attacker.ModifyOutgoingDamage(ref type, 10f));
 		type = DamageType.RED_MELEE_ATTACK | DamageType.CRITICAL;
 		Assert.Equal(60f, attacker.ModifyOutgoingDamage(ref type, 10f));
+	}
+
+	[Fact]
+	public void EliteResistancePerkLowersOnlyWhatThePlayerDealsToElites()
+	{
+		Pawn player = Body(new Vector2(-10f, 0f), 100f, PawnType.PAWN_PLAYER);
+		player.gameObject.tag = "Player";
+		Pawn elite = Body(Vector2.zero, 100f, PawnType.PAWN_ELITE), monster = Body(new Vector2(10f, 0f), 100f, PawnType.PAWN_MONSTER);
+		GameObject perk = Inactive("EliteResistance");
+		var modifier = perk.AddComponent<ModifyPawnDamageAndResistanceOnEnable>();
+		object entry = System.Activator.CreateInstance(modifier.GetType().GetNestedType("ModifierData", BindingFlags.NonPublic), true);
+		Set(entry, "_pawnType", PawnType.PAWN_ELITE); Set(entry, "_pawnDamageResistanceModifier", 2f);
+		((System.Collections.IList)modifier.GetType().GetField("_modifiers", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(modifier)).Add(entry);
+		perk.SetActive(true);
+		Run(2);
+
+		elite.ApplyDamage(Hit(DamageType.RED_MELEE_ATTACK, 10f, player));
+		monster.ApplyDamage(Hit(DamageType.RED_MELEE_ATTACK, 10f, player));
+		Assert.Equal((95f, 90f), (elite.health, monster.health));
 	}
 
 	[Fact]
@@ -192,6 +231,23 @@ public class CombatTests : EngineTest
 		numbers._displayPlayerReceievedDamage = true;
 		player.ApplyDamage(Hit(DamageType.PHYSICAL, 5f));
 		Assert.Equal(2, numbers.GetComponentsInChildren<TMPro.TMP_Text>(true).Length);
+	}
+
+	[Fact]
+	public void HitPauseDisabledMidPauseGivesTimeBackItsScale()
+	{
+		GameObject hitPause = Inactive("HitPause");
+		hitPause.AddComponent<PauseOnEnable>()._pauseTime = 0.5f;
+		hitPause.SetActive(true);
+		try
+		{
+			Run(2);
+			Assert.Equal(0f, Time.timeScale);
+			hitPause.SetActive(false);
+			Run(60);
+			Assert.Equal(1f, Time.timeScale);
+		}
+		finally { GameUtil.RemoveTimeModifiers(0f); }
 	}
 
 	[Fact]

@@ -186,6 +186,33 @@ public class InputTests : MenuInputTest
 	}
 
 	[Fact]
+	public void RebindingAKeyOntoAnotherActionsMouseButtonGivesThatActionTheKey()
+	{
+		BuildRebindingMenu();
+		var jump = Binding("Jump");
+		var attack = Binding("Attack");
+		Pause.PauseGame();
+		Run(30);
+		Action click = () =>
+		{
+			ReInput.controllers.Mouse.SetButton(5, true);
+			Run(2);
+			ReInput.controllers.Mouse.SetButton(5, false);
+		};
+
+		Rebind(attack, click);
+		Rebind(jump, click);
+		Assert.Equal("Space", Label(attack).text);
+		Pause.ResumeGame();
+		Run(10);
+		Assert.True(Pressing(KeyCode.Space, "Attack"));
+		ReInput.controllers.Mouse.SetButton(5, true);
+		Run(1);
+		Assert.True(Input.GetButton("Jump"));
+		Assert.False(Input.GetButton("Attack"));
+	}
+
+	[Fact]
 	public void RebindingKeepsMenuKeysAndMovesKeysToTheMouseAndRestoreBringsDefaultsBack()
 	{
 		BuildRebindingMenu();

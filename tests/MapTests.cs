@@ -163,6 +163,24 @@ public class MapTests : FreshSaveTest
 	}
 
 	[Fact]
+	public void ARoomCanHoldTwoAlwaysVisibleIcons()
+	{
+		JobScene.Player(Vector3.zero);
+		JobScene.Loader();
+		tk2dSpriteCollectionData sprites = new GameObject("Sprites").AddComponent<tk2dSpriteCollectionData>();
+		sprites.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "Boss" }, new tk2dSpriteDefinition { name = "Key" } };
+		MapInfo vault = Room("Vault", new Vector3(100f, 0f, 0f), true);
+		GameObject boss = JobScene.Go("IconBoss", vault.gameObject), key = JobScene.Go("IconKey", vault.gameObject);
+		boss.AddComponent<tk2dSprite>().SetSprite(sprites, "Boss");
+		key.AddComponent<tk2dSprite>().SetSprite(sprites, "Key");
+		vault._icons = new[] { new MapInfo.MapIcon { icon = boss, alwaysVisible = true }, new MapInfo.MapIcon { icon = key, alwaysVisible = true } };
+		Map();
+		Run(2);
+		Assert.True(_map.GetPermanentIcon("Boss", 0).gameObject.activeInHierarchy);
+		Assert.True(_map.GetPermanentIcon("Key", 0).gameObject.activeInHierarchy);
+	}
+
+	[Fact]
 	public void AMovingObjectsIconIsPutOnTheMapAndLeavesAMarkWhenDestroyed()
 	{
 		JobScene.Player(Vector3.zero);

@@ -227,6 +227,29 @@ public class PlayerTests : EngineTest
 	}
 
 	[Fact]
+	public void StrongerChargedSlamWithDirectionChangeAllowedEndsOnceItsReleaseDurationIsOver()
+	{
+		Ground(new Vector2(0f, -0.5f), new Vector2(60f, 1f));
+		new GameObject("Energy") { tag = "EnergyManager" }.AddComponent<EnergyManager>();
+		Character p = Player(new Vector2(0f, 1f), Clip("Slam_E", 6, 12, false, (1, "StrongerCharge"), (3, "CanReleaseCharge")),
+			Clip("SlamRelease_E", 4, 12, true), Clip("SlamStrong_E", 4, 12, true));
+		var slam = p.Add<PlayerSlamAttackBehaviour>(20, "Slam");
+		slam._releaseAnim = "SlamRelease"; slam._strongerReleaseAnim = "SlamStrong"; slam._requiredDirection = Vector2.right;
+		slam._releaseVelocity = new Vector2(10f, 0f); slam._releaseDuration = 0.5f; slam._allowDirectionChange = true;
+		slam._smashDelay = slam._zeroInputTime = slam._noAttackTime = Data(0.2f);
+		p.root.SetActive(true);
+		Run(10);
+
+		Press(KeyCode.U);
+		Key(KeyCode.U, false);
+		Assert.Same(slam, p.Running);
+		Run(20); // released on CanReleaseCharge, 0.25 s in
+		Assert.True(p.animator.IsPlaying("SlamStrong_E"));
+		Run(40);
+		Assert.IsType<PlayerIdleBehaviour>(p.Running);
+	}
+
+	[Fact]
 	public void DoubleJumpNeedsAirTimeAndGlideHoldsTheFallWhileJumpIsHeld()
 	{
 		Ground(new Vector2(0f, -0.5f), new Vector2(60f, 1f));

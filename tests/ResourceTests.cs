@@ -88,6 +88,15 @@ public class ResourceTests : EngineTest
 	}
 
 	[Fact]
+	public void ASmallDrainTakesEnergyAtItsRateWhenSpendingRoundsDown()
+	{
+		EnergyManager energy = New("Energy").AddComponent<EnergyManager>();
+		energy.AddEnergyDrain(5f);
+		EngineLoop.RunFrames(50, 0.02f);
+		Assert.Equal(95f, energy.energy, 2);
+	}
+
+	[Fact]
 	public void FinisherChargesOnSpacedHitsLosesOnDamageAndWithTimeAndFiresOnlyWhenFull()
 	{
 		// The upgrades give three charges; the HUD's message line says when the finisher is not ready.

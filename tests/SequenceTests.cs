@@ -107,6 +107,22 @@ public class SequenceTests : EngineTest
 	}
 
 	[Fact]
+	public void ASequenceThatStopsOnDisableRunsAgainWhenEnabledAfterTurningItselfOff()
+	{
+		PlaySequence play = Sequence(new SequentiableBehaviour[] { Delay(0.2f) });
+		play._restartOnEnable = play._stopSequenceOnDisable = play._disableSelfWhenSequenceDone = true;
+		int completed = 0;
+		play.SequenceCompleted += p => completed++;
+		play.gameObject.SetActive(true);
+		Run(20);
+		Assert.Equal(1, completed);
+		Assert.False(play.gameObject.activeSelf);
+		play.gameObject.SetActive(true);
+		Run(20);
+		Assert.Equal(2, completed);
+	}
+
+	[Fact]
 	public void SequencesRerunFromWhereTheirRulesSay()
 	{
 		Transform platform = new GameObject("Platform").transform;

@@ -240,6 +240,18 @@ public class SpawnTests : EngineTest
 		Assert.Equal(3, Array.FindAll(Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("Shot")).Length);
 	}
 
+	[Fact]
+	public void AnObjectTurnedOffAsItSpawnsIsPooledOnceAndNotHandedOutTwice()
+	{
+		int toTurnOff = 1;
+		Make<ObjectSpawner>(s =>
+		{
+			s._objectToSpawn = Prefab("Monster"); s._poolObjects = true; s._nbElementPerSpawn = 3; s._batchSpawnOnEnable = 1;
+			s.SpawnedObject += () => { if (toTurnOff-- > 0) Live()[0].SetActive(false); };
+		});
+		Assert.Equal(2, Live().Count);
+	}
+
 	static CollisionSwitch Switch(Vector3 at, bool onlyOn = false)
 	{
 		return Make<CollisionSwitch>(cs =>

@@ -158,6 +158,24 @@ public class TextTests : FreshSaveTest
 	}
 
 	[Fact]
+	public void ATipListedInTwoCategoriesCountsOnceBeforeTipsRepeat()
+	{
+		JobScene.Input();
+		GameObject go = JobScene.Go("Tips", null, false);
+		DynamicTipsManager tips = go.AddComponent<DynamicTipsManager>();
+		tips._tmp = go.AddComponent<TextMeshProUGUI>();
+		tips._timeBetweenTips = 1f;
+		tips._tipsCategories = new[] {
+			new DynamicTipsManager.TipsCategory { _name = "Basics", _tipsLocalizedKey = new List<string> { "Tip one", "Tip two" } },
+			new DynamicTipsManager.TipsCategory { _name = "Combat", _tipsLocalizedKey = new List<string> { "Tip two" } },
+		};
+		go.SetActive(true);
+		List<string> shown = new List<string> { tips._tmp.text };
+		for (int i = 0; i < 3; i++) { Run(61); shown.Add(tips._tmp.text); }
+		Assert.Equal(new[] { "Tip one", "Tip one", "Tip two", "Tip two" }, shown.OrderBy(t => t));
+	}
+
+	[Fact]
 	public void ARegionTitleShowsWhenThePlayerWalksInAndNotTwiceInARow()
 	{
 		JobScene.Player(Vector3.zero);
