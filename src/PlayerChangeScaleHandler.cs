@@ -49,51 +49,51 @@ public class PlayerChangeScaleHandler : MonoBehaviour
 
 	private void UpdateScale(bool canGrow)
 	{
-		float num = ((_activeScaleChanges.Count <= 0) ? 1f : _activeScaleChanges.Min());
-		bool flag = num > _lastUsedScale;
+		float targetScale = ((_activeScaleChanges.Count <= 0) ? 1f : _activeScaleChanges.Min());
+		bool isGrowing = targetScale > _lastUsedScale;
 		// Runs at most once per physics step, and growing is deferred to FixedUpdate.
-		if (_updatedThisFixedUpdate || _lastUsedScale == num || (flag && !canGrow))
+		if (_updatedThisFixedUpdate || _lastUsedScale == targetScale || (isGrowing && !canGrow))
 		{
 			return;
 		}
-		float num2 = float.MinValue;
-		Collider2D collider2D = null;
-		if (flag)
+		float highestGroundY = float.MinValue;
+		Collider2D groundCollider = null;
+		if (isGrowing)
 		{
 			// When growing, casts downward over the height gained to find the highest non-trigger
 			// ground below the feet, then lifts the player onto it.
-			float distance = _playerCollider.bounds.size.y * (num / _lastUsedScale - 1f);
-			int num3 = _playerCollider.Cast(Vector2.down, _groundFilter, _results, distance);
-			for (int i = 0; i < num3; i++)
+			float distance = _playerCollider.bounds.size.y * (targetScale / _lastUsedScale - 1f);
+			int hitCount = _playerCollider.Cast(Vector2.down, _groundFilter, _results, distance);
+			for (int i = 0; i < hitCount; i++)
 			{
-				if (!_results[i].collider.isTrigger && _results[i].point.y <= _playerCollider.bounds.min.y && _results[i].point.y > num2)
+				if (!_results[i].collider.isTrigger && _results[i].point.y <= _playerCollider.bounds.min.y && _results[i].point.y > highestGroundY)
 				{
-					num2 = _results[i].point.y;
-					collider2D = _results[i].collider;
+					highestGroundY = _results[i].point.y;
+					groundCollider = _results[i].collider;
 				}
 			}
 		}
-		float y = _playerCollider.bounds.max.y;
-		_target.localScale = new Vector3(1f, num, 1f);
-		float y2 = _playerCollider.bounds.max.y;
-		_target.position += Vector3.up * (y - y2);
-		_lastUsedScale = num;
-		if (collider2D != null)
+		float previousTopY = _playerCollider.bounds.max.y;
+		_target.localScale = new Vector3(1f, targetScale, 1f);
+		float newTopY = _playerCollider.bounds.max.y;
+		_target.position += Vector3.up * (previousTopY - newTopY);
+		_lastUsedScale = targetScale;
+		if (groundCollider != null)
 		{
-			float y3 = num2 - _playerCollider.bounds.min.y;
-			_playerCollider.attachedRigidbody.transform.position += Vector3.up * y3;
+			float liftDistance = highestGroundY - _playerCollider.bounds.min.y;
+			_playerCollider.attachedRigidbody.transform.position += Vector3.up * liftDistance;
 		}
-		if (flag)
+		if (isGrowing)
 		{
 			// Any one-way platform overlapped by the taller capsule, except the ground it was
 			// placed on, is made passable so the player does not get stuck.
 			int layerMask = 4096;
-			Collider2D[] array = Physics2D.OverlapCapsuleAll(_playerCollider.bounds.center, new Vector2(_playerCollider.size.x, _playerCollider.size.y * num), _playerCollider.direction, 0f, layerMask);
-			for (int j = 0; j < array.Length; j++)
+			Collider2D[] overlappingPlatforms = Physics2D.OverlapCapsuleAll(_playerCollider.bounds.center, new Vector2(_playerCollider.size.x, _playerCollider.size.y * targetScale), _playerCollider.direction, 0f, layerMask);
+			for (int j = 0; j < overlappingPlatforms.Length; j++)
 			{
-				if (array[j] != collider2D)
+				if (overlappingPlatforms[j] != groundCollider)
 				{
-					_platformManager.EnablePassthrough(array[j]);
+					_platformManager.EnablePassthrough(overlappingPlatforms[j]);
 				}
 			}
 		}
