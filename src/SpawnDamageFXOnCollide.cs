@@ -55,8 +55,8 @@ public class SpawnDamageFXOnCollide : SpecialDamageOnCollide
 		}
 		// Tilt range alternates between [-r, 0] and [0, r]; with r 0.2, one hit leans down, the
 		// next up.
-		float num = ((!_randomAngleUp) ? (0f - _angleRandomness) : 0f);
-		float num2 = (_randomAngleUp ? _angleRandomness : 0f);
+		float minTilt = ((!_randomAngleUp) ? (0f - _angleRandomness) : 0f);
+		float maxTilt = (_randomAngleUp ? _angleRandomness : 0f);
 		DamageCollisionFX damageCollisionFX = _gameObjectPool.Find((DamageCollisionFX p) => p != null && !p.gameObject.activeSelf);
 		if (damageCollisionFX == null)
 		{
@@ -69,50 +69,50 @@ public class SpawnDamageFXOnCollide : SpecialDamageOnCollide
 			_gameObjectPool.Add(damageCollisionFX);
 		}
 		// Overlap cast, doubling the buffer while more hits exist than it holds.
-		int num3 = self.Cast(Vector2.zero, _results);
-		while (num3 > _results.Length)
+		int hitCount = self.Cast(Vector2.zero, _results);
+		while (hitCount > _results.Length)
 		{
 			_results = new RaycastHit2D[_results.Length * 2];
-			num3 = self.Cast(Vector2.right, _results, 0f);
+			hitCount = self.Cast(Vector2.right, _results, 0f);
 		}
-		RaycastHit2D raycastHit2D = default(RaycastHit2D);
-		for (int i = 0; i < num3; i++)
+		RaycastHit2D otherHit = default(RaycastHit2D);
+		for (int i = 0; i < hitCount; i++)
 		{
 			if (_results[i].collider == other)
 			{
-				raycastHit2D = _results[i];
+				otherHit = _results[i];
 			}
 		}
-		if (raycastHit2D.collider == null)
+		if (otherHit.collider == null)
 		{
 			damageCollisionFX.transform.position = self.bounds.center;
 			if (_useRotationPart)
 			{
-				Vector2 vector = Vector2.right;
-				vector.y += Mathf.Lerp(num, num2, UnityEngine.Random.value);
-				vector.Normalize();
-				damageCollisionFX.ModifyPart(Quaternion.FromToRotation(Vector3.right, vector), _isCrit, displayRotation: true);
+				Vector2 direction = Vector2.right;
+				direction.y += Mathf.Lerp(minTilt, maxTilt, UnityEngine.Random.value);
+				direction.Normalize();
+				damageCollisionFX.ModifyPart(Quaternion.FromToRotation(Vector3.right, direction), _isCrit, displayRotation: true);
 			}
 		}
 		else
 		{
-			damageCollisionFX.transform.position = new Vector3(raycastHit2D.point.x, raycastHit2D.point.y, self.bounds.center.z);
+			damageCollisionFX.transform.position = new Vector3(otherHit.point.x, otherHit.point.y, self.bounds.center.z);
 			if (_useRotationPart)
 			{
-				Vector2 vector2 = -raycastHit2D.normal;
+				Vector2 inwardDirection = -otherHit.normal;
 				// Caps the vertical part of the inward normal at the max angle, moving the excess
 				// onto x; a normal of (0.3, 0.95) with max 0.7 becomes (0.55, 0.7) before
 				// normalising.
-				float num4 = Mathf.Abs(vector2.y) - _maxAngle;
-				if (num4 > 0f)
+				float excessY = Mathf.Abs(inwardDirection.y) - _maxAngle;
+				if (excessY > 0f)
 				{
-					vector2.y = Mathf.Sign(vector2.y) * (Mathf.Abs(vector2.y) - num4);
-					vector2.x = Mathf.Sign(vector2.x) * (Mathf.Abs(vector2.x) + num4);
+					inwardDirection.y = Mathf.Sign(inwardDirection.y) * (Mathf.Abs(inwardDirection.y) - excessY);
+					inwardDirection.x = Mathf.Sign(inwardDirection.x) * (Mathf.Abs(inwardDirection.x) + excessY);
 				}
-				vector2.y += Mathf.Lerp(num, num2, UnityEngine.Random.value);
-				vector2.Normalize();
+				inwardDirection.y += Mathf.Lerp(minTilt, maxTilt, UnityEngine.Random.value);
+				inwardDirection.Normalize();
 				// Direction is flipped back so the effect faces out of the surface.
-				damageCollisionFX.ModifyPart(Quaternion.FromToRotation(Vector3.right, -vector2), _isCrit, displayRotation: true);
+				damageCollisionFX.ModifyPart(Quaternion.FromToRotation(Vector3.right, -inwardDirection), _isCrit, displayRotation: true);
 			}
 		}
 		if (!_useRotationPart)
