@@ -32,33 +32,33 @@ public class FollowSplineObjectOnTarget : MonoBehaviour
 		// Tries one step each way, then keeps stepping further in any direction that brought the
 		// follower closer, one growing step at a time. It stops at the first step that does not
 		// improve, so it finds a local minimum only.
-		Queue<float> queue = new Queue<float>();
-		queue.Enqueue(this._iterationStep);
-		queue.Enqueue(-this._iterationStep);
+		Queue<float> steps = new Queue<float>();
+		steps.Enqueue(this._iterationStep);
+		steps.Enqueue(-this._iterationStep);
 		var closestTarget = this._target.GetClosestTarget(base.transform, float.MaxValue);
 		if (closestTarget == null)
 		{
 			return;
 		}
 		Vector2 position = closestTarget.transform.position;
-		float num = Mathf.Abs(Vector2.SqrMagnitude((Vector2)base.transform.position - position));
+		float bestSqrDistance = Mathf.Abs(Vector2.SqrMagnitude((Vector2)base.transform.position - position));
 		float progress = this._splineFollower.progress;
-		float num2 = progress;
-		while (queue.Count > 0)
+		float bestProgress = progress;
+		while (steps.Count > 0)
 		{
-			float num3 = queue.Dequeue();
-			float num4 = progress + num3;
+			float step = steps.Dequeue();
+			float trialProgress = progress + step;
 			// Setting progress moves the transform, so the distance below is measured after each
 			// trial.
-			this._splineFollower.progress = num4;
-			float num5 = Mathf.Abs(Vector2.SqrMagnitude((Vector2)base.transform.position - position));
-			if (num5 < num)
+			this._splineFollower.progress = trialProgress;
+			float sqrDistance = Mathf.Abs(Vector2.SqrMagnitude((Vector2)base.transform.position - position));
+			if (sqrDistance < bestSqrDistance)
 			{
-				num2 = num4;
-				num = num5;
-				queue.Enqueue(num3 + Mathf.Sign(num3) * this._iterationStep);
+				bestProgress = trialProgress;
+				bestSqrDistance = sqrDistance;
+				steps.Enqueue(step + Mathf.Sign(step) * this._iterationStep);
 			}
 		}
-		this._splineFollower.progress = num2;
+		this._splineFollower.progress = bestProgress;
 	}
 }
