@@ -57,10 +57,10 @@ public class PerkAchievement : MonoBehaviour
 
 	private float GetProgress()
 	{
-		float num = 1f;
+		float activeRatio = 1f;
 		if (this._nbPerkActive > 0)
 		{
-			int num2 = 0;
+			int activeCount = 0;
 			using (List<PerkType>.Enumerator enumerator = SaveManager.GetInstance().currentSaveGame.perkData.activePerks.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
@@ -68,20 +68,20 @@ public class PerkAchievement : MonoBehaviour
 					PerkType perkType = enumerator.Current;
 					if (perkType != PerkType.PERK_NONE)
 					{
-						num2++;
+						activeCount++;
 					}
 				}
 			}
-			num = (float)num2 / (float)this._nbPerkActive;
+			activeRatio = (float)activeCount / (float)this._nbPerkActive;
 		}
-		float num3 = 1f;
+		float availableRatio = 1f;
 		if (this._nbPerkAvailable > 0)
 		{
-			num3 = (float)SaveManager.GetInstance().currentSaveGame.perkData.GetNbAvailablePerks() / (float)this._nbPerkAvailable;
+			availableRatio = (float)SaveManager.GetInstance().currentSaveGame.perkData.GetNbAvailablePerks() / (float)this._nbPerkAvailable;
 		}
 		// For example, 2 of 4 active (0.5) and 3 of 3 available (1.0) gives 0.5. Either ratio can
 		// exceed 1 if the counts exceed their targets.
-		return Mathf.Min(num, num3);
+		return Mathf.Min(activeRatio, availableRatio);
 	}
 
 	private void PerkActiveChanged(PerkType type, int index)
