@@ -38,13 +38,13 @@ public class MoveToPosSequence : SequentiableBehaviour
 
 	private void FixedUpdate()
 	{
-		Vector2 vector = GameUtil.PlayerObject.transform.position;
-		float num = _targetPos.x - vector.x;
+		Vector2 playerPos = GameUtil.PlayerObject.transform.position;
+		float deltaX = _targetPos.x - playerPos.x;
 		Vector2 direction = Vector2.zero;
 		// The arrival tolerance is the distance covered in one step at the current speed, so a
 		// fast player cannot overshoot and oscillate.
-		float num2 = Mathf.Abs(GameUtil.PlayerObject.GetComponent<Rigidbody2D>().velocity.x * Time.deltaTime);
-		if (Mathf.Abs(num) <= num2)
+		float arrivalTolerance = Mathf.Abs(GameUtil.PlayerObject.GetComponent<Rigidbody2D>().velocity.x * Time.deltaTime);
+		if (Mathf.Abs(deltaX) <= arrivalTolerance)
 		{
 			// Fake input is cleared before ending so the player does not keep walking after the
 			// sequence.
@@ -56,7 +56,7 @@ public class MoveToPosSequence : SequentiableBehaviour
 		}
 		else if (!_moveSequenceFinished)
 		{
-			direction.x = Mathf.Sign(num);
+			direction.x = Mathf.Sign(deltaX);
 			GameUtil.Input.AddFakeButtonDown("Horizontal");
 			GameUtil.Input.SetFakeDirection(direction);
 		}
