@@ -56,10 +56,10 @@ public class PerkAchievementList : MonoBehaviour
 
 	private float GetProgress()
 	{
-		float num = 1f;
+		float activeRatio = 1f;
 		if (this._active.Count > 0)
 		{
-			int num2 = 0;
+			int activeCount = 0;
 			using (List<PerkType>.Enumerator enumerator = this._active.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
@@ -68,30 +68,30 @@ public class PerkAchievementList : MonoBehaviour
 					// A perk listed twice in _active is counted twice, so duplicates weigh double.
 					if (SaveManager.GetInstance().currentSaveGame.perkData.activePerks.Contains(type))
 					{
-						num2++;
+						activeCount++;
 					}
 				}
 			}
-			num = (float)num2 / (float)this._active.Count;
+			activeRatio = (float)activeCount / (float)this._active.Count;
 		}
-		float num3 = 1f;
+		float availableRatio = 1f;
 		if (this._available.Count > 0)
 		{
-			int num4 = 0;
+			int availableCount = 0;
 			// Read once here rather than for every listed perk.
-			List<PerkType> list = SaveManager.GetInstance().currentSaveGame.perkData.availablePerks_unsafe;
+			List<PerkType> availablePerks = SaveManager.GetInstance().currentSaveGame.perkData.availablePerks_unsafe;
 			foreach (PerkType item in this._available)
 			{
-				if (list.Contains(item))
+				if (availablePerks.Contains(item))
 				{
-					num4++;
+					availableCount++;
 				}
 			}
-			num3 = (float)num4 / (float)this._available.Count;
+			availableRatio = (float)availableCount / (float)this._available.Count;
 		}
 		// Both fractions stay within 0 to 1. For example, 1 of 2 active (0.5) and all available
 		// (1.0) gives 0.5.
-		return Mathf.Min(num, num3);
+		return Mathf.Min(activeRatio, availableRatio);
 	}
 
 	private void PerkActiveChanged(PerkType type, int index)
