@@ -112,96 +112,96 @@ public class FadeEverything : SequentiableBehaviour
 		for (int i = 0; i < this._tk2dBaseSprites.Count; i++)
 		{
 			tk2dBaseSprite tk2dBaseSprite = this._tk2dBaseSprites[i];
-			Color color = tk2dBaseSprite.color;
-			color.a = this.GetFinalAlpha(color);
-			this._finalColors.Add(color);
-			Color color2 = tk2dBaseSprite.color;
-			color2.a = this.GetInitialAlpha(color2);
-			this._initialColors.Add(color2);
+			Color finalColor = tk2dBaseSprite.color;
+			finalColor.a = this.GetFinalAlpha(finalColor);
+			this._finalColors.Add(finalColor);
+			Color initialColor = tk2dBaseSprite.color;
+			initialColor.a = this.GetInitialAlpha(initialColor);
+			this._initialColors.Add(initialColor);
 		}
 		for (int j = 0; j < this._spriteRenderers.Count; j++)
 		{
 			SpriteRenderer spriteRenderer = this._spriteRenderers[j];
-			Color color3 = spriteRenderer.color;
-			color3.a = this.GetFinalAlpha(color3);
-			this._finalColors.Add(color3);
-			Color color4 = spriteRenderer.color;
-			color4.a = this.GetInitialAlpha(color4);
-			this._initialColors.Add(color4);
+			Color finalColor = spriteRenderer.color;
+			finalColor.a = this.GetFinalAlpha(finalColor);
+			this._finalColors.Add(finalColor);
+			Color initialColor = spriteRenderer.color;
+			initialColor.a = this.GetInitialAlpha(initialColor);
+			this._initialColors.Add(initialColor);
 		}
 		for (int k = 0; k < this._meshFilters.Count; k++)
 		{
 			// Only the first vertex color stands for the whole mesh.
-			Color color5 = this._meshFilters[k].mesh.colors[0];
-			color5.a = this.GetFinalAlpha(color5);
-			this._finalColors.Add(color5);
-			Color color6 = this._meshFilters[k].mesh.colors[0];
-			color6.a = this.GetInitialAlpha(color6);
-			this._initialColors.Add(color6);
+			Color finalColor = this._meshFilters[k].mesh.colors[0];
+			finalColor.a = this.GetFinalAlpha(finalColor);
+			this._finalColors.Add(finalColor);
+			Color initialColor = this._meshFilters[k].mesh.colors[0];
+			initialColor.a = this.GetInitialAlpha(initialColor);
+			this._initialColors.Add(initialColor);
 		}
 		for (int l = 0; l < this._textMeshes.Count; l++)
 		{
 			TextMesh textMesh = this._textMeshes[l];
-			Color color7 = textMesh.color;
-			color7.a = this.GetFinalAlpha(color7);
-			this._finalColors.Add(color7);
-			Color color8 = textMesh.color;
-			color8.a = this.GetInitialAlpha(color8);
-			this._initialColors.Add(color8);
+			Color finalColor = textMesh.color;
+			finalColor.a = this.GetFinalAlpha(finalColor);
+			this._finalColors.Add(finalColor);
+			Color initialColor = textMesh.color;
+			initialColor.a = this.GetInitialAlpha(initialColor);
+			this._initialColors.Add(initialColor);
 		}
 		for (int m = 0; m < this._textMeshesPro.Count; m++)
 		{
 			TMPro.TextMeshPro textMeshPro = this._textMeshesPro[m];
-			Color color9 = textMeshPro.color;
-			color9.a = this.GetFinalAlpha(color9);
-			this._finalColors.Add(color9);
-			Color color10 = textMeshPro.color;
-			color10.a = this.GetInitialAlpha(color10);
-			this._initialColors.Add(color10);
+			Color finalColor = textMeshPro.color;
+			finalColor.a = this.GetFinalAlpha(finalColor);
+			this._finalColors.Add(finalColor);
+			Color initialColor = textMeshPro.color;
+			initialColor.a = this.GetInitialAlpha(initialColor);
+			this._initialColors.Add(initialColor);
 		}
 		for (int n = 0; n < this._textMeshesProUGUI.Count; n++)
 		{
 			TMPro.TextMeshProUGUI textMeshProUGUI = this._textMeshesProUGUI[n];
-			Color color11 = textMeshProUGUI.color;
-			color11.a = this.GetFinalAlpha(color11);
-			this._finalColors.Add(color11);
-			Color color12 = textMeshProUGUI.color;
-			color12.a = this.GetInitialAlpha(color12);
-			this._initialColors.Add(color12);
+			Color finalColor = textMeshProUGUI.color;
+			finalColor.a = this.GetFinalAlpha(finalColor);
+			this._finalColors.Add(finalColor);
+			Color initialColor = textMeshProUGUI.color;
+			initialColor.a = this.GetInitialAlpha(initialColor);
+			this._initialColors.Add(initialColor);
 		}
-		for (int num = 0; num < this._texts.Count; num++)
+		for (int textIndex = 0; textIndex < this._texts.Count; textIndex++)
 		{
-			Text text = this._texts[num];
-			Color color13 = text.canvasRenderer.GetColor();
-			color13.a = this.GetFinalAlpha(color13);
-			this._finalColors.Add(color13);
-			Color color14 = text.canvasRenderer.GetColor();
-			color14.a = this.GetInitialAlpha(color14);
-			this._initialColors.Add(color14);
+			Text text = this._texts[textIndex];
+			Color finalColor = text.canvasRenderer.GetColor();
+			finalColor.a = this.GetFinalAlpha(finalColor);
+			this._finalColors.Add(finalColor);
+			Color initialColor = text.canvasRenderer.GetColor();
+			initialColor.a = this.GetInitialAlpha(initialColor);
+			this._initialColors.Add(initialColor);
 		}
-		for (int num2 = 0; num2 < this._images.Count; num2++)
+		for (int imageIndex = 0; imageIndex < this._images.Count; imageIndex++)
 		{
-			Image image = this._images[num2];
-			Color color15 = image.canvasRenderer.GetColor();
-			color15.a = this.GetFinalAlpha(color15);
-			this._finalColors.Add(color15);
-			Color color16 = image.canvasRenderer.GetColor();
-			color16.a = this.GetInitialAlpha(color16);
-			this._initialColors.Add(color16);
+			Image image = this._images[imageIndex];
+			Color finalColor = image.canvasRenderer.GetColor();
+			finalColor.a = this.GetFinalAlpha(finalColor);
+			this._finalColors.Add(finalColor);
+			Color initialColor = image.canvasRenderer.GetColor();
+			initialColor.a = this.GetInitialAlpha(initialColor);
+			this._initialColors.Add(initialColor);
 		}
 		// For relative fades the loops above appended duplicates after the kept entries; trimming
 		// back to the component count keeps the first captured colors. Example: 3 components give
 		// 6 entries, and the last 3 are dropped.
 		if (!this.ShouldResetBaseColors())
 		{
-			int num3 = this._tk2dBaseSprites.Count + this._spriteRenderers.Count + this._meshFilters.Count + this._textMeshes.Count + this._textMeshesPro.Count + this._textMeshesProUGUI.Count + this._texts.Count + this._images.Count;
-			if (this._initialColors.Count > num3)
+			int componentCount = this._tk2dBaseSprites.Count + this._spriteRenderers.Count + this._meshFilters.Count + this._textMeshes.Count + this._textMeshesPro.Count + this._textMeshesProUGUI.Count + this._texts.Count + this._images.Count;
+			if (this._initialColors.Count > componentCount)
 			{
-				this._initialColors.RemoveRange(num3, this._initialColors.Count - num3);
+				this._initialColors.RemoveRange(componentCount, this._initialColors.Count - componentCount);
 			}
-			if (this._finalColors.Count > num3)
+			if (this._finalColors.Count > componentCount)
 			{
-				this._finalColors.RemoveRange(num3, this._finalColors.Count - num3);
+				this._finalColors.RemoveRange(componentCount, this._finalColors.Count - componentCount);
 			}
 		}
 		// Applies the start colors at once so the first frame does not show the unfaded state.
@@ -328,71 +328,71 @@ public class FadeEverything : SequentiableBehaviour
 
 	private void UpdateColors(float lerpValue)
 	{
-		int num = 0;
+		int colorIndex = 0;
 		for (int i = 0; i < this._tk2dBaseSprites.Count; i++)
 		{
 			tk2dBaseSprite tk2dBaseSprite = this._tk2dBaseSprites[i];
-			tk2dBaseSprite.color = this.RestrictColorChange(tk2dBaseSprite.color, Color.Lerp(this._initialColors[num], this._finalColors[num], lerpValue));
-			num++;
+			tk2dBaseSprite.color = this.RestrictColorChange(tk2dBaseSprite.color, Color.Lerp(this._initialColors[colorIndex], this._finalColors[colorIndex], lerpValue));
+			colorIndex++;
 		}
 		for (int j = 0; j < this._spriteRenderers.Count; j++)
 		{
 			SpriteRenderer spriteRenderer = this._spriteRenderers[j];
-			spriteRenderer.color = this.RestrictColorChange(spriteRenderer.color, Color.Lerp(this._initialColors[num], this._finalColors[num], lerpValue));
-			num++;
+			spriteRenderer.color = this.RestrictColorChange(spriteRenderer.color, Color.Lerp(this._initialColors[colorIndex], this._finalColors[colorIndex], lerpValue));
+			colorIndex++;
 		}
 		for (int k = 0; k < this._meshFilters.Count; k++)
 		{
 			MeshFilter meshFilter = this._meshFilters[k];
 			// Assigning Color to Color32 quantizes each channel to a byte.
-			Color32 color = Color.Lerp(this._initialColors[num], this._finalColors[num], lerpValue);
+			Color32 color = Color.Lerp(this._initialColors[colorIndex], this._finalColors[colorIndex], lerpValue);
 			Mesh mesh = meshFilter.mesh;
-			List<Color32> list = new List<Color32>();
-			mesh.GetColors(list);
+			List<Color32> meshColors = new List<Color32>();
+			mesh.GetColors(meshColors);
 			if (mesh != null)
 			{
 				Vector3[] vertices = mesh.vertices;
-				List<Color32> list2 = new List<Color32>(vertices.Length);
+				List<Color32> newColors = new List<Color32>(vertices.Length);
 				for (int l = 0; l < vertices.Length; l++)
 				{
 					// Assumes the color list is as long as the vertex array.
-					list2.Add(this.RestrictColorChange(list[l], color));
+					newColors.Add(this.RestrictColorChange(meshColors[l], color));
 				}
-				mesh.SetColors(list2);
+				mesh.SetColors(newColors);
 			}
-			num++;
+			colorIndex++;
 		}
 		for (int m = 0; m < this._textMeshes.Count; m++)
 		{
 			TextMesh textMesh = this._textMeshes[m];
-			textMesh.color = this.RestrictColorChange(textMesh.color, Color.Lerp(this._initialColors[num], this._finalColors[num], lerpValue));
-			num++;
+			textMesh.color = this.RestrictColorChange(textMesh.color, Color.Lerp(this._initialColors[colorIndex], this._finalColors[colorIndex], lerpValue));
+			colorIndex++;
 		}
 		for (int n = 0; n < this._textMeshesPro.Count; n++)
 		{
 			TMPro.TextMeshPro textMeshPro = this._textMeshesPro[n];
-			textMeshPro.color = this.RestrictColorChange(textMeshPro.color, Color.Lerp(this._initialColors[num], this._finalColors[num], lerpValue));
-			num++;
+			textMeshPro.color = this.RestrictColorChange(textMeshPro.color, Color.Lerp(this._initialColors[colorIndex], this._finalColors[colorIndex], lerpValue));
+			colorIndex++;
 		}
-		for (int num2 = 0; num2 < this._textMeshesProUGUI.Count; num2++)
+		for (int textMeshProUGUIIndex = 0; textMeshProUGUIIndex < this._textMeshesProUGUI.Count; textMeshProUGUIIndex++)
 		{
-			TMPro.TextMeshProUGUI textMeshProUGUI = this._textMeshesProUGUI[num2];
-			textMeshProUGUI.color = this.RestrictColorChange(textMeshProUGUI.color, Color.Lerp(this._initialColors[num], this._finalColors[num], lerpValue));
-			num++;
+			TMPro.TextMeshProUGUI textMeshProUGUI = this._textMeshesProUGUI[textMeshProUGUIIndex];
+			textMeshProUGUI.color = this.RestrictColorChange(textMeshProUGUI.color, Color.Lerp(this._initialColors[colorIndex], this._finalColors[colorIndex], lerpValue));
+			colorIndex++;
 		}
-		for (int num3 = 0; num3 < this._texts.Count; num3++)
+		for (int textIndex = 0; textIndex < this._texts.Count; textIndex++)
 		{
-			Text text = this._texts[num3];
+			Text text = this._texts[textIndex];
 			// Text and Image go through the CanvasRenderer color, which multiplies the graphic
 			// color, so _onlyControlAlpha has no effect here.
-			text.canvasRenderer.SetColor(Color.Lerp(this._initialColors[num], this._finalColors[num], lerpValue));
-			num++;
+			text.canvasRenderer.SetColor(Color.Lerp(this._initialColors[colorIndex], this._finalColors[colorIndex], lerpValue));
+			colorIndex++;
 		}
-		for (int num4 = 0; num4 < this._images.Count; num4++)
+		for (int imageIndex = 0; imageIndex < this._images.Count; imageIndex++)
 		{
-			Image image = this._images[num4];
-			image.canvasRenderer.SetColor(Color.Lerp(this._initialColors[num], this._finalColors[num], lerpValue));
-			num++;
+			Image image = this._images[imageIndex];
+			image.canvasRenderer.SetColor(Color.Lerp(this._initialColors[colorIndex], this._finalColors[colorIndex], lerpValue));
+			colorIndex++;
 		}
 	}
 
