@@ -141,7 +141,7 @@ public class OneDirectionClimberBehaviour : MoveBehaviour
             {
                 // Drops when the target will pass below within the fall time sqrt(2h/34); for
                 // example, h = 17 gives 1 s.
-                if ((velocity.x == 0.0f && Mathf.Abs(relativePos.x) <= _speed * Time.deltaTime) || (-relativePos.x / velocity.x <= Mathf.Sqrt(2.0f * -relativePos.y / 34.0f)))
+                if ((velocity.x == 0.0f && Mathf.Abs(relativePos.x) <= _speed * Time.deltaTime) || (-relativePos.x / velocity.x <= Mathf.Sqrt(2.0f * -relativePos.y / GameConst.WORLD_GRAVITY)))
                 {
                     Terminate();
                 }

@@ -234,7 +234,7 @@ public class PhysicsManager : MonoBehaviour
                 // Custom gravity of 34 times gravityScale per second, applied only when airborne
                 // or not touching ground layers. Example: scale 1 at 50 Hz subtracts 0.68 per
                 // step.
-                _rigidBody.velocity = new Vector2(_rigidBody.velocity.x, _rigidBody.velocity.y - Time.fixedDeltaTime * 34f * _rigidBody.gravityScale);
+                _rigidBody.velocity = new Vector2(_rigidBody.velocity.x, _rigidBody.velocity.y - Time.fixedDeltaTime * GameConst.WORLD_GRAVITY * _rigidBody.gravityScale);
             }
         }
 
@@ -463,7 +463,7 @@ public class PhysicsManager : MonoBehaviour
         get
         {
             // Same constant as the gravity step in FixedUpdate; both must change together.
-            return 34f * _rigidBody.gravityScale;
+            return GameConst.WORLD_GRAVITY * _rigidBody.gravityScale;
         }
     }
 }

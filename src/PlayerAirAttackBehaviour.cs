@@ -148,7 +148,7 @@ public class PlayerAirAttackBehaviour : PlayerAirBehaviour
          
         // apparently Terminate() doesn't work in the next couple of frames. Therefore add this
         if (_ignoreGravity && !_preventGravityChanges)
-		    yVelocity = _rbProxy.velocity.y + (_manager.physicsManager.isGrounded ? 0f : 34f * Time.deltaTime); 
+		    yVelocity = _rbProxy.velocity.y + (_manager.physicsManager.isGrounded ? 0f : GameConst.WORLD_GRAVITY * Time.deltaTime); 
         else
             yVelocity = _rbProxy.velocity.y - _additionalGravity * Time.deltaTime;  // can't just ignore gravity. Let a bit gravity influence
 		

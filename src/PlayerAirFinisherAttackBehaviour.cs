@@ -71,7 +71,7 @@ public class PlayerAirFinisherAttackBehaviour : PlayerFinisherAttackBehaviour
 
             // apparently Terminate() doesn't work in the next couple of frames. Therefore add this
             if (_ignoreGravity)
-                yVelocity = _rbProxy.velocity.y + (_manager.physicsManager.isGrounded ? 0f : (34f - _gravityModifier) * Time.deltaTime);
+                yVelocity = _rbProxy.velocity.y + (_manager.physicsManager.isGrounded ? 0f : (GameConst.WORLD_GRAVITY - _gravityModifier) * Time.deltaTime);
             else
                 yVelocity = _rbProxy.velocity.y;
 

@@ -43,12 +43,12 @@ public class PlayerAirSlamAttackBehaviour : PlayerSlamAttackBehaviour
             // increment the Y SPEED until it reaches the target speed
             velocity.y = Mathf.MoveTowards(_rbProxy.velocity.y, _targetSlowdownSpeed.y, _verticalSlowDownSpeed * Time.deltaTime);
             if (_rbProxy.velocity.y <= 0)
-                velocity.y += 34f * Time.deltaTime;
+                velocity.y += GameConst.WORLD_GRAVITY * Time.deltaTime;
             _slowDownTimer += Time.deltaTime;
         }
         else
         {
-            velocity.y += _gravityModifier * 34f * Time.deltaTime;
+            velocity.y += _gravityModifier * GameConst.WORLD_GRAVITY * Time.deltaTime;
         }
 
         _manager.physicsManager.ChangeVelocityInternal(velocity);

@@ -76,7 +76,7 @@ public class PlayerSlamAttackBehaviour : AttackBehaviour
 
 			// With the 34 per second gravity PhysicsManager adds while airborne, this brings vertical
 			// speed to 0 by the end; for example, y = 20 over 0.8 s gives (20 - 27.2) / 0.8 = -9.
-			_verticalDecceleration = _releaseDuration > 0f ? (releaseVelocity.y - 34f * _releaseDuration) / _releaseDuration : 0f;
+			_verticalDecceleration = _releaseDuration > 0f ? (releaseVelocity.y - GameConst.WORLD_GRAVITY * _releaseDuration) / _releaseDuration : 0f;
 
 			_manager._controller.energy -= _energyCost;
 
