@@ -63,8 +63,9 @@ public class ToggleOnMultiPawnDeath : MonoBehaviour
 
     void HealthChanged(float healthChange, float newHealth)
     {
-        // The counter drops on every change that leaves health at or below zero, so one pawn
-        // taking repeated hits while dead can count more than once.
+        // The counter drops on every change that leaves health at or below zero; Pawn.health
+        // raises no change while health stays at zero, so a pawn hit again while dead is not
+        // counted again.
         if (newHealth <= 0)
         {
             _pawnCounter--;
