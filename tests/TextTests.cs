@@ -126,21 +126,27 @@ public class TextTests : FreshSaveTest
 		Assert.Equal(1f, messages._fadeOut._timeBeforeFade);
 	}
 
-	[Fact]
-	public void TipsComeOnlyFromAllowedCategoriesAndDoNotRepeatUntilAllWereShown()
+	/// <summary>A started tips manager changing tip every second, over the given categories.</summary>
+	static DynamicTipsManager Tips(params DynamicTipsManager.TipsCategory[] categories)
 	{
 		JobScene.Input();
 		GameObject go = JobScene.Go("Tips", null, false);
 		DynamicTipsManager tips = go.AddComponent<DynamicTipsManager>();
 		tips._tmp = go.AddComponent<TextMeshProUGUI>();
 		tips._timeBetweenTips = 1f;
-		tips._tipsCategories = new[] {
+		tips._tipsCategories = categories;
+		go.SetActive(true);
+		return tips;
+	}
+
+	[Fact]
+	public void TipsComeOnlyFromAllowedCategoriesAndDoNotRepeatUntilAllWereShown()
+	{
+		DynamicTipsManager tips = Tips(
 			new DynamicTipsManager.TipsCategory { _name = "Basics", _tipsLocalizedKey = new List<string> { "Tip one", "Tip two" } },
-			new DynamicTipsManager.TipsCategory { _name = "Gun", _tipsLocalizedKey = new List<string> { "Shoot with $RangedAttack$" }, _flagsRequired = new List<GameFlag> { GameFlag.ABILITY_GUN } },
-		};
+			new DynamicTipsManager.TipsCategory { _name = "Gun", _tipsLocalizedKey = new List<string> { "Shoot with $RangedAttack$" }, _flagsRequired = new List<GameFlag> { GameFlag.ABILITY_GUN } });
 		List<string> shown = new List<string>();
 		void Next(int tipsToSee) { for (int i = 0; i < tipsToSee; i++) { Run(61); shown.Add(tips._tmp.text); } }
-		go.SetActive(true);
 		shown.Add(tips._tmp.text);
 		Next(1);
 		Assert.Equal(new[] { "Tip one", "Tip two" }, shown.OrderBy(t => t));
@@ -160,16 +166,9 @@ public class TextTests : FreshSaveTest
 	[Fact]
 	public void ATipListedInTwoCategoriesCountsOnceBeforeTipsRepeat()
 	{
-		JobScene.Input();
-		GameObject go = JobScene.Go("Tips", null, false);
-		DynamicTipsManager tips = go.AddComponent<DynamicTipsManager>();
-		tips._tmp = go.AddComponent<TextMeshProUGUI>();
-		tips._timeBetweenTips = 1f;
-		tips._tipsCategories = new[] {
+		DynamicTipsManager tips = Tips(
 			new DynamicTipsManager.TipsCategory { _name = "Basics", _tipsLocalizedKey = new List<string> { "Tip one", "Tip two" } },
-			new DynamicTipsManager.TipsCategory { _name = "Combat", _tipsLocalizedKey = new List<string> { "Tip two" } },
-		};
-		go.SetActive(true);
+			new DynamicTipsManager.TipsCategory { _name = "Combat", _tipsLocalizedKey = new List<string> { "Tip two" } });
 		List<string> shown = new List<string> { tips._tmp.text };
 		for (int i = 0; i < 3; i++) { Run(61); shown.Add(tips._tmp.text); }
 		Assert.Equal(new[] { "Tip one", "Tip one", "Tip two", "Tip two" }, shown.OrderBy(t => t));
