@@ -78,7 +78,7 @@ public class AssetBundleManager : MonoBehaviour
         {
             // Cached before its assets load, so a synchronous call in the meantime gets the bundle
             // early.
-            _loadedAssetBundles.Add(path.GetHashCode(), bundle);
+            _loadedAssetBundles.Add(key, bundle);
 
             // Load assets from bundle.
             var assetNames = bundle.GetAllAssetNames();
