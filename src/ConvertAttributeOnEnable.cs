@@ -38,12 +38,13 @@ public class ConvertAttributeOnEnable : IUIperkDescription {
 		// The ratio is rounded to two decimals, so 2/3 becomes 0.67, not 0.666….
 		decimal convertedRatio =  Math.Round((decimal)_targetPointsConverted/(decimal)_basePointsConverted,2,MidpointRounding.AwayFromZero);
 		float convertedStat = GameUtil.UpgradeManager.GetUpgradeValue(_baseType)*(float)convertedRatio;
-		float newValue= GameUtil.UpgradeManager.GetUpgradeValue(_targetType)+convertedStat;
+		float targetValue = GameUtil.UpgradeManager.GetUpgradeValue(_targetType);
+		float newValue= targetValue+convertedStat;
 
 		// This is the factor that takes the target from its current value to value + converted.
 		// For example, target 100 and base 30 give 30*0.67=20.1, and the factor is 1.201. A target
-		// value of zero would divide by zero here.
-		newModifier *= newValue/GameUtil.UpgradeManager.GetUpgradeValue(_targetType);
+		// value of zero can't be scaled, so its factor stays 1.
+		if (targetValue != 0f) newModifier *= newValue/targetValue;
 		targetUpgradeDefine.modifier *= newModifier ;
 		GameUtil.UpgradeManager.ApplyUpgradeStateToGame(false);
 	}

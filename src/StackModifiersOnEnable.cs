@@ -26,10 +26,9 @@ public class StackModifiersOnEnable : IUIperkDescription
 
     private void StackModifier(float realDamage, DamageDefine damageDefine, Pawn pawnDamaged, bool wasAlreadyDead)
     {
-        // Threshold is a percentage of the damaged pawn's own health, so the test below reduces to
-        // health <= health * t / 100. With t = 0 it passes only when health <= 0; with t = 100 it
-        // passes for any health >= 0.
-        float healthMultiplier = (pawnDamaged.health * (_healthTreshold)) / 100;
+        // Threshold is a percentage of the damaged pawn's max health: with t = 50 it passes at 30 of
+        // 100 health; with t = 0 it passes only when health <= 0.
+        float healthMultiplier = (pawnDamaged.maxHealth * (_healthTreshold)) / 100;
         if(pawnDamaged.health <= healthMultiplier && pawnDamaged._pawnType != PawnType.PAWN_PLAYER && !wasAlreadyDead)
         {
             // Each qualifying kill cancels the pending DisableStacksEffect so the stack window

@@ -528,6 +528,38 @@ public class ProgressionTests : FreshSaveTest
 		perk.SetActive(true);
 		perk.SetActive(false);
 		Assert.Equal(100f, pawn.maxHealth);
+
+		var convert = perk.AddComponent<ConvertAttributeOnEnable>(); // onto the armor, which is 0
+		convert._baseType = UpgradeData.UpgradeType.UPGRADE_S_HEALTH;
+		convert._targetType = UpgradeData.UpgradeType.UPGRADE_S_ARMOR;
+		perk.SetActive(true);
+		perk.SetActive(false);
+		Assert.Equal(1f, upgrades.GetUpgradeDefine(UpgradeData.UpgradeType.UPGRADE_S_ARMOR).modifier);
+	}
+
+	[Fact]
+	public void AStackingPartStacksWhenAHitLeavesAnEnemyUnderItsShareOfMaxHealth()
+	{
+		GameObject player = JobScene.Player(Vector3.zero);
+		JobScene.Upgrades();
+		JobScene.Currency();
+		GameObject relay = JobScene.Go("Relay", player, false);
+		relay.AddComponent<GlobalPlayerPawn>()._pawn = player.GetComponent<Pawn>();
+		relay.SetActive(true);
+		GameObject enemy = JobScene.Go("Enemy", null, false);
+		Pawn enemyPawn = CharacterScene.AddPawn(enemy, 100f, PawnType.PAWN_MONSTER);
+		enemy.SetActive(true);
+		GameObject perk = JobScene.Go("Berserk", null, false);
+		var stacks = perk.AddComponent<StackModifiersOnEnable>();
+		stacks._stackUpgradeType = UpgradeData.UpgradeType.UPGRADE_S_HEALTH;
+		stacks._healthTreshold = 50f;
+		JobScene.Set(stacks, "_maxStacks", new List<GameObject> { JobScene.Go("Stack", perk, false) });
+		perk.SetActive(true);
+		Run(1);
+
+		enemyPawn.ApplyDamage(new DamageDefine(DamageType.PHYSICAL, 70f, Vector2.zero, player.GetComponent<Pawn>(), PawnType.PAWN_MISC));
+		Assert.Equal(30f, enemyPawn.health);
+		Assert.Equal(105f, GameUtil.PlayerPawn.maxHealth, 3);
 	}
 
 	[Fact]
