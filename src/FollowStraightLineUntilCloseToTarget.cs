@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Keeps moving only while within _distance of the target and stops once it is farther away.
+/// Keeps moving while farther than _distance from the target and stops once it is within it.
 /// </summary>
 public class FollowStraightLineUntilCloseToTarget : FollowStraightLine {
 
@@ -9,7 +9,7 @@ public class FollowStraightLineUntilCloseToTarget : FollowStraightLine {
 
     protected override bool StopFollowingLineCondition() {
         // Returning false means keep moving.
-        if (Vector2.Distance(transform.position, GetTargetPosition()) <= _distance) {
+        if (Vector2.Distance(transform.position, GetTargetPosition()) > _distance) {
 
             return false;
         }

@@ -31,12 +31,13 @@ public class PatrolTarget : ObjectTarget {
             float dist = (curTarget.transform.position - requestSource.position).sqrMagnitude;
             if (dist < minDistance && dist < sqrMaxDistance) {
                 // A target with the same name as the last pick is skipped, so repeated calls
-                // alternate. The result is null if nothing else is in range.
+                // alternate; a lone target is always picked. The result is null if nothing else is
+                // in range.
                 if (_lastTarget == null) {
                     _lastTarget = curTarget;
                     minDistance = dist;
                     closestObj = curTarget;
-                } else if (_lastTarget.name != curTarget.name) {
+                } else if (_lastTarget.name != curTarget.name || _targets.Length == 1) {
                     minDistance = dist;
                     closestObj = curTarget;
                 }

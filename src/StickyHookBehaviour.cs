@@ -48,8 +48,8 @@ public class StickyHookBehaviour : CooldownBehaviour
 			// Unparented so the wall marker stays in place while the body moves.
 			this._hookWallLandObject.transform.parent = this._rbProxy.transform.parent;
 			this._hookWallLandObject.SetActive(false);
-			this._hookObject.gameObject.SetActive(true);
 		}
+		this._hookObject.gameObject.SetActive(true);
 
 		this._hookObject._targetLength = 0;
 

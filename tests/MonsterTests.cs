@@ -208,4 +208,42 @@ public class MonsterTests : EngineTest
 		Assert.Equal(4f, m.body.position.y, 1);
 		Assert.InRange(m.body.position.x, 5f, 13f);
 	}
+
+	[Fact]
+	public void AShotAimedAtTheLonePlayerFliesUntilCloseToItAndStops()
+	{
+		new GameObject("Player") { tag = "Player" }.transform.position = new Vector3(20f, 0f, 0f);
+		GameObject shot = Inactive("Shot");
+		PatrolTarget player = shot.AddComponent<PatrolTarget>();
+		player._tag = "Player";
+		var line = shot.AddComponent<FollowStraightLineUntilCloseToTarget>();
+		line._target = player; line._speed = 10f; line._missLineSize = 0f; line._distance = 5f;
+		shot.SetActive(true);
+
+		Run(30);
+		Assert.InRange(shot.transform.position.x, 10f * Time.time - 0.5f, 10f * Time.time + 0.5f); // the target is found every frame
+		Run(210);
+		Assert.InRange(shot.transform.position.x, 15f, 15.5f);
+		Assert.Equal(0f, shot.transform.position.y);
+	}
+
+	[Fact]
+	public void AStickyHookShowsItsRopeAgainOnItsNextUse()
+	{
+		ObjectTarget target = Target(new Vector2(12f, 5f));
+		foreach (float x in new[] { -15f, 15f }) Ground(new Vector2(x, 5f), new Vector2(1f, 20f)).layer = (int)LayerType.HOOK_SHOT;
+		Character m = Monster(new Vector2(0f, 5f), Clip("Shoot_E", 4, 12, true), Clip("Pull_E", 4, 12, true));
+		m.physics._isFlying = true;
+		var hook = m.Add<StickyHookBehaviour>(10, "Shoot");
+		hook._target = target; hook._shootAnim = "Shoot"; hook._travelAnim = "Pull";
+		hook._aimRadius = 0.5f; hook._minDistanceFromPlayer = 1f; hook._cooldown = 0.5f;
+		GameObject rope = new GameObject("Rope");
+		hook._hookObject = rope.AddComponent<MultipartHorizontalSprite>();
+		m.root.SetActive(true);
+
+		bool hidden = false, shownAgain = false;
+		for (int i = 0; i < 180 && !shownAgain; i++) { Run(1); if (!rope.activeSelf) hidden = true; else if (hidden) shownAgain = true; }
+		Assert.True(hidden);
+		Assert.True(shownAgain);
+	}
 }
