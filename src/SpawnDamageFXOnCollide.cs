@@ -37,9 +37,9 @@ public class SpawnDamageFXOnCollide : SpecialDamageOnCollide
 	protected override void DamagePawn(Pawn pawn, DamageType damageType, float damage, ColliderDamageReaction modifier)
 	{
 		base.DamagePawn(pawn, damageType, damage, modifier);
-		// The crit flag is cleared precisely when all crit-display conditions hold; only failing
-		// hits keep it set.
-		if (_isCrit && !pawn.isInvulnerable && (damageType & DamageType.CRITICAL) != DamageType.STANDARD && pawn._pawnType != PawnType.PAWN_PLAYER && pawn._pawnType != PawnType.PAWN_MONSTER_WALL && !pawn._hasNoLife)
+		// The crit effect only shows on vulnerable, living pawns that are neither the player nor a
+		// monster wall; _isCrit already holds the hit's final type.
+		if (_isCrit && (pawn.isInvulnerable || pawn._pawnType == PawnType.PAWN_PLAYER || pawn._pawnType == PawnType.PAWN_MONSTER_WALL || pawn._hasNoLife))
 		{
 			_isCrit = false;
 		}

@@ -234,6 +234,37 @@ public class CombatTests : EngineTest
 	}
 
 	[Fact]
+	public void ACritBladeShowsItsCritEffectOnAVulnerableEnemyOnly()
+	{
+		JobScene.Loader();
+		Pawn player = Body(new Vector2(-10f, 0f), 100f, PawnType.PAWN_PLAYER);
+		Body(Vector2.zero, 100f, PawnType.PAWN_MONSTER);
+		Body(new Vector2(10f, 0f), 100f, PawnType.PAWN_MONSTER).isInvulnerable = true;
+		GameObject prefab = EngineLoop.CreateAsset("HitFX");
+		var effect = prefab.AddComponent<DamageCollisionFX>();
+		effect._normalFX = Inactive("Normal", prefab.transform);
+		effect._critFX = Inactive("Crit", prefab.transform);
+		GameObject blade = Inactive("Blade", player.transform);
+		blade.AddComponent<BoxCollider2D>().isTrigger = true;
+		var hit = blade.AddComponent<SpawnDamageFXOnCollide>();
+		hit._objectPrefab = effect; hit._bonusDamageData = Data(5f); hit._damageType = DamageType.RED_MELEE_ATTACK | DamageType.CRITICAL;
+		blade.transform.position = Vector3.zero;
+		Run(10); // effects wait 0.1 s from the level's load
+		blade.SetActive(true);
+		Run(10);
+		DamageCollisionFX shown = Object.FindObjectOfType<DamageCollisionFX>();
+		Assert.Equal((true, false), (shown._critFX.activeSelf, shown._normalFX.activeSelf));
+
+		shown._critFX.SetActive(false);
+		shown.gameObject.SetActive(false);
+		blade.SetActive(false);
+		blade.transform.position = new Vector3(10f, 0f, 0f);
+		blade.SetActive(true);
+		Run(10);
+		Assert.Equal((false, true), (shown._critFX.activeSelf, shown._normalFX.activeSelf));
+	}
+
+	[Fact]
 	public void HitPauseDisabledMidPauseGivesTimeBackItsScale()
 	{
 		GameObject hitPause = Inactive("HitPause");
