@@ -7,11 +7,12 @@ public class RandomToggleChildren : RandomToggleExclusive
     public bool _isExclusive;
     /// <summary>
     /// The array is rebuilt from the current children on every toggle, so any inspector assignment
-    /// is overwritten.
+    /// is overwritten; the children are turned off before any is picked.
     /// </summary>
     protected override void ExecuteToggleInternal(float effectiveProbability)
     {
         PopulateArray();
+        DeactivateAll();
 
         // effective probability was computed by base class in addition to the children
         if (_isExclusive)

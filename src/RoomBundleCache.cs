@@ -164,7 +164,9 @@ public class RoomBundleCache : MonoBehaviour
 	
 	public AsyncOperation LoadBundle(string roomBundleName)
 	{
-		
+		// Only the last path segment is used as the scene name, which is also the cache key.
+		string[] split = roomBundleName.Split('/');
+		roomBundleName = split[split.Length - 1];
 		if (ContainsBundle(roomBundleName))
 		{
 			// A destroyed bundle compares equal to null in Unity, so its stale entry is removed
@@ -178,9 +180,6 @@ public class RoomBundleCache : MonoBehaviour
 		{
 			if (Application.isPlaying)
 			{
-				// Only the last path segment is used as the scene name.
-				string[] split = roomBundleName.Split('/');
-				roomBundleName = split[split.Length - 1];
 				// Loading is synchronous-additive; the bundle registers on the next sceneLoaded
 				// end of frame, so null is returned.
 				SceneManager.LoadScene(roomBundleName, LoadSceneMode.Additive);
@@ -214,6 +213,8 @@ public class RoomBundleCache : MonoBehaviour
 	
 	public RoomBundle GetBundle(string bundleName)
 	{
+		string[] split = bundleName.Split('/');
+		bundleName = split[split.Length - 1];
 		if (_cache.ContainsKey(bundleName))
 		{
 			return _cache[bundleName];

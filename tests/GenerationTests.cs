@@ -109,7 +109,7 @@ public class GenerationTests : EngineTest
 	// Section_A: 30 x 20, doors west low and east high, a gate placed by hand; Section_B: 20 x 10.
 	static SectionGenerator Section(Transform parent, bool withFlag, string bundle = "R1_Rooms")
 	{
-		bool a = bundle == "R1_Rooms";
+		bool a = bundle.EndsWith("R1_Rooms");
 		RoomDefinition meta = a ? Room(parent, "Section_A", 30, 20, W3, E13) : Room(parent, "Section_B", 20, 10, W3, E3);
 		meta.transform.position = new Vector3(meta._roomWidth / 2f, meta._roomHeight / 2f, 0f);
 		SectionGenerator gen = meta.gameObject.AddComponent<SectionGenerator>();
@@ -201,6 +201,18 @@ public class GenerationTests : EngineTest
 	}
 
 	[Fact]
+	public void ABundleNamedByItsScenePathIsFoundUnderItsSceneNameAndNotLoadedAgain()
+	{
+		SectionGenerator gen = Visit(Loader(), out _, "Scenes/R1_Rooms");
+		Assert.Equal(3, Generated(gen).Length);
+		int loads = 0;
+		SceneManager.sceneLoaded += (scene, mode) => loads++;
+		RoomBundleCache.GetInstance().LoadBundle("Scenes/R1_Rooms");
+		Run(1);
+		Assert.Equal(0, loads);
+	}
+
+	[Fact]
 	public void AUniqueRoomUsedInOneSubsectionIsLeftOutOfTheNext()
 	{
 		RoomDefinition[] wings = Generated(Visit(Loader(), out _, "R2_Wings"));
@@ -215,6 +227,18 @@ public class GenerationTests : EngineTest
 	{
 		RoomDefinition crossing = Generated(Visit(Loader(), out _, "R1_Paths")).Single(r => r._roomName == "Crossing");
 		Assert.Equal(new[] { "Right" }, Children(Find(crossing.transform, "Paths")).Select(t => t.name));
+	}
+
+	[Fact]
+	public void AChildrenToggleKeepsOneOfItsChildrenAndDestroysTheOthers()
+	{
+		RandomToggleChildren pick = Child(null, "Pick", false).AddComponent<RandomToggleChildren>();
+		pick._isExclusive = true;
+		pick.objectsToToggle = pick._noFlagObjectsToToggle = new GameObject[0];
+		foreach (string n in new[] { "A", "B", "C" }) Child(pick.transform, n);
+		pick.gameObject.SetActive(true);
+		Run(2);
+		Assert.True(Assert.Single(Children(pick.transform)).gameObject.activeSelf);
 	}
 
 	[Fact]
