@@ -977,9 +977,9 @@ public class GameUtil
     public static string GetHtmlFromUri(string resource)
     {
         string html = string.Empty;
-        HttpWebRequest req = (HttpWebRequest)WebRequest.Create(resource);
         try
         {
+            HttpWebRequest req = (HttpWebRequest)WebRequest.Create(resource);
             using (HttpWebResponse resp = (HttpWebResponse)req.GetResponse())
             {
                 // Only codes 200 to 298 count as success. Anything else leaves the result empty.
